@@ -1,0 +1,4 @@
+public class AudioButton : CheckboxButton
+{
+	public bool music;
+}

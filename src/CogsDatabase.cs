@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Asset listing the available cog items.
+/// </summary>
+[Serializable]
+public class CogsDatabase : ScriptableObject
+{
+    public CogObject[] cogList;
+}

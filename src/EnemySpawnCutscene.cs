@@ -1,0 +1,238 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// Room encounter: when triggered, pans the camera to each wave, spawns it, locks the doors until
+/// it dies, then saves the win.
+/// </summary>
+public class EnemySpawnCutscene : MonoBehaviour
+{
+	public Transform[] enemyWavesTransform;
+
+	[HideInInspector]
+	public bool alreadySpawnedEnemies;
+
+	public GameObject cameraTargetPosition;
+
+	public GameObject enemySpawnParticlesPrefab;
+
+	public CollisionTrigger[] myTriggerColliders;
+
+	public bool saveDefeatedEnemies;
+
+	public float cameraDuration = 0.5f;
+
+	public float delayToOpenTheDoor = 2f;
+
+	public bool openRoomDoors = true;
+
+	public GameObject alternateEnemies;
+
+	public GameObject[] doorsToDeactivateIfSaved;
+
+	public bool dontTeleportPlayers;
+
+	[HideInInspector]
+	public string dataName;
+
+	public IEnumerator Start()
+	{
+		// Short wait so the room, map and save data exist before checking the registration.
+		yield return gameTime.WaitForSeconds(0.10000000149011612);
+		// A beaten, saved room enables its alternate enemies, disables itself and removes the
+		// doors listed for that case.
+		if (ObjectRegistred())
+		{
+			if (alternateEnemies != null)
+			{
+				alternateEnemies.gameObject.SetActive(true);
+			}
+			base.gameObject.SetActive(false);
+			GameObject[] array = doorsToDeactivateIfSaved;
+			foreach (GameObject gameObject in array)
+			{
+				gameObject.gameObject.SetActive(false);
+			}
+			yield break;
+		}
+		SpawnDeadEnemies();
+		List<EnemyController> deadEnemyList = new List<EnemyController>();
+		for (int i = 0; i < enemyWavesTransform.Length; i++)
+		{
+			for (int j = 0; j < enemyWavesTransform[i].childCount; j++)
+			{
+				EnemyController component = enemyWavesTransform[i].GetChild(j).GetComponent<EnemyController>();
+				component.GetDependencies();
+				component.CheckIfEnemyIsDead();
+				if (component.dead)
+				{
+					deadEnemyList.Add(component);
+				}
+				// Enemies are checked one every 0.1 seconds to spread the work over frames.
+				yield return gameTime.WaitForSeconds(0.10000000149011612);
+			}
+		}
+		foreach (EnemyController item in deadEnemyList)
+		{
+			// Dead enemies are moved out of their wave parent into the room geometry.
+			item.transform.parent = PseudoSingleton<DungeonRoomController>.instance.roomGeometryParent;
+			yield return gameTime.WaitForSeconds(0.10000000149011612);
+		}
+	}
+
+	public void SpawnDeadEnemies()
+	{
+	}
+
+	public void SpawnEnemies()
+	{
+		if (!alreadySpawnedEnemies)
+		{
+			StartCoroutine("SpawnEnemiesCoroutine");
+			// Set straight away so other triggers in the same encounter can't start a second
+			// cutscene.
+			alreadySpawnedEnemies = true;
+			BasicCharacterController basicCharacterController = null;
+			CollisionTrigger[] array = myTriggerColliders;
+			foreach (CollisionTrigger collisionTrigger in array)
+			{
+				if (collisionTrigger.lastCollision != null && collisionTrigger.lastCollision.transform.GetComponent<BasicCharacterCollider>() != null)
+				{
+					basicCharacterController = collisionTrigger.lastCollision.transform.GetComponent<BasicCharacterCollider>().myController;
+				}
+			}
+			// In co-op, all players are gathered at whoever touched a trigger, so nobody is left
+			// outside the locked room.
+			if (basicCharacterController != null && PlayerInfo.NumberOfAlivePlayers() > 1 && !dontTeleportPlayers)
+			{
+				PseudoSingleton<Helpers>.instance.TeleportAllPlayersTo(basicCharacterController.transform.position, basicCharacterController.myPhysics.globalHeight);
+			}
+		}
+	}
+
+	private IEnumerator SpawnEnemiesCoroutine()
+	{
+		Vector3 originalCameraPosition = Vector3.zero;
+		Vector3 targetCameraPosition = Vector3.zero;
+		EnemyController[] enemies = null;
+		for (int i = 0; i < enemyWavesTransform.Length; i++)
+		{
+			// enemies is rebuilt for each wave because it is set to null after a wave is fought;
+			// waves with no living enemy are skipped.
+			if (enemies == null)
+			{
+				enemies = new EnemyController[enemyWavesTransform[i].childCount];
+				for (int j = 0; j < enemyWavesTransform[i].childCount; j++)
+				{
+					EnemyController component = enemyWavesTransform[i].GetChild(j).GetComponent<EnemyController>();
+					enemies[j] = component;
+				}
+			}
+			bool anyEnemyAlive = false;
+			EnemyController[] array = enemies;
+			for (int k = 0; k < array.Length; k++)
+			{
+				EnemyController enemyController = array[k];
+				enemyController.GetDependencies();
+				enemyController.CheckIfEnemyIsDead();
+				if (!enemyController.dead)
+				{
+					anyEnemyAlive = true;
+				}
+			}
+			if (anyEnemyAlive)
+			{
+				// Game time is frozen during the scene, so the camera tweens and waits use
+				// unscaled time.
+				Time.timeScale = 0f;
+				PlayerInfo.cutscene = true;
+				PseudoSingleton<CameraSystem>.instance.scriptedMovement = true;
+				PseudoSingleton<PlayersManager>.instance.StopAllPlayers(freeze: false);
+				originalCameraPosition = PseudoSingleton<CameraSystem>.instance.myTransform.position;
+				// Camera sits 15 units back on Z and is clamped to the room's camera bounds.
+				targetCameraPosition = cameraTargetPosition.transform.position + Vector3.forward * -15f;
+				targetCameraPosition = PseudoSingleton<CameraSystem>.instance.ClampPosition(targetCameraPosition);
+				PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(targetCameraPosition, cameraDuration).SetEase(Ease.OutSine).SetUpdate(isIndependentUpdate: true);
+				yield return gameTime.IndependentWaitSeconds(cameraDuration);
+				EnemyController[] array2 = enemies;
+				foreach (EnemyController enemyController2 in array2)
+				{
+					if (!(enemyController2 == null) && !enemyController2.dead)
+					{
+						enemyController2.playSpawnAnimation = true;
+						AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.enemyAppearSound);
+						Object.Instantiate(enemySpawnParticlesPrefab, enemyController2.transform.parent).transform.position = enemyController2.transform.position - Vector3.forward * 0.1f;
+						enemyController2.gameObject.SetActive(true);
+					}
+				}
+				yield return gameTime.IndependentWaitSeconds(1.0);
+				PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(originalCameraPosition, cameraDuration).SetEase(Ease.OutSine).SetUpdate(isIndependentUpdate: true);
+				yield return gameTime.IndependentWaitSeconds(cameraDuration);
+				PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;
+				PlayerInfo.cutscene = false;
+				Time.timeScale = PseudoSingleton<gameTime>.instance.defaultTimeScale;
+				Debug.Log("Interaction = tru");
+				LevelController.playerInteractedWithScene = true;
+				if (openRoomDoors)
+				{
+					// The call that locks the room is inside the openRoomDoors check, despite its
+					// name.
+					BarrierDoor.CloseAllDoors();
+				}
+				bool enemiesDead = false;
+				// Polled once a second in game time until every enemy of this wave reports dead.
+				while (!enemiesDead)
+				{
+					enemiesDead = true;
+					EnemyController[] array3 = enemies;
+					foreach (EnemyController enemyController3 in array3)
+					{
+						if (!enemyController3.dead)
+						{
+							enemiesDead = false;
+						}
+					}
+					yield return gameTime.WaitForSeconds(1.0);
+				}
+				if (openRoomDoors)
+				{
+					yield return gameTime.WaitForSeconds(delayToOpenTheDoor);
+				}
+				enemies = null;
+			}
+		}
+		if (saveDefeatedEnemies)
+		{
+			Debug.Log("Registered dead enemies");
+			RegisterObject();
+		}
+		// The object is disabled before the doors open.
+		base.gameObject.SetActive(false);
+		if (openRoomDoors)
+		{
+			BarrierDoor.OpenAllDoors();
+			StopAllCoroutines();
+		}
+	}
+
+	public bool ObjectRegistred()
+	{
+		GetDataName();
+		return PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].dataStrings.Contains(dataName);
+	}
+
+	public void RegisterObject()
+	{
+		GetDataName();
+		PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].dataStrings.Add(dataName);
+	}
+
+	public void GetDataName()
+	{
+		// Save key is scene name + "enemies" + object name, so object names must be unique within
+		// a scene.
+		dataName = PseudoSingleton<MapManager>.instance.playerRoom.sceneName + "enemies" + base.gameObject.name;
+	}
+}

@@ -1,0 +1,43 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using DG.Tweening;
+
+public partial class MoonPlatform : MonoBehaviour
+{
+    public SpriteRenderer[] mySprites;
+    public BoxCollider2D myCollider;
+
+    float tweenTime = 2;
+
+    public RemovePlayerFromPlatform removePlayerFromPlatform;
+
+	public void OnEnable ()
+    {
+		StartCoroutine("DelayedOnEnable");
+	}
+
+    /// <summary>
+    /// Waits 0.1 s so the MoonDevice instance can exist before subscribing, then applies the
+    /// current moon state with a short tween rather than the usual 2 s.
+    /// </summary>
+    IEnumerator DelayedOnEnable()
+    {
+        yield return new WaitForSeconds(.1f);
+        if (PseudoSingleton<MoonDevice>.instance != null)
+        {
+            PseudoSingleton<MoonDevice>.instance.moonDevicePressed += MoonStatusChanged;
+        }
+        tweenTime = 0.1f;
+        MoonStatusChanged();
+        tweenTime = 2;
+    }
+
+    public void OnDisable()
+    {
+        if (PseudoSingleton<MoonDevice>.instance != null)
+        {
+            PseudoSingleton<MoonDevice>.instance.moonDevicePressed -= MoonStatusChanged;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members of its own beyond the base class.
+/// </summary>
+public class MusicController : PseudoSingleton<MusicController>
+{
+}

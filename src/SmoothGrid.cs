@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SmoothGrid : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,61 @@
+using UnityEngine;
+
+#if UNITY_SWITCH
+using NSBinding.System;
+using nn;
+#endif
+
+public class SwitchSave : MonoBehaviour
+{
+    static SwitchSave inst;
+    bool hasInitilized;
+
+    public static SwitchSave Instance()
+    {
+        return inst;
+    }
+
+    void Awake()
+    {
+        if (inst != null)
+        {
+            DestroyImmediate(gameObject);
+            return;
+        }
+        inst = this;
+        DontDestroyOnLoad(gameObject);
+    }
+
+    void OnDestroy()
+    {
+        bool isInstance = inst.gameObject == gameObject;
+    }
+
+    public void Delete(string fileName)
+    {
+        if (!hasInitilized)
+            return;
+    }
+
+    public bool Exist(string fileName)
+    {
+        return true;
+    }
+
+    public void Copy(string fileName, string newFileName)
+    {
+        if (!hasInitilized)
+            return;
+    }
+
+    public void Save(byte[] saveData, string fileName)
+    {
+        if (!hasInitilized)
+            return;
+    }
+
+    public byte[] Load(string fileName)
+    {
+        return null;
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using UnityEngine;
+using ScriptableObjectDependencyInjection;
+using RoboRyanTron.Unite2017.Variables;
+
+//TakeDogsList
+public class TakeDogsList : PseudoSingleton<TakeDogsList>
+{
+    //Variables
+    public List<TakeDogController> dogs;
+    /// <summary>
+    /// The take-dog popup sets this flag when the player confirms, and the controller resets it
+    /// before opening the popup.
+    /// </summary>
+    public bool chosenLastDog;
+}
