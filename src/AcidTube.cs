@@ -88,7 +88,7 @@ public class AcidTube : DestructablePillar
 		// The wreck moves to the Ground sorting layer so it draws under characters.
 		GetComponent<SortingObject>().mySortingGroup.sortingLayerName = "Ground";
 		GetComponent<SortingObject>().stickToGround = true;
-		GetComponent<SortingObject>().CheckCurrentGround(onEnable: false, forceCheck: false, forceBackground: false, forceFloor: false, checkEachFrame: false);
+		GetComponent<SortingObject>().CheckCurrentGround(forceOnBiggestGround: false, deepSearch: false, reassignGround: false, forcePointCollision: false, ignoreHoles: false);
 		text200.gameObject.SetActive(value: false);
 		text100.gameObject.SetActive(value: false);
 		text150.gameObject.SetActive(value: false);
@@ -164,7 +164,7 @@ public class AcidTube : DestructablePillar
 			// Each counted hit spawns two health pickups bound to the hitting player.
 			for (int i = 0; i < 2; i++)
 			{
-				HealthCollectable component = HealthCollectable.healthCollectablePool.activateObject(startActive: false).GetComponent<HealthCollectable>();
+				HealthCollectable component = HealthCollectable.healthCollectablePool.activateObject(enable: false).GetComponent<HealthCollectable>();
 				component.currentPlayer = currentPlayer;
 				component.transform.position = myAtributes.myOwner.objectSprite.transform.position;
 				component.gameObject.SetActive(value: true);

@@ -37,7 +37,7 @@ public class ActivateTrail : MonoBehaviour
 	{
 		if (currentTrail != null)
 		{
-			currentTrail.Stop(targetSortingObject, alwaysStop: true);
+			currentTrail.Stop(targetSortingObject, forceStop: true);
 		}
 	}
 
@@ -45,7 +45,7 @@ public class ActivateTrail : MonoBehaviour
 	{
 		if (currentTrail != null)
 		{
-			currentTrail.Stop(targetSortingObject, alwaysStop: true);
+			currentTrail.Stop(targetSortingObject, forceStop: true);
 		}
 		yield return null;
 	}
@@ -54,7 +54,7 @@ public class ActivateTrail : MonoBehaviour
 	{
 		if (currentTrail != null)
 		{
-			currentTrail.Stop(targetSortingObject, alwaysStop: true);
+			currentTrail.Stop(targetSortingObject, forceStop: true);
 		}
 	}
 }

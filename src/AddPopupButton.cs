@@ -16,7 +16,7 @@ public class AddPopupButton : MonoBehaviour
 		{
 			AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.menuNegative);
 		}
-		else if (onlyOnMainStory && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Story)
+		else if (onlyOnMainStory && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
 		{
 			AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.menuNegative);
 		}

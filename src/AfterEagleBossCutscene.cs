@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Rewired;
 using DG.Tweening;
 using UnityEngine.PostProcessing;
 
@@ -129,7 +128,7 @@ public class AfterEagleBossCutscene : MonoBehaviour
 
         PseudoSingleton<CutsceneController>.instance.ExitCutsceneMode();
         // Only Story games are saved when the cutscene ends.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == PlayerDataSaving.GameType.Story)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             PseudoSingleton<GlobalGameData>.instance.SaveData();
         }
@@ -158,7 +157,7 @@ public class AfterEagleBossCutscene : MonoBehaviour
         PseudoSingleton<CutsceneController>.instance.ExitCutsceneMode();
         yield return new WaitForSeconds(0.08f);
 
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == PlayerDataSaving.GameType.Story)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             PseudoSingleton<GlobalGameData>.instance.SaveData();
         }

@@ -241,11 +241,11 @@ public class AquariumBoss : EnemyController
 
 		CutsceneController.instance.EnterCutsceneMode();
 		PlayersManager.instance.StopAllPlayers();
-		Time.timeScale = gameTime.defaultTimeScale;
+		Time.timeScale = gameTime.instance.defaultTimeScale;
 
-		// The mini-boss cutscene is shown only in Beginner mode the first time. Skipping it still
+		// The mini-boss cutscene is shown only in the main story the first time. Skipping it still
 		// starts the boss music.
-		if (!miniFinalBossController.alreadySeen() && Helpers.instance.GetPlayerData().gameType == GameType.Beginner)
+		if (!miniFinalBossController.alreadySeen() && Helpers.instance.GetPlayerData().gameType == GameType.MainStory)
 		{
 			CameraSystem.instance.myTransform.DOMove(CameraSystem.instance.myTransform.position + Vector3.up * 3, 0.5f).SetEase(Ease.OutCirc);
 			yield return gameTime.WaitForSeconds(0.5f);

@@ -142,7 +142,7 @@ public class AquariumBossFrozen : MonoBehaviour
 		
 		// Story mode spawns the crystal; other modes only end the boss state and make the player
 		// invincible.
-		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Story)
+		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
 		{
 			myCrystal.SpawnCrystal();
 		}

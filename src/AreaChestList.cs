@@ -2,15 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using static PlayerTools;
 using System;
-using static BoardRoomObject;
-using static PuzzleBoardSystem;
 using FMODUnity;
 using XInputDotNetPure;
 using TMPro;
 using UnityEngine.SceneManagement;
-using static DynamicTutorialToolsHolder;
 
 /// <summary>
 /// Serializable so the chest list of each area is stored with the object that holds it and shows in

@@ -158,9 +158,9 @@ public class BambooController : MonoBehaviour
 
 		if(targetTransform.gameObject.layer == 10)
 		{
-			// The berry is rolled first, at 1 in 25, and only in Adventure mode. If that roll
+			// The berry is rolled first, at 1 in 25, and only in the main story. If that roll
 			// fails, a branch gets a 1 in 15 roll.
-			if(Random.Range(0, 25) == 0 && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Adventure)
+			if(Random.Range(0, 25) == 0 && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
 			{
 				if(materialPrefab != null)
 				{

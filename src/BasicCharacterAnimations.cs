@@ -515,7 +515,7 @@ public class BasicCharacterAnimations : MonoBehaviour
 							// while strafing. If it does not run, the index drifts down, and
 							// SetUpperBodySprite resets a negative index to 0.
 							this.currentUpperBodySpriteIndex--;
-							if (this.movementVector != AxisDirections.NORTH && this.movementVector != AxisDirections.DOWN)
+							if (this.movementVector != AxisDirections.UP && this.movementVector != AxisDirections.DOWN)
 							{
 								// Sideways strafing reverses the leg facing. The stair check
 								// further down reverses it again.
@@ -798,7 +798,7 @@ public class BasicCharacterAnimations : MonoBehaviour
 		{
 			return;
 		}
-		if (PseudoSingleton<GlobalGraphicsSettings>.instance.visualEffects != GraphicsQuality.VERYLOW)
+		if (PseudoSingleton<GlobalGraphicsSettings>.instance.visualEffects != 1)
 		{
 			if (this.PlayerStrifing())
 			{
@@ -1025,7 +1025,7 @@ public class BasicCharacterAnimations : MonoBehaviour
 		{
 			if (this.myController.holdingObject || this.myController.attacking)
 			{
-				if ((this.movementVector == AxisDirections.DOWN || this.movementVector == AxisDirections.NORTH))
+				if ((this.movementVector == AxisDirections.DOWN || this.movementVector == AxisDirections.UP))
 				{
 					this.upperBodyPosition.x += 0f;
 					this.upperBodyPosition.y += 0.0825f;

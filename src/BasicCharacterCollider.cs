@@ -298,7 +298,7 @@ public class BasicCharacterCollider : MonoBehaviour {
 			PseudoSingleton<CameraSystem>.instance.startShake(19,8,false);
 			// Toggled on every hit. It is not read anywhere in this class.
 			bigLastBlood = !bigLastBlood;
-			myController.myBlood = (Blood)PseudoSingleton<BloodFXPool>.instance.ApplyBlood(myController.myPhysics,PseudoSingleton<Lists>.instance.playerBloodColor,true,false,true);
+			myController.myBlood = PseudoSingleton<BloodFXPool>.instance.ApplyBlood(myController.myPhysics,PseudoSingleton<Lists>.instance.playerBloodColor,true,false,true);
 
 			// Order: chips and cogs first, then assist, then difficulty, then clamp at zero. For
 			// example, 3 becomes 2 with assist and 3 again on Hard. Assist never lowers damage

@@ -217,7 +217,7 @@ public partial class BasicCharacterController : MonoBehaviour
 
         // After the arc the position snaps straight onto the target; climbing keeps the
         // globalHeight offset, otherwise the raw point is used and height is cleared.
-        if (isClimbing())
+        if (climbing)
         {
             myPhysics.height = 0;
             transform.position = new Vector3(transform.position.x, point.y + myPhysics.globalHeight, point.z);
@@ -496,7 +496,7 @@ public partial class BasicCharacterController : MonoBehaviour
                 // While dashing on a vine the axis is read from the input profile; locked movement
                 // and mouse-keyboard use the two separate axes, other profiles use GetAxis.
                 if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).lockedMovement ||
-                PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == KeyboardMouseInputProfile.InputType.MouseKeyboard)
+                PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputType.Keyboard)
                 {
 
                     axis.x = PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).HorizontalAxis();
@@ -643,7 +643,7 @@ public partial class BasicCharacterController : MonoBehaviour
                     if (!staminaDrained && !ridingSpinner)
                     {
 
-                        climbingDownTime = gameTime.time;
+                        climbingDownTime = Time.time;
                         // Moves down to half the player height below the vine collider top over
                         // 0.1 s. climbingDownTime drives ClimbingDownAnimation for 0.4 s.
                         transform.DOMoveY(vineList[0].bounds.max.y- myPhysics.myCollider.size.y * .5f, .1f);

@@ -309,7 +309,7 @@ public partial class BasicCharacterController : MonoBehaviour
         // the teleporter. The static flag stops a second trigger while a fall is already under
         // way. The respawn below is skipped.
         if (myInfo.currentLife > 0 && myPhysics.currentElevatedGround != null && myPhysics.currentElevatedGround.hole && 
-            myPhysics.currentElevatedGround.GetComponent<HoleTeleporter>() != null && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Normal)
+            myPhysics.currentElevatedGround.GetComponent<HoleTeleporter>() != null && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             if(!HoleTeleporter.fallingDownOnHole)
             {

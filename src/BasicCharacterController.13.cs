@@ -124,7 +124,7 @@ public partial class BasicCharacterController : MonoBehaviour
 				}
 				base.StartCoroutine("DeathFallSound");
 				yield return gameTime.IndependentWaitSeconds(1.2f);
-				yield return this.PlayerDespawnAnimation();
+				yield return this.Dying();
 			}
 		}
 		// Polls every 2 s while any player is alive. WaitForSeconds uses scaled time, so with
@@ -139,7 +139,7 @@ public partial class BasicCharacterController : MonoBehaviour
 	/// <summary>
 	/// Respawn sequence. Input is ignored until the get-up animation finishes.
 	/// </summary>
-	public IEnumerator PlayerSpawn(bool initialWait)
+	public IEnumerator SpawningAnimation(bool initialWait)
 	{
 		// Repeated after each frame yield and in the wait loop, so the dead sprite persists across
 		// these frames.

@@ -8,7 +8,6 @@ public partial class BasicCharacterController : MonoBehaviour
 {
     #region global variables
 
-    public delegate void WaterDelegate();
 
     #endregion
 

@@ -824,7 +824,7 @@ public partial class BasicCharacterController : MonoBehaviour
 		}
 		// Escape pauses only when one player is alive, this player uses a controller, or no one is
 		// on the keyboard. This keeps Escape from pausing for a keyboard player's shared key.
-		if(ButtonSystem.GetKeyDown(PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).pause) || ((Input.GetKeyDown(KeyCode.Escape) && (PlayerInfo.NumberOfAlivePlayers() == 1 || PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputTypes.Controller || PseudoSingleton<GlobalInputManager>.instance.isSomeoneUsingKeyboard == false))))
+		if(ButtonSystem.GetKeyDown(PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).pause) || ((Input.GetKeyDown(KeyCode.Escape) && (PlayerInfo.NumberOfAlivePlayers() == 1 || PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType != InputType.Keyboard || PseudoSingleton<GlobalInputManager>.instance.isSomeoneUsingKeyboard == false))))
 		{
 			PausePressed();
 		}

@@ -96,7 +96,7 @@ public partial class BasicCharacterController : MonoBehaviour {
         if (myPhysics.Zsize > 1) {
             // Keyboard and locked-movement profiles read each axis on its own; other profiles read
             // the combined stick vector.
-            if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).lockedMovement || (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == Input_profile.InputType.keyboard)) {
+            if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).lockedMovement || (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputType.Keyboard)) {
                 currentInputDetection.x = PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).HorizontalAxis();
                 currentInputDetection.y = PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).VerticalAxis();
             } else {

@@ -378,14 +378,14 @@ public partial class BasicCharacterController : MonoBehaviour
         // Only objects within 1.5 units of global height from the player can be lifted.
         if (Mathf.Abs(myHoldingObject.myPhysics.globalHeight - myPhysics.globalHeight) > 1.5f)
             return;
-        StartCoroutine("LiftObjectCoroutine");
+        StartCoroutine("LiftHoldingObjectANim");
     }
 
     public void ThrowObject(bool placeOnGround = false)
     {
         if (throwingObject || liftingObject || throwingObject)
             return;
-        // placingObjectOnGround is stored for ThrowObjectCoroutine to read.
+        // placingObjectOnGround is stored for ThrowObjectANim to read.
         placingObjectOnGround = placeOnGround;
 
         // Clearing the last tap data stops the throw input from being read as a double-tap run.
@@ -393,7 +393,7 @@ public partial class BasicCharacterController : MonoBehaviour
         running = false;
         lastTapTime = 0;
 
-        StartCoroutine("ThrowObjectCoroutine");
+        StartCoroutine("ThrowObjectANim");
     }
 
     public void BeginGuard(bool crate = false)
@@ -718,8 +718,8 @@ public partial class BasicCharacterController : MonoBehaviour
                 {
                     StopAllStatus(true, true, false, true);
                     StopCoroutine("RollFinish");
-                    StopCoroutine("RollCoroutine");
-                    StartCoroutine("RollCoroutine");
+                    StopCoroutine("RollANim");
+                    StartCoroutine("RollANim");
                 }
             }
             else

@@ -33,7 +33,7 @@ public partial class BasicCharacterController : MonoBehaviour
 
         // Locked movement and keyboard profiles read the two axes separately. Other profiles take
         // the combined stick vector.
-        if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).lockedMovement || PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputType.WASD)
+        if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).lockedMovement || PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputType.Keyboard)
         {
             axis.x = PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).HorizontalAxis();
             axis.y = PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).VerticalAxis();
@@ -333,7 +333,7 @@ public partial class BasicCharacterController : MonoBehaviour
                             if (!PlayerInfo.cutscene)
                             {
                                 readPressedDirection = true;
-                                if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).lockedMovement || PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputType.WASD)
+                                if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).lockedMovement || PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputType.Keyboard)
                                 {
                                     pressedDirection.x = PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).HorizontalAxis();
                                     pressedDirection.y = PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).VerticalAxis();
@@ -847,7 +847,7 @@ public partial class BasicCharacterController : MonoBehaviour
         meeleAttackCollider.size = Vector3.one * 3f;
 
         // Keyboard players mounting with no movement get pushed along the fire direction at 5.
-        if(axis == Vector3.zero && !duringScreenTransition && PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputType.WASD)
+        if(axis == Vector3.zero && !duringScreenTransition && PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputType.Keyboard)
         {
             UpdateFireDirection();
             myPhysics.delta = fireDirection * 5f;

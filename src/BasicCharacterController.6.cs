@@ -16,7 +16,7 @@ public partial class BasicCharacterController : MonoBehaviour
     /// </summary>
     IEnumerator FireCoroutine()
     {
-        if (GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input.GetKey())
+        if (ButtonSystem.GetKey(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input))
         {
             // The slot is re-held when either the equipped weapon differs from this slot or the
             // equipped weapon differs from the last held one, so pressing the same slot again
@@ -38,7 +38,7 @@ public partial class BasicCharacterController : MonoBehaviour
             }
         }
 
-        if (GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input.GetKey())
+        if (ButtonSystem.GetKey(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input))
         {
             if (myInfo.GetCurrentEquippedWeapon() != myInfo.GetWeaponAtIndex(1).itemName || myInfo.GetCurrentEquippedWeapon() != myInfo.lastHoldWeapon)
             {
@@ -56,14 +56,14 @@ public partial class BasicCharacterController : MonoBehaviour
 
         myAnimations.hookshotEquipped = myInfo.GetHoldWeapon().Contains("Hookshot");
 
-        // Only sword-class slots record their button, so the last melee button is never
+        // Only melee-class slots record their button, so the last melee button is never
         // overwritten by a gun press.
-        if (GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input.GetKey() && myInfo.GetWeaponAtIndex(0).weaponClass == EquipmentClass.Sword)
+        if (ButtonSystem.GetKey(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input) && myInfo.GetWeaponAtIndex(0).weaponClass == EquipmentClass.Melee)
         {
             lastMeeleWeaponButton = GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input;
         }
 
-        if (GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input.GetKey() && myInfo.GetWeaponAtIndex(1).weaponClass == EquipmentClass.Sword)
+        if (ButtonSystem.GetKey(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input) && myInfo.GetWeaponAtIndex(1).weaponClass == EquipmentClass.Melee)
         {
             lastMeeleWeaponButton = GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input;
         }
@@ -77,9 +77,9 @@ public partial class BasicCharacterController : MonoBehaviour
             yield break;
         }
 
-        // A sword attack clears the attacking flag here and is allowed during a dash; any other
+        // A melee attack clears the attacking flag here and is allowed during a dash; any other
         // class is refused while dashing.
-        if (myInfo.GetCurrentWeaponClass() == EquipmentClass.Sword)
+        if (myInfo.GetCurrentWeaponClass() == EquipmentClass.Melee)
         {
             attacking = false;
         }
@@ -120,7 +120,7 @@ public partial class BasicCharacterController : MonoBehaviour
 
         // A grounded swing below a Z size of 1 lunges the character along the aim at walking
         // speed, except while a jump attack is running or finishing.
-        if (myPhysics.grounded && myInfo.GetCurrentWeaponClass() == EquipmentClass.Sword && !ridingSpinner)
+        if (myPhysics.grounded && myInfo.GetCurrentWeaponClass() == EquipmentClass.Melee && !ridingSpinner)
         {
             if (myPhysics.Zsize < 1 && !jumpAttacking && !jumpAttackingFinish)
             {
@@ -136,7 +136,7 @@ public partial class BasicCharacterController : MonoBehaviour
             }
         }
 
-        if (myInfo.GetCurrentWeaponClass() == EquipmentClass.Sword && !staminaDrained)
+        if (myInfo.GetCurrentWeaponClass() == EquipmentClass.Melee && !staminaDrained)
         {
             if (myWeaponObject.meleeWeaponClass == MeleeWeaponClass.Shuriken)
             {
@@ -169,7 +169,7 @@ public partial class BasicCharacterController : MonoBehaviour
             yield break;
         }
 
-        EndGuard();
+        EndGuard(false);
 
         if (myInfo.GetCurrentWeaponClass() == EquipmentClass.Gun && !healing && !ridingSpinner)
         {
@@ -177,7 +177,7 @@ public partial class BasicCharacterController : MonoBehaviour
             // climb transition or the climb-down animation); jumping or falling ends it.
             while (myPhysics.grounded || (climbing && !climbingTransition && !ClimbingDownAnimation()))
             {
-                if (!GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input.GetKey() && !GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input.GetKey())
+                if (!ButtonSystem.GetKey(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input) && !ButtonSystem.GetKey(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input))
                 {
                     yield break;
                 }
@@ -186,7 +186,7 @@ public partial class BasicCharacterController : MonoBehaviour
                 // buttons mid-hold swaps weapons; leaving the hookshot ends the loop.
                 if (myInfo.GetHoldWeapon().Contains("Hookshot"))
                 {
-                    if (GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input.GetKey())
+                    if (ButtonSystem.GetKey(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input))
                     {
                         if (myInfo.GetCurrentEquippedWeapon() != myInfo.GetWeaponAtIndex(0).itemName || myInfo.GetCurrentEquippedWeapon() != myInfo.lastHoldWeapon)
                         {
@@ -199,7 +199,7 @@ public partial class BasicCharacterController : MonoBehaviour
                         }
                     }
 
-                    if (GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input.GetKey())
+                    if (ButtonSystem.GetKey(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input))
                     {
                         if (myInfo.GetCurrentEquippedWeapon() != myInfo.GetWeaponAtIndex(1).itemName || myInfo.GetCurrentEquippedWeapon() != myInfo.lastHoldWeapon)
                         {
@@ -313,8 +313,8 @@ public partial class BasicCharacterController : MonoBehaviour
             return;
         }
         lastTimeFired = Time.unscaledTime;
-        if (((GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input.GetKeyUp() && myInfo.GetWeaponAtIndex(0).weaponClass == EquipmentClass.Gun) 
-            ||(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input.GetKeyUp() && myInfo.GetWeaponAtIndex(1).weaponClass == EquipmentClass.Gun)))
+        if (((ButtonSystem.GetKeyUp(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon0Input) && myInfo.GetWeaponAtIndex(0).weaponClass == EquipmentClass.Gun) 
+            ||(ButtonSystem.GetKeyUp(GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).weapon1Input) && myInfo.GetWeaponAtIndex(1).weaponClass == EquipmentClass.Gun)))
         {
             // Restarting by name means only the latest release's timer counts.
             StopCoroutine("WaitAndDisableFire");
@@ -465,7 +465,7 @@ public partial class BasicCharacterController : MonoBehaviour
             AudioController.Play(GlobalGameManager.instance.gameSounds.playerLandingSound);
             Time.timeScale = gameTime.instance.defaultTimeScale;
             fallingIntoHole = false;
-            StartCoroutine("DeathCoroutine");
+            StartCoroutine("PlayerDeath");
             return;
         }
 
@@ -508,7 +508,7 @@ public partial class BasicCharacterController : MonoBehaviour
                     {
                         MakePlayerInvisible();
                     }
-                    landingCoroutineInst = StartCoroutine(HoleCoroutine(heightDelta));
+                    landingCoroutineInst = StartCoroutine(FallIntoHole());
                     return;
                 }
             }
@@ -744,7 +744,7 @@ public partial class BasicCharacterController : MonoBehaviour
         }
 
         // The map opens only in the normal game type and when no popup is open.
-        if (PopupManager.instance.currentPopups.Count == 0 && Helpers.instance.GetPlayerData().gameType == PlayerData.GameType.Normal)
+        if (PopupManager.instance.currentPopups.Count == 0 && Helpers.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             TButtonNavigation.myPlayer = myInfo.playerNum;
             PopupManager.instance.AddPopup(PopupManager.instance.mapPopup, gameObject);

@@ -245,7 +245,7 @@ public partial class BasicCharacterController : MonoBehaviour
                 else{myAnimations.myAnimator.SetFlipX(false);}
             }
             Time.timeScale = PseudoSingleton<gameTime>.instance.defaultTimeScale;
-            yield return DeathCoroutine();
+            yield return PlayerDeath();
             yield break;
         }
 
@@ -279,7 +279,7 @@ public partial class BasicCharacterController : MonoBehaviour
         if (dead)
         {
             Time.timeScale = PseudoSingleton<gameTime>.instance.defaultTimeScale;
-            yield return DeathCoroutine();
+            yield return PlayerDeath();
             yield break;
         }
         
@@ -311,94 +311,10 @@ public partial class BasicCharacterController : MonoBehaviour
 
    
 
-    IEnumerator PlayerDespawnAnimation()
-    {
-        float speed = 11.25f;
-        float duration = 2f;
-        GetBounceDeltaFrom(myPhysics, speed, true, false, false);
-
-        var myRenderer = myAnimations.myAnimator.mySpriteRenderer;
-        var renderTransform = myRenderer.transform;
-        var renderStart = renderTransform.localPosition;
-        var renderEnd = renderStart + (Vector3.up * 1.175f);
-
-        renderTransform.DOKill();
-        renderTransform.localPosition = renderStart;
-        renderTransform.DOLocalMove(renderEnd, duration).SetEase(Ease.InOutSine);
-
-        myRenderer.DOKill();
-        myRenderer.color = Color.white;
-
-        // start fading and flashing
-        myRenderer.DOFade(0f, duration * 0.85f);
-        myRenderer.material.DOFade(0.5f, duration * 0.85f);
-
-        // On the first despawn, before the "EscapeEnded" flag is set, the camera follows the
-        // fading player and escape music starts after 2s.
-        var shouldEscape = !PseudoSingleton<Helpers>.instance.HasGenericData("EscapeEnded");
-        var escapeCam = PseudoSingleton<LevelController>.instance.cameraController;
-        if (shouldEscape && escapeCam != null)
-        {
-            if (PseudoSingleton<FmodMusicController>.instance.IsPlaying())
-                PseudoSingleton<FmodMusicController>.instance.StopMusic();
-
-            StartCoroutine(StartEscapeMusic());
-            escapeCam.CameraChangeTarget(transform);
-            escapeCam.TransitionSpeed(1f);
-        }
-        
-        // Each pass takes 0.2s (white then magenta), so the flashing covers the whole 2s duration
-        // in 10 cycles.
-        for (var i = 0f; i < duration; i += 0.2f)
-        {
-            yield return gameTime.WaitForSeconds(0.1f);
-            myRenderer.color = Color.white;
-            yield return gameTime.WaitForSeconds(0.1f);
-            myRenderer.color = Color.red + Color.blue;
-        }
-
-        // Checked again after the wait; the flag is set before the jump so the timeline jump
-        // happens once.
-        if (!PseudoSingleton<Helpers>.instance.HasGenericData("EscapeEnded"))
-        {
-            PseudoSingleton<Helpers>.instance.SetGenericData("EscapeEnded");
-            SceneBasedSingleton<Timeline>.instance.ProcessJumpToPoint("EscapeEnded");
-        }
-        
-        gameObject.SetActive(false);
-    }
-
     IEnumerator StartEscapeMusic()
     {
         yield return gameTime.WaitForSeconds(2f);
         PseudoSingleton<FmodMusicController>.instance.PlayMusic("EscapeTemple");
-    }
-
-    IEnumerator MoneyLostCoroutine()
-    {
-        // Money is drained down to about 25 (22 to 28) only when a game mode is active on the
-        // current track; otherwise it drains to 0.
-        int value = 25 + PseudoSingleton<Helpers>.instance.randomInt(-3, 3);
-        if (GameModeController.mode == null)
-        {
-            value = 0;
-        }
-        else
-        {
-            if (GameModeController.mode.trackName != RunStatistics.instance.track)
-            {
-                value = 0;
-            }
-        }
-        // One coin is lost per step, with a sound each time, so large amounts take a noticeably
-        // long time.
-        while (money.value > value)
-        {
-            AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.coinLost);
-            yield return new WaitForFixedUpdate();
-            money.value--;
-            yield return gameTime.WaitForSeconds(0.025f);
-        }
     }
 
     IEnumerator BounceBackHit(int frames = 11, bool stopTime = true)
@@ -482,94 +398,6 @@ public partial class BasicCharacterController : MonoBehaviour
         axis = Vector3.zero;
     }
 
-    public IEnumerator SpawningAnimation(bool initialWait = false)
-    {
-        if (initialWait)
-            yield return PseudoSingleton<PlayersManager>.instance.waitBeforeSpawn;
-    
-        FollowCamera.transitioning = true;
-        FollowCamera.onTransitionStart = null;
-        GlobalGameManager.rewinding = false;
-
-        if (!ExtTimeTravelController.ignoreSpawnRewindGuard)
-        {
-            // Must be read before Checkpoint.lastCheckpoint is overwritten on the next line, or
-            // the comparison would always be true.
-            ExtTimeTravelController.spawningOnLastCheckpoint = Checkpoint.lastCheckpoint == myInfo.lastSpawnPoint;
-            // Also read before nextSceneOverride is cleared below.
-            ExtTimeTravelController.spawnedOnSceneRewindGuard = SceneTransition.isReturning && SceneTransition.lastScene == LevelController.nextSceneOverride;
-            Checkpoint.lastCheckpoint = myInfo.lastSpawnPoint;
-            LevelController.nextSceneOverride = null;
-        }
-        
-        myPhysics.delta = myDirection * 12f;
-        myPhysics.height = 28f;
-        // The second assignment replaces the first, so the drop always starts from a height of 8.
-        myPhysics.height = 8f;
-        myPhysics.gravity = 70f;
-        myAnimations.meshShader.SetRimRange(0.3f);
-        myAnimations.meshShader.SetRimColor(ColorNames.Orange);
-        DOTween.To(() => myAnimations.meshShader.GetRimRange(), x => myAnimations.meshShader.SetRimRange(x), 5f, 0.35f);
-        DOTween.To(() => myAnimations.meshShader.GetRimColor(), x => myAnimations.meshShader.SetRimColor(x), ColorNames.White, 0.35f);
-        if (SceneTransition.isPlaying || (TimelineHelpers.currentScene != null && (TimelineHelpers.currentScene.currentLine == null || TimelineHelpers.currentScene.processingPendingActions)))
-        {
-            // This wait dereferences currentScene without a null check, so it relies on
-            // currentScene being set whenever the outer condition held only through
-            // SceneTransition.isPlaying.
-            yield return new WaitWhile(() => SceneTransition.isPlaying || (TimelineHelpers.currentScene.currentLine == null || TimelineHelpers.currentScene.processingPendingActions));
-            yield return gameTime.WaitForSeconds(0.05f);
-        }
-
-        // The focused player waits for the whole cutscene; the other player only waits while the
-        // timeline has no current line or is still processing pending actions.
-        if (myInfo.playerNum == PlayersManager.instance.focusedPlayer)
-            yield return new WaitWhile(() => PlayerInfo.cutscene);
-        else 
-            yield return new WaitWhile(() => PlayerInfo.cutscene && (TimelineHelpers.currentScene.currentLine == null || TimelineHelpers.currentScene.processingPendingActions));
-        
-        foreach (var item in PseudoSingleton<GlobalItemsManager>.instance.itemDict)
-            item.Value.recentlyCollected = false;
-
-        yield return PseudoSingleton<Helpers>.instance.TimeFreeze(0.05f);
-        myPhysics.delta = myDirection * 12f;
-        spawning = true;
-        yield return gameTime.WaitForSeconds(0.075f);
-        myPhysics.delta = myDirection * 16f;
-        Vector3 playerStart = transform.position;
-        Vector3 playerEnd = spawningEffect.transform.position;
-
-        var myPoints = new[]
-        {
-            playerStart,
-            transform.position=playerStart+((playerEnd-playerStart)/3)+(Vector3.up*myPhysics.globalHeight),
-            transform.position=playerStart+(((playerEnd-playerStart)/3)*2)+(Vector3.up* (myPhysics.globalHeight * 2.5f)),
-            transform.position=playerEnd+(Vector3.up*myPhysics.globalHeight*3)
-        };
-        var curve = new BezierCurve(myPoints);
-        spawningEffect.gameObject.SetActive(true);
-        
-        var accum = 0f;
-        // Ends only once height reaches zero, so the spawn effect stays on until gravity has
-        // brought the player to the ground.
-        while (myCharacter.myPhysics.height > 0f)
-        {
-            yield return null;
-            accum += gameTime.deltaTime;
-            if (accum >= 0.033f)
-            {
-                // The parameter is frame time divided by 0.005, not accumulated progress, so the
-                // effect lands at a point set by the current frame's delta rather than moving
-                // along the curve; at 60 fps that is about 3.3.
-                spawningEffect.transform.position = curve.Evaluate(gameTime.deltaTime / 0.005f);
-                accum = 0f;
-            }
-        }
-        spawningEffect.gameObject.SetActive(false);
-        
-        spawning = false;
-        invencible = true;
-    }
-    
     public IEnumerator GettingUpAnimation()
     {
         // The Steady chip makes getting up faster (0.1s instead of 0.25s).
@@ -604,30 +432,6 @@ public partial class BasicCharacterController : MonoBehaviour
         PlayerInfo.cutscene = true;
         Time.timeScale = 0f;
         PseudoSingleton<LevelController>.instance.ResetPlayers();
-    }
-
-    IEnumerator DeathCoroutine()
-    {
-        dead = true;
-
-        // A normal death waits for the respawn coroutine. The arena secret path starts the respawn
-        // without keeping it, so currentRespawn stays as it was and the yield below does not wait
-        // on it.
-        if (StaticScant.arenaTest == null || StaticScant.arenaTest.secretEntered == false) {
-            currentRespawn = StartCoroutine(RespawnPlayerCoroutine());
-        } else {
-            PseudoSingleton<UnlockableSkillsController>.instance.EmptyList();
-            PseudoSingleton<GlobalInputManager>.instance.Vibration(myInfo.playerNum, 0.1f, 1f, 0.4f);
-            StartCoroutine(MadeTheSecretVoice());
-            StartCoroutine(DespawnCoroutine("auto"));
-            StartCoroutine(RespawnPlayerCoroutine()); 
-            if (StaticScant.arenaTest.killCall == true) {
-            StaticScant.arenaTest.lifeScantBoss.DespawnCoroutine();
-            }
-        }
-        yield return currentRespawn;
-
-        currentRespawn = null;
     }
 
     IEnumerator DeathFallSound()
@@ -766,9 +570,9 @@ public partial class BasicCharacterController : MonoBehaviour
         parryActive = false;
         parryCollider.SetActive(false);
         StopCoroutine("GuardCoroutine");
-        StopCoroutine("HookshotCoroutine");
+        StopCoroutine("HookshotMovement");
         StopCoroutine("RollFinish");
-        StopCoroutine("RollCoroutine");
+        StopCoroutine("RollANim");
         StopCoroutine("DashCoroutine");
         StopCoroutine("AttackFailBounceBackCoroutine");
         StopCoroutine("DashCoroutine");

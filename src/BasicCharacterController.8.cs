@@ -132,7 +132,7 @@ public partial class BasicCharacterController : MonoBehaviour
             jumpAttackingFinish = true;
             jumpAttacking = false;
             comboIndex = 4;
-            StopCoroutine("RollCoroutine");
+            StopCoroutine("RollANim");
             dashing = false;
             running = false;
             if (currentTrail != null)
@@ -159,9 +159,9 @@ public partial class BasicCharacterController : MonoBehaviour
             }
 
 
-            // With the sword on the left-hand input profile, the leap direction comes from the
+            // With the sword set to follow the walk direction, the leap direction comes from the
             // stick or the side axis instead of the aim.
-            if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).swordDirection == LeftRightUp.Left)
+            if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).swordDirection == SwordDirection.Walk)
             {
                 currentInputDetection.x = PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).HorizontalAxis();
                 currentInputDetection.y = PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).VerticalAxis();
@@ -182,7 +182,7 @@ public partial class BasicCharacterController : MonoBehaviour
                 {
                     fireDirection = myDirection;
                 }
-                if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputType.ControllerOrHid)
+                if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(myInfo.playerNum).myInputType == InputType.Keyboard)
                 {
                     UpdateFireDirection();
                 }

@@ -351,7 +351,7 @@ public partial class BasicCharacterController : MonoBehaviour
         parryActive = false;
         guarding = false;
         if (myAnimations.hookshotEquipped) {
-            yield return HookshotCoroutine();
+            yield return HookshotMovement();
             yield break;
         }
         WeaponObject currentWeaponObject = Helpers.instance.GetWeaponObject(myInfo.GetHoldWeapon());

@@ -1039,4 +1039,211 @@ public partial class BasicCharacterController : MonoBehaviour
             }
         }
     }
+
+    /// <summary>
+    /// One press of a weapon button: starts the fire routine for it, restarting one still running.
+    /// </summary>
+    public void Fire()
+    {
+        StopCoroutine("FireCoroutine");
+        StartCoroutine("FireCoroutine");
+    }
+
+    /// <summary>
+    /// Whether the player is free to use a weapon or start an action: alive, not in a cutscene,
+    /// dialogue or popup, and not busy climbing, healing, riding or using a tool. ignoreAttacking
+    /// lets an attack under way pass; ignoreHolding lets a held object pass.
+    /// </summary>
+    public bool CanFire(bool ignoreAttacking = false, bool ignoreHolding = false)
+    {
+        if (dead || deathAnimation || freeze || PlayerInfo.cutscene || characterCutscene || teleporting)
+            return false;
+        if (PseudoSingleton<DialogueSystem>.instance != null && PseudoSingleton<DialogueSystem>.instance.inDialogueMode)
+            return false;
+        if (PseudoSingleton<PopupManager>.instance != null && PseudoSingleton<PopupManager>.instance.currentPopups.Count > 0)
+            return false;
+        if (!ignoreAttacking && (attacking || meeleAttacking || spinAttacking))
+            return false;
+        if (!ignoreHolding && (holdingObject || liftingObject || throwingObject))
+            return false;
+        return !(healing || climbing || usingShovel || fishing || ridingMecha || carryingRaquel || hookshotMovement);
+    }
+
+    /// <summary>
+    /// A press of weapon slot 0 or 1 counts when the slot holds a weapon and the player may attack.
+    /// </summary>
+    public bool ValidWeaponPress(int weaponSlot)
+    {
+        return myInfo.GetWeaponAtIndex(weaponSlot) != null && myInfo.GetWeaponAtIndex(weaponSlot).itemName != "Null" && CanFire(true, false);
+    }
+
+    /// <summary>
+    /// A melee swing is still under way.
+    /// </summary>
+    public bool JustDidAMeleeAttack()
+    {
+        return meeleAttacking || jumpAttacking || attackingWithAxe;
+    }
+
+    /// <summary>
+    /// Points fireDirection, and the arm with it, at the locked auto-aim target, else along the
+    /// aim stick, else along the walking direction.
+    /// </summary>
+    public void UpdateFireDirection()
+    {
+        if (autoAimLockedTarget != null && autoAimLockedTarget.gameObject.activeInHierarchy)
+        {
+            fireDirection = (autoAimLockedTarget.transform.position - myTransform.position).normalized;
+        }
+        else
+        {
+            Vector3 sideAxis = GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).GetSideAxis();
+            if (sideAxis.magnitude > 0.5f)
+                fireDirection = sideAxis.normalized;
+            else if (myDirection != Vector3.zero)
+                fireDirection = myDirection;
+        }
+        myAnimations.armPivot.eulerAngles = Vector3.forward * Mathf.Atan2(fireDirection.y, fireDirection.x) * Mathf.Rad2Deg;
+    }
+
+    /// <summary>
+    /// Auto-aim is on in the player's input profile and a gun is held.
+    /// </summary>
+    public bool ShouldUseAutoAim()
+    {
+        return GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).autoAim && myInfo.GetCurrentWeaponClass() == EquipmentClass.Gun;
+    }
+
+    /// <summary>
+    /// Locks the nearest active auto-aim target within autoAimMaxAngle of the walking direction
+    /// and puts the reticle on it; with none in reach the lock is cleared.
+    /// </summary>
+    public void ChangeAutoAimLockedTarget()
+    {
+        SortingObject bestTarget = null;
+        float bestDistance = float.MaxValue;
+        foreach (SortingObject target in PseudoSingleton<LevelController>.instance.autoAimTargets)
+        {
+            if (target == null || !target.gameObject.activeInHierarchy)
+                continue;
+            Vector3 delta = target.transform.position - myTransform.position;
+            if (Vector3.Angle(myDirection, delta) > autoAimMaxAngle || delta.magnitude >= bestDistance)
+                continue;
+            bestTarget = target;
+            bestDistance = delta.magnitude;
+        }
+        autoAimLockedTarget = bestTarget;
+        autoAimReticle.SetActive(bestTarget != null);
+        if (bestTarget != null)
+            autoAimReticle.transform.position = bestTarget.transform.position;
+    }
+
+    public void DeactivateAutoAim()
+    {
+        autoAimLockedTarget = null;
+        autoAimSelectedTarget = null;
+        if (autoAimReticle.activeSelf)
+            autoAimReticle.SetActive(false);
+    }
+
+    /// <summary>
+    /// A hop on the spinner. leaving marks the small hop that throws the player off, before
+    /// StopRidingSpinner; otherwise it is a jump made while riding.
+    /// </summary>
+    public void JumpWhileRidingSpinner(bool leaving)
+    {
+        jumpedWhileRiddingSpinner = !leaving;
+        myPhysics.grounded = false;
+        myPhysics.gravity = 70f;
+        myPhysics.heightDelta = leaving ? 10f : jumpHeight;
+        spinnerEffects.Stop();
+        spinnerRidingEvent.setParameterValue("ground", 0f);
+    }
+
+    /// <summary>
+    /// Undoes StartRidingSpinner: the ride loop, its sound and effects stop, the melee collider
+    /// goes back to switching itself off, and the player leaves any rail.
+    /// </summary>
+    public void StopRidingSpinner()
+    {
+        ridingSpinner = false;
+        spinnerGrinding = false;
+        spinnerAttacking = false;
+        StopCoroutine("RidingSpinnerCoroutine");
+        spinnerRidingEvent.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        spinnerRidingEvent.release();
+        spinnerEffects.Stop();
+        meeleAttackCollider.GetComponent<DisableAfter>().enabled = true;
+        meeleAttackCollider.gameObject.SetActive(false);
+        if (previousSpinnerRails != null && previousSpinnerRails.Count > 0 && transform.parent == previousSpinnerRails[previousSpinnerRails.Count - 1].transform)
+            transform.parent = null;
+        myAnimations.ResetAnimations();
+    }
+
+    /// <summary>
+    /// A dash of the spinner along the walking direction; the spinner's collider does the damage.
+    /// </summary>
+    public void SpinnerAttack()
+    {
+        if (spinnerAttacking || staminaDrained)
+            return;
+        StartCoroutine(SpinnerAttackCoroutine());
+    }
+
+    System.Collections.IEnumerator SpinnerAttackCoroutine()
+    {
+        spinnerAttacking = true;
+        AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.spinnerWallHitSound);
+        myPhysics.delta = myDirection * 20f;
+        yield return gameTime.WaitForSeconds(0.3f);
+        spinnerAttacking = false;
+    }
+
+    /// <summary>
+    /// The spinner struck something it cannot break: the player bounces back away from it.
+    /// </summary>
+    public void SpinnerAttackFail(SortingObject bounceBackOrigin)
+    {
+        spinnerAttackFailTarget = bounceBackOrigin;
+        lastSpinnerAttackFail = Time.time;
+        spinnerAttacking = false;
+        AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.spinnerWallHitSound);
+        if (bounceBackOrigin != null)
+            myPhysics.delta = (myTransform.position - bounceBackOrigin.transform.position).normalized * 10f;
+    }
+
+    /// <summary>
+    /// The bite while fishing: after 1 to 3 s the fish bites. Pressing interact within 0.25 s of
+    /// the bite is perfect (2), within 0.6 s good (1); a press before the bite or none in time is a
+    /// miss (-1). Setting endFishingAnimation hands the result to the fishing routine.
+    /// </summary>
+    System.Collections.IEnumerator DetectFishCycle()
+    {
+        fishLevel = 0;
+        float biteTime = Time.time + UnityEngine.Random.Range(1f, 3f);
+        KeyCode interactKey = GlobalInputManager.instance.inputData.GetInputProfile(myInfo.playerNum).interact;
+        while (Time.time < biteTime)
+        {
+            if (ButtonSystem.GetKeyDown(interactKey))
+            {
+                fishLevel = -1;
+                endFishingAnimation = true;
+                yield break;
+            }
+            yield return null;
+        }
+        PseudoSingleton<GlobalInputManager>.instance.WeakVibration(myInfo.playerNum, 0.1f);
+        while (Time.time < biteTime + 0.6f)
+        {
+            if (ButtonSystem.GetKeyDown(interactKey))
+            {
+                fishLevel = Time.time < biteTime + 0.25f ? 2 : 1;
+                endFishingAnimation = true;
+                yield break;
+            }
+            yield return null;
+        }
+        fishLevel = -1;
+        endFishingAnimation = true;
+    }
 }

@@ -23,7 +23,7 @@ public class BikeCutsceneController : MonoBehaviour
 
     IEnumerator Start()
     {
-        if(PseudoSingleton<GlobalGameData>.instance.currentData.lastFinalCutsceneLevel == Lists.FinalLevels.Overgrown)
+        if(PseudoSingleton<GlobalGameData>.instance.currentData.lastFinalCutsceneLevel == FinalCutsceneLevel.SavedRaquel)
         {
 			raquel.gameObject.SetActive(true);
         }

@@ -81,6 +81,25 @@ public partial class BlockButton : MonoBehaviour
     }
 
     /// <summary>
+    /// A block came to rest on the switch: it clicks on and confirms after timeForConfirmation.
+    /// </summary>
+    public void ActivateButton()
+    {
+        AudioController.Play(onSound);
+        StartCoroutine("WaitForBlockToStop");
+    }
+
+    /// <summary>
+    /// The last block left: a pending confirmation is cancelled and the switch is off again.
+    /// </summary>
+    public void DeactivateButton()
+    {
+        StopCoroutine("WaitForBlockToStop");
+        AudioController.Play(offSound);
+        active = false;
+    }
+
+    /// <summary>
     /// Waits timeForConfirmation seconds (0.4 by default) before marking the switch active and
     /// sending BlockButtonActivated to every receiver.
     /// </summary>

@@ -19,7 +19,7 @@ public class BloodFXPool : PseudoSingleton<BloodFXPool>
 		myObjectPool = GetComponent<ObjectPool>();
 	}
 
-	public SortingObject ApplyBlood(SortingObject myCopy, Color myColor, bool big, bool tween = false, bool force = false)
+	public SortingObject ApplyBlood(SortingObject myCopy, Color myColor, bool big = false, bool tween = false, bool force = false)
 	{
 		// Throttles decals to one per 0.05 s unless forced. Throttled calls return null, so
 		// callers must handle null.
@@ -38,7 +38,7 @@ public class BloodFXPool : PseudoSingleton<BloodFXPool>
 		return currentInstance;
 	}
 
-	public SortingObject ApplyBlood(Transform myCopy, Color myColor, bool big, bool tween = false, bool force = false)
+	public SortingObject ApplyBlood(Transform myCopy, Color myColor, bool big = false, bool tween = false, bool force = false)
 	{
 		if (Time.time < lastBloodTime + 0.05f && !force)
 		{

@@ -60,6 +60,15 @@ public class BlueprintsPopup : MonoBehaviour
     /// Fills grid slots in the order materials appear in playerItems; the grid needs at least as
     /// many children as owned materials, or GetChild throws.
     /// </summary>
+    /// <summary>
+    /// Shakes the recipe text to show that the craft cannot be made.
+    /// </summary>
+    public void FailAnimation()
+    {
+        recipeText.transform.DOKill(true);
+        recipeText.transform.DOPunchScale(Vector3.one * 0.1f, 0.3f).SetUpdate(true);
+    }
+
     public void GenerateMaterialsList()
     {
         craftingMaterialButtonGrid.gameObject.SetActive(true);

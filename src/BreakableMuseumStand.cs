@@ -24,7 +24,7 @@ public class BreakableMuseumStand : MonoBehaviour
     public IEnumerator Start()
     {
         // Outside the main game no enemy is spawned, and DestroyGlass does nothing.
-        if (Helpers.instance.GetPlayerData().gameType != PlayerData.GameType.MainGame)
+        if (Helpers.instance.GetPlayerData().gameType != GameType.MainStory)
             yield break;
 
         moonFacePrefab.gameObject.SetActive(false);
@@ -52,7 +52,7 @@ public class BreakableMuseumStand : MonoBehaviour
 
     public void DestroyGlass()
     {
-        if (Helpers.instance.GetPlayerData().gameType != PlayerData.GameType.MainGame)
+        if (Helpers.instance.GetPlayerData().gameType != GameType.MainStory)
             return;
 
         if (enemyAlreadyDead)

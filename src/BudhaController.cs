@@ -69,7 +69,7 @@ public class BudhaController : MonoBehaviour
 	IEnumerator BattleEndedCoroutine()
 	{
 		AchievementUnlockedPopup.instance.AddAchievement("GardenBoss");
-		if (Helpers.instance.GetPlayerData().gameType == GameType.CAMPAIGN)
+		if (Helpers.instance.GetPlayerData().gameType == GameType.MainStory)
 		{
 			// Uses unscaled-independent Unity WaitForSeconds here, unlike the gameTime waits
 			// elsewhere.

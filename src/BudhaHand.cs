@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Architome;
 using DG.Tweening;
 using FMODUnity;
 using UnityEngine;
@@ -75,7 +74,7 @@ public class BudhaHand : EnemyController
     {
         myPhysics.SetHeightDelta();
         myPosition = myTransform.position;
-        DetectCollision(faceDirectionOfMovement: false, useSmoothStepForFacingMovement: false);
+        DetectCollision(fast: false, ricochetWalls: false);
         myPosition += myPhysics.delta * gameTime.deltaTime;
         myTransform.position = myPosition;
     }

@@ -172,7 +172,7 @@ public class BudhaHead : EnemyController
 
 		yield return gameTime.WaitForSeconds (0.2f);
 
-		if (!miniFinalBossController.alreadySeen () && Helpers.instance.GetPlayerData ().gameType == GameType.HistoryMode) {
+		if (!miniFinalBossController.alreadySeen () && Helpers.instance.GetPlayerData ().gameType == GameType.MainStory) {
 			CameraSystem.instance.myTransform.DOMove (CameraSystem.instance.myTransform.position + Vector3.up * 3f, 0.5f).SetEase(Ease.InOutSine);
 			yield return gameTime.WaitForSeconds (0.5f);
 			yield return miniFinalBossController.MiniBossCutscene ();
@@ -1170,7 +1170,7 @@ public class BudhaHead : EnemyController
 				myBudhaController.bossDefeatedCutscene = true;
 				myBudhaController.BattleEnded ();
 			}
-			if (myBudhaController.RemainingHeads () < 3 && !finalBossVersion && Helpers.instance.GetPlayerData ().gameType == GameType.HistoryMode) {
+			if (myBudhaController.RemainingHeads () < 3 && !finalBossVersion && Helpers.instance.GetPlayerData ().gameType == GameType.MainStory) {
 				FmodMusicController.instance.SetMusicParameter ("transition", 1);
 			}
 			myBudhaController.HeadDestroyed (this);

@@ -74,9 +74,9 @@ public class BudhaMinibossCutscene : MonoBehaviour
     {
         for (int i = 0; i < minions.Length; i++)
         {
-            if (Helpers.instance.GetPlayerData().gameType == GameType.CO_OP)
+            if (Helpers.instance.GetPlayerData().gameType == GameType.MainStory)
             {
-                // Co-op gets less health per minion than single player, 150 against 180. LowLife,
+                // The main story gets less health per minion than other modes, 150 against 180. LowLife,
                 // RestoreSpeed and CheckSpawnEnemies all read totalLife, so their thresholds scale
                 // with this value.
                 minions[i].myHitBox.GetComponent<Atributes>().totalLife = 150;
@@ -362,7 +362,7 @@ public class BudhaMinibossCutscene : MonoBehaviour
         float s2 = 5;
 
         // Below 75% of combined health the path animation runs 1.3x faster and minion speed goes
-        // from 5 to 6. For example, with a total of 450 in co-op, this starts below 337.5.
+        // from 5 to 6. For example, with a total of 450 in the main story, this starts below 337.5.
         if (currentLife < totalLife * .75f)
         {
             s = 1.3f;
@@ -400,8 +400,8 @@ public class BudhaMinibossCutscene : MonoBehaviour
         if (currentLife < totalLife * .35f && !wave3.gameObject.activeInHierarchy)
             return true;
 
-        // The fourth wave spawns only on Hard difficulty or outside co-op.
-        if (Helpers.instance.GetPlayerData().difficulty == Difficulty.Hard || Helpers.instance.GetPlayerData().gameType != GameType.CO_OP)
+        // The fourth wave spawns only on Hard difficulty or outside the main story.
+        if (Helpers.instance.GetPlayerData().difficulty == Difficulty.Hard || Helpers.instance.GetPlayerData().gameType != GameType.MainStory)
         {
             if (currentLife < totalLife * .2f && !wave4.gameObject.activeInHierarchy)
                 return true;
@@ -429,7 +429,7 @@ public class BudhaMinibossCutscene : MonoBehaviour
             AudioController.Play(GlobalGameManager.instance.gameSounds.buddhaMinionMagicVoice, 1f, 1f);
             AudioController.Play(swordSeathClip, 1f, 1f);
 
-            minion.myAnimator.PlayAnimationOnce("PrepareAttack", resetCurrentFrame: true);
+            minion.myAnimator.PlayAnimationOnce("PrepareAttack");
         }
 
         yield return gameTime.WaitForSeconds(.5f);
@@ -463,7 +463,7 @@ public class BudhaMinibossCutscene : MonoBehaviour
                 continue;
 
             minion.StopAllCoroutines();
-            minion.myAnimator.PlayAnimationOnce("CancelAttack", resetCurrentFrame: true);
+            minion.myAnimator.PlayAnimationOnce("CancelAttack");
         }
 
         yield return gameTime.WaitForSeconds(.5f);
@@ -527,9 +527,9 @@ public class BudhaMinibossCutscene : MonoBehaviour
 
         Helpers.instance.GetPlayerData().bossRushProgress++;
 
-        // The camera pans to the doors only in co-op. In single player the camera stays put and
+        // The camera pans to the doors only in the main story. In other modes the camera stays put and
         // the doors open off the usual view.
-        if (Helpers.instance.GetPlayerData().gameType == GameType.CO_OP)
+        if (Helpers.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             CameraSystem.instance.myTransform.DOMove(t, .4f).SetEase(Ease.InOutCubic).SetUpdate(true);
         }
@@ -546,7 +546,7 @@ public class BudhaMinibossCutscene : MonoBehaviour
             doorsParent.GetChild(i).GetComponent<BarrierDoor>().OpenDoorCaller();
         }
 
-        if (Helpers.instance.GetPlayerData().gameType == GameType.CO_OP)
+        if (Helpers.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             yield return gameTime.WaitForSeconds(2.5f);
         }
@@ -560,7 +560,7 @@ public class BudhaMinibossCutscene : MonoBehaviour
         t = CameraSystem.instance.ClampPosition(t);
 
         //camera movement towards normal space
-        if (Helpers.instance.GetPlayerData().gameType == GameType.CO_OP)
+        if (Helpers.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             CameraSystem.instance.myTransform.DOMove(t, .8f).SetEase(Ease.InOutCubic).SetUpdate(true);
 

@@ -463,7 +463,7 @@ public class CameraSystem : PseudoSingleton<CameraSystem>
                 // Stick aiming counts only with no auto-aim lock, a non-mouse profile and stick
                 // deflection above 0.3.
                 bool aimingWithStick = PlayersManager.instance.playerObjects[playerAimInterface.playerNum].myCharacter.autoAimLockedTarget == null
-                    && GlobalInputManager.instance.inputData.GetInputProfile(playerAimInterface.playerNum).myInputType != InputDataHolder.inputType.MouseAndKeyboard
+                    && GlobalInputManager.instance.inputData.GetInputProfile(playerAimInterface.playerNum).myInputType != InputType.Keyboard
                     && Mathf.Abs(GlobalInputManager.instance.inputData.GetInputProfile(playerAimInterface.playerNum).GetSideAxis().magnitude) > 0.3f;
                 if (aimingWithStick)
                 {

@@ -34,6 +34,33 @@ public class CardGamePlayerInterface : MonoBehaviour {
         particles.SetActive(true);
     }
 
+    /// <summary>
+    /// Shakes the stamina bar when a move costs more than is left.
+    /// </summary>
+    public void NotEnoughStamina() {
+        staminaBarContainer.DOKill(true);
+        staminaBarContainer.DOShakeAnchorPos(0.3f, 4f);
+    }
+
+    /// <summary>
+    /// Spends stamina, never below zero, and redraws the bar and its label.
+    /// </summary>
+    public void DepletStamina(int amount) {
+        currentStamina = Mathf.Max(0, currentStamina - amount);
+        ShowStaminaDepletion(0);
+        ShowCurrentStamina();
+        StartCoroutine(FillStaminaBar());
+    }
+
+    /// <summary>
+    /// Takes life, never below zero, shows it and plays the heart particles.
+    /// </summary>
+    public void DepletLife(int amount) {
+        currentLife = Mathf.Max(0, currentLife - amount);
+        ShowCurrentLife();
+        heartParticles.Play();
+    }
+
     public void ShowCurrentStamina() {
         staminaText.text = currentStamina.ToString() + "/" + maxStamina.ToString();
         staminaText.originalText = "";

@@ -61,6 +61,27 @@ public class CardGamePopup : PseudoSingleton<CardGamePopup>
         StartCoroutine(GameCoroutine());
     }
 
+    /// <summary>
+    /// Moves the selection frame onto the slot.
+    /// </summary>
+    public void MoveCardSelectionTo(CardBaseSlot slot)
+    {
+        cardSelection.position = slot.transform.position;
+    }
+
+    /// <summary>
+    /// Puts the card from the hand onto the field slot; both keep a reference to each other.
+    /// </summary>
+    public void InsertCardAtSlot(CardController card, CardFieldSlot slot)
+    {
+        card.transform.SetParent(slot.transform);
+        card.transform.DOMove(slot.transform.position, 0.3f).SetEase(Ease.OutSine);
+        card.cardOnHand = false;
+        card.cardOnField = true;
+        card.currentSlot = slot;
+        slot.currentCardOnThisField = card;
+    }
+
     public void SetBaseStats()
     {
         for (int i = 0; i < playersInterface.Length; i++)

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -7,4 +8,19 @@ public class CardGameTurnMessage : PseudoSingleton<CardGameTurnMessage>
 {
 	public FText text;
 	public RectTransform bg;
+
+	/// <summary>
+	/// Shows the banner with the message for one second, then hides it again.
+	/// </summary>
+	public IEnumerator ShowMessageCoroutine(string message)
+	{
+		text.text = message;
+		text.originalText = "";
+		bg.gameObject.SetActive(true);
+		text.gameObject.SetActive(true);
+		text.ApplyText(true);
+		yield return gameTime.WaitForSeconds(1f);
+		text.gameObject.SetActive(false);
+		bg.gameObject.SetActive(false);
+	}
 }

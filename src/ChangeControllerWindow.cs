@@ -120,7 +120,7 @@ public class ChangeControllerWindow : MonoBehaviour {
 
         // Saving happens only for this game type when launched through Steam; otherwise the new
         // bindings stay in memory only.
-        if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Galaxy && GlobalSteamManager.OpenedViaSteam)
+        if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory && GlobalSteamManager.OpenedViaSteam)
         {
             GlobalGameData.instance.SaveData();
         }

@@ -66,8 +66,8 @@ public class ChangeLanguageButton : MonoBehaviour{
 	{
 		TranslationSystem.UpdateLanguage(thisLanguage, false);
 		PseudoSingleton<GlobalGameData>.instance.currentData.language = thisLanguage;
-		// The language is written to disk only in Adventure games; otherwise it stays in memory.
-		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameTypes.Adventure)
+		// The language is written to disk only in main story games; otherwise it stays in memory.
+		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
 		{
 			PseudoSingleton<GlobalGameData>.instance.SaveData();
 		}

@@ -19,11 +19,11 @@ public class CheatButton : MonoBehaviour
 	public virtual void ShowConfirmationPopup()
 	{
 		// The popup is anchored to this button's object.
-		PseudoSingleton<PopupManager>.instance.MessagePopup(this.gameObject, TranslationSystem.FindTerm("CheatMenu", "CheatActivated", decode:false), true);
+		PseudoSingleton<PopupManager>.instance.MessagePopup(this.gameObject, TranslationSystem.FindTerm("CheatMenu", "CheatActivated", upper:false), true);
 	}
 
 	public virtual void ShowDeconfirmationPopup()
 	{
-		PseudoSingleton<PopupManager>.instance.MessagePopup(this.gameObject, TranslationSystem.FindTerm("CheatMenu", "CheatDeactivated", decode:false), true);
+		PseudoSingleton<PopupManager>.instance.MessagePopup(this.gameObject, TranslationSystem.FindTerm("CheatMenu", "CheatDeactivated", upper:false), true);
 	}
 }

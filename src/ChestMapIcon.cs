@@ -1,16 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using static PlayerTools;
 using System;
 using System.Linq;
-using static BoardRoomObject;
-using static PuzzleBoardSystem;
 using FMODUnity;
 using XInputDotNetPure;
 using TMPro;
 using UnityEngine.SceneManagement;
-using static DynamicTutorialToolsHolder;
 
 public class ChestMapIcon : MonoBehaviour
 {

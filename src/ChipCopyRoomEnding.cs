@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using FMODUnity;
 using DG.Tweening;
-using static BoardRoomObject;
-using static PlayerTools;
 using XInputDotNetPure;
 using TMPro;
-using static ActiveHandicap;
 
 public class ChipCopyRoomEnding : MonoBehaviour
 {

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using System;
-using static PlayerTools;
-using static TutorialControllerAndTrigger;
-using static CameraEffects;
-using static PossibleShopUpgrades.PossibleShopUpgradesData;
 using XInputDotNetPure;
 using TMPro;
-using static SkillCalculator;
 
 public class ChipNPC : StoreNPC
 {

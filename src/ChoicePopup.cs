@@ -12,7 +12,7 @@ public class ChoicePopup : PopupObject {
     /// </summary>
     public void Initiate(GameObject caller, List<string> choices, List<string> messages,List<string> parameters=null, bool canOfferMeteors = false, bool goodbye = false)
     {
-        if(PseudoSingleton<DialogueSystem>.instance.currentPortrait == Portraits.Right)
+        if(PseudoSingleton<DialogueSystem>.instance.currentPortrait == PortraitType.RightPortrait)
         {
             buttonPrefab = rightButtonPrefab;
         } else

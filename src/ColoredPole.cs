@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Rewired;
 using UnityEngine.Rendering;
 
 /// <summary>
@@ -36,6 +35,37 @@ public class ColoredPole : MonoBehaviour {
 		poleTop.GetComponent<SpriteRenderer>().DOKill(false);
 		poleBody.transform.DOKill(false);
 		poleShadow.transform.DOKill(false);
+	}
+
+	/// <summary>
+	/// Lowers the top to the ground with a bounce, draws the pole at ground level and switches the
+	/// listed objects: objectsToActivate on, objectsToDeactivate off.
+	/// </summary>
+	public void PoleDown (bool playSound) {
+		if (playSound) {
+			AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.barrierDoorLowering);
+		}
+		poleIsDown = true;
+		StopTweens();
+		poleTop.DOLocalMoveY(topGroundPosition, 0.5f).SetEase(movementEase);
+		SetOnGround();
+		Helpers.ObjectManager(objectsToActivate, true);
+		Helpers.ObjectManager(objectsToDeactivate, false);
+	}
+
+	/// <summary>
+	/// Raises the top again and switches the listed objects back.
+	/// </summary>
+	public void PoleUp (bool playSound) {
+		if (playSound) {
+			AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.barrierDoorRising);
+		}
+		poleIsDown = false;
+		StopTweens();
+		poleTop.DOLocalMoveY(topHighPosition, 0.5f).SetEase(movementEase);
+		SetOnDefault();
+		Helpers.ObjectManager(objectsToActivate, false);
+		Helpers.ObjectManager(objectsToDeactivate, true);
 	}
 
 	public void SetOnDefault () {

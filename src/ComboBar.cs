@@ -203,6 +203,23 @@ public partial class ComboBar : MonoBehaviour
 		SetComboText();
 	}
 
+	/// <summary>
+	/// Colours the bar by the whole part of the combo: red below 2x, yellow below 3x, white from
+	/// there. The colour is tweened only when the band changes.
+	/// </summary>
+	public void SetBarColor()
+	{
+		int colorID = Mathf.Clamp((int)comboValue - 1, 0, 2);
+		if (colorID == lastColorID)
+		{
+			return;
+		}
+		lastColorID = colorID;
+		Color[] colors = { Color.red, Color.yellow, Color.white };
+		barFillImage.DOKill();
+		barFillImage.DOColor(colors[colorID], 0.2f).SetUpdate(true);
+	}
+
 	public void OnDisable()
 	{
 		barFillImage.color = Color.red;

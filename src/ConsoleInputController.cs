@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using TMPro;
 using DG.Tweening;
-using AnimatorStates;
 using XInputDotNetPure;
 
 

@@ -103,9 +103,9 @@ public class ContractPopup : MonoBehaviour
 	public void Agree (){
 		GlobalGameData.instance.currentData.seenGamesightInfo = true;
 		GlobalGameData.instance.currentData.acceptedGamesight = true;
-		// Choices are written to disk at once only from the title screen or in five-minute
-		// practice.
-		if (SceneManager.GetActiveScene().name == "TitleScreen" || Helpers.instance.GetPlayerData().gameType == GameType.FiveMinutePractice){
+		// Choices are written to disk at once only from the title screen or in the main
+		// story.
+		if (SceneManager.GetActiveScene().name == "TitleScreen" || Helpers.instance.GetPlayerData().gameType == GameType.MainStory){
 			GlobalGameData.instance.SaveData();
 		}
 		PopupManager.instance.ClosePopup();
@@ -113,7 +113,7 @@ public class ContractPopup : MonoBehaviour
 	public void Disagree (){
 		GlobalGameData.instance.currentData.seenGamesightInfo = true;
 		GlobalGameData.instance.currentData.acceptedGamesight = false;
-		if (SceneManager.GetActiveScene().name == "TitleScreen" || Helpers.instance.GetPlayerData().gameType == GameType.FiveMinutePractice){
+		if (SceneManager.GetActiveScene().name == "TitleScreen" || Helpers.instance.GetPlayerData().gameType == GameType.MainStory){
 			GlobalGameData.instance.SaveData();
 		}
 		PopupManager.instance.ClosePopup();

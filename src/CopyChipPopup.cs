@@ -238,7 +238,7 @@ public class CopyChipPopup : MonoBehaviour
         PseudoSingleton<PopupManager>.instance.popupOverlay.gameObject.SetActive(false);
 
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(this.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("HarpieNPC", "maxChips", gameObject, myPortraitDirection, myPortraitPrefab, "Angry", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("HarpieNPC", "maxChips", gameObject, myPortraitDirection, myPortraitPrefab, "Angry", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 
         window.anchoredPosition = Vector2.up * 0f;
@@ -261,7 +261,7 @@ public class CopyChipPopup : MonoBehaviour
         PseudoSingleton<PopupManager>.instance.popupOverlay.gameObject.SetActive(false);
 
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(this.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("HarpieNPC", "impossibleChip", gameObject, myPortraitDirection, myPortraitPrefab, "Angry", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("HarpieNPC", "impossibleChip", gameObject, myPortraitDirection, myPortraitPrefab, "Angry", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 
         window.anchoredPosition = Vector2.up * 0f;

@@ -279,7 +279,7 @@ public class CrabBossController : MonoBehaviour
         }
         foreach (var myCollider in colliders)
         {
-            myCollider.gameObject.layer = (int)Layer.Enemies;
+            myCollider.gameObject.layer = (int)Layers.Enemies;
             myCollider.GetComponent<EnemyHitBox>().enabled = false;
         }
         
@@ -304,7 +304,7 @@ public class CrabBossController : MonoBehaviour
         {
             // Hit boxes are optional here, so the null check skips colliders without an
             // EnemyHitBox.
-            myCollider.gameObject.layer = (int)Layer.EnemyHitBoss;
+            myCollider.gameObject.layer = (int)Layers.EnemyHitBoss;
             if (myCollider.GetComponent<EnemyHitBox>() != null)
             {
                 myCollider.GetComponent<EnemyHitBox>().AssignOriginalColors();
@@ -1271,7 +1271,7 @@ public class CrabBossController : MonoBehaviour
         }
         else
         {
-            if (!churchVersion && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != Helpers.GameType.Story)
+            if (!churchVersion && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
             {
                 PseudoSingleton<AchievementUnlockedPopup>.instance.AddAchievement("CrabBoss");
             }
@@ -1338,7 +1338,7 @@ public class CrabBossController : MonoBehaviour
             PseudoSingleton<Helpers>.instance.GetPlayerData().bossRushProgress++;
         }
 
-        if (churchVersion && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == Helpers.GameType.Story)
+        if (churchVersion && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             PseudoSingleton<AchievementUnlockedPopup>.instance.AddAchievement("TombSmasher");
         }
@@ -1370,7 +1370,7 @@ public class CrabBossController : MonoBehaviour
         }
 
 
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == Helpers.GameType.Story)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             SetBossWreckage();
         }

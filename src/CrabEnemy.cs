@@ -387,6 +387,6 @@ public class CrabEnemy : EnemyController
             currentTrail.Stop(myPhysics, false);
         }
         base.SetCorpse(false);
-        myHitBox.Morte(killedDirectly: true);
+        myHitBox.Morte(collectCoinAutomatically: true);
     }
 }

@@ -958,6 +958,20 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 		return recipe.line1;
 	}
 
+	/// <summary>
+	/// Lays a blueprint's recipe on the 4x4 table from the top-left cell; cells outside the recipe
+	/// are emptied.
+	/// </summary>
+	public void FillUsingThisRecipe(CraftingRecipe recipe)
+	{
+		int[][] lines = { recipe.line1, recipe.line2, recipe.line3, recipe.line4 };
+		for (int i = 0; i < craftingTableParent.childCount && i < 16; i++)
+		{
+			int[] line = lines[i / 4];
+			craftingTableParent.GetChild(i).GetComponent<CraftingTableButton>().materialIndex = (line != null && i % 4 < line.Length) ? line[i % 4] : 0;
+		}
+	}
+
 	public void NewBlueprint()
 	{
 		PseudoSingleton<PopupManager>.instance.popupClosedDelegate -= NewBlueprint;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Rewired;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,7 +54,7 @@ public class CraterCutscene : SkippableCutsceneBase
         StopCoroutine("SkipCutsceneInput");
         // skipCutsceneFeatures and finishInGameCutscene are passed on to the prefab player, and
         // doFadeIn is off because whiteFadeIn is used instead.
-        yield return PseudoSingleton<CutsceneController>.instance.PlayCutscene(cutscenePrefab, mute: false, outro: false, muteAmbience: false, skipCutsceneFeatures: true, finishInGameCutscene: true, doFadeIn: false);
+        yield return PseudoSingleton<CutsceneController>.instance.PlayCutscene(cutscenePrefab, returnToGameAfter: false, fadeInAfter: false, stopTime: false, whiteFadeAtEnd: true, fadeOutAtTheBeginning: true, whiteFadeAtBeginning: false);
         PseudoSingleton<CutsceneController>.instance.fadeSprite.enabled = false;
         whiteFadeIn.gameObject.SetActive(true);
         PseudoSingleton<FmodMusicController>.instance.PlayRoomAmbiance();

@@ -2,9 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using GameDataEditor;
 using UnityEngine.UI;
-using InControl;
 using UnityEngine.SceneManagement;
 using FMODUnity;
 using FMOD.Studio;
@@ -89,19 +87,19 @@ public class CraterTowerExplosionCutscene : MonoBehaviour
 
         // Set the fade duration before activating the overlay, since activation is what starts its
         // tween.
-        blackOverlay.GetComponent<Tween>().duration = 0.5f;
+        blackOverlay.GetComponent<BaseTween>().duration = 0.5f;
 
         blackOverlay.gameObject.SetActive(true);
         
         //Cutscene de manhã
         for (int i = 0; i < dayTweens.Length; i++)
         {
-            dayTweens[i].Play();
+            dayTweens[i].PlayTween();
         }
         yield return gameTime.WaitForSeconds(1);
         hugCutscene.SetActive(true);
         AudioController.FadeIn(AudioController.FmodInstance("event:/Music/CutsceneMusic/FinalCutscene/BoyAndGirl_Cutscene"), 20, 4);
-        hugAnimator.SwitchToState("Hug", 0);
+        hugAnimator.PlayAnimationLoop("Hug");
         // The wait matches the hug animation length, so the hug object is hidden only after it
         // finishes.
         yield return gameTime.WaitForSeconds(4.857f);
@@ -111,7 +109,7 @@ public class CraterTowerExplosionCutscene : MonoBehaviour
         // Nobody shows no extra cast. An ending value with no case here also shows nothing extra.
         switch (myLevel)
         {
-            case FinalCutsceneLevel.AlmaAndRaquel:
+            case FinalCutsceneLevel.SavedRaquel:
             almaAndRaquel.SetActive(true);
             raquelEndingPortrait.SetActive(true);
             break;
@@ -210,7 +208,7 @@ public class CraterTowerExplosionCutscene : MonoBehaviour
                 PseudoSingleton<AchievementUnlockedPopup>.instance.AddAchievement("BossRushDeath");
         }
 
-        blackOverlay.GetComponent<Tween>().duration = 1f;
+        blackOverlay.GetComponent<BaseTween>().duration = 1f;
 
         blackOverlay.gameObject.SetActive(true);
 
@@ -242,7 +240,7 @@ public class CraterTowerExplosionCutscene : MonoBehaviour
 
         // The extra fade-to-black runs only for the main story. Other game types go straight to
         // the ending cutscene.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Main)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             blackOverlay.GetComponent<TweenColor>().duration = 1f;
 

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using FMODUnity;
-using InControl;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.PostProcessing;
-using GameDataEditor;
 
 /// <summary>
 /// Scrolls the credits, fast while held, and on skip fades to black and closes its popup. Used in

@@ -55,7 +55,7 @@ public class CreditsSceneController : MonoBehaviour {
         // Reset so the title screen shows its logo again after the credits.
         BetaTitleScreen.logoShown = false;
 
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Main)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             // The unlock messages show only on the first main-story completion. Later completions
             // skip straight to saving.

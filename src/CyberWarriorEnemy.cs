@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Rewired;
 using FMODUnity;
 using System;
 
@@ -164,7 +163,7 @@ public class CyberWarriorEnemy : EnemyController {
                 //If there is any obstacle behind the bug, jump in direction of the player
                 if (PseudoSingleton<Helpers>.instance.WorldRaycast(myTransform.position, -GetPlayerDirection(), myPhysics.globalHeight, 4f).collider != null)
                 {
-                    yield return JumpTowards(GetPlayerDirection());
+                    yield return JumpTowards(GetPlayerDirection(), basicJumpSpeed, jumpHeight);
                     PlayIdleAnimation();
                 }
             }
@@ -226,7 +225,7 @@ public class CyberWarriorEnemy : EnemyController {
                 // attacking.
                 if (myHitBox.myAtributes.life < myHitBox.myAtributes.totalLife * 0.75f && UnityEngine.Random.Range(0, 2) == 0)
                 {
-                    yield return JumpTowards(GetPlayerDirection());
+                    yield return JumpTowards(GetPlayerDirection(), basicJumpSpeed, jumpHeight);
                     PlayIdleAnimation();
                 }
 

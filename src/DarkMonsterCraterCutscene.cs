@@ -195,7 +195,7 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 			darkMonster2.GetComponent<EnemyController>().myHitBox.bossBar = true;
 			darkMonster2.GetComponent<EnemyController>().myHitBox.myAtributes.bossName = "DarkMonster";
 			darkMonster2.transform.position = darkMonsterSpawnPos.transform.position;
-			darkMonster2.GetComponent<DarkMonster>().CutsceneFall(immediate: true);
+			darkMonster2.GetComponent<DarkMonster>().CutsceneFall(resumeBehaviourAutomatically: true);
 			darkMonster2.GetComponent<DarkMonster>().myHitBox.dropValue = 1000f;
 		}
 		yield return gameTime.WaitForSeconds(1.0);
@@ -296,8 +296,8 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 			Vector3 position = PseudoSingleton<CameraSystem>.instance.myTransform.position;
 			PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(vanaSprite.transform.parent.position + Vector3.forward * -15f, 1f).SetEase(Ease.InOutSine);
 			yield return gameTime.WaitForSeconds(1.5);
-			PseudoSingleton<Helpers>.instance.EnableOrDisableObjects(redLights, isActive: false);
-			PseudoSingleton<Helpers>.instance.EnableOrDisableObjects(greenLights, isActive: true);
+			PseudoSingleton<Helpers>.instance.EnableOrDisableObjects(redLights, status: false);
+			PseudoSingleton<Helpers>.instance.EnableOrDisableObjects(greenLights, status: true);
 			bridgeTrigger.gameObject.SetActive(value: true);
 			cliffColliderOpen.gameObject.SetActive(value: true);
 			cliffColliderClosed.gameObject.SetActive(value: false);
@@ -321,8 +321,8 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 	{
 		string itemGained = PseudoSingleton<Helpers>.instance.GetNewItemText("Flameblade");
 		AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.itemCollectedJingle);
-		PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, itemGained, messageSingle: false);
-		PseudoSingleton<Helpers>.instance.AddPlayerItem("Flameblade", 1, equip: false);
+		PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, itemGained, automaticallySkipLines: false);
+		PseudoSingleton<Helpers>.instance.AddPlayerItem("Flameblade", 1, fragile: false);
 		// Waits one frame so the popup can be registered before the queue is checked. Otherwise an
 		// empty list on the first frame would end the wait at once.
 		yield return null;
@@ -361,7 +361,7 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 		{
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
 			PseudoSingleton<DialogueSystem>.instance.voiceOnlyPortrait = PseudoSingleton<Lists>.instance.irisPortrait;
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("CraterCutscene", "4", base.gameObject, PortraitType.LeftPortrait, null, "", noSkip: true));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("CraterCutscene", "4", base.gameObject, PortraitType.LeftPortrait, null, "", animationLoop: true));
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 		}
 		PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Add("DuringBlacksmithAndHeadquartersCutscene");

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using System.Collections;
 using TMPro;
 using DG.Tweening;
-using Com.LuisPedroFonseca.ProCamera2D;
 
 public class DarkMonsterReencounterScene : MonoBehaviour
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.SceneManagement;
 using FMODUnity;
+using DG.Tweening;
 
 public partial class DayCycleColor : MonoBehaviour {
 	public float intervalCheckTime = 1;
@@ -45,6 +46,29 @@ public partial class DayCycleColor : MonoBehaviour {
 				}
 			}
 		}
+	}
+
+	/// <summary>
+	/// Tweens the sprite to the colour of the stage over duration seconds; zero applies it at once.
+	/// </summary>
+	public void SetDayStage (DayStages stage, float duration) {
+		Color target = dayColor;
+		if (stage == DayStages.Morning) {
+			target = morningColor;
+		} else if (stage == DayStages.Evening) {
+			target = eveningColor;
+		} else if (stage == DayStages.Night) {
+			target = nightColor;
+		}
+		SpriteRenderer myRenderer = GetComponent<SpriteRenderer>();
+		myRenderer.enabled = true;
+		myRenderer.DOKill();
+		if (duration <= 0) {
+			myRenderer.color = target;
+			AfterTweenCheck();
+			return;
+		}
+		myRenderer.DOColor(target, duration).OnComplete(AfterTweenCheck);
 	}
 
 	/// <summary>

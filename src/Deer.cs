@@ -63,11 +63,11 @@ public class Deer : MonoBehaviour
 		running = true;
 		if (deerWaypoint.transform.position.x < deerTransformObject.position.x)
 		{
-			myAnimator.SetFlipX(isFlip: true);
+			myAnimator.SetFlipX(status: true);
 		}
 		else
 		{
-			myAnimator.SetFlipX(isFlip: false);
+			myAnimator.SetFlipX(status: false);
 		}
 		// Tween time is distance over speed, so 30 units at speed 15 takes 2 seconds at constant
 		// speed.

@@ -3,7 +3,6 @@ using DG.Tweening;
 using FMODUnity;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using XInputDotNetPure;

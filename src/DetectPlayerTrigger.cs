@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using TMPro;
-using UnityEngine.Audio;
 
 /// <summary>
 /// Counts overlapping layer 10 bodies, so enter fires only for the first arrival and exit only when

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using FMODUnity;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -228,9 +228,9 @@ public class DogRescue : MonoBehaviour
         newDog = EnterNamePopup.currentName;
         Helpers.instance.GetDogData(dogID).dogName = EnterNamePopup.currentName;
         // Starting stats for a newly rescued pet: love 1, hunger 10, sleep 1300.
-        Helpers.instance.GetDogData(dogID).love = 1f;
-        Helpers.instance.GetDogData(dogID).hunger = 10f;
-        Helpers.instance.GetDogData(dogID).sleep = 1300f;
+        Helpers.instance.GetDogData(dogID).love = 1;
+        Helpers.instance.GetDogData(dogID).hunger = 10;
+        Helpers.instance.GetDogData(dogID).sleep = 1300;
 
         // Set after naming, so Start hides this object if the level loads again from here on.
         Helpers.instance.GetDogData(dogID).rescued = true;

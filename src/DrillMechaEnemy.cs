@@ -201,11 +201,11 @@ public class DrillMechaEnemy : EnemyController
 		drillAttackWarning.gameObject.SetActive(true);
 		if (helperVector.x < 0f)
 		{
-			myAnimator.SetFlipX(isFlipped: true);
+			myAnimator.SetFlipX(status: true);
 		}
 		else
 		{
-			myAnimator.SetFlipX(isFlipped: false);
+			myAnimator.SetFlipX(status: false);
 		}
 		// Left-facing is done by flipping the sprite, so the directional lookup only needs the
 		// right-facing half.
@@ -224,7 +224,7 @@ public class DrillMechaEnemy : EnemyController
 		// clash during the first 0.4 s.
 		myPhysics.delta = currentAttackDirection * 35f;
 		facingDirection = currentAttackDirection;
-		PseudoSingleton<DynamicSmokeSpritesHolder>.instance.dynamicSmokePoolShortcut.activateSortingObject(deathSmoke: true, myPhysics).GetComponent<DynamicSmokeObject>().PlaySmoke(Helpers.Get8AxisDirection(facingDirection), 0);
+		PseudoSingleton<DynamicSmokeSpritesHolder>.instance.dynamicSmokePoolShortcut.activateSortingObject(enable: true, myPhysics).GetComponent<DynamicSmokeObject>().PlaySmoke(Helpers.Get8AxisDirection(facingDirection), 0);
 		if (deltaTween != null)
 		{
 			deltaTween.Kill();
@@ -275,11 +275,11 @@ public class DrillMechaEnemy : EnemyController
 		Vector3 currentDirectionVector = currentAttackDirection;
 		if (currentDirectionVector.x < 0f)
 		{
-			myAnimator.SetFlipX(isFlipped: true);
+			myAnimator.SetFlipX(status: true);
 		}
 		else
 		{
-			myAnimator.SetFlipX(isFlipped: false);
+			myAnimator.SetFlipX(status: false);
 		}
 		currentDirectionVector.x = Mathf.Abs(currentDirectionVector.x);
 		int frameIndex = 0;
@@ -377,9 +377,9 @@ public class DrillMechaEnemy : EnemyController
 	public void SpawnWallDebris()
 	{
 		string wallDebris = "WallDebris";
-		ObjectPoolManager.instance.ActivateSortingObjectPool(wallDebris, deathSmoke: false, base.transform.GetComponent<SortingObject>()).gameObject.SetActive(value: true);
-		ObjectPoolManager.instance.ActivateSortingObjectPool(wallDebris, deathSmoke: false, base.transform.GetComponent<SortingObject>()).gameObject.SetActive(value: true);
-		ObjectPoolManager.instance.ActivateSortingObjectPool(wallDebris, deathSmoke: false, base.transform.GetComponent<SortingObject>()).gameObject.SetActive(value: true);
+		ObjectPoolManager.instance.ActivateSortingObjectPool(wallDebris, activate: false, base.transform.GetComponent<SortingObject>()).gameObject.SetActive(value: true);
+		ObjectPoolManager.instance.ActivateSortingObjectPool(wallDebris, activate: false, base.transform.GetComponent<SortingObject>()).gameObject.SetActive(value: true);
+		ObjectPoolManager.instance.ActivateSortingObjectPool(wallDebris, activate: false, base.transform.GetComponent<SortingObject>()).gameObject.SetActive(value: true);
 	}
 
 	private IEnumerator FollowPlayerUndeground()
@@ -425,7 +425,7 @@ public class DrillMechaEnemy : EnemyController
 		// With followPlayer set, a raycast hit toward the nearest player counts as blocked. In
 		// that case it steers 90° to one side of the direct heading instead of straight at the
 		// player.
-		if (followPlayer && Helpers.instance.WorldRaycast(base.transform.position, GetPlayerDirection(), 0.5f, GetPlayerDistance(), defaultToTrue: true, null, myPhysics.largeCreature).collider != null)
+		if (followPlayer && Helpers.instance.WorldRaycast(base.transform.position, GetPlayerDirection(), 0.5f, GetPlayerDistance(), detectHole: true, null, myPhysics.largeCreature).collider != null)
 		{
 			// It flips which side it circles only when the player got farther away since the last
 			// blocked check. It also needs at least 2 s since the previous flip, so it cannot

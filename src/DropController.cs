@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using ItemNames = PseudoSingleton_Lists.ItemNames;
-using EnemyNames = PseudoSingleton_Lists.EnemyNames;
 
 /// <summary>
 /// Class responsible for storing the list of possible drops for an enemy.

@@ -191,7 +191,7 @@ public class DungeonMapLoader : PseudoSingleton<DungeonMapLoader>
         }
 
         // Only normal games save on each room change.
-        if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameTypes.NORMAL)
+        if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             PseudoSingleton<GlobalGameData>.instance.SaveData();
         }   

@@ -125,7 +125,7 @@ public class DungeonRewardController : DungeonItemSpawner
                 do
                 {
                     cogSelected = availableCogs[Random.Range(0, availableCogs.Count)].itemName;
-                } while (cogSelected == "SyringeCog" || (cogSelected == "ReviveCog" && Helpers.instance.PlayerHaveBuff(PlayerBuffTypes.Revive)));
+                } while (cogSelected == "SyringeCog" || (cogSelected == "ReviveCog" && Helpers.instance.PlayerHaveBuff(PlayerBuffTypes.Revive, 0)));
                 chosenItems.Add(cogSelected);
             }
 

@@ -98,7 +98,7 @@ public class Eagle : MonoBehaviour
                 PlayerInfo.cutscene = true;
             }
 
-            if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Story)
+            if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
             {
                 if (PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("Iris"))
                 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using PowerTools;
 using DG.Tweening;
 
 public class EagleRideTrigger : MonoBehaviour
@@ -18,7 +17,7 @@ public class EagleRideTrigger : MonoBehaviour
         PseudoSingleton<PlayersManager>.instance.StopAllPlayers();
         // The popup receives this object and the method name "RideEagleCutscene", so renaming that
         // method breaks the accept path.
-        PseudoSingleton<PopupManager>.instance.ConfirmationPopup(gameObject, "RideEagleCutscene", TranslationSystem.FindTerm("Terms", "RideEagleQuestion"),transform:transform.parent);
+        PseudoSingleton<PopupManager>.instance.ConfirmationPopup(gameObject, "RideEagleCutscene", TranslationSystem.FindTerm("Terms", "RideEagleQuestion"),red:transform.parent);
         //Activate confirmation popup
         StartCoroutine("UnpauseIfNoPopup");
 

@@ -707,7 +707,7 @@ public class EaglesController : MonoBehaviour {
         yield return gameTime.WaitForSeconds(1);
         // Normal games load the crash-site room through MapManager. Other game types clear memory
         // and pools and then load a separate scene.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Normal) {
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory) {
             PseudoSingleton<MapManager>.instance.LoadRoom("IndustriesCrashSite");
         }
         else {

@@ -100,7 +100,7 @@ public class ElisaCutscene : MonoBehaviour
 
     	cameraFinalPos.z = -15;
     	// The x value stays 14.5 units inside the camera limits before the usual clamp.
-    	cameraFinalPos.x = Mathf.Clamp(cameraFinalPos.x, PseudoSingleton<CameraSystem>.instance.minCameraPosition.x+14.5f, PseudoSingleton<CameraSystem>.instance.maxCameraPosition.x-14.5f);
+    	cameraFinalPos.x = Mathf.Clamp(cameraFinalPos.x, PseudoSingleton<CameraSystem>.instance.minRoomX+14.5f, PseudoSingleton<CameraSystem>.instance.maxRoomX-14.5f);
     	PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(PseudoSingleton<CameraSystem>.instance.ClampPosition(cameraFinalPos), 1).SetEase(Ease.InQuad);
 
     	yield return gameTime.WaitForSeconds(1);

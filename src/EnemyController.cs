@@ -720,7 +720,7 @@ public class EnemyController : MonoBehaviour
 	
 	protected Coroutine basicAnimationCoroutine;
 	
-	public void ApplyDirectionalAnimation(string animationName, Vector3 animationDirection, bool forceApply)
+	public void ApplyDirectionalAnimation(string animationName, Vector3 animationDirection, bool forceApply = false)
 	{
 		if (lastAppliedAnimation == Helpers.Get8AxisDirection(animationDirection) && !forceApply)
 		{

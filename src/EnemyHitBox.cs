@@ -144,7 +144,7 @@ public class EnemyHitBox : MonoBehaviour
         // 19.8.
         if(bossBar || reduceDropInBossRush)
         {
-            if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Story)
+            if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
             {
                 dropValue *= 0.66f;
             }

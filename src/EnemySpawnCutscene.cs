@@ -149,7 +149,7 @@ public class EnemySpawnCutscene : MonoBehaviour
 				Time.timeScale = 0f;
 				PlayerInfo.cutscene = true;
 				PseudoSingleton<CameraSystem>.instance.scriptedMovement = true;
-				PseudoSingleton<PlayersManager>.instance.StopAllPlayers(freeze: false);
+				PseudoSingleton<PlayersManager>.instance.StopAllPlayers(force: false);
 				originalCameraPosition = PseudoSingleton<CameraSystem>.instance.myTransform.position;
 				// Camera sits 15 units back on Z and is clamped to the room's camera bounds.
 				targetCameraPosition = cameraTargetPosition.transform.position + Vector3.forward * -15f;

@@ -191,7 +191,7 @@ public class enemySpawner : MonoBehaviour
 		base.transform.position = originPos;
 		if (autoSpawn && myChild.GetComponent<SpriteRenderer>().isVisible && !myObject.activeSelf)
 		{
-			ObjectPoolManager.instance.ActivatePoolObject("EnemySpawnSmoke", Vector3.one, active: true).transform.position = base.transform.position + Vector3.up * 0.5f;
+			ObjectPoolManager.instance.ActivatePoolObject("EnemySpawnSmoke", Vector3.one, activate: true).transform.position = base.transform.position + Vector3.up * 0.5f;
 			base.transform.position = originPos;
 			myObject.transform.position = originPos;
 			EnableObject();

@@ -205,17 +205,16 @@ public class EscapeCutsceneIntro : MonoBehaviour
 		Debug.Log("STARTED COROUTINE SKIP");
 		PseudoSingleton<DialogueSystem>.instance.CloseDialogueBoxCaller();
 		PseudoSingleton<UpgradeHistory>.instance.mostRecentUpgrades.Clear();
-		PseudoSingleton<GlobalGameManager>.instance.music.PlayRoomMusic();
+		PseudoSingleton<FmodMusicController>.instance.PlayRoomMusic();
 		PseudoSingleton<CutsceneController>.instance.ExitCutsceneMode();
 		PseudoSingleton<CameraSystem>.instance.transform.position = new Vector3(0f, 0f, -15f);
 		PlayerInfo.cutscene = false;
 		this.overlay.gameObject.SetActive(false);
-		// Copies the current camera bounds into the out-of-camera bounds so both agree after the
-		// jump.
-		PseudoSingleton<CameraSystem>.instance.outOfCameraSettings.minX = PseudoSingleton<CameraSystem>.instance.currentCameraSettings.minX;
-		PseudoSingleton<CameraSystem>.instance.outOfCameraSettings.maxX = PseudoSingleton<CameraSystem>.instance.currentCameraSettings.maxX;
-		PseudoSingleton<CameraSystem>.instance.outOfCameraSettings.minY = PseudoSingleton<CameraSystem>.instance.currentCameraSettings.minY;
-		PseudoSingleton<CameraSystem>.instance.outOfCameraSettings.maxY = PseudoSingleton<CameraSystem>.instance.currentCameraSettings.maxY;
+		// Copies the current camera bounds into the room bounds so both agree after the jump.
+		PseudoSingleton<CameraSystem>.instance.minRoomX = PseudoSingleton<CameraSystem>.instance.minX;
+		PseudoSingleton<CameraSystem>.instance.maxRoomX = PseudoSingleton<CameraSystem>.instance.maxX;
+		PseudoSingleton<CameraSystem>.instance.minRoomY = PseudoSingleton<CameraSystem>.instance.minY;
+		PseudoSingleton<CameraSystem>.instance.maxRoomY = PseudoSingleton<CameraSystem>.instance.maxY;
 		PseudoSingleton<FmodMusicController>.instance.StopMusic(true);
 		UnityEngine.Object.Instantiate<GameObject>(escapeSequenceTimer, PseudoSingleton<GlobalGameManager>.instance.globalCanvas.transform);
 		PseudoSingleton<PlayersManager>.instance.Skip();

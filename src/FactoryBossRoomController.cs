@@ -40,9 +40,9 @@ public class FactoryBossRoomController : PseudoSingleton<FactoryBossRoomControll
     {
         // Outside Story mode this branch is always taken, so only a first story visit waits for
         // the mecha to press the buttons.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("MechaDestroyed") || PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Story)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("MechaDestroyed") || PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
         {
-            if ((PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Story))
+            if ((PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory))
             {
                 mechaCorpse.gameObject.SetActive(true);
             }
@@ -110,7 +110,7 @@ public class FactoryBossRoomController : PseudoSingleton<FactoryBossRoomControll
                 PseudoSingleton<FmodMusicController>.instance.PlayMusic(PseudoSingleton<FactoryBossRoomController>.instance.bossMusicPhase2);
                 PseudoSingleton<FmodMusicController>.instance.PlayAmbiance(PseudoSingleton<FactoryBossRoomController>.instance.bossAmbiance);
             }
-            if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Story)
+            if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
             {
                 // In Story mode entering the fight turns lava off; FactoryCog listens for lava
                 // changes.
@@ -147,7 +147,7 @@ public class FactoryBossRoomController : PseudoSingleton<FactoryBossRoomControll
     private IEnumerator BattleEndedCoroutine()
     {
         yield return new WaitForSeconds(1f);
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Story)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             myCrystal.SpawnCrystal();
         }

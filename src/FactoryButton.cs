@@ -113,7 +113,7 @@ public class FactoryButton : MonoBehaviour
 		PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(base.transform.position + Vector3.forward * -15f, 0.5f).SetEase(Ease.InOutSine);
 		yield return gameTime.WaitForSeconds(0.5f);
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisTutorials", "FactoryButtonTutorial", base.gameObject, PortraitType.LeftPortrait, fairyBotPortrait, "Idle", true, interruptable: false, playerInteractable: false, "", 0));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisTutorials", "FactoryButtonTutorial", base.gameObject, PortraitType.LeftPortrait, fairyBotPortrait, "Idle", true, flipPortrait: false, terminalDialogue: false, "", 0));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 		yield return gameTime.WaitForSeconds(0.5f);
 		PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;

@@ -776,8 +776,8 @@ public class FinalBoss2Controller : MonoBehaviour
             {
 
                 // Both player slots are read here as well.
-                if (PlayersManager.instance.playerObjects[0].GetComponent<TopDownController>().myAtributes.life <= 0
-                    || PlayersManager.instance.playerObjects[1].GetComponent<TopDownController>().myAtributes.life <= 0)
+                if (PlayersManager.instance.playerObjects[0].currentLife <= 0
+                    || PlayersManager.instance.playerObjects[1].currentLife <= 0)
                 {
                     // The first result is not used. Each call still moves objects in arenaParent
                     // and updates lastChosenPoint, which changes the point picked below.
@@ -882,9 +882,9 @@ public class FinalBoss2Controller : MonoBehaviour
     IEnumerator IntroTeleport()
     {
 
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameplayType.REGULAR)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
         {
-            // Modes other than REGULAR halve life, rounding up. For example, 101 becomes 51.
+            // Modes other than the main story halve life, rounding up. For example, 101 becomes 51.
             myAtributes.totalLife = Mathf.CeilToInt(myAtributes.totalLife * 0.5f);
             myAtributes.life = myAtributes.totalLife;
         }
@@ -1445,14 +1445,14 @@ public class FinalBoss2Controller : MonoBehaviour
 
     /// <summary>
     /// Grants achievements, then after about 15 s of explosions and overlay, plays the ending.
-    /// REGULAR runs go through the ending dialogue to FinalBossRoom, and other modes load the
+    /// Main story runs go through the ending dialogue to FinalBossRoom, and other modes load the
     /// explosion cutscene scene directly.
     /// </summary>
     IEnumerator EndingCutscene()
     {
         LevelController.instance.playerInvencible = true;
-        // Achievements are only granted in REGULAR mode.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameplayType.REGULAR)
+        // Achievements are only granted in the main story.
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             if (!RaquelFinalBossTrigger.gotHitDuringFinalBoss)
             {
@@ -1484,7 +1484,7 @@ public class FinalBoss2Controller : MonoBehaviour
         StopCoroutine("ExplosionFlash");
         yield return gameTime.WaitForSeconds(5.5f);
 
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameplayType.REGULAR)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             GameObject dialogueInstance = Instantiate(finalBossDialoguePrefab, PseudoSingleton<GlobalGameManager>.instance.globalCanvas.transform);
             dialogueInstance.GetComponent<FinalBoss2Dialogue>().dialoguePart = AnimaDialogueParts.Ending1;

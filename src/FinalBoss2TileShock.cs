@@ -30,7 +30,7 @@ public class FinalBoss2TileShock : MonoBehaviour
 		for (int i = 0; i < myParticles.Length; i++)
 		{
 			ParticleSystem.MainModule main = myParticles[i].main;
-			main.simulationSpeed = gameTime.multiplier;
+			main.simulationSpeed = Time.timeScale;
 		}
 		lightTweenColor.enabled = true;
 		// A zero-length tween sets the light to full opacity at once, then it fades out over 0.5

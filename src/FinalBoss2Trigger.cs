@@ -45,7 +45,7 @@ public class FinalBoss2Trigger : MonoBehaviour
         yield return gameTime.WaitForSeconds(0.5f);
 
         // Any game type other than Normal counts as already seen, so only the camera moves play.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Normal)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
         {
             seenThisCutscene = true;
         }

@@ -170,7 +170,7 @@ public class FinalBossController : PseudoSingleton<FinalBossController>
         }
         StartCoroutine("Phase1Loop");
         StartCoroutine("MiniDarkMonsterSpawn");
-        PseudoSingleton<FmodMusicController>.instance.StopLevelMusic();
+        PseudoSingleton<FmodMusicController>.instance.StopMusic();
     }
     private IEnumerator Phase1Loop()
     {

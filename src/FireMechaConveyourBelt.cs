@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Playables;
-using UnityEngine.Audio;
 
 /// <summary>
 /// Drives one assembly-line cycle: the robot travels with belts and wheels running, the arm drops
@@ -80,11 +78,11 @@ public class FireMechaConveyourBelt : MonoBehaviour
 
             PauseBelt();
             PauseWheels();
-            StartCoroutine(headAnimator.PlayAnimation("RotationLoop", 2, 0.0f, 0.3f));
+            StartCoroutine(headAnimator.PlayAnimation("RotationLoop", 2, 0, 0.3f));
 
             // Head smoke starts only once the arm reaches the head, 0.25 s into the hand rotation.
             machineArmPivot.DOLocalMoveY(machineArmHeadPos, 0.25f).SetEase(Ease.Linear).OnComplete(ActivateHeadSmoke);
-            yield return machineHandAnimator.PlayAnimation("RotationLoop", 2, 0.0f, 0.3f);
+            yield return machineHandAnimator.PlayAnimation("RotationLoop", 2, 0, 0.3f);
 
             headAnimator.PlayAnimationOnce("Idle");
             machineHandAnimator.PlayAnimationOnce("Idle");

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using UnityEngine.Audio;
 
 public class Flashback3Controller : MonoBehaviour {
 

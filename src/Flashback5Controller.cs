@@ -55,15 +55,12 @@ public class Flashback5Controller : MonoBehaviour
     public GameObject handHoldingAnimation;
     IEnumerator Start()
     {
-        // Set before anything else so Alma's animator does not create armaments during the
-        // cutscene.
-        almaAnimator.createArmaments = false;
         CutsceneController.instance.duringCutscene = true;
         FmodMusicController.instance.PlayMusic(cutsceneMusic);
         
         // The alarm instance is kept in a field rather than fired and forgotten, so it stays
         // reachable after it starts.
-        alarmEvent = FmodMusicController.instance.CreateNewEvent(alarmSound);
+        alarmEvent = FMODUnity.RuntimeManager.CreateInstance(alarmSound);
         // The parameter is set before start(), so the alarm begins in its 0 state.
         alarmEvent.setParameterByName("alarmFlashback", 0);
         alarmEvent.start();
@@ -86,12 +83,9 @@ public class Flashback5Controller : MonoBehaviour
             PortraitType.RightPortrait, raquelPortrait, "Angry"));
         yield return StartCoroutine(DialogueSystem.instance.CloseDialogueBox());
         yield return gameTime.WaitForSeconds(0.25f);
-        // The player's own animator and the cutscene SpriteAnimator both get sit states. The 0.4s
-        // gap staggers Raquel sitting and Alma sitting.
-        alma2D.Instance.GetPlayerMovement.animator.SetTrigger("sitGround");
+        // The 0.4s gap staggers Raquel sitting and Alma sitting.
         raquelAnimator.PlayAnimationLoop("Sit");
         yield return gameTime.WaitForSeconds(0.4f);
-        alma2D.Instance.GetPlayerMovement.animator.SetBool("bSit", true);
         almaAnimator.PlayAnimationLoop("Sit");
         yield return gameTime.WaitForSeconds(0.25f);
         DialogueSystem.instance.StartCoroutine(DialogueSystem.instance.OpenDialogueBox(transform.position));
@@ -104,9 +98,7 @@ public class Flashback5Controller : MonoBehaviour
         yield return gameTime.WaitForSeconds(0.6f);
         raquelAnimator.PlayAnimationLoop("Idle");
         almaAnimator.PlayAnimationOnce("StandUpFromUIQuick");
-        // Sent at the same moment as the SpriteAnimator stand-up so both stay in step. The 1.1s
-        // wait leaves time for the quick stand.
-        alma2D.Instance.GetPlayerMovement.animator.SetTrigger("standUp");
+        // The 1.1s wait leaves time for the quick stand.
         
         yield return gameTime.WaitForSeconds(1.1f);
         DialogueSystem.instance.StartCoroutine(DialogueSystem.instance.OpenDialogueBox(transform.position));
@@ -119,7 +111,7 @@ public class Flashback5Controller : MonoBehaviour
         // started.
         almaAnimator.transform.DOMove(almaAnimator.transform.position + Vector3.right * 6f, 2f).SetEase(Ease.Linear);
         yield return gameTime.WaitForSeconds(1.5f);
-        raquelAnimator.SetTrigger("lookUp");
+        raquelAnimator.PlayAnimationOnce("lookUp");
         yield return gameTime.WaitForSeconds(0.5f);
 
         DialogueSystem.instance.StartCoroutine(DialogueSystem.instance.OpenDialogueBox(transform.position));
@@ -129,9 +121,6 @@ public class Flashback5Controller : MonoBehaviour
         yield return gameTime.WaitForSeconds(0.5f);
         
         almaAnimator.PlayAnimationOnce("TurnBack");
-        
-        // The player sprite is flipped directly to match the cutscene turn.
-        alma2D.Instance.GetPlayerMovement.FlipSpriteX();
 
         yield return gameTime.WaitForSeconds(0.5f);
         almaAnimator.PlayAnimationLoop("Running");
@@ -164,7 +153,7 @@ public class Flashback5Controller : MonoBehaviour
         yield return StartCoroutine(DialogueSystem.instance.ShowDialogue("Flashback5", "Alma7", gameObject,
             PortraitType.LeftPortrait, almaPortrait, "HappySad"));
         yield return StartCoroutine(DialogueSystem.instance.CloseDialogueBox());
-        almaAnimator.SetTrigger("hugRaquel");
+        almaAnimator.PlayAnimationOnce("hugRaquel");
         yield return gameTime.WaitForSeconds(2f);
         raquelAnimator.PlayAnimationLoop("Hug");
         // The music parameter and the fade switch together, as in the first flashback. The 0.3s

@@ -113,7 +113,7 @@ public class FmodMusicController : PseudoSingleton<FmodMusicController>
     /// </summary>
     public string GetRoomMusic(RoomDescription currentRoom)
     {
-        if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Story && !string.IsNullOrEmpty(currentRoom.dungeonMusic))
+        if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory && !string.IsNullOrEmpty(currentRoom.dungeonMusic))
         {
             return currentRoom.dungeonMusic;
         }

@@ -16,7 +16,7 @@ public class FullscreenButton : CheckboxButton
 		GlobalGameData.instance.currentData.fullscreen = check;
 		// Settings are written to disk only during a Main game; other game types change the screen
 		// but not the file.
-		if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameTypes.Main)
+		if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
 		{
 			GlobalGameData.instance.SaveData();
 		}

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
-using cakeslice;
 
 public class Furnace : MonoBehaviour
 {

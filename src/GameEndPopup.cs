@@ -67,9 +67,9 @@ public class GameEndPopup : MonoBehaviour
         if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             this.difficultyText.text = TranslationSystem.FindTerm("Terms", "DifficultyGC", false) + " ";
-            // Normal difficulty uses the "Medium2" term; every other difficulty is looked up by
+            // Medium difficulty uses the "Medium2" term; every other difficulty is looked up by
             // its enum name.
-            if (PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty == GameDifficulty.Normal)
+            if (PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty == Difficulty.Medium)
             {
                 this.difficultyText.text += TranslationSystem.FindTerm("Terms", "Medium2", false);
             }
@@ -197,9 +197,9 @@ public class GameEndPopup : MonoBehaviour
     {
         if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
-            // Only the second final cutscene changes the art; the background also changes when
+            // Only the SavedRaquel final cutscene changes the art; the background also changes when
             // TraveledBackInTime is set.
-            if (PseudoSingleton<GlobalGameData>.instance.currentData.lastFinalCutsceneLevel == FinalCutsceneLevel.Second)
+            if (PseudoSingleton<GlobalGameData>.instance.currentData.lastFinalCutsceneLevel == FinalCutsceneLevel.SavedRaquel)
             {
                 if (PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("TraveledBackInTime"))
                 {

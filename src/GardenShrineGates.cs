@@ -66,7 +66,7 @@ public class GardenShrineGates : MonoBehaviour
 		} else {
 			PseudoSingleton<PlayersManager>.instance.StopAllPlayers (false);
 			PlayerInfo.cutscene = true;
-			PseudoSingleton<Helpers>.instance.EnableOrDisableObjects (gateLights);
+			PseudoSingleton<Helpers>.instance.EnableOrDisableObjects (gateLights, true);
 			yield return gameTime.WaitForSeconds (1f);
 
 			PseudoSingleton<CameraSystem>.instance.scriptedMovement = true;

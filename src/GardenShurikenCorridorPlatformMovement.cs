@@ -1,4 +1,5 @@
 using UnityEngine;
+using DG.Tweening;
 
 public partial class GardenShurikenCorridorPlatformMovement : MonoBehaviour 
 {
@@ -12,5 +13,15 @@ public partial class GardenShurikenCorridorPlatformMovement : MonoBehaviour
 	public void IndependentBulbLit ()
 	{
 		MovePlatform ();
+	}
+
+	/// <summary>
+	/// Slides the platform to its end position over two seconds; the shadows go with it as its
+	/// children.
+	/// </summary>
+	public void MovePlatform ()
+	{
+		platformTransform.DOKill ();
+		platformTransform.DOLocalMove (platformEndingPosition, 2f).SetEase (Ease.InOutSine);
 	}
 }

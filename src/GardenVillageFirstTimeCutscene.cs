@@ -31,15 +31,15 @@ public class GardenVillageFirstTimeCutscene : PseudoSingleton<GardenVillageFirst
 		//disables the player and enables the cutscene mode
 		for (int i = 0; i < PseudoSingleton<PlayersManager>.instance.playerObjects.Count; i++) {
 			// Players are frozen and set to idle so input can't move them during the intro.
-			PseudoSingleton<PlayersManager>.instance.playerObjects [i].myCharacter.currentState = CharacterStates.FreezedState;
-			PseudoSingleton<PlayersManager>.instance.playerObjects [i].myCharacter.ToIdleState ();
+			PseudoSingleton<PlayersManager>.instance.playerObjects [i].myCharacter.axis = Vector3.zero;
+			PseudoSingleton<PlayersManager>.instance.playerObjects [i].myCharacter.myPhysics.delta = Vector3.zero;
 		}
 
 		PlayerInfo.cutscene = true;
 		PseudoSingleton<CutsceneController>.instance.EnterCutsceneMode ();
 
 		//stops the music
-		AudioController.StopMusic (gameTime.musicFadeOutTime / 2);
+		PseudoSingleton<FmodMusicController>.instance.StopMusic (true);
 
 
 		// Skip input starts before the visuals, though it waits 0.3 s so a press carried over from
@@ -52,7 +52,7 @@ public class GardenVillageFirstTimeCutscene : PseudoSingleton<GardenVillageFirst
 		}
 
 		darkOverlay.enabled = true;
-		PseudoSingleton<Helpers>.instance.EnableOrDisableObjects (screenTransitions);
+		PseudoSingleton<Helpers>.instance.EnableOrDisableObjects (screenTransitions, false);
 
 		//positions the camera and sets it to stationary
 		Vector3 desiredPos = cameraPos1.position + (Vector3.forward * -15);
@@ -95,7 +95,7 @@ public class GardenVillageFirstTimeCutscene : PseudoSingleton<GardenVillageFirst
 		darkOverlay.enabled = false;
 		PseudoSingleton<Lists>.instance.skipCutsceneInputText.gameObject.SetActive (false);
 		PseudoSingleton<DialogueSystem>.instance.CloseDialogueBoxCaller ();
-		PseudoSingleton<Helpers>.instance.EnableOrDisableObjects (screenTransitions);
+		PseudoSingleton<Helpers>.instance.EnableOrDisableObjects (screenTransitions, true);
 
 		for (int i = 0; i < letterBox.childCount; i++) {
 			letterBox.GetChild (i).GetComponent<TweenColor> ().enabled = true;

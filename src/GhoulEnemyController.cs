@@ -61,9 +61,9 @@ public class GhoulEnemyController : EnemyController
 	{
 		// Applies the physics delta directly every frame. The third argument suspends collision
 		// while it has been hit.
-		myPhysics.SetHeightDelta(onlySetIfExceeds: false);
+		myPhysics.SetHeightDelta(forcePointGroundCollision: false);
 		myPosition = myTransform.position;
-		DetectCollision(applyDeltaToTransform: true, dead, !gotHit);
+		DetectCollision(fast: true, dead, !gotHit);
 		myPosition += myPhysics.delta * gameTime.deltaTime;
 		myTransform.position = myPosition;
 	}
@@ -94,12 +94,12 @@ public class GhoulEnemyController : EnemyController
 				if (PseudoSingleton<Helpers>.instance.WorldRaycast(myTransform.position, -GetPlayerDirection(), myPhysics.globalHeight, 4f).collider != null)
 				{
 					ApplyDirectionalAnimation("GhoulMove", GetPlayerDirection());
-					yield return JumpTowards(GetPlayerDirection(), 15f, 20f, ignorePathBlocks: true);
-					yield return StartCoroutine(DashCoroutine(obeyBulletOwnerSpeed: true, -20f));
+					yield return JumpTowards(GetPlayerDirection(), 15f, 20f, preAnimation: true);
+					yield return StartCoroutine(DashCoroutine(smoke: true, -20f));
 				}
 				else if (myHitBox.myAtributes.life < myHitBox.myAtributes.totalLife * 0.25f && GetPlayerDistance() < 4f)
 				{
-					yield return StartCoroutine(DashCoroutine(obeyBulletOwnerSpeed: true, -20f));
+					yield return StartCoroutine(DashCoroutine(smoke: true, -20f));
 				}
 				while (PlayerInfo.cutscene)
 				{
@@ -127,7 +127,7 @@ public class GhoulEnemyController : EnemyController
 					yield return CheckForWalls();
 					yield return SearchingForPlayer();
 				}
-				yield return StartCoroutine(DashCoroutine(obeyBulletOwnerSpeed: true, 25f));
+				yield return StartCoroutine(DashCoroutine(smoke: true, 25f));
 			}
 			PlayIdleEnemyVoice();
 			while (PlayerInfo.cutscene)
@@ -143,7 +143,7 @@ public class GhoulEnemyController : EnemyController
 				}
 				if (GetPlayerDistance() < 8f || myHitBox.myAtributes.life < myHitBox.myAtributes.totalLife * 0.25f)
 				{
-					yield return StartCoroutine(DashCoroutine(obeyBulletOwnerSpeed: true, -20f));
+					yield return StartCoroutine(DashCoroutine(smoke: true, -20f));
 				}
 			}
 			// Circling is used only when far and at nearly the same height, less than 2 units
@@ -237,16 +237,16 @@ public class GhoulEnemyController : EnemyController
 		}
 		myPhysics.delta = PseudoSingleton<Helpers>.instance.PerpendicularVector(myTransform.position, nearestPlayerObject.GetCharacterGroundPosition(), circleDirection);
 		ApplyDirectionalAnimation("GhoulMove", myPhysics.delta.normalized);
-		PseudoSingleton<DynamicSmokeSpritesHolder>.instance.dynamicSmokePoolShortcut.activateSortingObject(active: true, myPhysics).GetComponent<DynamicSmokeObject>()
+		PseudoSingleton<DynamicSmokeSpritesHolder>.instance.dynamicSmokePoolShortcut.activateSortingObject(enable: true, myPhysics).GetComponent<DynamicSmokeObject>()
 			.PlaySmoke(Helpers.Get8AxisDirection(myPhysics.delta.normalized));
 		Vector3 playerDirection = GetPlayerDirection();
 		if (playerDirection.x < 0f)
 		{
-			armAnimator.SetFlipY(value: true);
+			armAnimator.SetFlipY(status: true);
 		}
 		else
 		{
-			armAnimator.SetFlipY(value: false);
+			armAnimator.SetFlipY(status: false);
 		}
 		if (playerDirection.y > 0f)
 		{
@@ -261,7 +261,7 @@ public class GhoulEnemyController : EnemyController
 		{
 			currentTrail.Stop(myPhysics);
 		}
-		currentTrail = TrailController.trailPool.activateObject(active: true).GetComponent<TrailController>().Play(spriteRotationAxis.transform, 0.5f, Color.red, 0.75f, 0f, myPhysics);
+		currentTrail = TrailController.trailPool.activateObject(enable: true).GetComponent<TrailController>().Play(spriteRotationAxis.transform, 0.5f, Color.red, 0.75f, 0f, myPhysics);
 		if (fire)
 		{
 			armPivot.gameObject.SetActive(true);
@@ -275,7 +275,7 @@ public class GhoulEnemyController : EnemyController
 			myPhysics.delta = myPhysics.delta.normalized * 10f;
 			previousDelta = myPhysics.delta;
 			circleTime -= gameTime.deltaTime;
-			ApplyDirectionalAnimation("GhoulMove", myPhysics.delta.normalized, showWalkSmoke: false);
+			ApplyDirectionalAnimation("GhoulMove", myPhysics.delta.normalized, forceApply: false);
 			yield return null;
 			// If something else changed the delta during the frame, such as a collision, the
 			// circling direction reverses.
@@ -329,7 +329,7 @@ public class GhoulEnemyController : EnemyController
 		{
 			currentTrail.Stop(myPhysics);
 		}
-		currentTrail = TrailController.trailPool.activateObject(active: true).GetComponent<TrailController>().Play(spriteRotationAxis.transform, 0.25f, Color.red, 0.75f, 0f, myPhysics);
+		currentTrail = TrailController.trailPool.activateObject(enable: true).GetComponent<TrailController>().Play(spriteRotationAxis.transform, 0.25f, Color.red, 0.75f, 0f, myPhysics);
 		myPhysics.heightDelta = 15f;
 		spriteRotationAxis.enabled = true;
 		// Waits for landing, which is taken as physics bringing heightDelta to exactly zero.

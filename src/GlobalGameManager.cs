@@ -139,7 +139,7 @@ public class GlobalGameManager : PseudoSingleton<GlobalGameManager> {
         return false;
     }
 
-    public void ForceGarbageCollect(float minimumInterval)
+    public void ForceGarbageCollect(float minimumInterval = 0)
     {
         if (QuitGameButton.exitGame)
             return;

@@ -55,7 +55,7 @@ public class GrassController : MonoBehaviour
         if ((Helpers.instance.GetPlayerData().dataStrings.Contains("FinishedFirstPart") || Helpers.instance.PlayerHaveItem("JumpBoots") > 0) && (Helpers.instance.PlayerHaveItem("PetBerry") < 10 && Random.Range(0, 7) == 0 || Random.Range(0, 25) == 0) && dropMaterial)
         {
             // Berry drops stop at 25 held and only happen in a normal game type.
-            if (materialPrefab != null && Helpers.instance.PlayerHaveItem("PetBerry") < 25 && Helpers.instance.GetPlayerData().gameType == GameType.normalGame)
+            if (materialPrefab != null && Helpers.instance.PlayerHaveItem("PetBerry") < 25 && Helpers.instance.GetPlayerData().gameType == GameType.MainStory)
             {
                 GameObject newMaterial = Instantiate(materialPrefab);
                 newMaterial.GetComponent<TopdownPhysics>().CopyOtherObject(GetComponent<SortingObject>());

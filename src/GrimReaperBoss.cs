@@ -92,7 +92,7 @@ public class GrimReaperBoss : EnemyController
 		while (true)
 		{
 			// The loop waits for any button to be released before the fight begins.
-			PlayerInputController inputController = PseudoSingleton<GlobalGameManager>.instance?.inputController;
+			InputReciever inputController = PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(0);
 			if (inputController.InputUpAnyButton())
 			{
 				break;
@@ -108,7 +108,7 @@ public class GrimReaperBoss : EnemyController
 		myPosition = myTransform.position;
 		if (myHitBox.stunned || myPhysics.height > 0f)
 		{
-			DetectCollision(player: true, isMask: false, foot: true);
+			DetectCollision(fast: true, ricochetWalls: false, collideWithHole: true);
 		}
 		myPosition += myPhysics.delta * gameTime.deltaTime;
 		myTransform.position = myPosition;
@@ -130,7 +130,7 @@ public class GrimReaperBoss : EnemyController
 			dead = false;
 			if (PseudoSingleton<Helpers>.instance.GetNearestPlayer(base.transform.position) != null)
 			{
-				FaceAPosition(PseudoSingleton<Helpers>.instance.GetNearestPlayer(base.transform.position).transform.position);
+				FacePoint(PseudoSingleton<Helpers>.instance.GetNearestPlayer(base.transform.position).transform.position);
 			}
 			yield return null;
 			myHitBox.defending = false;
@@ -147,8 +147,8 @@ public class GrimReaperBoss : EnemyController
 			yield return new WaitForSeconds(0.1f);
 			for (int i = 0; i < 10; i++)
 			{
-				PseudoSingleton<ParticlesManager>.instance.SpawnParticles("BloodHit", PseudoSingleton<CameraSystem>.instance.mainCamera.transform.position + -PseudoSingleton<CameraSystem>.instance.mainCamera.transform.up * 1.2f, "BloodHit");
-				PseudoSingleton<ParticlesManager>.instance.SpawnParticles("StarImpact", base.transform.position, "StarImpact");
+				ObjectPoolManager.instance.ActivatePoolObject("BloodHit", Vector3.zero).transform.position = PseudoSingleton<CameraSystem>.instance.cameraView.transform.position + -PseudoSingleton<CameraSystem>.instance.cameraView.transform.up * 1.2f;
+				ObjectPoolManager.instance.ActivatePoolObject("StarImpact", Vector3.zero).transform.position = base.transform.position;
 				yield return new WaitForSeconds(UnityEngine.Random.Range(0.1f, 0.35f));
 			}
 			myAnimator.PlayAnimation("DeathShined");
@@ -156,7 +156,7 @@ public class GrimReaperBoss : EnemyController
 			HelmetBreakSound();
 			myAnimator.PlayAnimation("DeathWatching");
 			yield return new WaitForSeconds(0.5f);
-			PseudoSingleton<CameraSystem>.instance.ShakeNormal();
+			PseudoSingleton<CameraSystem>.instance.startShake();
 			yield return new WaitForSeconds(0.2f);
 			yield return new WaitForSeconds(0.1f);
 			PlaySwishhSound();
@@ -187,7 +187,7 @@ public class GrimReaperBoss : EnemyController
 		PseudoSingleton<Helpers>.instance.GetNPCData("GrimReaperNPC").affinity = 4;
 		PseudoSingleton<AchievementUnlockedPopup>.instance.AddAchievement("GrimReaperBoss");
 		PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Add("GrimReaperDefeated");
-		PseudoSingleton<Helpers>.instance.AddPlayerItem("MeteorDust", 10, unique: false, showPopup: false);
+		PseudoSingleton<Helpers>.instance.AddPlayerItem("MeteorDust", 10, fragile: false, giveToAllPlayers: false);
 		// With the popup, deactivation and exiting cutscene mode wait until every popup is
 		// dismissed; without it they happen at once.
 		if (!meteorPopupAppeared)
@@ -279,7 +279,7 @@ public class GrimReaperBoss : EnemyController
 				yield return TeleportToARandomPoint();
 				yield return TeleportOut();
 				yield return TeleportNearPlayer();
-				yield return StartCoroutine(AttackCoroutine(null, 0f, 0f, 0.2f, CanBeParried: true, 29f, 0.75f, 0.25f, 0.8f));
+				yield return StartCoroutine(AttackCoroutine(null, 0f, 0f, 0.2f, smoke: true, 29f, 0.75f, 0.25f, 0.8f));
 				yield return CheckForDeath();
 				yield return TeleportOutAfterAttack();
 			}
@@ -294,7 +294,7 @@ public class GrimReaperBoss : EnemyController
 			{
 				yield return TeleportOut();
 				yield return TeleportNearPlayer();
-				yield return StartCoroutine(AttackCoroutine(null, 0f, 0f, 0.2f, CanBeParried: true, 29f, 0.75f, 0.25f, 0.8f));
+				yield return StartCoroutine(AttackCoroutine(null, 0f, 0f, 0.2f, smoke: true, 29f, 0.75f, 0.25f, 0.8f));
 				yield return CheckForDeath();
 				yield return TeleportOutAfterAttack();
 			}
@@ -307,7 +307,7 @@ public class GrimReaperBoss : EnemyController
 			{
 				yield return TeleportOut();
 				yield return TeleportNearPlayer();
-				yield return StartCoroutine(AttackCoroutine(null, 0f, 0f, 0.2f, CanBeParried: true, 29f, 0.75f, 0.25f, 0.8f));
+				yield return StartCoroutine(AttackCoroutine(null, 0f, 0f, 0.2f, smoke: true, 29f, 0.75f, 0.25f, 0.8f));
 				yield return CheckForDeath();
 				yield return TeleportOutAfterAttack();
 			}
@@ -384,13 +384,13 @@ public class GrimReaperBoss : EnemyController
 	{
 		AudioController.Play(teleportOutSound, 1f, teleportOutPitch);
 		yield return myAnimator.PlayAnimation("TeleportOut", 1, 0, 1f);
-		PooledObject proj = PseudoSingleton<ProjectileManager>.instance.GetProjectile("TeleportOutParticles");
+		GameObject proj = ObjectPoolManager.instance.ActivatePoolObject("TeleportOutParticles", Vector3.zero, false);
 		if (proj != null)
 		{
 			Vector3 position = myTransform.position;
 			proj.transform.position = position;
 			proj.gameObject.SetActive(value: true);
-			proj.PlayAnimationClip(proj.animations.clips[0].name);
+			proj.GetComponent<SpriteAnimator>().PlayAnimationOnce(proj.GetComponent<SpriteAnimations>().animationList[0].animationName);
 		}
 	}
 
@@ -467,7 +467,7 @@ public class GrimReaperBoss : EnemyController
 			yield return basicAnimationsAnimator.PlayAnimation(parryMiss, 1, 0);
 			yield return TeleportOut();
 			yield return TeleportNearPlayer();
-			yield return StartCoroutine(AttackCoroutine(null, 0f, 0f, 0.25f, CanBeParried: true, 29f, 0.75f, 0.25f, 0.8f));
+			yield return StartCoroutine(AttackCoroutine(null, 0f, 0f, 0.25f, smoke: true, 29f, 0.75f, 0.25f, 0.8f));
 			yield return TeleportOutAfterAttack();
 			numberOfParries = 0;
 			// AttackCycle is restarted from the top, so the death check and the stun or clash

@@ -335,9 +335,9 @@ public class HarpieNPC : StoreNPC
 		// The code shown never resets angryAtAlma.
 		if (angryAtAlma)
 		{
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChips", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChipsAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Surprised", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChips2", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChips", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChipsAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Surprised", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChips2", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
 			angryAtAlma = true;
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 			UnpauseGame();
@@ -348,51 +348,51 @@ public class HarpieNPC : StoreNPC
 		// next visit.
 		if (!PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("HarpieNPCExplanation"))
 		{
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMet", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Surprised", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMet", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Surprised", animationLoop: true, flipPortrait));
 			// A null chip list is treated the same as an empty one.
 			if (PseudoSingleton<Helpers>.instance.GetPlayerData().playerChips == null || PseudoSingleton<Helpers>.instance.GetPlayerData().playerChips.Count == 0)
 			{
-				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChips", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", pause: true, flipPortrait));
-				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChipsAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Surprised", pause: true, flipPortrait));
-				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChips2", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", pause: true, flipPortrait));
+				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChips", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
+				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChipsAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Surprised", animationLoop: true, flipPortrait));
+				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChips2", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
 				angryAtAlma = true;
 				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 				UnpauseGame();
 				yield break;
 			}
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetSmellChips", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetSmellChips2", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetSmellChips", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetSmellChips2", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
 			// Extra lines play if the player has already met ChipNPC.
 			if (PseudoSingleton<Helpers>.instance.GetNPCData("ChipNPC").met)
 			{
-				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetSamuelAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Happy", pause: true, flipPortrait));
-				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetSamuel", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", pause: true, flipPortrait));
-				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetSamuel2", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
+				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetSamuelAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Happy", animationLoop: true, flipPortrait));
+				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetSamuel", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", animationLoop: true, flipPortrait));
+				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetSamuel2", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
 			}
 			else
 			{
-				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetAlmaChips", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Happy", pause: true, flipPortrait));
+				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetAlmaChips", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Happy", animationLoop: true, flipPortrait));
 			}
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetAlmaName", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Idle", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetRafaelName", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetAlmaName", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Idle", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetRafaelName", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", animationLoop: true, flipPortrait));
 			if (PseudoSingleton<Helpers>.instance.GetNPCData("ChipNPC").met)
 			{
-				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainSamuel", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", pause: true, flipPortrait));
+				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainSamuel", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", animationLoop: true, flipPortrait));
 			}
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain2", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain3", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Idle", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain4", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainAlma2", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "EyesSide", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain5", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain6", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain2", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain3", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Idle", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain4", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainAlma2", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "EyesSide", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain5", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain6", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", animationLoop: true, flipPortrait));
 			PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Add("HarpieNPCExplanation");
 		}
 		// The dialogue is left open at "choices". The option the player chooses leads into the
 		// other coroutines, which is why this method does not close the box or unpause.
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "choices", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "choices", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
 	}
 
 	/// <summary>
@@ -409,23 +409,23 @@ public class HarpieNPC : StoreNPC
 			almaPortraitDirection = PortraitType.RightPortrait;
 		}
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", pause: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", animationLoop: true, flipPortrait));
 		if (PseudoSingleton<Helpers>.instance.GetNPCData("ChipNPC").met)
 		{
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainSamuel", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainSamuel", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", animationLoop: true, flipPortrait));
 		}
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain2", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain3", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", pause: true, flipPortrait));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Idle", pause: true, flipPortrait));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain4", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainAlma2", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "EyesSide", pause: true, flipPortrait));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain5", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain6", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", pause: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain2", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain3", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", animationLoop: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Idle", animationLoop: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain4", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplainAlma2", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "EyesSide", animationLoop: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain5", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetExplain6", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", animationLoop: true, flipPortrait));
 		if (PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("AlreadyCopiedAChip"))
 		{
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "disclaimer4", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "disclaimer4", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", animationLoop: true, flipPortrait));
 		}
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "choices", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "choices", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
 	}
 
 	/// <summary>
@@ -442,7 +442,7 @@ public class HarpieNPC : StoreNPC
 		if (PseudoSingleton<Helpers>.instance.GetPlayerData().currentStats.playerMoney < 1000)
 		{
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "NotEnough", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "NotEnough", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 			UnpauseGame();
 			yield break;
@@ -453,9 +453,9 @@ public class HarpieNPC : StoreNPC
 		{
 			seenDisclaimer = true;
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "disclaimer", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "disclaimer2", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "disclaimer3", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "disclaimer", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "disclaimer2", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "disclaimer3", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 		}
 		else
@@ -488,7 +488,7 @@ public class HarpieNPC : StoreNPC
 		PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;
 		LookRight();
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "callSpiders", base.gameObject, PortraitType.LeftPortrait, portraitPrefab, "Angry", pause: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "callSpiders", base.gameObject, PortraitType.LeftPortrait, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 		LookRight();
 		PseudoSingleton<CameraSystem>.instance.scriptedMovement = true;
@@ -504,7 +504,7 @@ public class HarpieNPC : StoreNPC
 		yield return gameTime.WaitForSeconds(0.4000000059604645);
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
 		// The final argument shows the spiders' line with her remaining hours plus 24.
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "spiders", base.gameObject, PortraitType.RightPortrait, spidersPortrait, "Idle", pause: true, flipPortrait, pauseIdles: false, "SpiderNPC", PseudoSingleton<Helpers>.instance.GetNPCData("HarpieNPC").remainingHours + 24));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "spiders", base.gameObject, PortraitType.RightPortrait, spidersPortrait, "Idle", animationLoop: true, flipPortrait, terminalDialogue: false, "SpiderNPC", PseudoSingleton<Helpers>.instance.GetNPCData("HarpieNPC").remainingHours + 24));
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 		RandomNPCObject[] array2 = spiders;
 		foreach (RandomNPCObject randomNPCObject2 in array2)
@@ -603,7 +603,7 @@ public class HarpieNPC : StoreNPC
 		yield return gameTime.WaitForSeconds(2.0);
 		// The message text is built without adding the item. The item is only granted after the
 		// player closes the message.
-		string newItemText = PseudoSingleton<Helpers>.instance.GetNewItemText(CopyChipPopup.chipToCopy, addItem: false);
+		string newItemText = PseudoSingleton<Helpers>.instance.GetNewItemText(CopyChipPopup.chipToCopy, tellToEquipChipsInATerminal: false);
 		AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.itemCollectedJingle);
 		PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, newItemText);
 		// One frame is skipped so the message popup is in the list before the wait checks whether
@@ -613,10 +613,10 @@ public class HarpieNPC : StoreNPC
 		{
 			yield return null;
 		}
-		PseudoSingleton<Helpers>.instance.AddPlayerItem(CopyChipPopup.chipToCopy, 1, showMessage: false);
+		PseudoSingleton<Helpers>.instance.AddPlayerItem(CopyChipPopup.chipToCopy, 1, fragile: false);
 		chipReward.gameObject.SetActive(value: false);
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "chipFinish", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", pause: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "chipFinish", base.gameObject, currentPortraitDirection, portraitPrefab, "Idle", animationLoop: true, flipPortrait));
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 		// The camera hint toward the computer plays only after the first copy on this save. The
 		// flag is set before the hint, so an interruption does not replay it.
@@ -630,7 +630,7 @@ public class HarpieNPC : StoreNPC
 			computerArrow.gameObject.SetActive(value: true);
 			yield return gameTime.IndependentWaitSeconds(1.25);
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "ComputerHint", base.gameObject, PortraitType.LeftPortrait, portraitPrefab, "Talk", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "ComputerHint", base.gameObject, PortraitType.LeftPortrait, portraitPrefab, "Talk", animationLoop: true, flipPortrait));
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 			yield return gameTime.IndependentWaitSeconds(0.5);
 			computerArrow.gameObject.SetActive(value: false);
@@ -674,7 +674,7 @@ public class HarpieNPC : StoreNPC
 		}
 		PseudoSingleton<PlayersManager>.instance.StopAllPlayers();
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "NearDeath", base.gameObject, currentPortraitDirection, portraitPrefab, "SadTalk", pause: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "NearDeath", base.gameObject, currentPortraitDirection, portraitPrefab, "SadTalk", animationLoop: true, flipPortrait));
 	}
 
 	public IEnumerator AskedAbout()
@@ -685,7 +685,7 @@ public class HarpieNPC : StoreNPC
 			currentPortraitDirection = PortraitType.LeftPortrait;
 		}
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "AskAbout", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", pause: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "AskAbout", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 		UnpauseGame();
 	}
@@ -705,8 +705,8 @@ public class HarpieNPC : StoreNPC
 		}
 		AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.itemCollectedJingle);
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "MeteorDustAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "HappySad", pause: true));
-		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "MeteorDust", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", pause: true, flipPortrait));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "MeteorDustAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "HappySad", animationLoop: true));
+		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "MeteorDust", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", animationLoop: true, flipPortrait));
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 		PseudoSingleton<AchievementUnlockedPopup>.instance.AddAchievement("GiveDust");
 		PseudoSingleton<Helpers>.instance.ConsumeItem("MeteorDust", 1);
@@ -718,12 +718,12 @@ public class HarpieNPC : StoreNPC
 		{
 			PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Add("MaxHearts" + npcName);
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem2", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem3", base.gameObject, currentPortraitDirection, portraitPrefab, "SadTalk", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem4", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem5", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", pause: true, flipPortrait));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem6", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", pause: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem2", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem3", base.gameObject, currentPortraitDirection, portraitPrefab, "SadTalk", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem4", base.gameObject, currentPortraitDirection, portraitPrefab, "Talk", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem5", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "SpecialItem6", base.gameObject, currentPortraitDirection, portraitPrefab, "EyesSide", animationLoop: true, flipPortrait));
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 			yield return GiveItem("GlitchChip");
 		}

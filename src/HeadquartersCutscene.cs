@@ -1,13 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using QuickType;
 using System.Linq;
-using RewiredConsts;
-using Rewired;
 using UnityEngine.SceneManagement;
 using System;
-using BbeautifulTransitions.Scripts.Transitions;
 using DG.Tweening;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Rendering;
-using QuickType;
 
 /// <summary>
 /// A health pickup that adds a quarter of a syringe to the collecting player's life bar.

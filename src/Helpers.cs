@@ -310,8 +310,8 @@ public class Helpers : PseudoSingleton<Helpers>
     }
     
     /// <summary>
-    /// Same sync as the GOG version, for Steam. It reads the save's achievement list through
-    /// GetRealAchievements and sets missing ones with one StoreStats at the end.
+    /// Same sync as the GOG version, for Steam. It reads the save's achievement list and sets
+    /// missing ones with one StoreStats at the end.
     /// </summary>
     public void VerifyAllSteamAchievements()
     {
@@ -320,14 +320,14 @@ public class Helpers : PseudoSingleton<Helpers>
         Debug.Log(SteamFriends.GetPersonaName());
         Debug.Log(SteamUser.GetSteamID().m_SteamID);
         
-        if (GetPlayerData().GetRealAchievements().Count == 0)
+        if (GlobalGameData.instance.currentData.achievements.Count == 0)
         {
             return;
         }
 
         bool needsToStore = false;
         
-        foreach (var ach in GetPlayerData().GetRealAchievements())
+        foreach (var ach in GlobalGameData.instance.currentData.achievements)
         {
             bool achieved = false;
             
@@ -1056,7 +1056,21 @@ public class Helpers : PseudoSingleton<Helpers>
         return chipCount;
     }
     
-    public int NumberOfChipsEquipped(string chipName, int playerNum)
+    /// <summary>
+    /// How many of the equipped weapons have this name.
+    /// </summary>
+    public int PlayerEquipeedItem(string itemName)
+    {
+        int count = 0;
+        foreach (EquipmentData equipmentData in GetPlayerData().currentWeapons)
+        {
+            if (equipmentData.equipmentName == itemName)
+                count++;
+        }
+        return count;
+    }
+
+    public int NumberOfChipsEquipped(string chipName, int playerNum = 0)
     {
         int chipCount = 0; //Checks how many chips of the same name are equipped
 
@@ -1692,10 +1706,10 @@ public class Helpers : PseudoSingleton<Helpers>
     /// highest ground found decides. With checkOnlyTheHighest false, any hole or water in the
     /// circle returns true at once. At most 20 colliders are considered.
     /// </summary>
-    public bool OverlapHoleOrWater(Vector3 point, float radius, bool checkOnlyTheHighest = true, bool largeCreature = false)
+    public bool OverlapHoleOrWater(Vector3 point, float radius = 0.1f, bool checkOnlyTheHighest = true, bool largeCreature = false)
     {
         ResetColliders();
-        Physics2D.OverlapCircleNonAlloc(point, radius, overlapCollidersNonAlloc, Layers.LayerToInt(Layers.ground));
+        Physics2D.OverlapCircleNonAlloc(point, radius, overlapCollidersNonAlloc, 1 << (int)Layers.ground);
         highestGround = null;
         // The sentinel -99999 lets any real ground height win the first comparison.
         biggestHeight = -99999f;
@@ -1748,9 +1762,9 @@ public class Helpers : PseudoSingleton<Helpers>
         return false;
     }
 
-    public bool OverlapPlayer(Vector3 point, float radius)
+    public bool OverlapPlayer(Vector3 point, float radius = 0.1f)
     {
-        if (Physics2D.OverlapCircleAll(point, radius, Layers.LayerToInt(Layers.player)).Length > 0)
+        if (Physics2D.OverlapCircleAll(point, radius, 1 << (int)Layers.Player).Length > 0)
         {            
             return true;
         }
@@ -1788,7 +1802,7 @@ public class Helpers : PseudoSingleton<Helpers>
     public ElevatedGround HighestGround(Vector3 point, float radius, bool largeCreature = false, bool detectCrate = true)
     {
         ResetColliders();
-        Physics2D.OverlapCircleNonAlloc(point, radius, overlapCollidersNonAlloc, Layers.LayerToInt(Layers.ground));
+        Physics2D.OverlapCircleNonAlloc(point, radius, overlapCollidersNonAlloc, 1 << (int)Layers.ground);
         highestGround = null;
         biggestHeight = -99999f;
         
@@ -1829,7 +1843,7 @@ public class Helpers : PseudoSingleton<Helpers>
     public ElevatedGround HighestGround(Vector3 point, bool largeCreature = false, bool detectCrate = true)
     {
         ResetColliders();
-        Physics2D.OverlapPointNonAlloc(point, overlapCollidersNonAlloc, Layers.LayerToInt(Layers.ground));
+        Physics2D.OverlapPointNonAlloc(point, overlapCollidersNonAlloc, 1 << (int)Layers.ground);
         highestGround = null;
         biggestHeight = -99999f;
         
@@ -2352,7 +2366,7 @@ public class Helpers : PseudoSingleton<Helpers>
     /// Removes the stack once it reaches 0 or below. The break right after Remove stops the
     /// enumeration before the modified list is read again.
     /// </summary>
-    public void ConsumeItem(string itemName, int quanty)
+    public void ConsumeItem(string itemName, int quanty = 1)
     {
 		Debug.Log("Player items = ");
         foreach(var item in GetPlayerData().playerItems)
@@ -3680,6 +3694,28 @@ public class Helpers : PseudoSingleton<Helpers>
 		}
 	}
 
+	/// <summary>
+	/// The save's counter with this name; the first call for a name adds it at zero.
+	/// </summary>
+	public CountableData FindCountableData(string countableName)
+	{
+		if (GetPlayerData().countableData == null)
+		{
+			GetPlayerData().countableData = new List<CountableData>();
+		}
+		foreach (CountableData data in GetPlayerData().countableData)
+		{
+			if (data.countableName == countableName)
+			{
+				return data;
+			}
+		}
+		CountableData newData = new CountableData();
+		newData.countableName = countableName;
+		GetPlayerData().countableData.Add(newData);
+		return newData;
+	}
+
 	public NPCData GetNPCData(string npcName)
 	{
 		GenerateAllNPCData();
@@ -4142,7 +4178,7 @@ public class Helpers : PseudoSingleton<Helpers>
     /// </summary>
     public RaycastHit2D WorldRaycast(Vector3 rayOrigin, Vector3 rayDirection, float rayHeight, float rayLength, bool detectHole = false, ElevatedGround currentGround = null, bool amDarkMonster = false, bool detectEnemies = false, bool amRaycastRay = false, bool stairsHack = false)
     {
-        int myLayer = Layers.LayerToInt(Layers.ground);
+        int myLayer = 1 << (int)Layers.ground;
 
         if (detectEnemies)
         {

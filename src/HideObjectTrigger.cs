@@ -16,6 +16,19 @@ public partial class HideObjectTrigger : MonoBehaviour
     {
         originalColor = myRenderer.color;
     }
+
+    /// <summary>
+    /// Makes the scenery half see-through while something stands behind it.
+    /// </summary>
+    public void HideObject()
+    {
+        myRenderer.color = new Color(originalColor.r, originalColor.g, originalColor.b, originalColor.a * 0.5f);
+    }
+
+    public void ShowObject()
+    {
+        myRenderer.color = originalColor;
+    }
     
     /// <summary>
     /// Only layers 10 and 12 count. Duplicates are ignored so one object entering twice cannot keep

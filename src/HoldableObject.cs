@@ -601,7 +601,7 @@ public class HoldableObject : MonoBehaviour
                 PseudoSingleton<Helpers>.instance.PlayerHaveItem("JumpBoots") > 0)
             {
                 if (materialPrefab != null && PseudoSingleton<Helpers>.instance.PlayerHaveItem("PetBerry") < 20 &&
-                    PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.SINGLEPLAYER)
+                    PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
                 {
                     GameObject newMaterial = Instantiate(materialPrefab);
                     newMaterial.GetComponent<TopdownPhysics>().CopyOtherObject(GetComponent<SortingObject>());

@@ -3,7 +3,6 @@ using UnityEngine;
 using DG.Tweening;
 using FMODUnity;
 
-using Pixelplacement;
 
 /// <summary>
 /// Pooled cube summoned from water: it rises, marks the nearest player with a flashing line, then

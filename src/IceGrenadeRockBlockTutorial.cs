@@ -22,7 +22,7 @@ public class IceGrenadeRockBlockTutorial : MonoBehaviour
 
         if (PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("Iris"))
         {
-            if (ScreenTransition.directionPlayerCamerFrom == AxisDirections.DOWN || ScreenTransition.directionPlayerCamerFrom == AxisDirections.NONE)
+            if (ScreenTransition.directionPlayerCamerFrom == AxisDirections.DOWN || ScreenTransition.directionPlayerCamerFrom == AxisDirections.MIDDLE)
             {
                 StartCoroutine("Tutorial");
             }

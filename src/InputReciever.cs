@@ -806,6 +806,21 @@ public class InputReciever
 		return false;
 	}
 	
+	/// <summary>
+	/// True on the frame any key bound in this profile is released.
+	/// </summary>
+	public bool InputUpAnyButton()
+	{
+		foreach (KeyCode key in new KeyCode[] { interact, weapon0Input, weapon1Input, guard, aimLock, dash, heal, pause, map, reload, run, up, down, left, right })
+		{
+			if (ButtonSystem.GetKeyUp(key))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+	
 	public bool SkipCutsceneButtonDown()
 	{
 		//Console version

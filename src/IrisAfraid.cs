@@ -67,7 +67,7 @@ public class IrisAfraid : MonoBehaviour
 
 		yield return gameTime.WaitForSeconds(.25f);
 		// Sends the bot 16 units straight down from where it is, then hides it after 2 seconds.
-		PseudoSingleton<LevelController>.instance.irisBot.GetComponent<IrisBotController>().StartCoroutine(PseudoSingleton<LevelController>.instance.irisBot.GetComponent<IrisBotController>().GoToTarget(PseudoSingleton<LevelController>.instance.irisBot.transform.position - Vector3.up * 16));
+		PseudoSingleton<LevelController>.instance.irisBot.GetComponent<IrisBotController>().StartCoroutine(PseudoSingleton<LevelController>.instance.irisBot.GetComponent<IrisBotController>().GoToTarget(PseudoSingleton<LevelController>.instance.irisBot.transform.position - Vector3.up * 16, false));
 
 		yield return gameTime.WaitForSeconds(2);
 		PseudoSingleton<LevelController>.instance.irisBot.gameObject.SetActive(false);

@@ -147,7 +147,7 @@ public class IrisCutscene1 : MonoBehaviour {
         // flashback keeps playing.
         StartCoroutine("DeactivateRed");
 
-        yield return PseudoSingleton<CutsceneController>.instance.PlayCutscene(miniFlashback, hideHudAutomatic: false, overridePreviousCutscenesPosition: false, newCameraState: false, hideFade: true, animateFade: true);
+        yield return PseudoSingleton<CutsceneController>.instance.PlayCutscene(miniFlashback, returnToGameAfter: false, fadeInAfter: false, stopTime: false, whiteFadeAtEnd: true, fadeOutAtTheBeginning: true);
 
         // The cutscene controller's fade sprite is turned off so only the white fade shows when
         // coming back from the flashback.

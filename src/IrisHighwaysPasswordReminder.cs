@@ -66,7 +66,7 @@ public class IrisHighwaysPasswordReminder : MonoBehaviour
         Time.timeScale = 1f;
         yield return gameTime.WaitForSeconds(0.5);
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisHighways", "IrisPasswordReminder", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Idle", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisHighways", "IrisPasswordReminder", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Idle", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         yield return gameTime.WaitForSeconds(0.5);
         // Waits until the map popup and any other popups are closed before handing control back.

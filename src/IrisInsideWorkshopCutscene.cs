@@ -77,12 +77,12 @@ public class IrisInsideWorkshopCutscene : MonoBehaviour
         yield return gameTime.WaitForSeconds(1.0);
         // Started on the bot's own component so the move runs in parallel; the 2 s wait below
         // gives it time to arrive.
-        PseudoSingleton<LevelController>.instance.irisBot.GetComponent<IrisBotController>().StartCoroutine(PseudoSingleton<LevelController>.instance.irisBot.GetComponent<IrisBotController>().GoToTarget(irisPos.position, rotateToTarget: false, 1));
+        PseudoSingleton<LevelController>.instance.irisBot.GetComponent<IrisBotController>().StartCoroutine(PseudoSingleton<LevelController>.instance.irisBot.GetComponent<IrisBotController>().GoToTarget(irisPos.position, turnOffAfter: false, 1));
         yield return gameTime.WaitForSeconds(2.0);
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Cry", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Alma", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Sad", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris2", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Cry", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Cry", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Alma", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Sad", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris2", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Cry", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         yield return gameTime.WaitForSeconds(2.0);
         // The players and sprite change only while the screen is covered by the transition.
@@ -96,23 +96,23 @@ public class IrisInsideWorkshopCutscene : MonoBehaviour
         yield return PseudoSingleton<GlobalSceneManager>.instance.transitionManager.TransitionOut(AxisDirections.MIDDLE);
         yield return gameTime.WaitForSeconds(1.0);
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris3", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Sad", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris3", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Sad", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         yield return gameTime.WaitForSeconds(0.5);
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Alma2", base.gameObject, PortraitType.RightPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Idle", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Alma2", base.gameObject, PortraitType.RightPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Idle", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         yield return gameTime.WaitForSeconds(0.5);
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris4", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Angry", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris5", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Sad", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Alma3", base.gameObject, PortraitType.RightPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Idle", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris55", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "HappySad", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris6", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Sad", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris7", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "HappySad", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris8", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Angry", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris9", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Angry", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Alma2", base.gameObject, PortraitType.RightPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "HappySad", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris4", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Angry", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris5", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Sad", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Alma3", base.gameObject, PortraitType.RightPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Idle", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris55", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "HappySad", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris6", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Sad", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris7", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "HappySad", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris8", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Angry", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Iris9", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.irisPortrait, "Angry", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("InsideLab", "Alma2", base.gameObject, PortraitType.RightPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "HappySad", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         // Restores room music and the bot's normal behaviour before control returns to the player.
         PseudoSingleton<FmodMusicController>.instance.PlayRoomMusic();

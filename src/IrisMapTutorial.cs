@@ -53,7 +53,7 @@ public class IrisMapTutorial : MonoBehaviour
         Time.timeScale = 1f;
         yield return gameTime.WaitForSeconds(0.5);
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisTutorials", "MapTutorial", base.gameObject, PortraitType.RightPortrait, fairyBotPortrait, "Idle", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisTutorials", "MapTutorial", base.gameObject, PortraitType.RightPortrait, fairyBotPortrait, "Idle", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         yield return gameTime.WaitForSeconds(0.5);
         PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;

@@ -40,7 +40,7 @@ public class IrisMechaTeleportTutorial : MonoBehaviour
         PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(base.transform.position + Vector3.forward * -15f, 1f).SetEase(Ease.InOutSine);
         yield return gameTime.WaitForSeconds(1.0);
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisTutorials", "MechaTutorial", base.gameObject, PortraitType.LeftPortrait, fairyBotPortrait, "Idle", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisTutorials", "MechaTutorial", base.gameObject, PortraitType.LeftPortrait, fairyBotPortrait, "Idle", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         yield return gameTime.WaitForSeconds(0.5);
         PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;

@@ -65,15 +65,15 @@ public class IrisMuseumSecretEntranceTutorial : VisitingDungeonBase
         yield return gameTime.WaitForSeconds(0.5);
         yield return StartEffect();
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisVisitingMuseum", "Entrance1", base.gameObject, PortraitType.RightPortrait, fairyBotPortrait, "Unhappy", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisVisitingMuseum", "Entrance1", base.gameObject, PortraitType.RightPortrait, fairyBotPortrait, "Unhappy", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         StopCoroutine("SkipCutsceneInput");
         yield return BossPreviewCutscene();
         StartCoroutine("SkipCutsceneInput");
         yield return gameTime.WaitForSeconds(0.5);
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisVisitingMuseum", "Entrance2", base.gameObject, PortraitType.RightPortrait, fairyBotPortrait, "Neutral", canSkip: true));
-        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisVisitingMuseum", "Entrance3", base.gameObject, PortraitType.RightPortrait, fairyBotPortrait, "Idle", canSkip: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisVisitingMuseum", "Entrance2", base.gameObject, PortraitType.RightPortrait, fairyBotPortrait, "Neutral", animationLoop: true));
+        yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("IrisVisitingMuseum", "Entrance3", base.gameObject, PortraitType.RightPortrait, fairyBotPortrait, "Idle", animationLoop: true));
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         yield return gameTime.WaitForSeconds(0.5);
         StopCoroutine("SkipCutsceneInput");

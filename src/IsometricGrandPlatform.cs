@@ -118,6 +118,48 @@ public partial class IsometricGrandPlatform : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Raises the platform: its colliders and grounds block again, the raised objects show and
+	/// whatever stands on it is pushed off. instant only snaps to the raised state, as on load.
+	/// </summary>
+	public void MovePlatformUp(bool instant = false) {
+		isGrand = true;
+		SetColliders(true);
+		if (lowerObjects != null) {
+			lowerObjects.gameObject.SetActive(false);
+		}
+		EnableGrandObjects();
+		if (!instant) {
+			TweenShadows();
+			StartCoroutine(ImpulsionateObjectsCoroutine());
+		}
+	}
+
+	/// <summary>
+	/// Lowers the platform so it can be walked over; instant skips the shadow tween. With
+	/// hideGrandObjects the raised objects are switched off.
+	/// </summary>
+	public void MovePlatformDown(bool instant = false, bool hideGrandObjects = true) {
+		isGrand = false;
+		SetColliders(false);
+		if (hideGrandObjects && grandObjects != null) {
+			grandObjects.gameObject.SetActive(false);
+		}
+		EnableLowerObjects();
+		if (!instant) {
+			TweenShadows();
+		}
+	}
+
+	void SetColliders(bool status) {
+		foreach (BoxCollider2D myBoxCollider in myBoxColliders) {
+			myBoxCollider.enabled = status;
+		}
+		foreach (ElevatedGround myElevatedGround in myElevatedGrounds) {
+			myElevatedGround.gameObject.SetActive(status);
+		}
+	}
+
 	public void EnableLowerObjects() {
 		if (lowerObjects != null) {
 			lowerObjects.gameObject.SetActive(true);

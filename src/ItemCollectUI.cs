@@ -65,7 +65,7 @@ public class ItemCollectUI : PseudoSingleton<ItemCollectUI>
 					transform.GetChild(i).GetComponent<FText>().keepSizeLarge = false;
 					transform.GetChild(i).GetComponent<FText>().fontID = 0;
 				}
-				transform.GetChild(i).GetComponent<FText>().text = TranslationSystem.FindTerm("ItemNames", itemName, tryingToFindCutsceneTerm: false) + " x" + quanty;
+				transform.GetChild(i).GetComponent<FText>().text = TranslationSystem.FindTerm("ItemNames", itemName, upper: false) + " x" + quanty;
 				// Cleared so the translated text set above stays as the displayed text.
 				transform.GetChild(i).GetComponent<FText>().originalText = "";
 				transform.GetChild(i).gameObject.SetActive(value: true);

@@ -49,7 +49,7 @@ public class JellyfishEnemy : EnemyController
 		landingAnimation = "";
 		maxJumpDistance = 0f;
 		myPhysics.gravity = 0f;
-		myPhysics.CheckCurrentGround(checkInvisibleGround: true, useSmallerColliders: true);
+		myPhysics.CheckCurrentGround(forceOnBiggestGround: true, deepSearch: true);
 		myPhysics.SetSpritesAtHeight();
 	}
 
@@ -162,16 +162,16 @@ public class JellyfishEnemy : EnemyController
 		{
 			myPhysics.height = 0.1f;
 		}
-		myPhysics.SetHeightDelta(spriteAsGround: false);
+		myPhysics.SetHeightDelta(forcePointGroundCollision: false);
 		myPosition = myTransform.position;
 		if (dead)
 		{
 			// Fake hitboxes are included only once dead.
-			DetectCollision(useNPCs: true, useFakeHitBoxes: true, bounceBack: false);
+			DetectCollision(fast: true, ricochetWalls: true, collideWithHole: false);
 		}
 		else
 		{
-			DetectCollision(useNPCs: true, useFakeHitBoxes: false, bounceBack: false);
+			DetectCollision(fast: true, ricochetWalls: false, collideWithHole: false);
 		}
 		myPosition += myPhysics.delta * gameTime.deltaTime;
 		myTransform.position = myPosition;
@@ -326,6 +326,6 @@ public class JellyfishEnemy : EnemyController
 			currentTrail.Stop(myPhysics);
 		}
 		SetCorpse();
-		myHitBox.Morte(cyanDeath: false, hearthAttraction: true);
+		myHitBox.Morte(collectCoinAutomatically: false, dropCoins: true);
 	}
 }

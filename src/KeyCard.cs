@@ -1,6 +1,5 @@
 using System.Collections;
 using DG.Tweening;
-using MapPlease;
 using UnityEngine;
 
 public class KeyCard : MonoBehaviour

@@ -1,4 +1,3 @@
-using MapPlease;
 using UnityEngine;
 
 public class KeyDoorMapIcon : MonoBehaviour

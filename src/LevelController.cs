@@ -210,7 +210,7 @@ public class LevelController : PseudoSingleton<LevelController>
         // Cleared after the check above, so only this one restart keeps the deceased list.
         LabEmergencyController.isInEmergency = false;
 
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Standard)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
             PseudoSingleton<GlobalGameData>.instance.SaveData();
 
         if (PseudoSingleton<PlayersManager>.instance.GetFirstAlivePlayer() != null)
@@ -237,7 +237,7 @@ public class LevelController : PseudoSingleton<LevelController>
 
         // Standard games restart at the last terminal if one has an area name, otherwise at the
         // last checkpoint. Both paths clear memory and pools before loading.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Standard)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             //If its a normal game load the latest visited scene.
             if (PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData == null ||
@@ -362,7 +362,7 @@ public class LevelController : PseudoSingleton<LevelController>
         
         RemoveFragileItems();
 
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Standard)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             if (PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData != null && !string.IsNullOrEmpty(PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData.areaName))
             {
@@ -406,7 +406,7 @@ public class LevelController : PseudoSingleton<LevelController>
 
         // Enemy reset handlers are only fired in standard games. Dungeon and boss rush rooms were
         // just reloaded fresh.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Standard && PseudoSingleton<LevelController>.instance.ResetEnemies != null)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory && PseudoSingleton<LevelController>.instance.ResetEnemies != null)
             PseudoSingleton<LevelController>.instance.ResetEnemies();
 
         foreach (PlayerInfo activePlayer in PseudoSingleton<PlayersManager>.instance.players)
@@ -424,7 +424,7 @@ public class LevelController : PseudoSingleton<LevelController>
         SpawnDogs();
         RepositionDogs();
 
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Standard)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             yield return StartCoroutine(PseudoSingleton<GlobalSceneManager>.instance.transitionManager.TransitionOut(AxisDirections.MIDDLE));
         }
@@ -440,7 +440,7 @@ public class LevelController : PseudoSingleton<LevelController>
 
         // The death tutorial needs all of these: a standard game, not Hard, fewer than 4 shown, a
         // terminal visited, the first part finished, a real death, and Iris in the party.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Standard && PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty != Difficulty.Hard
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory && PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty != Difficulty.Hard
          && numberOfDeathTutorials < 4 && PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData != null
          && PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("FinishedFirstPart") && playerIsDead
          && PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].dataStrings.Contains("Iris"))
@@ -1081,7 +1081,7 @@ public class LevelController : PseudoSingleton<LevelController>
 
         // Non-standard modes mark the room visited and remember it as the current dungeon scene.
         // They also fade in themselves and release control unless a restart is in progress.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Standard)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
         {
             if (!PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("VisitedRoom" + SceneManager.GetActiveScene().name))
             {
@@ -1120,7 +1120,7 @@ public class LevelController : PseudoSingleton<LevelController>
         //Spawn Location Popup
         currentLocationPopupPrefab = Instantiate(locationPopupPrefab,PseudoSingleton<PopupManager>.instance.transform.parent);
 
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Standard)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
             StartCoroutine("SceneEnterCutscenes");
     }
 
@@ -1704,7 +1704,7 @@ public class LevelController : PseudoSingleton<LevelController>
     /// </summary>
     public void OnEnable()
     {
-        if (restartingPlayer || PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Standard)
+        if (restartingPlayer || PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
         {
             PlayerInfo.cutscene = true;
         }

@@ -42,6 +42,16 @@ public class LifeBarController : MonoBehaviour
 		gameObject.SetActive(true);
 	}
 
+	/// <summary>
+	/// Flashes the bar red twice on unscaled time.
+	/// </summary>
+	public void FlashBar()
+	{
+		barFillRenderer.DOKill();
+		barFillRenderer.color = Color.white;
+		barFillRenderer.DOColor(Color.red, 0.125f).SetLoops(4, LoopType.Yoyo).SetUpdate(true);
+	}
+
 	public void UpdateBar()
 	{
 		VerifyBarExistance();

@@ -1,9 +1,7 @@
-using MoreMountains.Tools;
 using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using I2.Loc;
 using TMPro;
 
 public class Lists : PseudoSingleton<Lists>

@@ -13,7 +13,7 @@ public class LocationNamePopup : MonoBehaviour
 
     IEnumerator Start()
     {
-        if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Story)
+        if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             myText.text = TranslationSystem.FindTerm("RoomNames", PseudoSingleton<MapManager>.instance.playerRoom.sceneName);
             // A missing translation yields a "text not found" string, so the name falls back to
@@ -57,7 +57,7 @@ public class LocationNamePopup : MonoBehaviour
 
         // Adds the in-game time on a second line only in Story mode with passing time and no time
         // assist, and never in CraterTower.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Story && PseudoSingleton<Helpers>.instance.GetPlayerData().timeOfDayPasses == true
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory && PseudoSingleton<Helpers>.instance.GetPlayerData().timeOfDayPasses == true
             && PseudoSingleton<MapManager>.instance.playerRoom.areaName != "CraterTower" && PseudoSingleton<Helpers>.instance.GetPlayerData().timeAssist == false)
         {
             myText.text += "\n";

@@ -184,7 +184,7 @@ public class MapManager : PseudoSingleton<MapManager>
 
         GameObject[] tempRoomList = null;
 
-        if (doorDirection == AxisDirections.NORTH)
+        if (doorDirection == AxisDirections.UP)
         {
             tempRoomList = currentRoom.upRooms;
         }
@@ -210,7 +210,7 @@ public class MapManager : PseudoSingleton<MapManager>
 
         GameObject[] tempRoomList = null;
 
-        if (doorDirection == AxisDirections.NORTH)
+        if (doorDirection == AxisDirections.UP)
         {
             tempRoomList = currentRoom.upRooms;
         }
@@ -244,7 +244,7 @@ public class MapManager : PseudoSingleton<MapManager>
 
         GameObject[] tempRoomList = null;
 
-        if (doorDirection == AxisDirections.NORTH)
+        if (doorDirection == AxisDirections.UP)
         {
             tempRoomList = currentRoom.upRooms;
         }

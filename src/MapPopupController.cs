@@ -4,10 +4,7 @@ using UnityEngine;
 
 using DG.Tweening;
 
-using DG.Tweening.Plugins;
 
-using DG.Tweening.Plugins.Core.PathCore;
-using Path = DG.Tweening.Plugins.Core.PathCore.Path;
 using UnityEngine.SceneManagement;
 
 using UnityEngine.UI;
@@ -233,6 +230,17 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         pinInputText.gameObject.SetActive(false);
         StartCoroutine(MeteorShardMovingCutsceneCoroutine());
     }
+    /// <summary>
+    /// Moves the meteor shard icon to the eagle nest on unscaled time, then closes the map.
+    /// </summary>
+    IEnumerator MeteorShardMovingCutsceneCoroutine()
+    {
+        yield return gameTime.IndependentWaitSeconds(0.5f);
+        meteorShardToMove.DOMove(eagleNestPosition.position, 1.5f).SetEase(Ease.InOutSine).SetUpdate(true);
+        yield return gameTime.IndependentWaitSeconds(3);
+        PseudoSingleton<PopupManager>.instance.ClosePopup();
+    }
+
     IEnumerator MapCutscene(string[] iconsToActivate)
     {
         yield return gameTime.IndependentWaitSeconds(0.2f);
@@ -455,7 +463,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         yield return null;
         // With no floor change yet, a click on FloorClick steps the floor down.
         mapDirection = -1;
-        if (PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputTypes.KeyboardMouse)
+        if (PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputType.Keyboard)
         {
             consoleCursor.gameObject.SetActive(false);
         }
@@ -522,7 +530,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
                 {
                     if(PseudoSingleton<GlobalGameData>.instance.currentData.completedMainStory)
                     {
-                        if(PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputTypes.KeyboardMouse)
+                        if(PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputType.Keyboard)
                         {
                             chestInfoPC.gameObject.SetActive(true);
                         }
@@ -644,7 +652,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
             // tag for the input type is appended.
             pinInputText.text += " (" + PseudoSingleton<Helpers>.instance.GetPlayerData().pinData.Count + "/30)";
         }
-        else if (PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputTypes.KeyboardMouse)
+        else if (PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputType.Keyboard)
         {
             pinInputText.text += " (" + PseudoSingleton<Helpers>.instance.GetPlayerData().pinData.Count + "/30) : [positive]";
         }
@@ -654,7 +662,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         }
         
         pinInputText.originalText = "";
-        pinInputText.ApplyText(useEffect: false);
+        pinInputText.ApplyText(forceApply: false);
     }
     /// <summary>
     /// Shows each room the save has seen and returns true if at least one is shown. On that level
@@ -1022,7 +1030,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
             currentRoomName.text = "?";
         }
         currentRoomName.originalText = "";
-        currentRoomName.ApplyText(useEffect: false);      
+        currentRoomName.ApplyText(forceApply: false);      
 
         iconText.gameObject.SetActive(false);
         roomCursorObject.GetComponent<RectTransform>().sizeDelta = room.GetComponent<RectTransform>().sizeDelta;
@@ -1053,7 +1061,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         lastRoom = "";
         currentRoomName.text = " ";
         currentRoomName.originalText = "";
-        currentRoomName.ApplyText(useEffect: false);
+        currentRoomName.ApplyText(forceApply: false);
         roomCursorObject.GetComponent<RectTransform>().sizeDelta = icon.GetComponent<RectTransform>().sizeDelta;
         roomCursorObject.transform.position = icon.transform.position;
         // This assumes a MapIcon is present; an icon without one fails here.
@@ -1080,7 +1088,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         lastRoom = "";
         currentRoomName.text = " ";
         currentRoomName.originalText = "";
-        currentRoomName.ApplyText(useEffect: false);
+        currentRoomName.ApplyText(forceApply: false);
         roomCursorObject.GetComponent<RectTransform>().sizeDelta = Vector3.zero;
         // Moves the cursor far off screen and gives it zero size instead of turning it off.
         roomCursorObject.transform.position = Vector3.up * 666;
@@ -1166,7 +1174,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         if (mapCutscene)
             return;
         
-        if (PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputTypes.KeyboardMouse)
+        if (PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputType.Keyboard)
         {
             return;
         }
@@ -1294,9 +1302,9 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         }
         // Placing and removing pins uses confirm on keyboard and mouse and the skip button on
         // controllers.
-        if ((PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType == InputTypes.KeyboardMouse &&
+        if ((PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType == InputType.Keyboard &&
             PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).PositiveInterfaceButtonDown(true, false)) ||
-            (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType != InputTypes.KeyboardMouse &&
+            (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType != InputType.Keyboard &&
             PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).SkipCutsceneButtonDown()))
         {
             if (lastTerminalIcon != null)
@@ -1310,7 +1318,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
             GraphicRaycaster gr = PseudoSingleton<GlobalGameManager>.instance.globalCanvas.GetComponent<GraphicRaycaster>();
 
             PointerEventData ped = new PointerEventData(null);
-            if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType == InputTypes.KeyboardMouse)
+            if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType == InputType.Keyboard)
             {
                 ped.position = Input.mousePosition;
             }
@@ -1350,7 +1358,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
                 return;
             }
 
-            if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType == InputTypes.KeyboardMouse)
+            if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType == InputType.Keyboard)
             {
                 // Moves the prefab to the pointer so its localPosition, taken in the prefab's own
                 // parent space, is the stored pin position.
@@ -1388,11 +1396,11 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         {
             return;
         }
-        if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType == InputTypes.KeyboardMouse && ButtonSystem.GetKeyDown(KeyCode.Space))
+        if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType == InputType.Keyboard && ButtonSystem.GetKeyDown(KeyCode.Space))
         {
             PseudoSingleton<PopupManager>.instance.AddPopup(chestHelpPopup, this.gameObject);
         }
-        if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType != InputTypes.KeyboardMouse)
+        if (PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(TButtonNavigation.myPlayer).myInputType != InputType.Keyboard)
         {
             // On controllers the confirm button must be released once before it can open the help,
             // so a press held while opening the map does not count.
@@ -1464,7 +1472,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         // While cutscene is set, Update skips input and stops keyboard panning until the 0.4
         // second drop ends.
         cutscene = true;
-        if (PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputTypes.KeyboardMouse)
+        if (PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputType.Keyboard)
         {
             Vector3 newMapPosition = mapParent.transform.position - (pin.transform.position - consoleCursor.transform.position);
             newMapPosition.z = mapParent.transform.position.z;
@@ -1651,7 +1659,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
        
         if (cutscene)
         {
-            if (PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputTypes.KeyboardMouse)
+            if (PseudoSingleton<GlobalInputManager>.instance.inputData.playersInputList[TButtonNavigation.myPlayer].currentInputType == InputType.Keyboard)
             {
                 delta = Vector3.zero;
             }

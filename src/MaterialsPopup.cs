@@ -207,7 +207,7 @@ public class MaterialsPopup : MonoBehaviour
         description.originalText = "";
         description.color = Color.white;
         description.text = PseudoSingleton<Helpers>.instance.GetCorrectItemDescription(itemButton.name);
-        description.ApplyText(applyEvenIfTheyAreTheSame: true, overrideWaitTime: true);
+        description.ApplyText(forceApply: true, checkPlayerNum: true);
     }
 
     public void ClickedOnItem(GameObject itemButton)

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using DG.Tweening;
 using System.Collections.Generic;
-using Rewired;
 
 public class MechaBossTransition : MonoBehaviour
 {
@@ -52,10 +51,10 @@ public class MechaBossTransition : MonoBehaviour
 
         player1Pos.gameObject.SetActive(true);
         player1Pos.position = new Vector3(player1Pos.position.x, 5500, 0);
-        player1Pos.GetComponent<PlayerController>().SetOutRoomLayer();
+        player1Pos.GetComponent<PlayerInfo>().SetOutRoomLayer();
         player2Pos.gameObject.SetActive(true);
         player2Pos.position = new Vector3(player2Pos.position.x, 5500, 0);
-        player2Pos.GetComponent<PlayerController>().SetOutRoomLayer();
+        player2Pos.GetComponent<PlayerInfo>().SetOutRoomLayer();
 
         CutsceneController.instance.EnterCutsceneMode();
         PlayersManager.instance.StopAllPlayers(false);
@@ -88,14 +87,14 @@ public class MechaBossTransition : MonoBehaviour
             rotatingSword.transform.localScale = Vector3.one * Mathf.Lerp(0, 1, accTime / 1.2f);
             yield return null;
         }
-        StartCoroutine(CameraSystem.instance.myShakeCamera.Shake(.2f, 0.2f, 2));
+        CameraSystem.instance.startShake();
         overlay.gameObject.SetActive(true);
         overlay.DOColor(new Color(1,1,1,1), .1f);
         yield return gameTime.WaitForSeconds(1f);
 
 
         AudioController.Play(explosionSound);
-        StartCoroutine(CameraSystem.instance.myShakeCamera.Shake(1f, 0.4f, 8.4f));
+        CameraSystem.instance.StrongShake();
 
 
         //go stop sparks sound
@@ -108,7 +107,7 @@ public class MechaBossTransition : MonoBehaviour
         swordSpinSoundInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
         // This wait uses real time, so it still passes if the time scale changes during the
         // explosion.
-        yield return gameTime.WaitForSecondsRealtime(0.2f);
+        yield return gameTime.IndependentWaitSeconds(0.2f);
 
 
         AudioController.Play(mechaDestroySound);
@@ -127,7 +126,7 @@ public class MechaBossTransition : MonoBehaviour
         mechaAnimator.transform.rotation = new Quaternion(0f, 0f, 0f, 1f);
 
         // Target is the top-right corner of the camera bounds, at the usual depth of -15.
-        var cameraFarRightPos = new Vector3(CameraSystem.instance.boundaryX.max, CameraSystem.instance.boundaryY.max, -15);
+        var cameraFarRightPos = new Vector3(CameraSystem.instance.maxX, CameraSystem.instance.maxY, -15);
         CameraSystem.instance.scriptedMovement = true;
         CameraSystem.instance.myTransform.DOMove(cameraFarRightPos, 0.4f).SetEase(Ease.InOutQuad);
 
@@ -147,8 +146,8 @@ public class MechaBossTransition : MonoBehaviour
         mechaExplosionSoundInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
 
 
-        // Spawns a big explosion 30 units above every active PseudoSingle.
-        foreach (PseudoSingle entity in PseudoSingleton<PseudoSingle>.instancesOfType) {
+        // Spawns a big explosion 30 units above every active enemy.
+        foreach (EnemyController entity in FindObjectsOfType<EnemyController>()) {
             if (entity.gameObject.activeInHierarchy) {
                 ObjectPoolManager.instance.ActivatePoolObject("BigExplosionMiniBoss", Vector3.one).transform.position = entity.transform.position + Vector3.up * 30;
             }
@@ -170,7 +169,7 @@ public class MechaBossTransition : MonoBehaviour
         CutsceneController.instance.ExitCutsceneMode();
         CameraSystem.instance.scriptedMovement = false;
         foreach(PlayerInfo player in PlayersManager.instance.playerObjects) {
-            player.playerController.SetNormalLayer();
+            player.SetNormalLayer();
         }
     }
 }

@@ -135,7 +135,7 @@ public class MechaController : PseudoSingleton<MechaController> {
     void OnEnable() {
 		myDirection = Vector3.down;
 
-		if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Story) {
+		if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory) {
 			this.gameObject.SetActive(false);
 		}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using FMODUnity;
-using Spriters2Unity;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -53,6 +53,27 @@ public partial class MobileControllersManager : PseudoSingleton<MobileController
 		ShowMobileControllers();
 	}
 
+	/// <summary>
+	/// Moves the on-screen controls back to the rest positions read in OnEnable.
+	/// </summary>
+	public void ShowMobileControllers()
+	{
+		analogParent.myTransform.anchoredPosition = analogParent.originalPos;
+		sideCharactersParent.myTransform.anchoredPosition = sideCharactersParent.originalPos;
+		gameHUDTop.myTransform.anchoredPosition = gameHUDTop.originalPos;
+	}
+
+	/// <summary>
+	/// Moves the on-screen controls off the screen: the sticks and side buttons down, the top HUD
+	/// up.
+	/// </summary>
+	public void HideMobileControllers()
+	{
+		analogParent.myTransform.anchoredPosition = analogParent.originalPos + Vector2.down * 500f;
+		sideCharactersParent.myTransform.anchoredPosition = sideCharactersParent.originalPos + Vector2.down * 500f;
+		gameHUDTop.myTransform.anchoredPosition = gameHUDTop.originalPos + Vector2.up * 500f;
+	}
+
 	public void DeactivateMobileControllers()
 	{
 		gameObject.SetActive(false);

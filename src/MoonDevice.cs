@@ -30,6 +30,26 @@ public partial class MoonDevice : PseudoSingleton<MoonDevice>
 	/// <summary>
 	/// Toggles the saved museum light flag, then notifies subscribers after the state has changed.
 	/// </summary>
+	/// <summary>
+	/// Lights on: the sun shows and the moon's shadow is hidden.
+	/// </summary>
+	public void SetSpritesOn()
+	{
+		sun.gameObject.SetActive(true);
+		earth.gameObject.SetActive(false);
+		moonShadow.enabled = false;
+	}
+
+	/// <summary>
+	/// Lights off: the earth shows and the moon's shadow is drawn.
+	/// </summary>
+	public void SetSpritesOff()
+	{
+		sun.gameObject.SetActive(false);
+		earth.gameObject.SetActive(true);
+		moonShadow.enabled = true;
+	}
+
 	public void EyeButtonHit()
 	{
 		if (!PseudoSingleton<Helpers>.instance.GetPlayerData().museumLightsOn)

@@ -33,7 +33,7 @@ public class MoonGoddessRoom : PseudoSingleton<MoonGoddessRoom>
         PseudoSingleton<FmodMusicController>.instance.currentMusicEvent.setParameterValue("lightson", 1);
 
         // Only this game type spawns the crystal; otherwise the boss state is simply cleared.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.RegularVania)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             myCrystal.SpawnCrystal();
         }

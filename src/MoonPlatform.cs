@@ -33,6 +33,26 @@ public partial class MoonPlatform : MonoBehaviour
         tweenTime = 2;
     }
 
+    /// <summary>
+    /// The platform stands only while the museum lights are off: its sprites fade in over
+    /// tweenTime and its collider blocks. With the lights on it fades out, and players standing on
+    /// it are moved off.
+    /// </summary>
+    public void MoonStatusChanged()
+    {
+        bool visible = !PseudoSingleton<Helpers>.instance.GetPlayerData().museumLightsOn;
+        foreach (SpriteRenderer sprite in mySprites)
+        {
+            sprite.DOKill();
+            sprite.DOFade(visible ? 1f : 0f, tweenTime);
+        }
+        myCollider.enabled = visible;
+        if (removePlayerFromPlatform != null)
+        {
+            removePlayerFromPlatform.gameObject.SetActive(!visible);
+        }
+    }
+
     public void OnDisable()
     {
         if (PseudoSingleton<MoonDevice>.instance != null)

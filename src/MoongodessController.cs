@@ -640,7 +640,7 @@ public class MoongodessController : EnemyController {
 		if(finalBossVersion){
 			yield return null;
 		} else {
-			if(myHitBox.myAtributes.type != HitBoxType.Poison){
+			if(myHitBox.myAtributes.myType != HitObjectType.Poison){
 				GuaranteeDrops();
 			} else {
 				DropRandomItem();

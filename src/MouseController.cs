@@ -104,7 +104,7 @@ public class MouseController : PseudoSingleton<MouseController>
 	{
 		for (int i = 0; i < GlobalInputManager.instance.inputData.numberOfPlayers; i++)
 		{
-			if (GlobalInputManager.instance.inputData.playersInputList[i].currentInputType == GlobalInputData.InputType.Keyboard)
+			if (GlobalInputManager.instance.inputData.playersInputList[i].currentInputType == InputType.Keyboard)
 				return i;
 		}
 

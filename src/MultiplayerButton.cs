@@ -37,9 +37,9 @@ public class MultiplayerButton : PseudoSingleton<MultiplayerButton> {
             
             // Switches the selection back to player 1 when player 2 was selected, because player 2
             // is going away.
-            if (PlayerData.selectedPlayer == 1)
+            if (CharacterCloseupEquipments.playerNum == 1)
             {
-                PlayerData.selectedPlayer = 0;
+                CharacterCloseupEquipments.playerNum = 0;
             }
 
             
@@ -204,7 +204,7 @@ public class MultiplayerButton : PseudoSingleton<MultiplayerButton> {
     {
 
         // The choice is saved only for the main game type.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Main)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             GlobalGameData.instance.SaveData();
         }

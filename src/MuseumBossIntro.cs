@@ -104,9 +104,9 @@ public class MuseumBossIntro : MonoBehaviour
 		PlayersManager.instance.StopAllPlayers();
 		Time.timeScale = gameTime.instance.defaultTimeScale;
 		yield return gameTime.WaitForSeconds(0.5f);
-		// The full intro only plays on easy mode and only the first time the mini boss is seen.
+		// The full intro only plays in the main story and only the first time the mini boss is seen.
 		// Otherwise the music simply starts after a short delay.
-		if (miniFinalBossController.alreadySeen() || Helpers.instance.GetPlayerData().gameType != GameType.easy)
+		if (miniFinalBossController.alreadySeen() || Helpers.instance.GetPlayerData().gameType != GameType.MainStory)
         {
 			yield return gameTime.WaitForSeconds(0.5f);
 			FmodMusicController.instance.PlayMusic(bossMusic);

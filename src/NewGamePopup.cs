@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using UnityEngine.Serialization;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -35,7 +34,7 @@ public class NewGamePopup : MonoBehaviour
 	{
 		// In debug mode a Story game is not started on enable; NewGame is expected to be called
 		// with a start point parameter instead.
-		if(!DebugModeDetector.debugMode || PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Story)
+		if(!DebugModeDetector.debugMode || PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
 		{
 			NewGame();
 		}
@@ -45,7 +44,7 @@ public class NewGamePopup : MonoBehaviour
 	{
 		newGameParameter = ngParam;
 
-		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Story && 
+		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory && 
 			PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty != Difficulty.Hard) 
 		{
 			// Only Story games below Hard go through the assist logic; Hard and other game types
@@ -199,7 +198,7 @@ public class NewGamePopup : MonoBehaviour
 
 		// Dungeon and BossRush load their own intro scene and leave early, skipping the popup
 		// reset and input unlock at the end.
-		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Story)
+		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
 		{
 			if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Dungeon || PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.BossRush)
 			{

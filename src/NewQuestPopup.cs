@@ -73,7 +73,7 @@ public class NewQuestPopup : MonoBehaviour
 			yield return gameTime.WaitForSeconds(1);
 		}
 
-		if(currentPopupType == QuestPopupType.TheOnlyObjective)
+		if(currentPopupType == QuestPopupType.NewQuest)
 		{
 			popupTypeLabel.text = TranslationSystem.FindTerm("Terms", "NewQuest");
 			popupTypeLabel.ApplyText();

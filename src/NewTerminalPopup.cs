@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DigitalRuby.SoundManagerNamespace;
-using DarkTonic.MasterAudio;
 using UnityEngine.Serialization;
 using UnityEngine.SceneManagement;
 using DG.Tweening;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using XInputDotNetPure;
-using UserControllers;
-using Rewired;
 
 /// <summary>
 /// Empty singleton with no behaviour of its own.

@@ -49,7 +49,7 @@ public class NodeSpecificDoor : MonoBehaviour
 					targetObject.gameObject.SetActive(true);
 					yield break;
 				}
-				else if (activationType == ActivationType.DisableOnlyInTheseCases)
+				else if (activationType == ActivationType.DisableOnlyInTheseConditions)
 				{
 					targetObject.gameObject.SetActive(false);
 					yield break;
@@ -57,9 +57,9 @@ public class NodeSpecificDoor : MonoBehaviour
 			}
 		}
 
-		// No matching door: DisableOnlyInTheseCases shows the object, while
+		// No matching door: DisableOnlyInTheseConditions shows the object, while
 		// EnableOnlyInTheseConditions leaves it hidden from the first step.
-		if (activationType == ActivationType.DisableOnlyInTheseCases)
+		if (activationType == ActivationType.DisableOnlyInTheseConditions)
 		{
 			targetObject.gameObject.SetActive(true);
 			yield break;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using GalaxyCSharp;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -59,7 +58,7 @@ public class NotificationPopup : PseudoSingleton<NotificationPopup>
 			{
 				continue;
 			}
-			if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Adventure)
+			if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
 			{
 				continue;
 			}

@@ -95,7 +95,7 @@ public class ObjectPoolManager : MonoBehaviour
 		this.SetDependencies();
 	}
 
-	public GameObject ActivatePoolObject(string poolName, Vector3 scale, bool activate = true)
+	public GameObject ActivatePoolObject(string poolName, Vector3 scale = default(Vector3), bool activate = true)
 	{
 		for (this.i = 0; this.i < this.myPools.Length; this.i++)
 		{

@@ -39,9 +39,9 @@ public class ObjectStatusBasedOnData : MonoBehaviour
 	{
 		if (ignoreOnHardOrNewGamePlus)
 		{
-			// When the flag is set, anything outside Story mode on non-Hard difficulty leaves the
+			// When the flag is set, anything outside Regular mode on non-Hard difficulty leaves the
 			// object as it already is.
-			if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameMode != ModeOption.Story || PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty == Difficulty.Hard)
+			if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameMode != GameMode.Regular || PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty == Difficulty.Hard)
 			{
 				return;
 			}
@@ -72,7 +72,7 @@ public class ObjectStatusBasedOnData : MonoBehaviour
 			}
 		}
 
-		if (activationType == ActivationType.DisableOnlyInTheseCases)
+		if (activationType == ActivationType.DisableOnlyInTheseConditions)
 		{
 			if (PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains(targetData))
 			{

@@ -9,7 +9,7 @@ public partial class OnlyActivateOnBossRushOrDungeon : MonoBehaviour
     /// </summary>
     public void OnEnable()
     {
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Story)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
         {
             target.gameObject.SetActive(true);
         }

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using MyBox;
 using UnityEngine;
 
 public partial class OpponentCardHandController : PseudoSingleton<OpponentCardHandController>

@@ -79,7 +79,7 @@ public class ParafusoCollectable : SmallCollectableItem
 
 	public virtual void CallTrail()
 	{
-		currentTrail = TrailController.trailPool.activateObject(value: true).GetComponent<TrailController>().Play(spritePivot.transform, 0.1f, Color.blue * 0.75f, 0.25f, 0f, null, 15);
+		currentTrail = TrailController.trailPool.activateObject(enable: true).GetComponent<TrailController>().Play(spritePivot.transform, 0.1f, Color.blue * 0.75f, 0.25f, 0f, null, 15);
 	}
 
 	public IEnumerator MoveToPlayer()

@@ -66,7 +66,7 @@ public class PauseMenuPopup : PausePopup
 	{
 		// The map button is only greyed here, never reset to its normal colour, so a grey tint set
 		// once stays until something else overwrites it.
-		if (Helpers.instance.GetPlayerData().gameType != GameType.STORY || (MapManager.instance.playerRoom != null && MapManager.instance.playerRoom.sceneName == "FlashbackRoom"))
+		if (Helpers.instance.GetPlayerData().gameType != GameType.MainStory || (MapManager.instance.playerRoom != null && MapManager.instance.playerRoom.sceneName == "FlashbackRoom"))
 		{
 			mapButtonImage.color = Color.grey;
 			mapButtonIcon.color = Color.grey;
@@ -74,9 +74,9 @@ public class PauseMenuPopup : PausePopup
 		}
 		base.OnEnable();
 		// On Easy the options button takes the explorer button's place in the up/down chain; on
-		// Normal the chain points back to the explorer button. Both relinks read explorerButton's
+		// Medium the chain points back to the explorer button. Both relinks read explorerButton's
 		// onUp/onDown, so those neighbours must be assigned even while it is inactive.
-		if (Helpers.instance.GetPlayerData().gameType == GameType.STORY)
+		if (Helpers.instance.GetPlayerData().gameType == GameType.MainStory)
 		{
 			if (Helpers.instance.GetPlayerData().difficulty == Difficulty.Easy)
 			{
@@ -85,7 +85,7 @@ public class PauseMenuPopup : PausePopup
 				explorerButton.GetComponent<TButtonNavigation>().onUp.GetComponent<TButtonNavigation>().onDown = explorerOptionsButton;
 				explorerButton.GetComponent<TButtonNavigation>().onDown.GetComponent<TButtonNavigation>().onUp = explorerOptionsButton;
 			}
-			if (Helpers.instance.GetPlayerData().difficulty == Difficulty.Normal)
+			if (Helpers.instance.GetPlayerData().difficulty == Difficulty.Medium)
 			{
 				explorerButton.gameObject.SetActive(value: true);
 				explorerOptionsButton.gameObject.SetActive(value: false);
@@ -239,6 +239,21 @@ public class PauseMenuPopup : PausePopup
 	public void SelectedEquip()
 	{
 		SelectedEquip(null);
+	}
+
+	/// <summary>
+	/// Moves to the Menu section, placed as Start places it; the button is not used.
+	/// </summary>
+	public void SelectedMenu(GameObject button)
+	{
+		lastMenuPos = LastMenuPosition.Menu;
+		myRect.anchoredPosition = new Vector2(-400f, myRect.anchoredPosition.y);
+	}
+
+	public void SelectedEquip(GameObject button)
+	{
+		lastMenuPos = LastMenuPosition.Equips;
+		myRect.anchoredPosition = new Vector2(0f, myRect.anchoredPosition.y);
 	}
 
 	/// <summary>
@@ -507,7 +522,7 @@ public class PauseMenuPopup : PausePopup
 		Debug.Log(PopupManager.instance.currentPopups.Count);
 		// Saves only in story mode and only when at most this popup remains, so closing nested
 		// popups does not trigger repeated saves.
-		if (Helpers.instance.GetPlayerData().gameType == GameType.STORY && PopupManager.instance.currentPopups.Count <= 1)
+		if (Helpers.instance.GetPlayerData().gameType == GameType.MainStory && PopupManager.instance.currentPopups.Count <= 1)
 		{
 			GlobalGameData.instance.SaveData();
 		}

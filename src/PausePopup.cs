@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Rewired;
 
 /// <summary>
 /// Base for popups that freeze the game while shown; the last one enabled is held in the static

@@ -21,9 +21,9 @@ public class PausePopupGameInfo : MonoBehaviour
 		int loadedSlot = GlobalGameData.instance.loadedSlot;
 		descriptionText = GetComponent<FText>();
 		descriptionText.text = TranslationSystem.FindTerm("Terms", "Difficulty") + " ";
-		// Normal is shown with the "Medium2" term; other difficulties use their enum name as the
+		// Medium is shown with the "Medium2" term; other difficulties use their enum name as the
 		// term key.
-		if (GlobalGameData.instance.currentData.playerDataSlots[loadedSlot].difficulty == Difficulty.Normal)
+		if (GlobalGameData.instance.currentData.playerDataSlots[loadedSlot].difficulty == Difficulty.Medium)
 		{
 			descriptionText.text += TranslationSystem.FindTerm("Terms", "Medium2");
 			descriptionText.text += "\n";

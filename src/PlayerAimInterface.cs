@@ -57,7 +57,7 @@ public class PlayerAimInterface : MonoBehaviour
 		}
 		screenPlayerPosition = PlayersManager.instance.players[playerNum].myCharacter.GetCharacterFootPosition();
 		screenPlayerPosition.z = 0f;
-		if (GlobalInputManager.instance.inputData.playersInputList[playerNum].currentInputType == InputType.PCMouseKeyboard)
+		if (GlobalInputManager.instance.inputData.playersInputList[playerNum].currentInputType == InputType.Keyboard)
 		{
 			if (myGroup.alpha != 1f)
 			{

@@ -27,6 +27,7 @@ public class PlayerData
     public TemporaryCheckpointLocation lastCheckpoint;
     public List<PinData> pinData = new List<PinData>();
     public List<SeenPuzzleCounter> seenPuzzles = new List<SeenPuzzleCounter>();
+    public List<CountableData> countableData = new List<CountableData>();
     public List<ObjectLocation> objectLocations = new List<ObjectLocation>();
     /// <summary>
     /// Buff lists are kept per player so each player's active buffs survive a save separately.

@@ -43,6 +43,8 @@ public class PlayerInfo : MonoBehaviour
     public float staminaSpeed;
     public bool ignoreInputs;
     public static bool cutscene;
+    public int outRoomLayer;
+    private int normalLayer;
     public static bool alreadyEnabledMultiplayer;
 
 	void OnEnable(){
@@ -103,6 +105,21 @@ public class PlayerInfo : MonoBehaviour
 
 
 
+    }
+
+    /// <summary>
+    /// Puts the player on outRoomLayer for a scene played outside the room; SetNormalLayer restores
+    /// the layer it had.
+    /// </summary>
+    public void SetOutRoomLayer()
+    {
+        normalLayer = gameObject.layer;
+        gameObject.layer = outRoomLayer;
+    }
+
+    public void SetNormalLayer()
+    {
+        gameObject.layer = normalLayer;
     }
 
     public void RefillAllBullets()

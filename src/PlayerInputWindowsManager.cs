@@ -105,7 +105,7 @@ public class PlayerInputWindowsManager : PseudoSingleton<PlayerInputWindowsManag
 		analogMovementButton.gameObject.SetActive(false);
 
 		//Turn off appropriate items
-		if (GlobalInputManager.instance.inputData.GetInputProfile(playerNum).myInputType == InputType.MouseKeyboard)
+		if (GlobalInputManager.instance.inputData.GetInputProfile(playerNum).myInputType == InputType.Keyboard)
 		{
 			autoAimButton.gameObject.SetActive(false);
 			analogMovementButton.gameObject.SetActive(false);

@@ -34,7 +34,7 @@ public class PlayerQuestData
         completed = true;
 
         // Throws if no player is alive, since targetPlayer is used unchecked.
-        Player targetPlayer = PlayersManager.instance.GetFirstAlivePlayer();
+        PlayerInfo targetPlayer = PlayersManager.instance.GetFirstAlivePlayer();
 
         int rewardedPlayer = targetPlayer.playerNum;
         int targetMoney = Helpers.instance.GetQuestObject(questName).questReward.bolts;

@@ -114,6 +114,25 @@ public class PlayersManager : PseudoSingleton<PlayersManager>
                 }
             }
         }
+        /// <summary>
+        /// Counterpart of StopAllPlayers. Stopping only zeroes the players' motion and locks
+        /// nothing, so they move again with their next input.
+        /// </summary>
+        public void ResumeAllPlayers()
+        {
+        }
+
+        /// <summary>
+        /// Leaves every player standing in its idle pose, as a skipped cutscene ends.
+        /// </summary>
+        public void Skip()
+        {
+            for (int i = 0; i < players.Count; i++)
+            {
+                players[i].myCharacter.myAnimations.ResetAnimations();
+            }
+        }
+
         public PlayerInfo GetFirstAlivePlayer()
         {
             for (int i = 0; i < playerObjects.Count; i++)

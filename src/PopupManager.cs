@@ -149,6 +149,8 @@ public class PopupManager : PseudoSingleton<PopupManager> {
         }
     }
 
+    public bool blockClicks;
+
     public bool QuitPopupInput() {
         if (ConsoleInputController.consoleVersionInput) {
             return PseudoSingleton<ConsoleInputController>.instance.NegativeInterfaceButtonDown();

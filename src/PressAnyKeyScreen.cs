@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
-using gameDebug;
 
 //This class is in charge of displaying the "Press any button" window when starting the game
 //And the window that appears when changing to a different control scheme

@@ -51,7 +51,7 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 	public IEnumerator Cutscene()
 	{
 		trigger.gameObject.SetActive(false);
-		PseudoSingleton<FmodMusicController>.instance.StopMusic(immediate: true);
+		PseudoSingleton<FmodMusicController>.instance.StopMusic(allowfade: true);
 		// Skip input is only accepted during the camera pan and dialogue; it is stopped again once
 		// the shake begins.
 		StartCoroutine("SkipCutsceneInput");
@@ -78,7 +78,7 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 			if (PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("Iris"))
 			{
 				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Iris", base.gameObject, PortraitType.RightPortrait, irisPortrait, "Surprised", blipSound: true));
+				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Iris", base.gameObject, PortraitType.RightPortrait, irisPortrait, "Surprised", animationLoop: true));
 				yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 			}
 			PseudoSingleton<CameraSystem>.instance.scriptedMovement = true;
@@ -89,28 +89,28 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 			PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(cameraPos2.position + Vector3.forward * -15f, 2f).SetEase(Ease.InOutSine);
 			yield return gameTime.WaitForSeconds(2.5);
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Alma", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Surprised", blipSound: true));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Raquel", base.gameObject, PortraitType.RightPortrait, raquelFinalBossPortrait, "Talk", blipSound: true));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Alma2", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Sad", blipSound: true));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Raquel2", base.gameObject, PortraitType.RightPortrait, raquelFinalBossPortrait, "Idle", blipSound: true));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Alma", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Surprised", animationLoop: true));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Raquel", base.gameObject, PortraitType.RightPortrait, raquelFinalBossPortrait, "Talk", animationLoop: true));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Alma2", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Sad", animationLoop: true));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Raquel2", base.gameObject, PortraitType.RightPortrait, raquelFinalBossPortrait, "Idle", animationLoop: true));
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 			raquelInGame.PlayAnimationLoop("Head1");
 			yield return gameTime.WaitForSeconds(0.5);
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Raquel3", base.gameObject, PortraitType.RightPortrait, raquelFinalBossPortrait, "Talk", blipSound: true));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Alma3", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "AngrySad", blipSound: true));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Raquel3", base.gameObject, PortraitType.RightPortrait, raquelFinalBossPortrait, "Talk", animationLoop: true));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Alma3", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "AngrySad", animationLoop: true));
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 			yield return gameTime.WaitForSeconds(0.5);
 			raquelInGame.PlayAnimationLoop("Head2");
 			yield return gameTime.WaitForSeconds(0.5);
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Raquel4", base.gameObject, PortraitType.RightPortrait, raquelFinalBossPortrait, "Idle", blipSound: true));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Alma4", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Angry", blipSound: true));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Raquel4", base.gameObject, PortraitType.RightPortrait, raquelFinalBossPortrait, "Idle", animationLoop: true));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Alma4", base.gameObject, PortraitType.LeftPortrait, PseudoSingleton<Lists>.instance.almaPortrait, "Angry", animationLoop: true));
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 			StartCoroutine("FlashRaquelSprite");
 			yield return gameTime.WaitForSeconds(0.5);
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Raquel5", base.gameObject, PortraitType.RightPortrait, raquelFinalBossPortrait, "Pain", blipSound: true));
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("PreFinalBoss", "Raquel5", base.gameObject, PortraitType.RightPortrait, raquelFinalBossPortrait, "Pain", animationLoop: true));
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 		}
 		// From here on the sequence can no longer be skipped, so ActivateBools cannot run a second
@@ -132,7 +132,7 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 		// between that height and 0.32 lower forever (-1 loops) until something kills it.
 		raquelInGame.transform.DOMoveY(raquelInGame.transform.position.y - 0.32f, 1f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
 		yield return gameTime.WaitForSeconds(0.699999988079071);
-		PseudoSingleton<FmodMusicController>.instance.StopAmbiance(immediate: true);
+		PseudoSingleton<FmodMusicController>.instance.StopAmbiance(allowfade: true);
 		// The music starts 0.5s later in its own coroutine, so it overlaps the pre-boss cutscene
 		// instead of waiting for it.
 		StartCoroutine("WaitAndStartMusic");
@@ -144,6 +144,21 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 		}
 		yield return gameTime.WaitForSeconds(0.5);
 		yield return EndCutsceneCoroutine();
+	}
+
+	/// <summary>
+	/// Both paths end here: the arena replaces the corridor, the cutscene counts as seen and the
+	/// players get control back.
+	/// </summary>
+	private IEnumerator EndCutsceneCoroutine()
+	{
+		StopCoroutine("SkipCutsceneInput");
+		seenThisCutsceneOnce = true;
+		corridorParent.gameObject.SetActive(false);
+		finalBossBattleParent.gameObject.SetActive(true);
+		yield return null;
+		PseudoSingleton<CutsceneController>.instance.ExitCutsceneMode();
+		PlayerInfo.cutscene = false;
 	}
 
 	private IEnumerator WaitAndStartMusic()
@@ -163,7 +178,7 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 		PseudoSingleton<CutsceneController>.instance.EnterCutsceneMode();
 		PseudoSingleton<PlayersManager>.instance.StopAllPlayers();
 		Time.timeScale = 1f;
-		PseudoSingleton<FmodMusicController>.instance.StopAmbiance(immediate: true);
+		PseudoSingleton<FmodMusicController>.instance.StopAmbiance(allowfade: true);
 		PseudoSingleton<FmodMusicController>.instance.PlayMusicFromDatabase("FinalBossPhase1");
 		// Set before ManageRaquelInGame starts, so the skipped version stays silent.
 		skippedCutscene = true;

@@ -276,7 +276,7 @@ public class RaquelGhostController : EnemyController
             deltaTween = DOTween.To(() => myPhysics.delta, x => myPhysics.delta = x, new Vector3(0, 0), .1f).SetEase(Ease.OutCubic);
             newAnimation = "Roll";
             basicAnimationsAnimator.StopAllAnimations();
-            yield return basicAnimationsAnimator.PlayAnimation(newAnimation, freezeOnFrameLastFrame: true);
+            yield return basicAnimationsAnimator.PlayAnimation(newAnimation, maxLoops: 1);
             if (currentTrail != null)
             {
                 currentTrail.Stop(myPhysics);

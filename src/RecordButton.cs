@@ -23,12 +23,12 @@ public class RecordButton : MonoBehaviour
     public void OnSelect()
     {
         FText d = RecordsScreen.instance.description;
-        if(myRecord.gameType == GameType.Main)
+        if(myRecord.gameType == GameType.MainStory)
         {
             d.text = TranslationSystem.FindTerm("Terms", "Difficulty") + " ";
-            // NORMAL looks up the "Medium2" term; other difficulties use their enum name as the
+            // Medium looks up the "Medium2" term; other difficulties use their enum name as the
             // term key.
-            if (myRecord.difficulty == Difficulty.NORMAL)
+            if (myRecord.difficulty == Difficulty.Medium)
             {
                 d.text += TranslationSystem.FindTerm("Terms", "Medium2");
             }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using gameDebug;
 
 /// <summary>
 /// Shows reflexObject only while at least one reflective surface is registered. All instances share

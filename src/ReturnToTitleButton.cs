@@ -1,5 +1,4 @@
 using UnityEngine;
-using gameDebug;
 
 public class ReturnToTitleButton: MonoBehaviour
 {

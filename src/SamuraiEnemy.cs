@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
 using UnityEngine;
-using UnitySettings;
 
 /// <summary>
 /// Enemy that jumps away, flees, circles or chases the nearest player and strikes with a dash; with
@@ -118,7 +117,7 @@ public class SamuraiEnemy : EnemyController
 		myPosition = myTransform.position;
 		// Position is integrated here from myPhysics.delta, so every movement routine only sets
 		// delta and must zero it when done.
-		DetectCollision (onlyDetectingWalls: true, ignoreLargeRocks: dead, ignoreSpikes: !gotHit, trampleIfDashing: false);
+		DetectCollision (fast: true, ricochetWalls: dead, collideWithHole: !gotHit, collideWithHoleEvenWhenNotGrounded: false);
 		myPosition += myPhysics.delta * gameTime.deltaTime;
 		myTransform.position = myPosition;
 	}

@@ -21,7 +21,7 @@ public class SaveSlotButton : MonoBehaviour
         // loadedSlot names. Any code that reads player data after this call sees this slot, not
         // the one that was loaded before.
         PseudoSingleton<GlobalGameData>.instance.loadedSlot = this.saveSlot;
-        if (this.mySaveSlotPopup.currentGameType == GameType.Normal)
+        if (this.mySaveSlotPopup.currentGameType == GameType.MainStory)
         {
             if (PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData == null && PseudoSingleton<Helpers>.instance.GetPlayerData().lastCheckpoint == null)
             {
@@ -58,7 +58,7 @@ public class SaveSlotButton : MonoBehaviour
             return false;
         }
         PseudoSingleton<GlobalGameData>.instance.loadedSlot = this.saveSlot;
-        if (this.mySaveSlotPopup.currentGameType == GameType.Normal)
+        if (this.mySaveSlotPopup.currentGameType == GameType.MainStory)
         {
             return false;
         }
@@ -105,7 +105,7 @@ public class SaveSlotButton : MonoBehaviour
         // afterwards, so the new text is what gets displayed.
         this.playTime.originalText = "";
         this.playTime.text = PseudoSingleton<Helpers>.instance.NumberWithZero(currentGameplayTime.hours) + "h " + PseudoSingleton<Helpers>.instance.NumberWithZero(currentGameplayTime.minutes) + "m ";
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Normal)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             this.hoursRemain.originalText = "";
             if (PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].timeOfDayPasses)
@@ -142,7 +142,7 @@ public class SaveSlotButton : MonoBehaviour
             this.playerLocation.GetComponent<RectTransform>().anchoredPosition = new Vector2(353f, this.playerLocation.GetComponent<RectTransform>().anchoredPosition.y);
             this.playTime.GetComponent<RectTransform>().anchoredPosition = new Vector2(353f, this.playTime.GetComponent<RectTransform>().anchoredPosition.y);
         }
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Normal)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             this.playerLocation.originalText = "";
             if (PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].lastTerminalData != null && !string.IsNullOrEmpty(PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].lastTerminalData.sceneName))
@@ -224,7 +224,7 @@ public class SaveSlotButton : MonoBehaviour
         }
         // Crystals are hidden first, and then only the five story crystals are re-shown.
         // Non-Normal modes show none.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Normal)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             this.DisableAllCrystals();
             this.CheckCrystal(this.gardenShard, "GardenBossCrystalCollected");
@@ -421,7 +421,7 @@ public class SaveSlotButton : MonoBehaviour
         foreach (string text in PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].playersEquipData[0].weapons)
         {
             MeleeWeaponClass meleeWeaponClass = PseudoSingleton<Helpers>.instance.GetWeaponObject(text).meleeWeaponClass;
-            if (PseudoSingleton<Helpers>.instance.GetWeaponObject(text).weaponClass == WeaponClass.MELEE_PLAYER && text != "Null")
+            if (PseudoSingleton<Helpers>.instance.GetWeaponObject(text).weaponClass == EquipmentClass.Melee && text != "Null")
             {
                 if (meleeWeaponClass == MeleeWeaponClass.Axe)
                 {
@@ -449,7 +449,7 @@ public class SaveSlotButton : MonoBehaviour
         foreach (string text in PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].playersEquipData[0].weapons)
         {
             PseudoSingleton<Helpers>.instance.GetWeaponObject(text);
-            if (PseudoSingleton<Helpers>.instance.GetWeaponObject(text).weaponClass == WeaponClass.MELEE_PLAYER && text != "Null")
+            if (PseudoSingleton<Helpers>.instance.GetWeaponObject(text).weaponClass == EquipmentClass.Melee && text != "Null")
             {
                 return PseudoSingleton<Helpers>.instance.GetWeaponObject(text);
             }
@@ -467,7 +467,7 @@ public class SaveSlotButton : MonoBehaviour
         // The game type is written into the slot before any branch, so new runs take the mode
         // chosen on the popup.
         PseudoSingleton<Helpers>.instance.GetPlayerData().gameType = this.mySaveSlotPopup.currentGameType;
-        if (this.mySaveSlotPopup.currentGameType == GameType.Normal)
+        if (this.mySaveSlotPopup.currentGameType == GameType.MainStory)
         {
             if (!this.SaveExist())
             {
@@ -559,14 +559,14 @@ public class SaveSlotButton : MonoBehaviour
         PseudoSingleton<TEventSystem>.instance.ignoreInputs = true;
         yield return base.StartCoroutine(PseudoSingleton<GlobalSceneManager>.instance.transitionManager.TransitionIn(AxisDirections.MIDDLE));
         PseudoSingleton<PopupManager>.instance.popupOverlay.gameObject.SetActive(false);
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Normal)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             PlayersManager.refillPlayerLife = true;
         }
         PseudoSingleton<PopupManager>.instance.ResetPopupList();
         PseudoSingleton<TEventSystem>.instance.ignoreInputs = false;
         PseudoSingleton<TutorialController>.instance.HideTutorial(false);
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Normal)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
         {
             // For Normal saves, the terminal scene takes priority and the last checkpoint is the
             // fallback. The same rule is used by SaveExist.

@@ -79,11 +79,11 @@ public class SaveSlotPopup : MonoBehaviour
             int saveSlot = saveSlotButtons[slotNum].saveSlot;
             PlayerData data = GlobalGameData.instance.currentData.playerDataSlots[saveSlot];
 
-            // Main story shows difficulty plus any new game mode, for example "Difficulty Medium /
-            // NGPlus" in Normal mode.
+            // Main story shows difficulty plus any new game mode, for example "Difficulty Medium" in
+            // Regular mode or "Medium / NGPlus".
             if (data.gameType == GameType.MainStory)
             {
-                if (data.gameMode == GameMode.Normal)
+                if (data.gameMode == GameMode.Regular)
                 {
                     descriptionText.text = TranslationSystem.FindTerm("Terms", "Difficulty", false) + " ";
                 }

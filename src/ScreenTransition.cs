@@ -164,7 +164,7 @@ public class ScreenTransition : MonoBehaviour
     private void OnCollisionEnter2D(Collision2D hit)
     {
         // Door transitions are active only in the Normal game type.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Normal)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
             return;
 
         // Only objects on layer 10 are treated as players. They are assumed to carry a
@@ -414,8 +414,8 @@ public class ScreenTransition : MonoBehaviour
         {
             // Two players are offset 0.5 units to either side of the door's axis so they don't
             // overlap.
-            PseudoSingleton<PlayersManager>.instance.players[0].transform.position = transform.position + PseudoSingleton<Helpers>.instance.PerpendicularVector(transform.position, transform.position + direction, LeftRight.LEFT) * 0.5f - direction * 2.25f;
-            PseudoSingleton<PlayersManager>.instance.players[1].transform.position = transform.position + PseudoSingleton<Helpers>.instance.PerpendicularVector(transform.position, transform.position + direction, LeftRight.RIGHT) * 0.5f - direction * 2.25f;
+            PseudoSingleton<PlayersManager>.instance.players[0].transform.position = transform.position + PseudoSingleton<Helpers>.instance.PerpendicularVector(transform.position, transform.position + direction, 1) * 0.5f - direction * 2.25f;
+            PseudoSingleton<PlayersManager>.instance.players[1].transform.position = transform.position + PseudoSingleton<Helpers>.instance.PerpendicularVector(transform.position, transform.position + direction, -1) * 0.5f - direction * 2.25f;
 
             // positioning hight for the spinners
             PseudoSingleton<PlayersManager>.instance.players[0].myCharacter.myPhysics.height = height;

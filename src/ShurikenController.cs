@@ -271,7 +271,7 @@ public class ShurikenController : MonoBehaviour{
 		// pushed past 0.3. Otherwise the last direction is kept.
 		if(Time.time < (throwTime + shurikenDuration))
 		{
-			if(PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(playerNum).myInputType == InputProfile.InputType.keyboardAndMouse)
+			if(PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(playerNum).myInputType == InputType.Keyboard)
 			{
 				targetDelta = (MouseController.instance.playerAimInterface[playerNum].mouseCursor.transform.position - myPhysics.objectSprite.transform.position);
 				targetDelta.z = 0;

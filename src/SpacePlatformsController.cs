@@ -132,6 +132,36 @@ public partial class SpacePlatformsController : MonoBehaviour
         }
     }
     /// <summary>
+    /// Fades the platform in and draws it in front; its time entry records when it appeared. A
+    /// platform already shown is left alone.
+    /// </summary>
+    public void PlatformAppear(SpriteRenderer platform, int platformId)
+    {
+        if (platform.sortingOrder == appearSortingOrder)
+        {
+            return;
+        }
+        platformsTime[platformId] = Time.time;
+        platform.sortingOrder = appearSortingOrder;
+        platform.DOKill();
+        platform.DOColor(appearColor, 0.3f);
+    }
+
+    /// <summary>
+    /// Fades the platform out and draws it behind again.
+    /// </summary>
+    public void PlatformDisappear(SpriteRenderer platform, int platformId)
+    {
+        if (platform.sortingOrder == disappearSortingOrder)
+        {
+            return;
+        }
+        platform.sortingOrder = disappearSortingOrder;
+        platform.DOKill();
+        platform.DOColor(invisibleColor, 0.3f);
+    }
+
+    /// <summary>
     /// This uses the same y + 1 and 6-unit x test as the loop. An inactive player counts as not
     /// near.
     /// </summary>

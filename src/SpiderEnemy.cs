@@ -287,7 +287,7 @@ public class SpiderEnemy : EnemyController
 		{
 			currentTrail.Stop(myPhysics);
 		}
-		currentTrail = TrailController.trailPool.activateObject(activate: true).GetComponent<TrailController>().Play(spriteRotationAxis.transform, 1f, Color.gray, 0.33f, 0f, myPhysics);
+		currentTrail = TrailController.trailPool.activateObject(enable: true).GetComponent<TrailController>().Play(spriteRotationAxis.transform, 1f, Color.gray, 0.33f, 0f, myPhysics);
 		myPhysics.heightDelta = 15f;
 		spriteRotationAxis.enabled = true;
 		// Waits for the death hop to settle before spawning blood and becoming a corpse.
@@ -295,7 +295,7 @@ public class SpiderEnemy : EnemyController
 		{
 			yield return null;
 		}
-		PseudoSingleton<BloodFXPool>.instance.ApplyBlood(myPhysics, PseudoSingleton<Lists>.instance.enemyBloodColor, onlySorting: false, checkForWater: false, useLagBasedPos: false);
+		PseudoSingleton<BloodFXPool>.instance.ApplyBlood(myPhysics, PseudoSingleton<Lists>.instance.enemyBloodColor, big: false, tween: false, force: false);
 		if (currentTrail != null)
 		{
 			currentTrail.Stop(myPhysics);

@@ -44,6 +44,24 @@ public class SplashScreenScene : MonoBehaviour
 	private bool xboxSignedInAndLoaded;
 
 	/// <summary>
+	/// The first scene: fits the resolution, loads the global managers' scene while the loading
+	/// text shows its progress, then moves on to the studio logo scene.
+	/// </summary>
+	public IEnumerator Start()
+	{
+		CheckBestResolution();
+		StartCoroutine(LoadingTextUpdate());
+		StartCoroutine(XboxSignIn());
+		sceneLoadingObject = SceneManager.LoadSceneAsync("GlobalGameManagerScene", LoadSceneMode.Additive);
+		while (!sceneLoadingObject.isDone)
+		{
+			loadingPercentage = Mathf.Round(sceneLoadingObject.progress * 100f);
+			yield return null;
+		}
+		SceneManager.LoadScene("DravaVexLogo");
+	}
+
+	/// <summary>
 	/// Steps the saved resolution down until it fits the display: 1920 to 1280 to 800 to 400, each
 	/// step only when the last listed width is below the threshold.
 	/// </summary>

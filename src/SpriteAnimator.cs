@@ -475,7 +475,7 @@ public class SpriteAnimator : MonoBehaviour {
 
 	//Return Sprite, to get the reference of the sprite using a frame and a specified animation name 
 	//Used to fill the Animations with Player Color
-	public Sprite getSprite(string animationName, int spriteNum) {
+	public Sprite getSprite(string animationName, int spriteNum = 0) {
 		for (i = 0; i < myAnimations.animationList.Length; i++) {
 			if (myAnimations.animationList [i].animationName == animationName) {
 				// spriteNum is not range-checked, so an index past the end throws.

@@ -114,9 +114,9 @@ public partial class ChipPopup : MonoBehaviour {
 		// as it marks a button; without this reload ShowChipBoard would draw an empty board.
 		GetAlreadyEquippedChips();
 		ShowChipBoard();
-		// In hard mode, editing is locked unless the player owns ChipBoard, is at a terminal, or
+		// In the main story, editing is locked unless the player owns ChipBoard, is at a terminal, or
 		// the cheat is on; the list still shows but ClickedOnItem returns early.
-		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == Helpers.GameType.HardMode && PseudoSingleton<Helpers>.instance.PlayerHaveItem("ChipBoard") == 0
+		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory && PseudoSingleton<Helpers>.instance.PlayerHaveItem("ChipBoard") == 0
 		&& Terminal.interactingWithTerminal == false && ChangeChipsCheat.changeChipsAnytime == false){
 			SetImpossibleToEquip();
 		}
@@ -262,6 +262,38 @@ public partial class ChipPopup : MonoBehaviour {
 		description.originalText = TranslationSystem.FindTerm("ItemNames",itemButton.name.Replace(" ",""));
 		description.text = TranslationSystem.FindTerm("ItemDescriptions",itemButton.name.Replace(" ","")) + " " + PseudoSingleton<Helpers>.instance.GetChipObject(itemButton.name).addedDescription;
 		description.ApplyText();
+	}
+
+	/// <summary>
+	/// Shows a see-through copy of the button's chip where it would be placed on the board.
+	/// </summary>
+	public void ShowGhostChip(GameObject itemButton){
+		if(ghostChipInstance == null){ghostChipInstance = Instantiate(chipPrefab,chipPrefab.transform.parent);}
+		ChipObject chip = PseudoSingleton<Helpers>.instance.GetChipObject(itemButton.name);
+		int usedChipBoardLength = 0;
+		foreach(string equippedChip in alreadyEquippedChips){
+			usedChipBoardLength += PseudoSingleton<Helpers>.instance.GetChipObject(equippedChip).chipSize;}
+		ghostChipInstance.GetComponent<Image>().sprite = chip.itemMenuIcon;
+		ghostChipInstance.GetComponent<Image>().SetNativeSize();
+		ghostChipInstance.GetComponent<Image>().color = new Color(chip.chipColor.r,chip.chipColor.g,chip.chipColor.b,0.5f);
+		ghostChipInstance.GetComponent<RectTransform>().anchoredPosition = GetNextChipPosition(usedChipBoardLength,chip.chipSize);
+		ghostChipInstance.transform.localScale = GetNextChipScale(usedChipBoardLength,chip.chipSize);
+		ghostChipInstance.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// Shrinks the board chip linked to the button away, then destroys it.
+	/// </summary>
+	public void RemoveChipAnimation(GameObject itemButton){
+		foreach(GameObject chip in spawnedChips){
+			if(chip.GetComponent<ChipPopupChipInstance>().myTargetInterfaceButton == itemButton){
+				chipBeingRemoved = chip;
+			}
+		}
+		if(chipBeingRemoved == null)return;
+		spawnedChips.Remove(chipBeingRemoved);
+		chipBeingRemoved.transform.DOKill();
+		chipBeingRemoved.transform.DOScale(Vector3.zero,0.2f).SetUpdate(true).OnComplete(DestroyChipBeingRemoved);
 	}
 
 	public void HideGhostChip(){

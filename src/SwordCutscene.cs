@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using ScriptableObjectDependencyInjection;
-using RoboRyanTron.Unite2017.Variables;
-using Tacticsoft;
 
 
 //SwordCutscene

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using ScriptableObjectDependencyInjection;
-using RoboRyanTron.Unite2017.Variables;
-using Tacticsoft;
 using UnityEngine.UI;
-using I2.Loc;
 
 //SyringeController
 public class SyringeController : MonoBehaviour

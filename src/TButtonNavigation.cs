@@ -255,7 +255,7 @@ public class TButtonNavigation : MonoBehaviour, IPointerClickHandler, IPointerEn
         // working while the game is paused.
         while (true)
         {
-            if (GlobalInputManager.instance.inputData.GetInputProfile(myPlayer).PositiveInterfaceButtonDown(alsoListenToKeyboard: true) && !TEventSystem.instance.ignoreInputs)
+            if (GlobalInputManager.instance.inputData.GetInputProfile(myPlayer).PositiveInterfaceButtonDown(detectSpaceAndEnterOnKeyboard: true) && !TEventSystem.instance.ignoreInputs)
             {
                 TEventSystem.instance.ClickOn(this.gameObject);
             }

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ScriptableObjectDependencyInjection;
-using RoboRyanTron.Unite2017.Variables;
 
 //TakeDogsList
 public class TakeDogsList : PseudoSingleton<TakeDogsList>

@@ -22,7 +22,7 @@ public class TestScript : MonoBehaviour
     /// </summary>
     IEnumerator Dialogue()
     {
-        yield return StartCoroutine(DialogueSystem.instance.OpenDialogueBox());
+        yield return StartCoroutine(DialogueSystem.instance.OpenDialogueBox(Vector3.zero));
         yield return StartCoroutine(DialogueSystem.instance.ShowDialogue("BasicNPC", "Hello", null, PortraitType.LeftPortrait, null, "", true, false, false, "", 0));
         yield return StartCoroutine(DialogueSystem.instance.CloseDialogueBox());
 

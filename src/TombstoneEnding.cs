@@ -32,8 +32,8 @@ public class TombstoneEnding : MonoBehaviour
 			return;
 		}
 
-		// Raquel is shown only in the Everyone ending.
-		if (CraterTowerExplosionCutscene.myLevel != FinalCutsceneLevel.Everyone)
+		// Raquel is shown only in the SavedRaquel ending.
+		if (CraterTowerExplosionCutscene.myLevel != FinalCutsceneLevel.SavedRaquel)
 		{
 			raquel.gameObject.SetActive (false);
 		}

@@ -528,17 +528,17 @@ public class TopdownPhysics : SortingObject
 				if (currentPushableObject.GetComponent<PushableObject>() != null && currentPushableObject.GetComponent<PushableObject>().ice && Time.time < walkingTime + 0.33f)
 				{
 					delta = Vector3.zero;
-					currentAnalysedGround.pushForce += -currentHit.normal * 2f;
+					currentAnalysedGround.pushForce += (Vector3)(-currentHit.normal * 2f);
 					currentAnalysedGround.myPushablePhysics.lastPushDirection = currentAnalysedGround.pushForce;
 					return true;
 				}
 				if (currentAnalysedGround.myPushablePhysics.ice)
 				{
-					currentAnalysedGround.pushForce += -currentHit.normal * 2f;
+					currentAnalysedGround.pushForce += (Vector3)(-currentHit.normal * 2f);
 				}
 				else
 				{
-					currentAnalysedGround.pushForce += -currentHit.normal * 3f;
+					currentAnalysedGround.pushForce += (Vector3)(-currentHit.normal * 3f);
 				}
 				// The block moves and collides first; its resulting delta then limits the pusher,
 				// so the pusher cannot overlap a block that got stuck.

@@ -4,6 +4,8 @@ public partial class TutorialController : PseudoSingleton<TutorialController>
 {
     public FText myText;
     public GameObject tutorialOverlay;
+    [HideInInspector]
+    public bool shown;
 
     /// <summary>
     /// Hard difficulty suppresses the hint unless showOnHard is set; customY defaults to 12.
@@ -19,6 +21,28 @@ public partial class TutorialController : PseudoSingleton<TutorialController>
             }
         }
         ShowTutorial("Terms", tutorialTerm, customY, showOnHard);
+    }
+
+    /// <summary>
+    /// Shows the term of the given language section as the hint, with the text customY units up.
+    /// </summary>
+    public void ShowTutorial(string keyElement, string tutorialTerm, float customY, bool showOnHard = false)
+    {
+        shown = true;
+        myText.text = TranslationSystem.FindTerm(keyElement, tutorialTerm);
+        myText.transform.localPosition = new Vector3(myText.transform.localPosition.x, customY, myText.transform.localPosition.z);
+        tutorialOverlay.gameObject.SetActive(true);
+        ShowText();
+    }
+
+    /// <summary>
+    /// Hides the hint and its overlay at once, whatever force says.
+    /// </summary>
+    public void HideTutorial(bool force = false)
+    {
+        shown = false;
+        HideText();
+        DeactivateOverlay();
     }
 
     public void ShowText()

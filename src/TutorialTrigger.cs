@@ -15,7 +15,7 @@ public class TutorialTrigger : MonoBehaviour
     /// </summary>
     public void OnCollisionEnter2D(Collision2D hit)
     {
-        if (hit.gameObject.layer == (int)Layer.Player)
+        if (hit.gameObject.layer == (int)Layers.Player)
         {
             // With dontShowIfThisDataExists, a saved myData entry means this hint was already
             // seen.

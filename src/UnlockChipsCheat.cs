@@ -1,6 +1,3 @@
-using Jallato.Core;
-using Jallato.Data;
-using Jallato.Inventory;
 using UnityEngine;
 using UnityEngine.UI;
 

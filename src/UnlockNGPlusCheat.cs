@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Jallato.Core;
-using Jallato.Data;
-using Jallato.Environment;
 using UnityEngine;
 using UnityEngine.UI;
 

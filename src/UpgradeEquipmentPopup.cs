@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FMODUnity;
-using Jallato.Core;
-using Jallato.Data;
-using Jallato.Inventory;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -141,14 +138,14 @@ public class UpgradeEquipmentPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Sabers count as weapon, every other weapon class as gun; a name that is neither weapon nor
+    /// Melee weapons count as weapon, every other weapon class as gun; a name that is neither weapon nor
     /// armor falls back to material.
     /// </summary>
     public ItemType GetItemType(string equipmentName)
     {
         if (PseudoSingleton<Helpers>.instance.GetWeaponObject(equipmentName) != null)
         {
-            if (PseudoSingleton<Helpers>.instance.GetWeaponObject(equipmentName).weaponClass == EquipmentClass.Saber)
+            if (PseudoSingleton<Helpers>.instance.GetWeaponObject(equipmentName).weaponClass == EquipmentClass.Melee)
             {
                 return ItemType.weapon;
             }

@@ -1,7 +1,5 @@
 using System.Collections;
 using FMODUnity;
-using Jallato.Core;
-using Jallato.Inventory;
 using UnityEngine;
 
 public class UpgradeWeaponAnimationPopup : MonoBehaviour

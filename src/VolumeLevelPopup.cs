@@ -105,8 +105,8 @@ public class VolumeLevelPopup : MonoBehaviour
 		{
 			PausePopup.instance.snapshotEvent.start();
 		}
-		// Only Classic games save the settings when the popup closes.
-		if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.Classic)
+		// Only main story games save the settings when the popup closes.
+		if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory)
 		{
 			PseudoSingleton<GlobalGameData>.instance.SaveData();
 		}

@@ -492,7 +492,7 @@ public class WeaponHUDController : MonoBehaviour
 	{
 		if (!gameObject.activeInHierarchy)
 		{
-			for (int i = 0; i < PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].playersEquipData[playerNum].weapons.Count; i++)
+			for (int i = 0; i < PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].playersEquipData[playerNum].weapons.Length; i++)
 			{
 				if (PseudoSingleton<Helpers>.instance.GetWeaponObject(PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].playersEquipData[playerNum].weapons[i]).weaponClass == EquipmentClass.Gun)
 				{

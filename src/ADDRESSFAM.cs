@@ -1,0 +1,5 @@
+public enum ADDRESSFAM
+{
+    IPv4,
+    IPv6
+}

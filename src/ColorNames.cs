@@ -1,0 +1,10 @@
+public enum ColorNames
+{
+    White,
+    Black,
+    Red,
+    Green,
+    Blue,
+    Yellow,
+    Orange
+}

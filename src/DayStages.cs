@@ -1,0 +1,7 @@
+public enum DayStages
+{
+    Morning,
+    Day,
+    Evening,
+    Night
+}

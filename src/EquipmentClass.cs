@@ -1,0 +1,6 @@
+public enum EquipmentClass
+{
+    Melee,
+    Gun,
+    Armor
+}

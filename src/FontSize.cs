@@ -1,0 +1,6 @@
+public enum FontSize
+{
+    Small,
+    Medium,
+    Large
+}

@@ -1,0 +1,7 @@
+public enum GraphicsButtonType
+{
+    Resolution,
+    FPS,
+    VisualEffects,
+    Profiles
+}

@@ -1,0 +1,5 @@
+public enum HeightComparison
+{
+    GreaterThan,
+    LesserThan
+}

@@ -1,0 +1,9 @@
+public enum HitObjectType
+{
+    SmallBullet,
+    Explosion,
+    Fire,
+    PlayerMelee,
+    DestructableObject,
+    Poison
+}

@@ -1,0 +1,11 @@
+public enum ItemType
+{
+    material,
+    weapon,
+    gun,
+    armor,
+    chip,
+    cog,
+    blueprint,
+    questItem
+}

@@ -1,0 +1,6 @@
+public enum LastMenuPosition
+{
+    Menu,
+    Equips,
+    Map
+}

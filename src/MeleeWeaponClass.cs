@@ -1,0 +1,6 @@
+public enum MeleeWeaponClass
+{
+    Sword,
+    Axe,
+    Shuriken
+}

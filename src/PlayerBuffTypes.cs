@@ -1,0 +1,11 @@
+public enum PlayerBuffTypes
+{
+    None,
+    Attack,
+    Defense,
+    Speed,
+    Stamina,
+    Reload,
+    Revive,
+    Syringe
+}

@@ -1,0 +1,12 @@
+public enum PlayerSkillType
+{
+    Life,
+    Stamina,
+    Strength,
+    Gun,
+    Acid,
+    Cog,
+    Money,
+    PlayerLevel,
+    NextLevelCost
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// LeftPortrait comes first as the default side (ShowDialogue's default argument).
+/// </summary>
+public enum PortraitType
+{
+    LeftPortrait,
+    RightPortrait,
+    DigitalPortrait,
+    Center
+}

@@ -1,0 +1,7 @@
+public enum QuestPopupType
+{
+    NewQuest,
+    ObjectiveCompleted,
+    ObjectiveFailed,
+    QuestCompleted
+}

@@ -1,0 +1,11 @@
+public enum RewardType
+{
+    Bolts,
+    Cog,
+    Chip,
+    Weapon,
+    Upgrade,
+    Syringe,
+    DisposableSyringe,
+    Refill
+}

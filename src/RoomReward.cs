@@ -1,0 +1,7 @@
+public enum RoomReward
+{
+    None,
+    Cogs,
+    Key,
+    UnlockDoors
+}

@@ -1,0 +1,16 @@
+public enum XboxButton
+{
+    None,
+    A,
+    B,
+    X,
+    Y,
+    LeftShoulder,
+    RightShoulder,
+    Back,
+    Start,
+    LeftStick,
+    RightStick,
+    RightTrigger,
+    LeftTrigger
+}

@@ -1,0 +1,137 @@
+// Stands in for Unity's object cloning: copies a GameObject tree and the serialized fields of its components.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+namespace UnityEngine
+{
+    // Game classes: public and [SerializeField] fields are copied (as Unity serializes them); stand-in classes: every
+    // field not [NonSerialized]. References to objects inside the cloned tree point at their clones.
+    internal static class Cloner
+    {
+        static readonly Assembly stubs = typeof(Object).Assembly;
+        static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+        static readonly Dictionary<Type, bool> plainCache = new Dictionary<Type, bool>();
+
+        public static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
+        {
+            var pairs = new List<KeyValuePair<Component, Component>>();
+            var root = Build(src, map, pairs);
+            foreach (var p in pairs) CopyFields(p.Key, p.Value, map);
+            return root;
+        }
+        static GameObject Build(GameObject src, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
+        {
+            var g = new GameObject(src.name, true) { tag = src.tag, layer = src.layer };
+            g.activeSelfFlag = src.activeSelfFlag;
+            map[src] = g;
+            foreach (var c in src.components)
+            {
+                Component copy;
+                if (c is Transform)
+                {
+                    if (c is RectTransform) g.UseRectTransform();
+                    copy = g.transform;
+                }
+                else { copy = (Component)Activator.CreateInstance(c.GetType(), true); copy.go = g; g.components.Add(copy); }
+                map[c] = copy;
+                pairs.Add(new KeyValuePair<Component, Component>(c, copy));
+            }
+            foreach (var ct in src.transform.children)
+            {
+                var child = Build(ct.go, map, pairs);
+                child.transform.parentT = g.transform; g.transform.children.Add(child.transform);
+            }
+            return g;
+        }
+        public static void Register(GameObject g)
+        {
+            StubEngine.objects.Add(g);
+            foreach (var c in g.components) if (c is MonoBehaviour m) StubEngine.behaviours.Add(m);
+            foreach (var t in g.transform.children) Register(t.go);
+        }
+
+        static FieldInfo[] Fields(Type t)
+        {
+            FieldInfo[] f;
+            if (fieldCache.TryGetValue(t, out f)) return f;
+            var list = new List<FieldInfo>();
+            for (var b = t; b != null && b != typeof(object); b = b.BaseType)
+                foreach (var fi in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (fi.IsNotSerialized || fi.IsInitOnly && b.Assembly != stubs) continue;
+                    if (b.Assembly == stubs || fi.IsPublic || fi.IsDefined(typeof(SerializeField), false)) list.Add(fi);
+                }
+            f = list.ToArray();
+            fieldCache[t] = f;
+            return f;
+        }
+
+        public static void CopyFields(object from, object to, Dictionary<Object, Object> map)
+        {
+            foreach (var f in Fields(from.GetType()))
+            {
+                bool all = f.DeclaringType.Assembly == stubs;
+                object v = f.GetValue(from);
+                if (v is Delegate && !all) continue;
+                if (TryCopy(v, all, map, 0, out object c)) f.SetValue(to, c);
+            }
+        }
+
+        static bool Plain(Type t)
+        {
+            bool p;
+            if (plainCache.TryGetValue(t, out p)) return p;
+            p = t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal);
+            if (!p && t.IsValueType)
+            {
+                p = true;
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) if (!Plain(f.FieldType)) p = false;
+            }
+            plainCache[t] = p;
+            return p;
+        }
+
+        static bool TryCopy(object v, bool all, Dictionary<Object, Object> map, int depth, out object result)
+        {
+            result = v;
+            if (v == null) return true;
+            var t = v.GetType();
+            if (v is Object o) { if (map.TryGetValue(o, out Object m)) result = m; return true; }
+            if (Plain(t) || v is Delegate || v is Type) return true;
+            if (depth > 10) return false;
+            if (t.IsArray)
+            {
+                var a = (Array)v; var r = Array.CreateInstance(t.GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) if (TryCopy(a.GetValue(i), all, map, depth + 1, out object e)) r.SetValue(e, i);
+                result = r; return true;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var l = (IList)Activator.CreateInstance(t);
+                foreach (var x in (IList)v) { TryCopy(x, all, map, depth + 1, out object e); l.Add(e); }
+                result = l; return true;
+            }
+            if (v is IDictionary d)
+            {
+                if (!all) return false;
+                var r = (IDictionary)Activator.CreateInstance(t);
+                foreach (DictionaryEntry x in d) { TryCopy(x.Value, all, map, depth + 1, out object e); r[x.Key] = e; }
+                result = r; return true;
+            }
+            if (!t.IsValueType && !t.IsSerializable) return all;
+            if (t.IsValueType && !t.IsSerializable && !all) return true;
+            var copy = RuntimeHelpers.GetUninitializedObject(t);
+            if (!t.IsValueType) { var ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null); if (ctor != null) copy = ctor.Invoke(null); }
+            foreach (var f in Fields(t))
+            {
+                bool a2 = all || f.DeclaringType.Assembly == stubs;
+                object fv = f.GetValue(v);
+                if (fv is Delegate && !a2) continue;
+                if (TryCopy(fv, a2, map, depth + 1, out object e)) f.SetValue(copy, e);
+            }
+            result = copy; return true;
+        }
+    }
+}
