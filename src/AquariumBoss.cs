@@ -955,7 +955,7 @@ public class AquariumBoss : EnemyController
 		// MoveToFallPosition then corrects it.
 		transform.position = GetNearestPlayer().transform.position;
 		yield return gameTime.WaitForSeconds(0.25f);
-		PseudoSingleton<GlobalGameManager>.instance.gameSounds.aquariumBossHeadButt.PlaySound(PseudoSingleton<CameraSystem>.instance.myTransform.position, 1.5f, 0.8f);
+		AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.aquariumBossHeadButt, 1.5f, 0.8f);
 		PseudoSingleton<CameraSystem>.instance.StrongShake();
 		StartCoroutine("SpikesFall");
 		yield return gameTime.WaitForSeconds(1.5f);
@@ -1045,7 +1045,7 @@ public class AquariumBoss : EnemyController
 			yield return gameTime.WaitForSeconds(1.0f);
 			transform.position = GetNearestPlayer().transform.position;
 			yield return gameTime.WaitForSeconds(0.25f);
-			PseudoSingleton<GlobalGameManager>.instance.gameSounds.aquariumBossHeadButt.PlaySound(PseudoSingleton<CameraSystem>.instance.myTransform.position, 1.5f, 0.8f);
+			AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.aquariumBossHeadButt, 1.5f, 0.8f);
 			PseudoSingleton<CameraSystem>.instance.StrongShake();
 			StartCoroutine("SpikesFall");
 			yield return gameTime.WaitForSeconds(1.5f);
@@ -1307,22 +1307,21 @@ public class AquariumBoss : EnemyController
 	{
 		spriteRotationAxis.enabled = false;
 
-		myChildControllers.StopAllChildrenAttacking();
+		foreach (GameObject child in new GameObject[] { shark, shark2, shark3, jelly1, jelly2, jelly3 }) child.GetComponent<EnemyController>().StopAllCoroutines();
 
-		// Life is forced to 0, and the hit box is disabled for 4.2 s of undamageability so that no
-		// further hits register during the death sequence.
+		// Life is forced to 0 and the hit box and its collider are disabled, so that no further hits
+		// register during the death sequence.
 		myHitBox.myAtributes.life = 0;
 		attacking = false;
-		stunned = false;
+		myHitBox.stunned = false;
 		dead = true;
 		myPhysics.delta = Vector3.zero;
 		myHitBox.clashable = false;
-		myHitBox.NoDetectCollision();
+		myHitBox.GetComponent<Collider2D>().enabled = false;
 		myHitBox.enabled = false;
-		myHitBox.MakeUndamageable(4.2f);
 		StopAllStatus();
 
-		myInventoryPickups.DropItems();
+		DropItem();
 
 		groundEnergy.gameObject.SetActive(false);
 		shockObject.gameObject.SetActive(false);
@@ -1333,17 +1332,13 @@ public class AquariumBoss : EnemyController
 			enabled = false;
 			myAnimator.StopAllAnimations();
 		}
-		BossManager.instance.BossDefeated();
+		EnemyLifeBarPool.instance.DeactivateAllBossBars();
 
-		MusicController.instance.StopMusic();
+		FmodMusicController.instance.StopMusic();
 		followPlayer = false;
 		yield return gameTime.WaitForSeconds(0.5f);
 		myAnimator.PlayAnimationLoop("Death");
-		// This expects a life bar entry keyed "SpawnMonster" to exist. The indexer throws if the
-		// key is missing.
-		PseudoSingleton<EnemyLifeBarPool>.instance
-			.DeactivatePoolObject(PseudoSingleton<EnemyLifeBarPool>.instance.currentEnemiesLifeBar["SpawnMonster"]);
-		PseudoSingleton<EnemyLifeBarPool>.instance.currentEnemiesLifeBar.Remove("SpawnMonster");
+		EnemyLifeBarPool.instance.DeactivateAllLifeBars();
 		foreach (GameObject go in buttons)
 		{
 			go.SetActive(false);
@@ -1359,7 +1354,7 @@ public class AquariumBoss : EnemyController
 			transform.position += Vector3.up * 3;
 			aquariumBossIntro.GetComponentInChildren<DeadBossCutscene>().Setup(gameObject);
 			aquariumBossIntro.gameObject.SetActive(true);
-			StartCoroutine(myRoomController.FreezeToEndOfLevelCorroutine(false));
+			myRoomController.BattleEnded();
 		}
 		else
 		{
@@ -1374,7 +1369,7 @@ public class AquariumBoss : EnemyController
             FmodMusicController.instance.StopMusic();
 
             overlay.DOFade(1, 0.1f);
-            StartCoroutine(myRoomController.FreezeToEndOfLevelCorroutine());
+            myRoomController.BattleEnded();
         }
 	}
 

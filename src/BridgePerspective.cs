@@ -69,6 +69,31 @@ public class BridgePerspective : MonoBehaviour
         StartCoroutine("EndAnimation");
     }
 
+    /// <summary>
+    /// The bridge parts fade in to their stored colours one after another.
+    /// </summary>
+    System.Collections.IEnumerator StartAnimation()
+    {
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            SpriteRenderer part = transform.GetChild(i).GetComponent<SpriteRenderer>();
+            part.color = new Color(bridgeColor[i].r, bridgeColor[i].g, bridgeColor[i].b, 0);
+            part.DOColor(bridgeColor[i], 0.2f);
+            yield return gameTime.WaitForSeconds(0.05f);
+        }
+    }
+
+    /// <summary>
+    /// The tilt stops and eases back flat, then the stored scale and colours are restored.
+    /// </summary>
+    System.Collections.IEnumerator EndAnimation()
+    {
+        activated = false;
+        transform.DORotate(Vector3.zero, 0.3f);
+        yield return gameTime.WaitForSeconds(0.3f);
+        SetOriginalValues();
+    }
+
     void Update()
     {
         if (!activated)

@@ -46,7 +46,7 @@ public class CardGamePlayerInterface : MonoBehaviour {
     /// Spends stamina, never below zero, and redraws the bar and its label.
     /// </summary>
     public void DepletStamina(int amount) {
-        currentStamina = Mathf.Max(0, currentStamina - amount);
+        currentStamina = System.Math.Max(0, currentStamina - amount);
         ShowStaminaDepletion(0);
         ShowCurrentStamina();
         StartCoroutine(FillStaminaBar());
@@ -56,7 +56,7 @@ public class CardGamePlayerInterface : MonoBehaviour {
     /// Takes life, never below zero, shows it and plays the heart particles.
     /// </summary>
     public void DepletLife(int amount) {
-        currentLife = Mathf.Max(0, currentLife - amount);
+        currentLife = System.Math.Max(0, currentLife - amount);
         ShowCurrentLife();
         heartParticles.Play();
     }

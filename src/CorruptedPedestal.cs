@@ -67,6 +67,34 @@ public class CorruptedPedestal : MonoBehaviour
     }
 
     /// <summary>
+    /// Lays the meteor weapon on the pedestal: the sword, or the axe without MeteorBlade, drops
+    /// into place with a flash, the room rumbles and the door opens. The flag restores this state
+    /// in Start on later visits.
+    /// </summary>
+    IEnumerator PedestalInteraction()
+    {
+        PseudoSingleton<CutsceneController>.instance.EnterInGameCutsceneMode();
+        bool sword = PseudoSingleton<Helpers>.instance.PlayerHaveItem("MeteorBlade") > 0;
+        GameObject weaponSprite = sword ? swordSprite : axeSprite;
+        Vector3 restingPos = sword ? swordOriginalPos : axeOriginalPos;
+        weaponSprite.transform.localPosition = restingPos + Vector3.up * 2f;
+        weaponSprite.gameObject.SetActive(true);
+        AudioController.Play(swordSound);
+        yield return weaponSprite.transform.DOLocalMove(restingPos, 0.3f).SetEase(Ease.InQuad).WaitForCompletion();
+        yield return StartCoroutine(PedestalFlash());
+        explosionParticle.gameObject.SetActive(true);
+        particle.gameObject.SetActive(true);
+        AudioController.Play(rumbleSound);
+        PseudoSingleton<CameraSystem>.instance.startShake();
+        PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Add("MeteorWeaponAtPedestal");
+        yield return gameTime.WaitForSeconds(1f);
+        targetDoor.cutsceneDoor = false;
+        targetDoor.OpenDoorCaller();
+        doorTrigger.gameObject.SetActive(true);
+        PseudoSingleton<CutsceneController>.instance.ExitCutsceneMode();
+    }
+
+    /// <summary>
     /// Switches between flash and default material four times, 0.03 s each, for 0.24 s in total.
     /// </summary>
     IEnumerator PedestalFlash()

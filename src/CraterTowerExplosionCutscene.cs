@@ -98,7 +98,7 @@ public class CraterTowerExplosionCutscene : MonoBehaviour
         }
         yield return gameTime.WaitForSeconds(1);
         hugCutscene.SetActive(true);
-        AudioController.FadeIn(AudioController.FmodInstance("event:/Music/CutsceneMusic/FinalCutscene/BoyAndGirl_Cutscene"), 20, 4);
+        PseudoSingleton<FmodMusicController>.instance.PlayMusic("event:/Music/CutsceneMusic/FinalCutscene/BoyAndGirl_Cutscene");
         hugAnimator.PlayAnimationLoop("Hug");
         // The wait matches the hug animation length, so the hug object is hidden only after it
         // finishes.

@@ -164,7 +164,7 @@ public class GrimReaperBoss : EnemyController
 			myAnimator.PlayAnimationLoop("Invisible");
 			yield return new WaitForSeconds(0.2f);
 			yield return new WaitForSeconds(0.75f);
-			yield return PseudoSingleton<DialogueSystem>.instance.PlayDialogueByKey("IntroCutscene15");
+			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("GrimReaperNPC", "IntroCutscene15", gameObject, PortraitType.LeftPortrait, myPortrait));
 			EndBoss();
 		}
 	}

@@ -27,6 +27,12 @@ public class LevelController : PseudoSingleton<LevelController>
     public AxisDirections windDirection = AxisDirections.MIDDLE;
     public static bool playerInteractedWithScene;
     public bool playerInvencible;
+    /// <summary>
+    /// Set in levels that replay a boss as its second phase; the boss then skips its first-phase
+    /// ending.
+    /// </summary>
+    public bool secondPhase;
+    public GameObject afterBossCutscene;
     public bool inGameCutsceneScene;
     public bool dontPassTime;
     public ObjectPool parafusoPool;
@@ -184,6 +190,17 @@ public class LevelController : PseudoSingleton<LevelController>
     /// Started by name so the restart can be found with StopCoroutine("ResetPlayersCoroutine"). The
     /// coroutine always ends in a scene load.
     /// </summary>
+    /// <summary>
+    /// Shows the level's after-boss cutscene, when the level has one.
+    /// </summary>
+    public void ActivateAfterBossCutscene()
+    {
+        if (afterBossCutscene != null)
+        {
+            afterBossCutscene.SetActive(true);
+        }
+    }
+
     public void ResetPlayers()
     {
         StartCoroutine("ResetPlayersCoroutine");

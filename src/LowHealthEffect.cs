@@ -69,6 +69,38 @@ public class LowHealthEffect : PseudoSingleton<LowHealthEffect>
 	}
 
 	/// <summary>
+	/// Every half second of real time: while a player is at low life the tints alternate between
+	/// the two low-health colours, otherwise the cables go back to white and the vignette clears.
+	/// </summary>
+	IEnumerator CheckIfLowHealth()
+	{
+		bool firstColor = true;
+		while (true)
+		{
+			bool lowLife = false;
+			if (PlayersManager.instance != null)
+			{
+				foreach (PlayerInfo player in PlayersManager.instance.playerObjects)
+				{
+					lowLife |= player.LowLife();
+				}
+			}
+			if (lowLife)
+			{
+				cables.DOColor(firstColor ? cablesLowHealthColor1 : cablesLowHealthColor2, 0.5f).SetUpdate(true);
+				vignette.DOColor(firstColor ? vignetteLowHealthColor1 : vignetteLowHealthColor2, 0.5f).SetUpdate(true);
+				firstColor = !firstColor;
+			}
+			else
+			{
+				cables.DOColor(Color.white, 0.5f).SetUpdate(true);
+				vignette.DOColor(Color.clear, 0.5f).SetUpdate(true);
+			}
+			yield return gameTime.IndependentWaitSeconds(0.5f);
+		}
+	}
+
+	/// <summary>
 	/// Reads player slots 0 and 1 directly, so both must exist whenever PlayersManager.instance is
 	/// set.
 	/// </summary>

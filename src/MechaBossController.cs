@@ -39,6 +39,16 @@ public class MechaBossController : EnemyController
 
 
 	public bool finalBossVersion;
+	/// <summary>
+	/// A lethal hit only stuns the boss while this is set.
+	/// </summary>
+	public bool dontDieForever;
+	public string deathParticleName;
+	public float deadParticleSpeed = 1f;
+	Transform deathParticle;
+	SpriteRenderer deathParticleRenderer;
+	ParticleSystem deadParticles;
+	ParticleSystem.MainModule deadParticleMainModule;
 
 	private bool firstParry;
 

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 /// </summary>
 public class MechaBossPhase1 : EnemyController {
     public Transform fireWarning;
+    public GameObject bossPhase2;
     public Transform mechaBarrier;
 
     public GameObject openWalls;

@@ -641,19 +641,19 @@ public class MoongodessController : EnemyController {
 			yield return null;
 		} else {
 			if(myHitBox.myAtributes.myType != HitObjectType.Poison){
-				GuaranteeDrops();
+				DropItem();
 			} else {
-				DropRandomItem();
+				DropItem();
 			}
 			yield return gameTime.WaitForSeconds(0.25f);
 			StopAllStatus();
-			PlayDeathSound(hitObject);
-			spriteRenderer.enabled = false;
+			AudioController.Play(enemyDeathVoice);
+			myAnimator.mySpriteRenderer.enabled = false;
 			yield return gameTime.WaitForSeconds(1.0f);
-			DisableEnemyBossEssence();
-			CreateDeathObject();
-			PlayExplosion();
-			DisableGameObject();
+			EnemyLifeBarPool.instance.DeactivateAllBossBars();
+			ObjectPoolManager.instance.ActivatePoolObject("Explosion", Vector3.one).transform.position = transform.position;
+			AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.enemyDeathHit);
+			gameObject.SetActive(false);
 		}
 	}
 	/// <summary>

@@ -155,7 +155,7 @@ public class MultiplayerButton : PseudoSingleton<MultiplayerButton> {
 
         int nextJoystickNumber = 0;
 
-        GlobalInputManager.instance.DetectWhereInputCameFrom(targetKey, out nextInputType, out nextJoystickNumber);
+        GlobalInputManager.instance.DetectWhereInputCameFrom(targetKey, ref nextInputType, ref nextJoystickNumber);
 
         // If player 2 presses on the joystick that player 1 already uses, multiplayer is cancelled
         // and the "joystick used" warning pops up.

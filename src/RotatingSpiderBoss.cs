@@ -60,6 +60,9 @@ public class RotatingSpiderBoss : EnemyController
     public string spawnVoice;
     [EventRef]
     public string massiveHitVoice;
+
+    [EventRef]
+    public string flashingSound;
     public Transform downtownBridge;
     public Transform[] bulbButtons;
     public static bool firstTimeBattle = false;
@@ -1006,39 +1009,37 @@ public class RotatingSpiderBoss : EnemyController
 
     public override IEnumerator DeathAnimation(Atributes hitObject)
     {
-        hitObject.parentCollider.OwnSendMessage("DeactivateTrail", gameObject, SendMessageOptions.DontRequireReceiver);
+        hitObject.myOwner.SendMessage("DeactivateTrail", gameObject, SendMessageOptions.DontRequireReceiver);
 
-        if (!MainMenuController.isInMainMenu)
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "TitleScreen")
         {
-            PseudoSingleton<HitController>.instance.GotHitCamera(16, Shake2DController.collisionForward, 3);
+            PseudoSingleton<CameraSystem>.instance.startShake(16, 3);
         }
 
         bossPlatformCollider.gameObject.SetActive(false);
         PseudoSingleton<LevelController>.instance.autoAimTargets.Remove(myPhysics);
 
-        yield return PseudoSingleton<CutsceneController>.instance.CenterText(gameObject.name, 2);
+        PseudoSingleton<InGameTextController>.instance.ShowText(gameObject.name, transform.position, 2);
+        yield return gameTime.WaitForSeconds(2);
 
 
         // All tweens are completed and cleared before the defeat cutscene so no move or shake
         // keeps acting on the body.
         DG.Tweening.DOTween.Clear(true);
-        gameTime.CancelTimer("invincibility");
-        PseudoSingleton<CameraSystem>.instance.ChangeTowardsPlayerAmount(GetComponent<MyPhysics>(), 4, 10, 1, Ease.OutQuad, false);
+        PseudoSingleton<LevelController>.instance.playerInvencible = false;
+        PseudoSingleton<CameraSystem>.instance.targetsList.Add(transform);
 
         StopAllCoroutines();
         StopAllStatus();
-        PseudoSingleton<HitController>.instance.GotHitCamera(16, Shake2DController.collisionForward);
+        PseudoSingleton<CameraSystem>.instance.startShake(16);
 
-        PseudoSingleton<MissionController>.instance.ChangeMissionDataValueForCurrentScene("isComplete");
-        PseudoSingleton<DataCollectingController>.instance.EnemyDied(GetComponent<EnemyController>());
-        PseudoSingleton<DataCollectingController>.instance.GotKilled(gameObject.name);
         PseudoSingleton<CutsceneController>.instance.EnterCutsceneMode();
 
 
-        myCameraAnchor.ChangeTarget(PseudoSingleton<Helpers>.instance.GetPlayerPhysics(0), CameraAnchorTypeEnum.Active);
+        PseudoSingleton<CameraSystem>.instance.targetsList.Remove(transform);
 
         yield return CorpseFlickering();
-        BossController.instance.DeactivateBossMusic(true);
+        PseudoSingleton<FmodMusicController>.instance.StopMusic(true);
         DeactivateCameraAnchor();
 
         AudioController.Stop(flashingSound);
@@ -1070,7 +1071,7 @@ public class RotatingSpiderBoss : EnemyController
 
             yield return gameTime.IndependentWaitSeconds(3);
             DG.Tweening.DOTween.Kill("preLevelTween");
-            PseudoSingleton<FadeSequenceController>.instance.FadeOut();
+            StartCoroutine(PseudoSingleton<CutsceneController>.instance.FadeOut());
 
             PseudoSingleton<CameraSystem>.instance.gameObject.transform.DOMove(initialCameraPosition, 0.4f).SetUpdate(true).SetEase(Ease.OutCubic);
             AudioController.Play("Melee");
@@ -1086,17 +1087,31 @@ public class RotatingSpiderBoss : EnemyController
         PseudoSingleton<CutsceneController>.instance.ExitCutsceneMode();
 
         bodyRenderer.enabled = false;
-        corpse.SetActive(true);
+        bossRoomController.rotatingSpiderCorpse.SetActive(true);
 
 
         // One frame passes after the corpse appears before the door opens.
         yield return null;
-        bossRoomController.ActivateRoomDoor();
+        bossRoomController.ExitPlatformCutscene();
 
 
         if (!PseudoSingleton<LevelController>.instance.secondPhase)
         {
             PseudoSingleton<LevelController>.instance.ActivateAfterBossCutscene();
+        }
+    }
+
+    /// <summary>
+    /// The dead body blinks ten times, a tenth of a second per blink.
+    /// </summary>
+    private IEnumerator CorpseFlickering()
+    {
+        for (int i = 0; i < 10; i++)
+        {
+            bodyRenderer.enabled = false;
+            yield return gameTime.IndependentWaitSeconds(0.05f);
+            bodyRenderer.enabled = true;
+            yield return gameTime.IndependentWaitSeconds(0.05f);
         }
     }
 

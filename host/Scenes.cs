@@ -1,0 +1,162 @@
+// The scenes of the boot path, built in code with the game's components and the inspector references they read:
+// SplashScreenScene -> GlobalGameManagerScene (additive) -> DravaVexLogo -> TitleScreen. No art: blank placeholders.
+using System.Collections.Generic;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using static Build;
+
+public static class Scenes
+{
+    public static void Register()
+    {
+        StubEngine.SetBuildScenes("SplashScreenScene", "GlobalGameManagerScene", "DravaVexLogo", "TitleScreen");
+        StubEngine.RegisterScene("SplashScreenScene", Splash);
+        StubEngine.RegisterScene("GlobalGameManagerScene", Global);
+        StubEngine.RegisterScene("DravaVexLogo", Logo);
+        StubEngine.RegisterScene("TitleScreen", Title);
+    }
+
+    static void Splash()
+    {
+        var s = Obj("SplashScreenScene").AddComponent<SplashScreenScene>();
+        s.loadingText = Obj("LoadingText", s.transform).AddComponent<TextMeshPro>();
+        s.loadingWheel = Obj("LoadingWheel", s.transform).transform;
+        s.wheelSpeed = 180f;
+        Serialized(s.gameObject);
+    }
+
+    // The global managers; GlobalGameManager keeps its object (and so all of them) through scene loads.
+    // Creation order is wake order: Helpers and GlobalInputManager before GlobalGameData, which TranslationSystem reads.
+    static void Global()
+    {
+        var root = Obj("GlobalGameManager");
+        var gm = root.AddComponent<GlobalGameManager>();
+        gm.gameSounds = ScriptableObject.CreateInstance<SoundEffectDatabase>();
+        foreach (var f in typeof(SoundEffectDatabase).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            if (f.FieldType == typeof(string)) f.SetValue(gm.gameSounds, "event:/" + f.Name);
+        root.AddComponent<Helpers>();
+        var lists = root.AddComponent<Lists>();
+        foreach (var f in typeof(Lists).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType)) f.SetValue(lists, Serialized(ScriptableObject.CreateInstance(f.FieldType)));
+        root.AddComponent<gameTime>();
+        root.AddComponent<GlobalInputManager>().controllerDebugText = Obj("ControllerDebugText", root.transform, false).AddComponent<Text>();
+        root.AddComponent<GlobalGameData>();
+        root.AddComponent<TranslationSystem>();
+        root.AddComponent<TEventSystem>();
+        root.AddComponent<FmodMusicController>();
+        root.AddComponent<NewQuestPopupManager>();
+
+        var canvas = Ui("GlobalCanvas", root.transform);
+        gm.globalCanvas = canvas.AddComponent<Canvas>();
+        gm.inGameHUD = Ui("InGameHUD", canvas.transform, false);
+        gm.debugLabel = Ui("DebugLabel", canvas.transform, false).AddComponent<Text>();
+
+        var mouse = Ui("MouseController", canvas.transform).AddComponent<MouseController>();
+        mouse.globalMouse = Ui("GlobalMouse", mouse.transform).GetComponent<RectTransform>();
+        Ui("Cursor", mouse.globalMouse).AddComponent<Image>();
+        mouse.playerAimInterface = new PlayerAimInterface[0];
+
+        var dialogue = Ui("DialogueSystem", canvas.transform).AddComponent<DialogueSystem>();
+        dialogue.boxTransform = Ui("DialogueBox", dialogue.transform, false).GetComponent<RectTransform>();
+        dialogue.dialogueOverlay = Ui("DialogueOverlay", dialogue.transform, false);
+        dialogue.dialogueOverlay.AddComponent<Image>();
+        dialogue.myWriter = dialogue.boxTransform.gameObject.AddComponent<DialogueWriter>();
+        dialogue.myWriter.dialogueText = Ui("DialogueText", dialogue.boxTransform).AddComponent<FText>();
+
+        var tutorial = Ui("TutorialController", canvas.transform).AddComponent<TutorialController>();
+        tutorial.myText = Ui("TutorialText", tutorial.transform, false).AddComponent<FText>();
+        tutorial.tutorialOverlay = Ui("TutorialOverlay", tutorial.transform, false);
+
+        Ui("IngameInputPopupManager", canvas.transform).AddComponent<IngameInputPopupManager>();
+
+        var popups = Ui("PopupManager", canvas.transform).AddComponent<PopupManager>();
+        popups.currentPopups = new List<PopupObject>();
+        popups.popupOverlay = Ui("PopupOverlay", canvas.transform, false);
+        popups.popupLetterbox = Ui("PopupLetterbox", canvas.transform, false);
+        popups.pressAnyKeyPopupPrefab = PressAnyKeyPopup(Prefab("PressAnyKeyPopup")).gameObject;
+
+        var scenes = Ui("GlobalSceneManager", canvas.transform);
+        var transition = scenes.AddComponent<TransitionManager>();
+        scenes.AddComponent<GlobalSceneManager>().transitionManager = transition;
+        transition.transitionObject = Ui("Transition", scenes.transform).AddComponent<BasicTransitionObject>();
+        Ui("Bar", transition.transitionObject.transform).AddComponent<Image>();
+        Serialized(root);
+        Serialized(popups.pressAnyKeyPopupPrefab);
+    }
+
+    // The "press any key" window: waits for the first input, shows which device it came from, then moves on.
+    static PressAnyKeyScreen PressAnyKeyPopup(GameObject g)
+    {
+        g.AddComponent<PopupObject>().impossibleToReturn = true;
+        var p = g.AddComponent<PressAnyKeyScreen>();
+        p.keyboardIcon = Icon("KeyboardIcon", g.transform);
+        p.xboxIcon = Icon("XboxIcon", g.transform);
+        p.psIcon = Icon("PsIcon", g.transform);
+        p.optionsLabel = Prefab("OptionsLabel", g.transform).GetComponent<RectTransform>();
+        p.pressAnyKeyLabel = Label("PressAnyKeyLabel", g.transform, "PressAnyKey");
+        p.supportedControlsLabel = Label("SupportedControlsLabel", g.transform, "SupportedControls");
+        p.glowingLine = Prefab("GlowingLine", g.transform);
+        g.AddComponent<DetectDeviceWindow>();
+        return p;
+    }
+
+    static RectTransform Icon(string name, Transform parent)
+    {
+        var g = Prefab(name, parent);
+        g.AddComponent<Image>().sprite = Blank();
+        g.AddComponent<TweenColor>().enabled = false;
+        return g.GetComponent<RectTransform>();
+    }
+
+    static GameObject Label(string name, Transform parent, string term)
+    {
+        var g = Prefab(name, parent);
+        g.AddComponent<Text>();
+        g.AddComponent<UITranslateText>().myElement = term;
+        return g;
+    }
+
+    // The studio logo scene: LogoController shows the logo, under which a press-any-key window waits for input
+    // (initialScreen: not a popup); the detected input loads TitleScreen.
+    static void Logo()
+    {
+        var logo = Obj("LogoController").AddComponent<LogoController>();
+        logo.dravaVexLogo = Obj("DravaVexLogo", logo.transform, false);
+        logo.dravaVexLogo.AddComponent<DravaVexLogo>().logoSoundName = "event:/DravaVexLogo";
+        logo.backgroundColor = Obj("BackgroundColor", logo.transform).AddComponent<SpriteRenderer>();
+        var window = Object.Instantiate(PopupManager.instance.pressAnyKeyPopupPrefab, logo.dravaVexLogo.transform);
+        window.GetComponent<DetectDeviceWindow>().initialScreen = true;
+        Serialized(logo.gameObject);
+    }
+
+    // The title screen: TitleScreenScene opens the title popup, a menu of buttons linked up and down.
+    static void Title()
+    {
+        var title = Obj("TitleScreenScene").AddComponent<TitleScreenScene>();
+        title.thisCamera = Obj("Camera", title.transform).AddComponent<Camera>();
+        title.overlay = Obj("Overlay", title.transform);
+        title.overlay.AddComponent<SpriteRenderer>();
+        title.inputPopup = PopupManager.instance.pressAnyKeyPopupPrefab;
+        title.titleScreenPopup = TitlePopup();
+        Serialized(title.gameObject);
+        Serialized(title.titleScreenPopup);
+    }
+
+    static GameObject TitlePopup()
+    {
+        var popup = Prefab("TitleScreenPopup");
+        popup.AddComponent<PopupObject>().impossibleToReturn = true;
+        string[] terms = { "Play", "Options", "Quit" };
+        var buttons = new TButtonNavigation[terms.Length];
+        for (int i = 0; i < terms.Length; i++) buttons[i] = Button(Prefab(terms[i] + "Button", popup.transform), terms[i]);
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            buttons[i].onUp = buttons[(i + buttons.Length - 1) % buttons.Length].gameObject;
+            buttons[i].onDown = buttons[(i + 1) % buttons.Length].gameObject;
+        }
+        buttons[0].startSelected = true;
+        return popup;
+    }
+}
