@@ -68,16 +68,28 @@ namespace UnityEngine
             return f;
         }
 
-        public static void CopyFields(object from, object to, Dictionary<Object, Object> map)
+        public static void CopyFields(object from, object to, Dictionary<Object, Object> map) { CopyInto(from, to, false, map, 0); }
+        static void CopyInto(object from, object to, bool all, Dictionary<Object, Object> map, int depth)
         {
             foreach (var f in Fields(from.GetType()))
             {
-                bool all = f.DeclaringType.Assembly == stubs;
+                bool a = all || f.DeclaringType.Assembly == stubs;
                 object v = f.GetValue(from);
-                if (v is Delegate && !all) continue;
-                if (TryCopy(v, all, map, 0, out object c)) f.SetValue(to, c);
+                if (v is Delegate && !a) continue;
+                if (v == null && !a) v = Empty(f.FieldType, depth);
+                if (TryCopy(v, a, map, depth, out object c)) f.SetValue(to, c);
             }
         }
+        // As Unity's serializer: a serialized string, array, list or serializable class is never null in the copy.
+        static object Empty(Type t, int depth)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            if (depth < 7 && t.IsClass && !t.IsAbstract && Ser(t) && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(t);
+            return null;
+        }
+        static bool Ser(Type t) { return t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System"); }
 
         static bool Plain(Type t)
         {
@@ -120,17 +132,11 @@ namespace UnityEngine
                 foreach (DictionaryEntry x in d) { TryCopy(x.Value, all, map, depth + 1, out object e); r[x.Key] = e; }
                 result = r; return true;
             }
-            if (!t.IsValueType && !t.IsSerializable) return all;
+            if (!t.IsValueType && !Ser(t)) return all;
             if (t.IsValueType && !t.IsSerializable && !all) return true;
             var copy = RuntimeHelpers.GetUninitializedObject(t);
             if (!t.IsValueType) { var ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null); if (ctor != null) copy = ctor.Invoke(null); }
-            foreach (var f in Fields(t))
-            {
-                bool a2 = all || f.DeclaringType.Assembly == stubs;
-                object fv = f.GetValue(v);
-                if (fv is Delegate && !a2) continue;
-                if (TryCopy(fv, a2, map, depth + 1, out object e)) f.SetValue(copy, e);
-            }
+            CopyInto(v, copy, all, map, depth + 1);
             result = copy; return true;
         }
     }

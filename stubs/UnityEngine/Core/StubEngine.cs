@@ -1,7 +1,8 @@
 // Stands in for Unity's player loop (the host drives it). Host API:
 //  Step(dt): one frame (scene loads, Start, fixed steps: FixedUpdate + FixedStep + WaitForFixedUpdate, Update, coroutines,
-//    LateUpdate, end-of-frame coroutines, destroys). RegisterScene(name, build) / SetBuildScenes(names): SceneManager loads
-//    run `build`, which creates the scene's objects; Awake/OnEnable of what it creates run after it returns.
+//    LateUpdate, OnGUI (once per keyboard key pressed, then once), end-of-frame coroutines, destroys).
+//  RegisterScene(name, build) / SetBuildScenes(names): SceneManager loads run `build`, which creates the scene's objects;
+//    Awake/OnEnable of what it creates run after it returns.
 //  NewPrefab(name): an object outside every scene that gets no messages, to Instantiate from (make its children with
 //  NewPrefab too, then SetParent them). PressKey/SetKey/SetAxis/SetButton/SetMouse*/SetJoystickNames feed Input.
 //  QuitRequested; LastException (last error a message threw, also printed); Reset() (destroys all, clears time/input/prefs cache/scenes; keeps registered scenes and FixedStep handlers).
@@ -62,6 +63,8 @@ namespace UnityEngine
             foreach (var b in behaviours.ToArray()) if (b.Live && b.started) Call(b, b.msgs.Update);
             ResumeAll(Coroutine.Wait.Frame);
             foreach (var b in behaviours.ToArray()) if (b.Live && b.started) Call(b, b.msgs.LateUpdate);
+            foreach (KeyCode k in Enum.GetValues(typeof(KeyCode))) if (k > KeyCode.None && k < KeyCode.Mouse0 && Input.GetKeyDown(k)) Gui(k);
+            Gui(KeyCode.None);
             ResumeAll(Coroutine.Wait.EndOfFrame);
             for (int i = delayedDestroy.Count - 1; i >= 0; i--)
                 if (delayedDestroy[i].Key <= Time.time) { toDestroy.Add(delayedDestroy[i].Value); delayedDestroy.RemoveAt(i); }
@@ -77,6 +80,12 @@ namespace UnityEngine
                 foreach (var o in list) if (!o.destroyed) Object.DestroyNow(o);
             }
             objects.RemoveAll(g => g.destroyed); behaviours.RemoveAll(b => b.destroyed); coroutines.RemoveAll(c => c.done);
+        }
+
+        static void Gui(KeyCode key)
+        {
+            Event.current = new Event { keyCode = key };
+            foreach (var b in behaviours.ToArray()) if (b.Live && b.started) Call(b, b.msgs.OnGUI);
         }
 
         static void RunStarts()
@@ -138,7 +147,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, Messages> cache = new Dictionary<Type, Messages>();
         static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> named = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
-        public MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy;
+        public MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy;
         public static Messages For(Type t)
         {
             Messages m;
@@ -146,7 +155,7 @@ namespace UnityEngine
             m = new Messages
             {
                 Awake = Find(t, "Awake", 0), OnEnable = Find(t, "OnEnable", 0), Start = Find(t, "Start", 0), FixedUpdate = Find(t, "FixedUpdate", 0),
-                Update = Find(t, "Update", 0), LateUpdate = Find(t, "LateUpdate", 0), OnDisable = Find(t, "OnDisable", 0), OnDestroy = Find(t, "OnDestroy", 0)
+                Update = Find(t, "Update", 0), LateUpdate = Find(t, "LateUpdate", 0), OnGUI = Find(t, "OnGUI", 0), OnDisable = Find(t, "OnDisable", 0), OnDestroy = Find(t, "OnDestroy", 0)
             };
             cache[t] = m;
             return m;

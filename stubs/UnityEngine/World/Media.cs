@@ -31,7 +31,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     // One 1920x1080 display.
@@ -40,7 +39,7 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080 }; } }
         public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
     }
@@ -58,12 +57,12 @@ namespace UnityEngine
         public static bool visible { get; set; } = true;
     }
 
-    // No GUI runs here, so the current event never carries a key.
+    // The event OnGUI handles: StubEngine.Step sends one key event per key pressed in the frame, then a plain one.
     public class Event
     {
-        public static Event current { get; } = new Event();
-        public bool isKey { get { return false; } }
-        public KeyCode keyCode { get { return KeyCode.None; } }
+        public static Event current { get; internal set; } = new Event();
+        public bool isKey { get { return keyCode != KeyCode.None; } }
+        public KeyCode keyCode { get; internal set; }
     }
 
     public static class SystemInfo

@@ -12,8 +12,7 @@ namespace UnityEngine
 
     public class WWW
     {
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) { this.url = url; }
-        public string url { get; private set; }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers) { }
         public bool isDone { get { return true; } }
         public string error { get { return "Cannot resolve destination host"; } }
         public string text { get { return ""; } }

@@ -52,12 +52,9 @@ namespace UnityEngine
         internal override Vector2 Center { get { Vector3 s = transform.lossyScale; Vector2 m = (Min + Max) * 0.5f; return base.Center + new Vector2(m.x * s.x, m.y * s.y); } }
     }
 
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public RigidbodyType2D bodyType { get; set; }
         public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
     }
 
@@ -79,8 +76,7 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
-        public GameObject gameObject { get { var rb = rigidbody; return rb != null ? rb.gameObject : collider.gameObject; } }
+        public GameObject gameObject { get { var rb = collider.attachedRigidbody; return rb != null ? rb.gameObject : collider.gameObject; } }
         public Transform transform { get { return gameObject.transform; } }
         public ContactPoint2D[] contacts { get; internal set; }
     }
@@ -240,11 +236,14 @@ namespace UnityEngine
             return Fill(found, results);
         }
 
-        // Pairs of colliders that overlapped at the last step, and whether a trigger took part.
+        // Pairs of colliders (either order) that overlapped at the last step, and whether a trigger took part.
         sealed class PairComparer : IEqualityComparer<KeyValuePair<Collider2D, Collider2D>>
         {
-            public bool Equals(KeyValuePair<Collider2D, Collider2D> a, KeyValuePair<Collider2D, Collider2D> b) { return ReferenceEquals(a.Key, b.Key) && ReferenceEquals(a.Value, b.Value); }
-            public int GetHashCode(KeyValuePair<Collider2D, Collider2D> p) { return RuntimeHelpers.GetHashCode(p.Key) * 31 + RuntimeHelpers.GetHashCode(p.Value); }
+            public bool Equals(KeyValuePair<Collider2D, Collider2D> a, KeyValuePair<Collider2D, Collider2D> b)
+            {
+                return ReferenceEquals(a.Key, b.Key) && ReferenceEquals(a.Value, b.Value) || ReferenceEquals(a.Key, b.Value) && ReferenceEquals(a.Value, b.Key);
+            }
+            public int GetHashCode(KeyValuePair<Collider2D, Collider2D> p) { return RuntimeHelpers.GetHashCode(p.Key) ^ RuntimeHelpers.GetHashCode(p.Value); }
         }
         static Dictionary<KeyValuePair<Collider2D, Collider2D>, bool> touching = new Dictionary<KeyValuePair<Collider2D, Collider2D>, bool>(new PairComparer());
 
@@ -252,7 +251,7 @@ namespace UnityEngine
         {
             float dt = Time.fixedDeltaTime;
             foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>())
-                if (rb.bodyType != RigidbodyType2D.Static && rb.velocity != Vector2.zero) rb.position += rb.velocity * dt;
+                if (rb.velocity != Vector2.zero) rb.position += rb.velocity * dt;
             var cols = Live(~0);
             var now = new Dictionary<KeyValuePair<Collider2D, Collider2D>, bool>(new PairComparer());
             for (int i = 0; i < cols.Count; i++)
