@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 using DG.Tweening;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using DG.Tweening;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Lays out child transforms on a line from beginningPos to endingPos, with an optional upward arch

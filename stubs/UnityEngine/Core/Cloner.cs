@@ -69,6 +69,13 @@ namespace UnityEngine
         }
 
         public static void CopyFields(object from, object to, Dictionary<Object, Object> map) { CopyInto(from, to, false, map, 0); }
+        // A new component gets what Unity's serializer gives it: serialized strings, arrays, lists and serializable classes are not null.
+        public static void FillSerialized(object o, int depth = 0)
+        {
+            if (o.GetType().Assembly == stubs) return;
+            foreach (var f in Fields(o.GetType()))
+                if (f.GetValue(o) == null && Empty(f.FieldType, depth) is object e) { f.SetValue(o, e); if (!(e is string) && !(e is IEnumerable)) FillSerialized(e, depth + 1); }
+        }
         static void CopyInto(object from, object to, bool all, Dictionary<Object, Object> map, int depth)
         {
             foreach (var f in Fields(from.GetType()))

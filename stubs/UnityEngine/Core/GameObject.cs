@@ -52,9 +52,9 @@ namespace UnityEngine
             if (type == typeof(Transform)) return t;
             if (type == typeof(RectTransform)) { UseRectTransform(); return t; }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillSerialized(c);
             c.go = this;
             components.Add(c);
             if (c is MonoBehaviour m)

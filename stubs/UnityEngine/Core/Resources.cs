@@ -14,7 +14,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly string[] textExts = { ".txt", ".xml", ".json", ".csv", ".bytes", ".html", ".htm", ".yaml", ".fnt" };
-        public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+        static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type type)
