@@ -1,7 +1,4 @@
 // Small helpers the scene builders use to make objects, UI pieces and inactive prefab templates.
-using System;
-using System.Collections;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -39,26 +36,6 @@ public static class Build
         g.AddComponent<Text>();
         g.AddComponent<UITranslateText>().myElement = term;
         return g.AddComponent<TButtonNavigation>();
-    }
-
-    // As Unity's scene loading does: the game's serialized strings, arrays and lists that the builder left null are
-    // empty, on every component of the tree.
-    public static void Serialized(GameObject root)
-    {
-        foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true)) Serialized(c);
-    }
-    public static T Serialized<T>(T o) where T : UnityEngine.Object
-    {
-        for (var t = o.GetType(); t.Assembly == typeof(Helpers).Assembly; t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(o) != null) continue;
-                var ft = f.FieldType;
-                if (ft == typeof(string)) f.SetValue(o, "");
-                else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
-                else if (ft.IsGenericType && typeof(IList).IsAssignableFrom(ft)) f.SetValue(o, Activator.CreateInstance(ft));
-            }
-        return o;
     }
 
     public static Sprite Blank() { return new Sprite { name = "blank" }; }

@@ -1,6 +1,6 @@
 // The start: does Unity's part for the game's scripts. Loads the first scene, SplashScreenScene, then runs the
 // player loop at about 60 frames a second. Each line on standard input names a KeyCode pressed for one frame;
-// --frames N runs N frames and exits (end of input does not end it then); else end of input or Application.Quit ends it.
+// Application.Quit ends it; so does end of input, unless --frames N is given: then it runs N frames and exits.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -35,11 +35,11 @@ public static class Program
         }
 
         Scenes.Register();
+        SceneManager.sceneLoaded += (s, mode) => Console.WriteLine("[scene] " + s.name + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
         SceneManager.LoadScene("SplashScreenScene");
 
         const float dt = 1f / 60f;
         var clock = Stopwatch.StartNew();
-        string scene = null;
         GameObject selected = null;
         for (int frame = 0; frames < 0 || frame < frames; frame++)
         {
@@ -47,12 +47,10 @@ public static class Program
             if (keys.TryDequeue(out key)) { Console.WriteLine("> " + key); StubEngine.PressKey(key); }
             StubEngine.Step(dt);
 
-            string now = SceneManager.GetActiveScene().name;
-            if (now != scene) { scene = now; Console.WriteLine("[scene] " + now); }
             var sel = TEventSystem.instance != null ? TEventSystem.instance.selectedObject : null;
             if (sel != selected) { selected = sel; if (sel != null) Console.WriteLine("[selected] " + sel.name); }
 
-            if (StubEngine.QuitRequested) break;
+            if (StubEngine.QuitRequested) { Console.WriteLine("[quit]"); break; }
             if (frames < 0 && inputEnded && keys.IsEmpty) break;
             long wait = (long)((frame + 1) * dt * 1000) - clock.ElapsedMilliseconds;
             if (wait > 0) Thread.Sleep((int)wait);

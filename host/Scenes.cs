@@ -1,6 +1,5 @@
 // The scenes of the boot path, built in code with the game's components and the inspector references they read:
 // SplashScreenScene -> GlobalGameManagerScene (additive) -> DravaVexLogo -> TitleScreen. No art: blank placeholders.
-using System.Collections.Generic;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -24,7 +23,6 @@ public static class Scenes
         s.loadingText = Obj("LoadingText", s.transform).AddComponent<TextMeshPro>();
         s.loadingWheel = Obj("LoadingWheel", s.transform).transform;
         s.wheelSpeed = 180f;
-        Serialized(s.gameObject);
     }
 
     // The global managers; GlobalGameManager keeps its object (and so all of them) through scene loads.
@@ -39,7 +37,7 @@ public static class Scenes
         root.AddComponent<Helpers>();
         var lists = root.AddComponent<Lists>();
         foreach (var f in typeof(Lists).GetFields(BindingFlags.Public | BindingFlags.Instance))
-            if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType)) f.SetValue(lists, Serialized(ScriptableObject.CreateInstance(f.FieldType)));
+            if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType)) f.SetValue(lists, ScriptableObject.CreateInstance(f.FieldType));
         root.AddComponent<gameTime>();
         root.AddComponent<GlobalInputManager>().controllerDebugText = Obj("ControllerDebugText", root.transform, false).AddComponent<Text>();
         root.AddComponent<GlobalGameData>();
@@ -56,7 +54,6 @@ public static class Scenes
         var mouse = Ui("MouseController", canvas.transform).AddComponent<MouseController>();
         mouse.globalMouse = Ui("GlobalMouse", mouse.transform).GetComponent<RectTransform>();
         Ui("Cursor", mouse.globalMouse).AddComponent<Image>();
-        mouse.playerAimInterface = new PlayerAimInterface[0];
 
         var dialogue = Ui("DialogueSystem", canvas.transform).AddComponent<DialogueSystem>();
         dialogue.boxTransform = Ui("DialogueBox", dialogue.transform, false).GetComponent<RectTransform>();
@@ -72,18 +69,16 @@ public static class Scenes
         Ui("IngameInputPopupManager", canvas.transform).AddComponent<IngameInputPopupManager>();
 
         var popups = Ui("PopupManager", canvas.transform).AddComponent<PopupManager>();
-        popups.currentPopups = new List<PopupObject>();
         popups.popupOverlay = Ui("PopupOverlay", canvas.transform, false);
         popups.popupLetterbox = Ui("PopupLetterbox", canvas.transform, false);
         popups.pressAnyKeyPopupPrefab = PressAnyKeyPopup(Prefab("PressAnyKeyPopup")).gameObject;
+        popups.confirmationPopupPrefab = ConfirmationPopup();
 
         var scenes = Ui("GlobalSceneManager", canvas.transform);
         var transition = scenes.AddComponent<TransitionManager>();
         scenes.AddComponent<GlobalSceneManager>().transitionManager = transition;
         transition.transitionObject = Ui("Transition", scenes.transform).AddComponent<BasicTransitionObject>();
         Ui("Bar", transition.transitionObject.transform).AddComponent<Image>();
-        Serialized(root);
-        Serialized(popups.pressAnyKeyPopupPrefab);
     }
 
     // The "press any key" window: waits for the first input, shows which device it came from, then moves on.
@@ -124,11 +119,9 @@ public static class Scenes
     {
         var logo = Obj("LogoController").AddComponent<LogoController>();
         logo.dravaVexLogo = Obj("DravaVexLogo", logo.transform, false);
-        logo.dravaVexLogo.AddComponent<DravaVexLogo>().logoSoundName = "event:/DravaVexLogo";
-        logo.backgroundColor = Obj("BackgroundColor", logo.transform).AddComponent<SpriteRenderer>();
+        logo.dravaVexLogo.AddComponent<DravaVexLogo>();
         var window = Object.Instantiate(PopupManager.instance.pressAnyKeyPopupPrefab, logo.dravaVexLogo.transform);
         window.GetComponent<DetectDeviceWindow>().initialScreen = true;
-        Serialized(logo.gameObject);
     }
 
     // The title screen: TitleScreenScene opens the title popup, a menu of buttons linked up and down.
@@ -140,15 +133,20 @@ public static class Scenes
         title.overlay.AddComponent<SpriteRenderer>();
         title.inputPopup = PopupManager.instance.pressAnyKeyPopupPrefab;
         title.titleScreenPopup = TitlePopup();
-        Serialized(title.gameObject);
-        Serialized(title.titleScreenPopup);
     }
 
     static GameObject TitlePopup()
     {
         var popup = Prefab("TitleScreenPopup");
         popup.AddComponent<PopupObject>().impossibleToReturn = true;
-        string[] terms = { "Play", "Options", "Quit" };
+        var buttons = Menu(popup, "Play", "Options", "Quit");
+        buttons[2].gameObject.AddComponent<QuitGameButton>();
+        return popup;
+    }
+
+    // A column of buttons linked up and down, the first one selected when it starts.
+    static TButtonNavigation[] Menu(GameObject popup, params string[] terms)
+    {
         var buttons = new TButtonNavigation[terms.Length];
         for (int i = 0; i < terms.Length; i++) buttons[i] = Button(Prefab(terms[i] + "Button", popup.transform), terms[i]);
         for (int i = 0; i < buttons.Length; i++)
@@ -157,6 +155,21 @@ public static class Scenes
             buttons[i].onDown = buttons[(i + 1) % buttons.Length].gameObject;
         }
         buttons[0].startSelected = true;
+        return buttons;
+    }
+
+    // The yes/no question PopupManager.ConfirmationPopup fills in (the quit button asks it); the question label's
+    // object stays inactive, as no text is drawn here.
+    static GameObject ConfirmationPopup()
+    {
+        var popup = Prefab("ConfirmationPopup");
+        var confirm = popup.AddComponent<ConfirmationPopup>();
+        confirm.questionLabel = Prefab("QuestionLabel", popup.transform).AddComponent<FText>();
+        confirm.questionLabel.gameObject.SetActive(false);
+        var buttons = Menu(popup, "Yes", "No");
+        foreach (var b in buttons) b.gameObject.AddComponent<ClosePopupButton>();
+        // After the close, which makes the asking button active again to receive the message.
+        confirm.positiveButton = buttons[0].gameObject.AddComponent<SendMessageOnClick>();
         return popup;
     }
 }

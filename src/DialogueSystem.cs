@@ -149,7 +149,9 @@ public class DialogueSystem : PseudoSingleton<DialogueSystem> {
 	/// Players resume and clicks unblock immediately, before the shrink animation ends.
 	/// </summary>
 	public IEnumerator CloseDialogueBox() {
-		PseudoSingleton<PlayersManager>.instance.ResumeAllPlayers();
+		if (PseudoSingleton<PlayersManager>.instance != null) {
+			PseudoSingleton<PlayersManager>.instance.ResumeAllPlayers();
+		}
 		PseudoSingleton<PopupManager>.instance.blockClicks = false;
 		inDialogueMode = false;
 		boxTransform.transform.localScale = new Vector3(1, 1, 1);

@@ -118,7 +118,7 @@ public class GlobalGameData : PseudoSingleton<GlobalGameData>
 	{
 		if (lastLocalSave != null)
 		{
-			currentData = lastLocalSave;
+			currentData = DeepCloneSave(lastLocalSave);
 		}
 	}
 
