@@ -235,7 +235,7 @@ public partial class BasicCharacterController : MonoBehaviour
         // flag is set.
         bool dyingOnCrater = DarkMonsterCraterCutscene.craterCutsceneDeath && !PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("FinishedFirstPart");
         // The escape-cutscene and crater cases fall through to the normal knockback before
-        // DeathCoroutine runs.
+        // PlayerDeath runs.
         if ((dead)&&(!PlayerInfo.AtLeastOnePlayerAlive()) && (!RaquelBody.escapeCutscene) && (!dyingOnCrater))
         {
             if (lastHitObject != null)
@@ -692,7 +692,7 @@ public partial class BasicCharacterController : MonoBehaviour
         {
             myPhysics.CopyOtherObject(sortingObjectToCopy);
         }
-        // Gravity 70 matches the value StopAllStatus and SpawningAnimation use.
+        // Gravity 70 matches the value StopAllStatus uses.
         myPhysics.gravity = 70f;
         MakePlayerVisible();
         axis = Vector3.zero;

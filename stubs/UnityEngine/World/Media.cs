@@ -33,14 +33,14 @@ namespace UnityEngine
         public int height { get; set; }
     }
 
-    // One 1920x1080 display.
+    // One display, 1920x1080 unless a test lists other resolutions.
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
         public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
+        public static Resolution[] resolutions { get; set; } = { currentResolution };
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
     }
 

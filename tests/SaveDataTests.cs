@@ -1,0 +1,221 @@
+// Save data (GlobalGameData through Serializer) and the new-game choices of the save slot popup.
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SaveDataTests : GameTest
+{
+    public SaveDataTests() { Load("GlobalGameManagerScene"); }
+
+    static GlobalGameData Data { get { return GlobalGameData.instance; } }
+    static PlayerData Slot(int i) { return Data.currentData.playerDataSlots[i]; }
+    static void Restart() { StubEngine.Reset(); Load("GlobalGameManagerScene"); }
+
+    [Fact]
+    public void FirstStartWritesTheDefaultFile()
+    {
+        Assert.True(File.Exists(Path.Combine(dataDir, "GlobalGameData.dat")));
+        var d = Data.currentData;
+        Assert.Equal(30, d.playerDataSlots.Count);
+        Assert.Equal(Languages.English, d.language);
+        Assert.True(d.fullscreen && d.p1autoAim && d.p2autoAim);
+        Assert.Equal(10, d.sfxVolume);
+        Assert.Equal(2, d.inputData.playersInputList.Count);
+        Assert.NotNull(Slot(2).currentStats);
+        Assert.Null(Slot(3).currentStats);
+    }
+
+    // A new slot: player one holds IronEdge and Blaster in BlueMail, player two nothing; one Syringe, 325 hours.
+    [Fact]
+    public void CreateDefaultDataSlotGivesTheStartingEquipment()
+    {
+        Slot(1).playerItems.Add(new PlayerItemData("Key", 3));
+        Slot(1).playersEquipData[0].weapons[0] = "Axe";
+        Data.CreateDefaultDataSlot(1);
+        var s = Slot(1);
+        Assert.Equal(new[] { "IronEdge", "Blaster" }, s.playersEquipData[0].weapons);
+        Assert.Equal(new[] { "Null", "Null" }, s.playersEquipData[1].weapons);
+        Assert.Equal("BlueMail", s.playersEquipData[0].equippedArmor);
+        Assert.Equal("BlueMail", s.playersEquipData[1].equippedArmor);
+        Assert.Equal(new[] { "Null", "Blaster", "IronEdge" }, s.currentWeapons.ConvertAll(w => w.equipmentName));
+        var item = Assert.Single(s.playerItems);
+        Assert.Equal("Syringe", item.itemName);
+        Assert.Equal(1, item.quanty);
+        Assert.Equal(1, s.currentStats.playerOverallLevel);
+        Assert.Equal(325, s.currentGameplayTime.remainingPlayerHours);
+        Assert.Equal(new Vector3(0f, 11f, 0f), s.mechaPosition);
+        Assert.Contains("Iris", s.dataStrings);
+    }
+
+    // Saved values come back on the next start (Vector3 through its surrogate); fragile items are dropped then.
+    [Fact]
+    public void SavedDataIsLoadedOnTheNextStart()
+    {
+        Data.currentData.sfxVolume = 3;
+        Data.loadedSlot = 1;
+        Slot(1).mechaPosition = new Vector3(1f, 2f, 3f);
+        Data.AddPlayerItem("Bomb", 2);
+        Slot(1).playerItems.Add(new PlayerItemData("Glass", 1, true));
+        Data.SaveData();
+        Restart();
+        Assert.Equal(3, Data.currentData.sfxVolume);
+        Assert.Equal(new Vector3(1f, 2f, 3f), Slot(1).mechaPosition);
+        Assert.Equal(new[] { "Syringe", "Bomb" }, Slot(1).playerItems.ConvertAll(i => i.itemName));
+    }
+
+    [Fact]
+    public void LoadLocalSaveRollsBackToTheLastSave()
+    {
+        Data.currentData.musicVolume = 4;
+        Data.SaveData();
+        Data.currentData.musicVolume = 7;
+        Slot(0).playerItems.Clear();
+        Data.LoadLocalSave();
+        Assert.Equal(4, Data.currentData.musicVolume);
+        Assert.Single(Slot(0).playerItems);
+        Data.currentData.musicVolume = 9;
+        Data.LoadLocalSave();
+        Assert.Equal(4, Data.currentData.musicVolume);
+    }
+
+    // Adding to an item already held stacks and stays within 0..99; a new item starts its own stack (clamped too).
+    [Fact]
+    public void AddPlayerItemStacksWithinZeroToNinetyNine()
+    {
+        Data.AddPlayerItem("Syringe", 150);
+        Data.AddPlayerItem("Scrap", 150);
+        Data.AddPlayerItem("Gem", 5);
+        Data.AddPlayerItem("Gem", 3);
+        Assert.Equal(99, Slot(0).playerItems.Find(i => i.itemName == "Syringe").quanty);
+        Assert.Equal(99, Slot(0).playerItems.Find(i => i.itemName == "Scrap").quanty);
+        Assert.Equal(8, Slot(0).playerItems.Find(i => i.itemName == "Gem").quanty);
+        Data.AddPlayerItem("Syringe", -500);
+        Assert.Equal(0, Slot(0).playerItems.Find(i => i.itemName == "Syringe").quanty);
+        Assert.Equal(3, Slot(0).playerItems.Count);
+    }
+
+    [Fact]
+    public void SerializerLoadOfAMissingOrCorruptFileGivesNull()
+    {
+        var file = Path.Combine(dataDir, "other.dat");
+        Assert.Null(Serializer.Load<SavedData>(file));
+        File.WriteAllText(file, "not a save");
+        Assert.Null(Serializer.Load<SavedData>(file));
+    }
+
+    static GameObject PopupPrefab(string name, Transform parent = null)
+    {
+        var p = Build.Prefab(name, parent);
+        p.AddComponent<PopupObject>();
+        return p;
+    }
+
+    // The save slot popup as a prefab: three slot buttons and the three mode tabs (each with its Image child).
+    static GameObject SaveSlotPopupPrefab()
+    {
+        var p = PopupPrefab("SaveSlotPopup");
+        var popup = p.AddComponent<SaveSlotPopup>();
+        popup.descriptionText = Build.Prefab("Description", p.transform).AddComponent<FText>();
+        popup.descriptionText.gameObject.SetActive(false);
+        GameObject Tab(string n) { var t = Build.Prefab(n, p.transform); Build.Prefab("Icon", t.transform).AddComponent<Image>(); return t; }
+        popup.mainStoryButton = Tab("MainStory");
+        popup.dungeonButton = Tab("Dungeon");
+        popup.bossRushButton = Tab("BossRush");
+        popup.saveSlotButtons = new SaveSlotButton[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var b = popup.saveSlotButtons[i] = Build.Prefab("Slot" + i, p.transform).AddComponent<SaveSlotButton>();
+            b.mySaveSlotPopup = popup;
+            b.haveSaveStuff = Build.Prefab("Have", b.transform);
+            b.dontHaveSaveStuff = Build.Prefab("DontHave", b.transform);
+            b.myEraseButton = Build.Prefab("Erase", b.transform);
+            b.copyButton = Build.Prefab("Copy", b.transform);
+            b.difficultyPopup = PopupPrefab("DifficultyPopup");
+            b.spoilerPopup = PopupPrefab("SpoilerPopup");
+            b.dungeonRaidOptionsPopup = PopupPrefab("DungeonOptionsPopup");
+            b.bossRushOptionsPopup = PopupPrefab("BossRushOptionsPopup");
+        }
+        return p;
+    }
+
+    static string Top { get { var l = PopupManager.instance.currentPopups; return l[l.Count - 1].name; } }
+
+    // Opened by a story-only popup button; each tab maps the three buttons onto its own slots, and an empty
+    // slot's click writes the chosen mode into it and opens that mode's next popup.
+    [Fact]
+    public void SaveSlotPopupStartsTheChosenKindOfGame()
+    {
+        var pm = PopupManager.instance;
+        pm.ayceeFace = Build.Ui("AyceeFace", pm.transform);
+        pm.ayceeFace.AddComponent<CanvasGroup>();
+        var play = Build.Ui("PlayButton").AddComponent<AddPopupButton>();
+        play.onlyOnMainStory = true;
+        play.prefab = SaveSlotPopupPrefab();
+        play.OnClick();
+        Frames(1);
+        var popup = pm.currentPopups[0].GetComponent<SaveSlotPopup>();
+        var b = popup.saveSlotButtons;
+        Assert.Equal(GameType.MainStory, popup.currentGameType);
+        Assert.Equal(new[] { 0, 1, 2 }, new[] { b[0].saveSlot, b[1].saveSlot, b[2].saveSlot });
+        Assert.True(b[0].dontHaveSaveStuff.activeSelf && !b[0].haveSaveStuff.activeSelf);
+
+        popup.ChangeGameType(1);
+        Assert.Equal(new[] { 3, 4, 5 }, new[] { b[0].saveSlot, b[1].saveSlot, b[2].saveSlot });
+        Assert.Equal(Color.white, popup.dungeonButton.GetComponentInChildren<Image>().color);
+        Assert.Equal(Color.grey * 0.5f, popup.mainStoryButton.GetComponentInChildren<Image>().color);
+        b[1].OnClick();
+        Assert.Equal("SpoilerPopup(Clone)", Top);
+        Assert.Equal(GameType.Dungeon, Slot(4).gameType);
+        Assert.Equal(Difficulty.Medium, Slot(4).difficulty);
+        Data.currentData.completedMainStory = true;
+        b[1].OnClick();
+        Assert.Equal("DungeonOptionsPopup(Clone)", Top);
+
+        popup.ChangeGameType(2);
+        Assert.Equal(new[] { 6, 7, 8 }, new[] { b[0].saveSlot, b[1].saveSlot, b[2].saveSlot });
+        b[2].OnClick();
+        Assert.Equal("BossRushOptionsPopup(Clone)", Top);
+        Assert.Equal(GameType.BossRush, Slot(8).gameType);
+
+        popup.ChangeGameType(7);
+        Assert.Equal(GameType.MainStory, popup.currentGameType);
+        b[0].OnClick();
+        Assert.Equal("DifficultyPopup(Clone)", Top);
+        Assert.Equal(GameType.MainStory, Slot(0).gameType);
+
+        // A story-only button refuses while a dungeon or boss rush slot is loaded.
+        int open = pm.currentPopups.Count;
+        Data.loadedSlot = 8;
+        play.OnClick();
+        Assert.Equal(open, pm.currentPopups.Count);
+        Assert.Null(StubEngine.LastException);
+    }
+
+    // A story slot exists once a terminal or checkpoint names a scene; a dungeon or boss rush slot once "GameStarted".
+    [Fact]
+    public void SaveExistRules()
+    {
+        var popup = Build.Ui("Popup").AddComponent<SaveSlotPopup>();
+        var b = Build.Ui("Slot").AddComponent<SaveSlotButton>();
+        b.mySaveSlotPopup = popup;
+        b.saveSlot = 5;
+        Assert.False(b.SaveExist());
+        Slot(5).lastCheckpoint = new TemporaryCheckpointLocation(Vector3.zero, "", "");
+        Slot(5).lastTerminalData = new LastTerminalData();
+        Assert.False(b.SaveExist());
+        Slot(5).lastCheckpoint.sceneName = "Garden";
+        Assert.True(b.SaveExist());
+        Assert.Equal(5, Data.loadedSlot);
+
+        popup.currentGameType = GameType.Dungeon;
+        Slot(5).dataStrings = null;
+        Assert.False(b.SaveExist());
+        Slot(5).dataStrings = new System.Collections.Generic.List<string> { "GameStarted" };
+        Assert.True(b.SaveExist());
+        popup.beganLoadingGame = true;
+        b.saveSlot = 6;
+        Assert.False(b.SaveExist());
+        Assert.Equal(5, Data.loadedSlot);
+    }
+}
