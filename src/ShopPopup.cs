@@ -494,14 +494,14 @@ public class ShopPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// The affordability check truncates with an int cast, while the charge in FinishPurchase
-    /// rounds up. A total of 17.5 is checked as 17 and charged as 18.
+    /// The affordability check rounds up, as the charge in FinishPurchase does: a total of 17.5
+    /// is checked and charged as 18.
     /// </summary>
     public void ClickedOnItem(GameObject itemButton)
     {
         ItemObject itemCopy = Helpers.instance.GetItemObject(itemButton.gameObject.name);
 
-        if (PlayersManager.instance.players[0].CanHaveMoneyTransaction((int)(itemCopy.GetRealItemValue() * shopPriceMultiplier * selectedAmount)))
+        if (PlayersManager.instance.players[0].CanHaveMoneyTransaction(Mathf.CeilToInt(itemCopy.GetRealItemValue() * shopPriceMultiplier * selectedAmount)))
         {
             if (itemCopy.itemType == ItemType.armor || itemCopy.itemType == ItemType.gun || itemCopy.itemType == ItemType.weapon || itemCopy.itemType == ItemType.blueprint)
             {
