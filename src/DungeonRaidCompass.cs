@@ -15,8 +15,8 @@ public class DungeonRaidCompass : MonoBehaviour
 
     private IEnumerator Start()
     {
-        // In the main story there is no dungeon flow to follow, so the compass removes itself.
-        if(Helpers.instance.GetPlayerData().gameType == GameType.MainStory)
+        // In the room designer there is no dungeon flow to follow, so the compass removes itself.
+        if(Helpers.instance.GetPlayerData().gameType == GameType.RoomDesigner)
         {
             gameObject.SetActive(false);
             yield break;

@@ -6,5 +6,10 @@ public enum GameType
 {
     MainStory,
     Dungeon,
-    BossRush
+    BossRush,
+    // Modes a single check reads and no writer sets; kept as the code names them.
+    Tutorial,
+    RoomDesigner,
+    trueCoopStory,
+    HardMode
 }

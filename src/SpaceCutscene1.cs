@@ -23,9 +23,9 @@ public class SpaceCutscene1 : MonoBehaviour
         PseudoSingleton<CutsceneController>.instance.EnterInGameCutsceneMode();
         yield return gameTime.WaitForSeconds(0.1f);
 
-        // In the main story the flag stays false here, so the dialogue branches below can still
+        // In true co-op story the flag stays false here, so the dialogue branches below can still
         // play. Other modes mark the scene seen before it runs.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.trueCoopStory)
         {
             SpaceCutscene1.seenThisCutscene = true;
         }

@@ -114,9 +114,9 @@ public partial class ChipPopup : MonoBehaviour {
 		// as it marks a button; without this reload ShowChipBoard would draw an empty board.
 		GetAlreadyEquippedChips();
 		ShowChipBoard();
-		// In the main story, editing is locked unless the player owns ChipBoard, is at a terminal, or
+		// In hard mode, editing is locked unless the player owns ChipBoard, is at a terminal, or
 		// the cheat is on; the list still shows but ClickedOnItem returns early.
-		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.MainStory && PseudoSingleton<Helpers>.instance.PlayerHaveItem("ChipBoard") == 0
+		if(PseudoSingleton<Helpers>.instance.GetPlayerData().gameType == GameType.HardMode && PseudoSingleton<Helpers>.instance.PlayerHaveItem("ChipBoard") == 0
 		&& Terminal.interactingWithTerminal == false && ChangeChipsCheat.changeChipsAnytime == false){
 			SetImpossibleToEquip();
 		}

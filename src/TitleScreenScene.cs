@@ -50,8 +50,8 @@ public class TitleScreenScene : PseudoSingleton<TitleScreenScene>
         }
         Debug.Log("Title screen 2");
         // GetPlayerData is checked for null before gameType is read, and the local save is skipped
-        // for main story runs.
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData() != null && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.MainStory)
+        // for tutorial runs.
+        if (PseudoSingleton<Helpers>.instance.GetPlayerData() != null && PseudoSingleton<Helpers>.instance.GetPlayerData().gameType != GameType.Tutorial)
         {
             PseudoSingleton<GlobalGameData>.instance.LoadLocalSave();
         }
