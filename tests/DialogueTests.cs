@@ -1,0 +1,68 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Build;
+
+public class DialogueTests : GameTest
+{
+    // The global managers, plus the box's background image, the text's line layout, and the speaker-name labels
+    // and heart rows that ShowDialogue hides when no portrait speaks.
+    static DialogueSystem Box()
+    {
+        Load("GlobalGameManagerScene");
+        var d = DialogueSystem.instance;
+        d.boxTransform.gameObject.AddComponent<Image>();
+        var text = d.myWriter.dialogueText;
+        text.linesParent = Ui("Lines", text.transform).GetComponent<RectTransform>();
+        text.linesParent.gameObject.AddComponent<GridLayoutGroup>();
+        text.lineModel = Prefab("Line");
+        text.lineModel.AddComponent<HorizontalLayoutGroup>();
+        d.npcNameLeft = Ui("NameLeft", d.transform, false).AddComponent<FText>();
+        d.npcNameRight = Ui("NameRight", d.transform, false).AddComponent<FText>();
+        d.npcTimeLeft = Ui("TimeLeft", d.transform, false).AddComponent<FText>();
+        d.npcTimeRight = Ui("TimeRight", d.transform, false).AddComponent<FText>();
+        d.heartListLeft = Ui("HeartsLeft", d.transform, false).transform;
+        d.heartListRight = Ui("HeartsRight", d.transform, false).transform;
+        d.StartCoroutine(d.OpenDialogueBox(Vector3.zero));
+        Seconds(0.3f);
+        return d;
+    }
+
+    // A script shows its lines in the opened box; a confirm while a line is typing only shows it whole, the next
+    // confirm ends it. An id the language file lacks shows a "text not found" line, so a missing entry is visible.
+    [Fact]
+    public void ShowDialogueWritesTheLineAndEndsOnConfirm()
+    {
+        var d = Box();
+        Assert.True(d.inDialogueMode);
+        Assert.True(d.boxTransform.gameObject.activeSelf);
+        var caller = Obj("Npc");
+        d.StartCoroutine(d.ShowDialogue("Nobody", "Hello", caller));
+        Seconds(1);
+        Assert.Equal("text not found for Nobody with id Hello", d.myWriter.dialogueText.text);
+        Press(KeyCode.Return);
+        Frames(2);
+        Assert.True(d.alreadyInDialogue);
+        Press(KeyCode.Return);
+        Frames(2);
+        Assert.False(d.alreadyInDialogue);
+    }
+
+    // Only one script runs at a time: a second call while one is showing is dropped, not queued.
+    [Fact]
+    public void ASecondDialogueWhileOneRunsIsIgnored()
+    {
+        var d = Box();
+        var caller = Obj("Npc");
+        d.StartCoroutine(d.ShowDialogue("Nobody", "First", caller));
+        Frames(2);
+        d.StartCoroutine(d.ShowDialogue("Nobody", "Second", caller));
+        Seconds(5);
+        Assert.Equal("text not found for Nobody with id First", d.myWriter.dialogueText.text);
+        Press(KeyCode.Return);
+        Frames(2);
+        Assert.False(d.alreadyInDialogue);
+        Assert.Equal("text not found for Nobody with id First", d.myWriter.dialogueText.text);
+    }
+}

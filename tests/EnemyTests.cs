@@ -1,0 +1,122 @@
+using UnityEngine;
+using Xunit;
+using static Build;
+
+public class EnemyTests : GameTest
+{
+    // An enemy's life is scaled once, when it first wakes, by the save's difficulty and assist: Hard x1.4,
+    // combat assist x0.75, a boss bar on Hard another x1.2, each rounded up; waking again doesn't compound it.
+    [Theory]
+    [InlineData(Difficulty.Medium, false, false, 100, 100)]
+    [InlineData(Difficulty.Hard, false, false, 100, 140)]
+    [InlineData(Difficulty.Medium, true, false, 100, 75)]
+    [InlineData(Difficulty.Hard, true, true, 50, 64)]
+    public void LifeIsScaledOnceByDifficultyAndAssist(Difficulty difficulty, bool assist, bool bossBar, int total, int life)
+    {
+        Load("GlobalGameManagerScene");
+        var save = Helpers.instance.GetPlayerData();
+        save.difficulty = difficulty;
+        save.combatAssist = assist;
+        var box = Obj("HitBox", null, false);
+        box.AddComponent<EnemyHitBox>().bossBar = bossBar;
+        box.GetComponent<Atributes>().totalLife = total;
+        box.SetActive(true);
+        box.SetActive(false);
+        box.SetActive(true);
+        Assert.Equal(life, box.GetComponent<Atributes>().totalLife);
+    }
+
+    // Outside the story, bosses and enemies flagged for it drop 66% of their coins; life starts full.
+    [Theory]
+    [InlineData(GameType.MainStory, true, 30f)]
+    [InlineData(GameType.BossRush, true, 19.8f)]
+    [InlineData(GameType.BossRush, false, 30f)]
+    public void BossDropsAreCutOutsideTheStory(GameType mode, bool boss, float coins)
+    {
+        Load("GlobalGameManagerScene");
+        Helpers.instance.GetPlayerData().gameType = mode;
+        var box = Obj("Boss", null, false).AddComponent<EnemyHitBox>();
+        box.bossBar = boss;
+        box.dropValue = 30f;
+        box.GetComponent<Atributes>().totalLife = 200;
+        box.gameObject.SetActive(true);
+        Frames(1);
+        Assert.Equal(coins, box.dropValue, 3);
+        Assert.Equal(200, box.myAtributes.life);
+    }
+
+    // Each kill of an enemy kind drops the next entry of its drop list, empty entries dropping nothing, and
+    // the turn is shared by every enemy of that kind and wraps round.
+    [Fact]
+    public void DropsFollowTheListInTurnAcrossEnemiesOfAKind()
+    {
+        Load("GlobalGameManagerScene");
+        LevelController.dropInfo.Clear();
+        var drop = StubEngine.NewPrefab("MaterialDrop");
+        var body = drop.AddComponent<TopdownPhysics>();
+        body.objectSprite = Obj("Sprite", drop.transform).transform;
+        body.groundObject = Obj("Ground", drop.transform).transform;
+        drop.AddComponent<MaterialCollectable>();
+        Lists.instance.materialPrefab = drop;
+        var kind = new DropController { enemyNameID = "Slime", itemList = new System.Collections.Generic.List<string> { "DarkEssence", "" } };
+        EnemyController Enemy()
+        {
+            var e = Obj("Slime", null, false).AddComponent<EnemyController>();
+            e.dropController = kind;
+            return e;
+        }
+        var a = Enemy();
+        var b = Enemy();
+        a.DropItem();
+        b.DropItem();
+        a.DropItem();
+        var drops = Object.FindObjectsOfType<MaterialCollectable>();
+        Assert.Equal(2, drops.Length);
+        Assert.All(drops, d => Assert.Equal("DarkEssence", d.itemName));
+    }
+
+    // A room with a level, an enemy as a level lays one out (body, sprite, rotation axis, hit box) and the enemy life bars.
+    static void Arena()
+    {
+        LevelTests.Level();
+        Obj("LifeBars").AddComponent<EnemyLifeBarPool>().bossNameText = Obj("BossName", null, false).AddComponent<FText>();
+        var e = Obj("Slime").AddComponent<EnemyController>();
+        var body = e.GetComponent<TopdownPhysics>();
+        body.objectSprite = Obj("Sprite", e.transform).transform;
+        body.groundObject = Obj("Ground", e.transform).transform;
+        body.myCollider = e.gameObject.AddComponent<BoxCollider2D>();
+        e.myAnimator = body.objectSprite.gameObject.AddComponent<SpriteAnimator>();
+        e.myAnimator.mySpriteRenderer = body.objectSprite.gameObject.AddComponent<SpriteRenderer>();
+        e.spriteRotationAxis = Obj("Axis", e.transform).AddComponent<Rotate>();
+        e.myHitBox = Obj("HitBox", e.transform).AddComponent<EnemyHitBox>();
+        e.myHitBox.myController = e;
+        e.myHitBox.GetComponent<Atributes>().totalLife = 10;
+    }
+
+    // An enemy that fell to its death in a room stays dead there when the room is entered again; one of the same
+    // name in another room doesn't. (The life bars are hidden: no bar template is built.)
+    [Fact]
+    public void AnEnemyKilledInARoomStaysDeadThere()
+    {
+        LevelController.deceasedEnemiesInfo.Clear();
+        var map = LevelTests.Map("Clearing", "Cave");
+        StubEngine.RegisterScene("Clearing", Arena);
+        StubEngine.RegisterScene("Cave", Arena);
+        map.LoadRoom("Clearing", false);
+        Seconds(0.5f);
+        EnemyLifeBarPool.instance.gameObject.SetActive(false);
+        var slime = LevelController.instance.roomEnemyList[0];
+        Assert.True(slime.gameObject.activeSelf);
+        slime.DeathByHole();
+        Assert.False(slime.gameObject.activeSelf);
+
+        map.LoadRoom("Cave", false);
+        Frames(2);
+        Assert.True(LevelController.instance.roomEnemyList[0].gameObject.activeSelf);
+        map.LoadRoom("Clearing", false);
+        Frames(2);
+        var again = LevelController.instance.roomEnemyList[0];
+        Assert.True(again.dead);
+        Assert.False(again.gameObject.activeSelf);
+    }
+}
