@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly HashSet<string> heldB = new HashSet<string>(), downB = new HashSet<string>(), upB = new HashSet<string>();
         internal static readonly HashSet<KeyCode> pulses = new HashSet<KeyCode>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static Vector3 mousePos;
@@ -18,20 +17,15 @@ namespace UnityEngine
             if (on && held.Add(k)) down.Add(k);
             else if (!on && held.Remove(k)) up.Add(k);
         }
-        internal static void SetButton(string b, bool on)
-        {
-            if (on && heldB.Add(b)) downB.Add(b);
-            else if (!on && heldB.Remove(b)) upB.Add(b);
-        }
         internal static void EndFrame()
         {
-            down.Clear(); up.Clear(); downB.Clear(); upB.Clear();
+            down.Clear(); up.Clear();
             foreach (var k in pulses) SetKey(k, false);
             pulses.Clear();
         }
         internal static void Clear()
         {
-            held.Clear(); down.Clear(); up.Clear(); heldB.Clear(); downB.Clear(); upB.Clear(); pulses.Clear(); axes.Clear();
+            held.Clear(); down.Clear(); up.Clear(); pulses.Clear(); axes.Clear();
             mousePos = Vector3.zero; scroll = Vector2.zero; joysticks = new string[0];
         }
         // Unity's key names: "a", "space", "left shift", "joystick 1 button 0", "joystick button 3", "mouse 0"...
@@ -57,9 +51,6 @@ namespace UnityEngine
         public static bool GetKey(string name) { return GetKey(Parse(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
         public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
-        public static bool GetButton(string name) { return heldB.Contains(name); }
-        public static bool GetButtonDown(string name) { return downB.Contains(name); }
-        public static bool GetButtonUp(string name) { return upB.Contains(name); }
         public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }

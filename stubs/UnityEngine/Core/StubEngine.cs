@@ -4,7 +4,7 @@
 //  RegisterScene(name, build) / SetBuildScenes(names): SceneManager loads run `build`, which creates the scene's objects;
 //    Awake/OnEnable of what it creates run after it returns.
 //  NewPrefab(name): an object outside every scene that gets no messages, to Instantiate from (make its children with
-//  NewPrefab too, then SetParent them). PressKey/SetKey/SetAxis/SetButton/SetMouse*/SetJoystickNames feed Input.
+//  NewPrefab too, then SetParent them). PressKey/SetKey/SetAxis/SetMouse*/SetJoystickNames feed Input.
 //  QuitRequested; LastException (last error a message threw, also printed); Reset() (destroys all, clears time/input/prefs cache/scenes; keeps registered scenes and FixedStep handlers).
 using System;
 using System.Collections;
@@ -33,7 +33,6 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) { Input.SetKey(key, true); Input.pulses.Add(key); }
         public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
         public static void SetAxis(string name, float value) { Input.axes[name] = value; }
-        public static void SetButton(string name, bool down) { Input.SetButton(name, down); }
         public static void SetMousePosition(Vector3 p) { Input.mousePos = p; }
         public static void SetMouseScroll(Vector2 d) { Input.scroll = d; }
         public static void SetJoystickNames(params string[] names) { Input.joysticks = names; }
