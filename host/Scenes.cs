@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using static Build;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register()
     {
@@ -16,6 +16,13 @@ public static class Scenes
         StubEngine.RegisterScene("DravaVexLogo", Logo);
         StubEngine.RegisterScene("TitleScreen", Title);
     }
+
+    // Pieces that other files of the host build (each file owns its part).
+    static partial void GlobalFonts(GameObject root, GameObject canvas);
+    static partial void GlobalParts(GameObject root, GameObject canvas);
+    static partial void GlobalHud(GameObject root, GameObject canvas);
+    static partial void PlayButton(GameObject button);
+    static partial void OptionsButton(GameObject button);
 
     static void Splash()
     {
@@ -79,6 +86,10 @@ public static class Scenes
         scenes.AddComponent<GlobalSceneManager>().transitionManager = transition;
         transition.transitionObject = Ui("Transition", scenes.transform).AddComponent<BasicTransitionObject>();
         Ui("Bar", transition.transitionObject.transform).AddComponent<Image>();
+
+        GlobalFonts(root, canvas);
+        GlobalParts(root, canvas);
+        GlobalHud(root, canvas);
     }
 
     // The "press any key" window: waits for the first input, shows which device it came from, then moves on.
@@ -140,6 +151,8 @@ public static class Scenes
         var popup = Prefab("TitleScreenPopup");
         popup.AddComponent<PopupObject>().impossibleToReturn = true;
         var buttons = Menu(popup, "Play", "Options", "Quit");
+        PlayButton(buttons[0].gameObject);
+        OptionsButton(buttons[1].gameObject);
         buttons[2].gameObject.AddComponent<QuitGameButton>();
         return popup;
     }
