@@ -18,6 +18,7 @@ public static partial class Scenes
     }
 
     // Pieces that other files of the host build (each file owns its part).
+    static partial void Databases(Lists lists);
     static partial void GlobalFonts(GameObject root, GameObject canvas);
     static partial void GlobalParts(GameObject root, GameObject canvas);
     static partial void GlobalHud(GameObject root, GameObject canvas);
@@ -45,6 +46,7 @@ public static partial class Scenes
         var lists = root.AddComponent<Lists>();
         foreach (var f in typeof(Lists).GetFields(BindingFlags.Public | BindingFlags.Instance))
             if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType)) f.SetValue(lists, ScriptableObject.CreateInstance(f.FieldType));
+        Databases(lists);
         root.AddComponent<gameTime>();
         root.AddComponent<GlobalInputManager>().controllerDebugText = Obj("ControllerDebugText", root.transform, false).AddComponent<Text>();
         root.AddComponent<GlobalGameData>();
