@@ -28,14 +28,27 @@ public static class Build
         return g;
     }
 
-    // A menu button: the game's navigation component with an Image and a label translated from Terms.
+    // A menu button: the game's navigation component with an Image and, as its first child, a label translated from Terms.
     public static TButtonNavigation Button(GameObject g, string term)
     {
         var img = g.AddComponent<Image>();
         img.sprite = Blank();
-        g.AddComponent<Text>();
-        g.AddComponent<UITranslateText>().myElement = term;
+        FLabel(Prefab("Label", g.transform), term);
         return g.AddComponent<TButtonNavigation>();
+    }
+
+    // A label drawn as the game's are: an FText (shown at once) whose lines, made from lineModel, go under linesParent;
+    // with a term, UITranslateText fills it in and registers it for language changes.
+    public static FText FLabel(GameObject g, string term = null)
+    {
+        var text = g.AddComponent<FText>();
+        text.timeBetweenChars = 0f;
+        text.linesParent = Prefab("Lines", g.transform).GetComponent<RectTransform>();
+        text.linesParent.gameObject.AddComponent<GridLayoutGroup>();
+        text.lineModel = Prefab("Line");
+        text.lineModel.AddComponent<HorizontalLayoutGroup>();
+        if (term != null) g.AddComponent<UITranslateText>().myElement = term;
+        return text;
     }
 
     public static Sprite Blank() { return new Sprite { name = "blank" }; }

@@ -48,7 +48,7 @@ public static class Program
             StubEngine.Step(dt);
 
             var sel = TEventSystem.instance != null ? TEventSystem.instance.selectedObject : null;
-            if (sel != selected) { selected = sel; if (sel != null) Console.WriteLine("[selected] " + sel.name); }
+            if (sel != selected) { selected = sel; if (sel != null) Console.WriteLine("[selected] " + sel.name + Shown(sel)); }
 
             if (StubEngine.QuitRequested) { Console.WriteLine("[quit]"); break; }
             if (frames < 0 && inputEnded && keys.IsEmpty) break;
@@ -56,5 +56,15 @@ public static class Program
             if (wait > 0) Thread.Sleep((int)wait);
         }
         return 0;
+    }
+
+    // The texts the selected button's popup shows, e.g. " (Play | Options | Quit)".
+    static string Shown(GameObject sel)
+    {
+        var popup = sel.transform.parent;
+        if (popup == null) return "";
+        var texts = new System.Collections.Generic.List<string>();
+        foreach (var t in popup.GetComponentsInChildren<FText>()) if (!string.IsNullOrEmpty(t.text)) texts.Add(t.text);
+        return " (" + string.Join(" | ", texts) + ")";
     }
 }

@@ -121,8 +121,7 @@ public static partial class Scenes
     static GameObject Label(string name, Transform parent, string term)
     {
         var g = Prefab(name, parent);
-        g.AddComponent<Text>();
-        g.AddComponent<UITranslateText>().myElement = term;
+        FLabel(g, term);
         return g;
     }
 
@@ -173,14 +172,12 @@ public static partial class Scenes
         return buttons;
     }
 
-    // The yes/no question PopupManager.ConfirmationPopup fills in (the quit button asks it); the question label's
-    // object stays inactive, as no text is drawn here.
+    // The yes/no question PopupManager.ConfirmationPopup fills in (the quit button asks it).
     static GameObject ConfirmationPopup()
     {
         var popup = Prefab("ConfirmationPopup");
         var confirm = popup.AddComponent<ConfirmationPopup>();
-        confirm.questionLabel = Prefab("QuestionLabel", popup.transform).AddComponent<FText>();
-        confirm.questionLabel.gameObject.SetActive(false);
+        confirm.questionLabel = FLabel(Prefab("QuestionLabel", popup.transform));
         var buttons = Menu(popup, "Yes", "No");
         foreach (var b in buttons) b.gameObject.AddComponent<ClosePopupButton>();
         // After the close, which makes the asking button active again to receive the message.

@@ -66,10 +66,10 @@ public class TranslationSystem : MonoBehaviour
     /// </summary>
     public static void UpdateLanguage(Languages newLanguage, bool forceUpdateLabels = false)
     {
-        GlobalGameData.instance.currentData.language = newLanguage;
-        TextAsset file = (TextAsset)Resources.Load("Languages/Final/" + GlobalGameData.instance.currentData.language.ToString().ToLower(), typeof(TextAsset));
+        TextAsset file = (TextAsset)Resources.Load("Languages/Final/" + newLanguage.ToString().ToLower(), typeof(TextAsset));
         languageXml = new XmlDocument();
         languageXml.LoadXml(file.text);
+        GlobalGameData.instance.currentData.language = newLanguage;
         languageXmlList = languageXml["LanguageData"].ChildNodes;
 
         UpdateAllLabels(forceUpdateLabels);
