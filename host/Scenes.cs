@@ -86,8 +86,19 @@ public static partial class Scenes
         var scenes = Ui("GlobalSceneManager", canvas.transform);
         var transition = scenes.AddComponent<TransitionManager>();
         scenes.AddComponent<GlobalSceneManager>().transitionManager = transition;
-        transition.transitionObject = Ui("Transition", scenes.transform).AddComponent<BasicTransitionObject>();
-        Ui("Bar", transition.transitionObject.transform).AddComponent<Image>();
+        // The room transition: a column of hexagon tiles for each direction, which show the temp camera while they
+        // cover the screen.
+        var hexagons = Ui("Transition", scenes.transform).AddComponent<HexagonalTransitionObject>();
+        Transform Tiles(string name)
+        {
+            var t = Ui(name, hexagons.transform, false).transform;
+            Ui("Tile", Ui("Column", t).transform).AddComponent<TweenScale>().playOnEnable = false;
+            return t;
+        }
+        hexagons.horizontalTransition = Tiles("Horizontal");
+        hexagons.verticalTransition = Tiles("Vertical");
+        hexagons.middleTransition = Tiles("Middle");
+        transition.transitionObject = hexagons;
 
         GlobalFonts(root, canvas);
         GlobalParts(root, canvas);

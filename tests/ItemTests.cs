@@ -12,12 +12,6 @@ public class ItemTests : GameTest
         Load("GlobalGameManagerScene");
         PlayerKit.World();
         p = PlayerKit.Players();
-        // The host's popup manager has no message popup; a small one as the level's prefab would give (label off: nothing drawn).
-        var message = Build.Prefab("MessagePopup");
-        message.AddComponent<PopupObject>();
-        message.AddComponent<MessagePopup>().questionLabel = Build.Prefab("QuestionLabel", message.transform).AddComponent<FText>();
-        message.GetComponent<MessagePopup>().questionLabel.gameObject.SetActive(false);
-        PopupManager.instance.messagePopupPrefab = message;
     }
 
     static Helpers H { get { return Helpers.instance; } }

@@ -5,7 +5,7 @@ using static Build;
 
 public class LevelTests : GameTest
 {
-    // The global managers with the map keeper on them, the in-game text popups it hides on a room change, and one
+    // The global managers (the map keeper among them), the in-game text popups it hides on a room change, and one
     // area's rooms as the map database lists them (made as Unity's loader makes them: no constructor, empty strings).
     internal static MapManager Map(params string[] rooms)
     {
@@ -28,10 +28,8 @@ public class LevelTests : GameTest
             StubEngine.RegisterScene(rooms[i], () => Obj("Floor"));
         }
         Lists.instance.areaDatabase.areas = new[] { area };
-        var map = GlobalGameManager.instance.gameObject.AddComponent<MapManager>();
-        map.mapPopup = StubEngine.NewPrefab("MapPopup");
         Frames(1);
-        return map;
+        return MapManager.instance;
     }
 
     // Loading a room by name: its scene replaces the current one, the global managers stay, the map knows the
