@@ -33,14 +33,16 @@ public static class Build
     {
         var img = g.AddComponent<Image>();
         img.sprite = Blank();
-        FLabel(Prefab("Label", g.transform), term);
+        FLabel(g.activeInHierarchy ? Ui("Label", g.transform) : Prefab("Label", g.transform), term);
         return g.AddComponent<TButtonNavigation>();
     }
 
     // A label drawn as the game's are: an FText (shown at once) whose lines, made from lineModel, go under linesParent;
-    // with a term, UITranslateText fills it in and registers it for language changes.
+    // with a term, UITranslateText fills it in and registers it for language changes. Built inactive: FText wakes set up.
     public static FText FLabel(GameObject g, string term = null)
     {
+        bool active = g.activeSelf;
+        g.SetActive(false);
         var text = g.AddComponent<FText>();
         text.timeBetweenChars = 0f;
         text.linesParent = Prefab("Lines", g.transform).GetComponent<RectTransform>();
@@ -48,6 +50,7 @@ public static class Build
         text.lineModel = Prefab("Line");
         text.lineModel.AddComponent<HorizontalLayoutGroup>();
         if (term != null) g.AddComponent<UITranslateText>().myElement = term;
+        g.SetActive(active);
         return text;
     }
 
