@@ -16,6 +16,7 @@ namespace FMODUnity
             if (!mixers.TryGetValue(path, out var m)) mixers[path] = m = new MixerState { path = path };
             return m;
         }
+        internal static bool IsBus(string path) => mixers.ContainsKey(path);
         public static EventDescription GetEventDescription(string path) => new EventDescription { path = path };
         public static EventInstance CreateInstance(string path)
         {

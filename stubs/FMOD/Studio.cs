@@ -67,6 +67,12 @@ namespace FMOD.Studio
             list.Add(new System.WeakReference<InstanceState>(instance.s));
             return RESULT.OK;
         }
+        internal static List<InstanceState> Live()
+        {
+            var all = new List<InstanceState>();
+            foreach (var list in live.Values) foreach (var w in list) if (w.TryGetTarget(out var t) && t.valid) all.Add(t);
+            return all;
+        }
         // Stops and frees every instance of this event at once.
         public RESULT releaseAllInstances()
         {
@@ -86,8 +92,20 @@ namespace FMOD.Studio
         public RESULT getPaused(out bool paused) { paused = s != null && s.paused; return s == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK; }
         public RESULT setMute(bool mute) { if (s == null) return RESULT.ERR_INVALID_HANDLE; s.mute = mute; return RESULT.OK; }
         public RESULT getMute(out bool mute) { mute = s != null && s.mute; return s == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK; }
-        // Which events go through a bus is not known here, so nothing is stopped.
-        public RESULT stopAllEvents(STOP_MODE mode) => s == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+        // The mixer's routing is the FMOD project's, not here: an event goes through the bus named by its first folder
+        // (event:/Music/... through bus:/Music); one whose folder names no bus goes through every bus.
+        public RESULT stopAllEvents(STOP_MODE mode)
+        {
+            if (s == null) return RESULT.ERR_INVALID_HANDLE;
+            string name = s.path.Substring(s.path.IndexOf('/') + 1);
+            foreach (var t in EventDescription.Live())
+            {
+                var parts = (t.path ?? "").Split('/');
+                string folder = parts.Length > 2 ? parts[1] : "";
+                if (folder == name || !FMODUnity.RuntimeManager.IsBus("bus:/" + folder)) new EventInstance { s = t }.stop(mode);
+            }
+            return RESULT.OK;
+        }
     }
 
     public struct VCA

@@ -34,7 +34,7 @@ namespace UnityEngine
                     if (c is RectTransform) g.UseRectTransform();
                     copy = g.transform;
                 }
-                else { copy = (Component)Activator.CreateInstance(c.GetType(), true); copy.go = g; g.components.Add(copy); }
+                else { copy = (Component)New(c.GetType()); copy.go = g; g.components.Add(copy); }
                 map[c] = copy;
                 pairs.Add(new KeyValuePair<Component, Component>(c, copy));
             }
@@ -60,12 +60,25 @@ namespace UnityEngine
             for (var b = t; b != null && b != typeof(object); b = b.BaseType)
                 foreach (var fi in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (fi.IsNotSerialized || fi.IsInitOnly && b.Assembly != stubs) continue;
+                    // Unity's serializer leaves out multi-dimensional arrays: they stay null.
+                    if (fi.IsNotSerialized || (fi.IsInitOnly || fi.FieldType.IsArray && fi.FieldType.GetArrayRank() > 1) && b.Assembly != stubs) continue;
                     if (b.Assembly == stubs || fi.IsPublic || fi.IsDefined(typeof(SerializeField), false)) list.Add(fi);
                 }
             f = list.ToArray();
             fieldCache[t] = f;
             return f;
+        }
+
+        // As Unity makes an object: by its parameterless constructor, or without one where the class has none (the
+        // nearest base class's constructor then runs, with its field initializers).
+        public static object New(Type t)
+        {
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (t.GetConstructor(any, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(t, true);
+            var o = RuntimeHelpers.GetUninitializedObject(t);
+            for (var b = t.BaseType; b != null; b = b.BaseType)
+                if (b.GetConstructor(any, null, Type.EmptyTypes, null) is ConstructorInfo c) { c.Invoke(o, null); break; }
+            return o;
         }
 
         public static void CopyFields(object from, object to, Dictionary<Object, Object> map) { CopyInto(from, to, false, map, 0); }

@@ -35,7 +35,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             if (srcGo == null)
             {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                var copy = (Object)Cloner.New(original.GetType());
                 Cloner.CopyFields(original, copy, map);
                 copy.name = original.name + "(Clone)";
                 return copy;
