@@ -58,11 +58,7 @@ public class DungeonTests : GameTest
     [Fact]
     public void StopPausableSoundsStopsAPlayingSound()
     {
-        var g = Obj("AudioController", null, false);
-        Obj("Channel", g.transform).AddComponent<AudioSource>();
-        g.AddComponent<AudioController>();
-        g.SetActive(true);
-        Frames(1);
+        Load("GlobalGameManagerScene");
         var sound = AudioController.Play("event:/level/puzzleSolved");
         sound.getPlaybackState(out PLAYBACK_STATE state);
         Assert.Equal(PLAYBACK_STATE.PLAYING, state);
