@@ -1,5 +1,5 @@
-// The language job: choosing a shipped language relabels the menus at once and is kept for the next start; a
-// language whose file does not ship is refused and leaves the choice as it was.
+// The language job: choosing a shipped language relabels (and redraws) the menus at once and is kept for the next
+// start; a language whose file does not ship is refused and leaves the choice as it was.
 using System;
 using UnityEngine;
 using Xunit;
@@ -30,6 +30,8 @@ public class LanguageTests : GameTest
             Seconds(1);
             Assert.Equal("Jogar", Label("PlayButton"));
             Assert.Equal("Sair", Label("QuitButton"));
+            Assert.Equal(5, GameObject.Find("PlayButton").GetComponentsInChildren<FontCharacterObject>().Length);
+            Assert.Null(StubEngine.LastException);
             Assert.ThrowsAny<Exception>(() => TranslationSystem.UpdateLanguage(Languages.German));
             Assert.Equal(Languages.Portuguese, GlobalGameData.instance.currentData.language);
 
