@@ -1,0 +1,66 @@
+// The in-game clock and day/night, achievements, the local records and the launch telemetry while offline.
+using UnityEngine;
+using Xunit;
+using static Build;
+
+public class ClockAchievementTests : GameTest
+{
+    // A room of the map with its level (whose own room entry is not built: its controller stays off), the players
+    // in it, the HUD's clock and the room's day/night tint.
+    static (InGameClock, SpriteRenderer) Room(int hour, int minute)
+    {
+        var map = LevelTests.Map("Clearing");
+        Helpers.instance.GetPlayerData().timeOfDayPasses = true;
+        Helpers.instance.GetPlayerData().currentGameplayTime.inGameHours = hour;
+        Helpers.instance.GetPlayerData().currentGameplayTime.inGameMinutes = minute;
+        StubEngine.RegisterScene("Clearing", () => { LevelTests.Level(); GameObject.Find("Level").GetComponent<LevelController>().enabled = false; });
+        map.LoadRoom("Clearing", false);
+        Frames(2);
+        PlayerKit.World();
+        PlayerKit.Players();
+        var clock = Obj("Clock", null, false).AddComponent<InGameClock>();
+        clock.clockText = Ui("Time", clock.transform, false).AddComponent<FText>();
+        clock.dayText = Ui("Day", clock.transform, false).AddComponent<FText>();
+        clock.speedrunClock = Obj("Speedrun", clock.transform, false).AddComponent<TMPro.TextMeshPro>();
+        clock.player2HUD = Obj("P2Hud", clock.transform, false);
+        var tint = Obj("Tint", null, false).AddComponent<SpriteRenderer>();
+        var cycle = tint.gameObject.AddComponent<DayCycleColor>();
+        cycle.eveningColor = Color.red;
+        cycle.nightColor = Color.blue;
+        clock.gameObject.SetActive(true);
+        tint.gameObject.SetActive(true);
+        return (clock, tint);
+    }
+
+    // With time of day passing, each 1.25 s of play is an in-game minute: 18:58 becomes 19:00 (night: the clock's
+    // symbol turns to '@') and the tint goes from evening to night; pause stops the minutes. With time of day not
+    // passing (before the story starts it), no minute passes and the clock is blank.
+    [Fact]
+    public void InGameMinutesPassTheClockShowsThemAndNightFalls()
+    {
+        var (clock, tint) = Room(18, 58);
+        var time = Helpers.instance.GetPlayerData().currentGameplayTime;
+        Seconds(0.5f);
+        Assert.Equal(Color.red, tint.color);
+        Seconds(2.5f);
+        Assert.Equal(19, time.inGameHours);
+        Assert.Equal(0, time.inGameMinutes);
+        Assert.Equal("@19:00", clock.clockText.text);
+        Seconds(6);
+        Assert.Equal(Color.blue, tint.color);
+
+        int minutes = time.inGameMinutes;
+        gameTime.pauseGame();
+        Seconds(3);
+        Assert.Equal(minutes, time.inGameMinutes);
+        gameTime.unpauseGame();
+        Seconds(1.5f);
+        Assert.Equal(minutes + 1, time.inGameMinutes);
+
+        Helpers.instance.GetPlayerData().timeOfDayPasses = false;
+        Seconds(3);
+        Assert.Equal(minutes + 1, time.inGameMinutes);
+        Assert.Equal("", clock.clockText.text);
+        Assert.Null(StubEngine.LastException);
+    }
+}
