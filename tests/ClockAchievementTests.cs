@@ -63,4 +63,44 @@ public class ClockAchievementTests : GameTest
         Assert.Equal("", clock.clockText.text);
         Assert.Null(StubEngine.LastException);
     }
+
+    // An achievement is recorded once in the save and its banner slides in, shows its icon and goes; Steam and GOG
+    // are not signed in here, so neither is told. One not given on Easy is refused on Easy. (The banner is a global
+    // part the host's scene doesn't build yet: it is built here under the global canvas.)
+    [Fact]
+    public void AnAchievementIsRecordedOnceAndItsBannerShows()
+    {
+        Load("GlobalGameManagerScene");
+        var icon = Blank();
+        Lists.instance.achievementDatabase.achievementList = new[] { new AchievementObject { achievementName = "MuseumBoss", achievementIcon = icon },
+            new AchievementObject { achievementName = "HardWin", notAvailableOnEasy = true } };
+        var popup = Ui("AchievementUnlockedPopup", GlobalGameManager.instance.globalCanvas.transform, false).AddComponent<AchievementUnlockedPopup>();
+        popup.achievementsToShow = new System.Collections.Generic.List<string>();
+        popup.achievementName = Ui("Name", popup.transform, false).AddComponent<FText>();
+        popup.achievementIcon = Ui("Icon", popup.transform).AddComponent<UnityEngine.UI.Image>();
+        popup.achievementWindow = Ui("Window", popup.transform, false);
+        popup.gameObject.SetActive(true);
+        var saved = GlobalGameData.instance.currentData;
+
+        popup.AddAchievement("MuseumBoss");
+        popup.AddAchievement("MuseumBoss");
+        Assert.Equal(new[] { "MuseumBoss" }, saved.achievements);
+        Seconds(1.5f);
+        Assert.True(popup.achievementWindow.activeSelf);
+        Assert.Equal(new Vector2(-4f, -4f), popup.achievementWindow.GetComponent<RectTransform>().anchoredPosition);
+        Assert.Same(icon, popup.achievementIcon.sprite);
+        Seconds(4);
+        Assert.False(popup.achievementWindow.activeSelf);
+        Assert.Empty(popup.achievementsToShow);
+        Steamworks.SteamUserStats.GetAchievement("MuseumBoss", out bool steam);
+        bool gog = false;
+        uint when = 0;
+        Galaxy.Api.GalaxyInstance.Stats().GetAchievement("MuseumBoss", ref gog, ref when);
+        Assert.False(steam || gog);
+
+        Helpers.instance.GetPlayerData().difficulty = Difficulty.Easy;
+        popup.AddAchievement("HardWin");
+        Assert.Single(saved.achievements);
+        Assert.Null(StubEngine.LastException);
+    }
 }
