@@ -103,4 +103,53 @@ public class ClockAchievementTests : GameTest
         Assert.Single(saved.achievements);
         Assert.Null(StubEngine.LastException);
     }
+
+    static void Run(string name, int hours, int minutes)
+    {
+        var run = Helpers.instance.GetPlayerData();
+        run.playerName = name;
+        run.currentGameplayTime.hours = hours;
+        run.currentGameplayTime.minutes = minutes;
+        GlobalGameData.instance.InsertRecordData(run);
+    }
+
+    static string[] Ranks(Transform list)
+    {
+        var ranks = new System.Collections.Generic.List<string>();
+        for (int i = 1; i < list.childCount; i++) ranks.Add(list.GetChild(i).GetComponent<RecordButton>().playerName.text);
+        return ranks.ToArray();
+    }
+
+    // The records screen ranks the finished runs of the chosen game type by play time, the studio's sample records
+    // among them; the game type button switches to the dungeon runs, where the difficulty
+    // filter is refused.
+    [Fact]
+    public void RecordsAreRankedByTime()
+    {
+        Load("GlobalGameManagerScene");
+        Run("Ana", 1, 10);
+        Run("Bo", 0, 50);
+        var screen = Ui("Records", null, false).AddComponent<RecordsScreen>();
+        foreach (var f in new[] { "title", "description", "gameTypeButtonText", "difficultyButtonText", "gameModeButtonText" })
+            typeof(RecordsScreen).GetField(f).SetValue(screen, Ui(f, screen.transform, false).AddComponent<FText>());
+        screen.returnButton = Ui("Return", screen.transform);
+        var list = Ui("List", screen.transform).transform;
+        var row = Ui("Row", list, false);
+        var button = row.AddComponent<RecordButton>();
+        button.playerName = Ui("Name", row.transform, false).AddComponent<FText>();
+        button.deaths = Ui("Deaths", row.transform, false).AddComponent<FText>();
+        button.time = Ui("Time", row.transform, false).AddComponent<FText>();
+        Button(row, "Record");
+        screen.recordButtonPrefab = row;
+        screen.gameObject.SetActive(true);
+        Frames(2);
+        Assert.Equal(new[] { "1 - DevFe", "2 - Bo", "3 - Ana", "4 - DevTi" }, Ranks(list));
+
+        screen.ClickedOnGameTypeFIlter();
+        Frames(1);
+        Assert.Equal(new[] { "1 - DevTi", "2 - DevFe" }, Ranks(list));
+        screen.ClickedOnDifficultyFilter();
+        Assert.False(screen.useDifficultyFilter);
+        Assert.Null(StubEngine.LastException);
+    }
 }
