@@ -152,4 +152,55 @@ public class ClockAchievementTests : GameTest
         Assert.False(screen.useDifficultyFilter);
         Assert.Null(StubEngine.LastException);
     }
+
+    static ContractPopup OpenContract()
+    {
+        var prefab = Prefab("ContractPopup");
+        prefab.AddComponent<PopupObject>();
+        var c = prefab.AddComponent<ContractPopup>();
+        c.maskRect = Prefab("Mask", prefab.transform).GetComponent<RectTransform>();
+        c.contractRect = Prefab("Contract", c.maskRect).GetComponent<RectTransform>();
+        c.contractImage = c.contractRect.gameObject.AddComponent<UnityEngine.UI.Image>();
+        c.topArrow = Prefab("Up", prefab.transform).AddComponent<UnityEngine.UI.Image>();
+        c.bottomArrow = Prefab("Down", prefab.transform).AddComponent<UnityEngine.UI.Image>();
+        PopupManager.instance.AddPopup(prefab, GlobalGameManager.instance.gameObject);
+        Frames(2);
+        return Object.FindObjectsOfType<ContractPopup>()[0];
+    }
+
+    static void Restart() { StubEngine.Reset(); Load("GlobalGameManagerScene"); }
+
+    // Offline (the network stand-in is unreachable) the title screen neither asks for consent nor sends the launch
+    // event, and a send asked for anyway fails and is not marked done. The consent popup's choice is saved from the
+    // title screen (Disagree) and in the story (Agree); outside both, in a boss rush, it is not written.
+    [Fact]
+    public void NoLaunchTelemetryOfflineAndTheConsentChoiceIsSaved()
+    {
+        Load("SplashScreenScene");
+        Seconds(4);
+        Press(KeyCode.Return);
+        Seconds(6);
+        Assert.Equal("TitleScreen", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("internet not reached", Helpers.instance.debugText);
+        Assert.Empty(Object.FindObjectsOfType<ContractPopup>());
+        Helpers.instance.SendGamesightInfo();
+        Frames(2);
+        Assert.False(Helpers.alreadySentDuringThisSession);
+        Assert.Contains("error:", Helpers.instance.debugText);
+
+        OpenContract().Disagree();
+        Restart();
+        Assert.True(GlobalGameData.instance.currentData.seenGamesightInfo);
+        Assert.False(GlobalGameData.instance.currentData.acceptedGamesight);
+        OpenContract().Agree();
+        Restart();
+        Assert.True(GlobalGameData.instance.currentData.acceptedGamesight);
+
+        Helpers.instance.GetPlayerData().gameType = GameType.BossRush;
+        OpenContract().Disagree();
+        Assert.Empty(PopupManager.instance.currentPopups);
+        Restart();
+        Assert.True(GlobalGameData.instance.currentData.acceptedGamesight);
+        Assert.Null(StubEngine.LastException);
+    }
 }
