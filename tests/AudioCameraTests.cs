@@ -70,8 +70,8 @@ public class AudioCameraTests : GameTest
     }
 
     // The level camera on the first player, in a room 60 x 30 wide (the view is 32 x 18 at size 9): it follows the
-    // player, stops where the view meets the room's edge, and holds still while the game is paused, then goes on; a shake moves
-    // the lens (on real time, so also while paused) and settles back on the rig.
+    // player, stops where the view meets the room's edge, and holds still while the game is paused, then goes on; a
+    // shake moves the lens (on real time, so also while paused) and settles back on the rig.
     [Fact]
     public void CameraFollowsThePlayerWithinTheRoomAndShakesThenSettles()
     {
