@@ -1,6 +1,6 @@
 // The global scene's parts that the menus, a new game and the levels read: the audio channels, the map keeper,
 // the graphics settings, the message popup, the Aycee face, the pause snapshot, the temp camera that the room
-// transition shows while it covers the screen, and the players' aim cursors. Blank art.
+// transition shows while it covers the screen, the achievement banner and the players' aim cursors. Blank art.
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -22,6 +22,7 @@ public static partial class Scenes
         audio.SetActive(true);
 
         root.AddComponent<GlobalGraphicsSettings>();
+        root.GetComponent<FmodMusicController>().fmodMusicDatabase = ScriptableObject.CreateInstance<FmodMusicDatabase>();
 
         var map = Obj("MapManager", root.transform, false).AddComponent<MapManager>();
         map.mapPopup = Prefab("MapPopup");
@@ -37,6 +38,13 @@ public static partial class Scenes
         popups.messagePopupPrefab.AddComponent<PopupObject>();
         popups.messagePopupPrefab.AddComponent<MessagePopup>().questionLabel = Prefab("QuestionLabel", popups.messagePopupPrefab.transform).AddComponent<FText>();
         popups.messagePopupPrefab.GetComponent<MessagePopup>().questionLabel.gameObject.SetActive(false);
+
+        // The banner that slides in for each unlocked achievement.
+        var achievements = Ui("AchievementUnlockedPopup", canvas.transform, false).AddComponent<AchievementUnlockedPopup>();
+        achievements.achievementName = Ui("Name", achievements.transform, false).AddComponent<FText>();
+        achievements.achievementIcon = Ui("Icon", achievements.transform).AddComponent<Image>();
+        achievements.achievementWindow = Ui("Window", achievements.transform, false);
+        achievements.gameObject.SetActive(true);
 
         // One aim cursor for each of the two players, hidden until a level's player aims.
         var mouse = canvas.GetComponentInChildren<MouseController>();

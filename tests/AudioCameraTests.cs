@@ -55,7 +55,6 @@ public class AudioCameraTests : GameTest
         music.PlayRoomMusic();
         Assert.Equal(caveMusic, music.currentMusicEvent);
 
-        music.fmodMusicDatabase = ScriptableObject.CreateInstance<FmodMusicDatabase>();
         music.fmodMusicDatabase.musicList = new[] { new FmodMusic { musicName = "FinalBossPhase2", eventName = "event:/Music/Boss" } };
         music.CombatCutscene = true;
         music.PlayMusicFromDatabase("FinalBossPhase2");

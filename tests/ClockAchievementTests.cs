@@ -65,8 +65,7 @@ public class ClockAchievementTests : GameTest
     }
 
     // An achievement is recorded once in the save and its banner slides in, shows its icon and goes; Steam and GOG
-    // are not signed in here, so neither is told. One not given on Easy is refused on Easy. (The banner is a global
-    // part the host's scene doesn't build yet: it is built here under the global canvas.)
+    // are not signed in here, so neither is told. One not given on Easy is refused on Easy.
     [Fact]
     public void AnAchievementIsRecordedOnceAndItsBannerShows()
     {
@@ -74,12 +73,7 @@ public class ClockAchievementTests : GameTest
         var icon = Blank();
         Lists.instance.achievementDatabase.achievementList = new[] { new AchievementObject { achievementName = "MuseumBoss", achievementIcon = icon },
             new AchievementObject { achievementName = "HardWin", notAvailableOnEasy = true } };
-        var popup = Ui("AchievementUnlockedPopup", GlobalGameManager.instance.globalCanvas.transform, false).AddComponent<AchievementUnlockedPopup>();
-        popup.achievementsToShow = new System.Collections.Generic.List<string>();
-        popup.achievementName = Ui("Name", popup.transform, false).AddComponent<FText>();
-        popup.achievementIcon = Ui("Icon", popup.transform).AddComponent<UnityEngine.UI.Image>();
-        popup.achievementWindow = Ui("Window", popup.transform, false);
-        popup.gameObject.SetActive(true);
+        var popup = AchievementUnlockedPopup.instance;
         var saved = GlobalGameData.instance.currentData;
 
         popup.AddAchievement("MuseumBoss");
