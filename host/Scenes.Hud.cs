@@ -1,0 +1,139 @@
+// The in-game HUD under GlobalGameManager.inGameHUD (shown by a level, hidden in cutscenes): the players' life bars,
+// syringes, gun ammo and combo bars (LifeBarsManager), the bolt and key counters, and the enemy life bars with the
+// boss name. Beside it, the cutscene controller with its fade sprite and the skip-cutscene prompt, which the levels'
+// cutscenes share. Blank art.
+using UnityEngine;
+using UnityEngine.UI;
+using static Build;
+
+public static partial class Scenes
+{
+    static partial void GlobalHud(GameObject root, GameObject canvas)
+    {
+        var hud = root.GetComponent<GlobalGameManager>().inGameHUD;
+        var bars = Ui("LifeBarsManager", hud.transform).AddComponent<LifeBarsManager>();
+        bars.lifeBarList = new LifeBarController[2];
+        bars.syringeList = new SyringeController[2];
+        bars.weaponHUDList = new WeaponHUDController[2];
+        bars.comboBarList = new ComboBar[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var life = Ui("LifeBar" + (i + 1), bars.transform).AddComponent<LifeBarController>();
+            life.barContainer = HudImage("Container", life.transform).rectTransform;
+            life.barTintImage = HudImage("Tint", life.transform);
+            life.barTint = life.barTintImage.rectTransform;
+            life.barFill = HudImage("Fill", life.transform).rectTransform;
+            life.barIncreaseTintSprite = Blank();
+            life.barDecreaseTintSprite = Blank();
+            bars.lifeBarList[i] = life;
+
+            // Each syringe: its fill, its frame and its percentage label, in that child order.
+            var syringes = Ui("Syringes" + (i + 1), bars.transform).AddComponent<SyringeController>();
+            syringes.healTutorial = Ui("HealTutorial", syringes.transform, false);
+            HudText("Label", syringes.healTutorial.transform);
+            syringes.syringeGrid = Ui("Grid", syringes.transform).transform;
+            syringes.permanentSyringes = new GameObject[6];
+            syringes.disposableSyringes = new GameObject[6];
+            for (int s = 0; s < 6; s++)
+            {
+                var syringe = HudImage("Syringe", syringes.syringeGrid).gameObject;
+                HudImage("Fill", syringe.transform);
+                HudImage("Frame", syringe.transform);
+                HudText("Percentage", syringe.transform, false);
+                syringes.permanentSyringes[s] = syringe;
+                syringes.disposableSyringes[s] = HudImage("DisposableSyringe", syringes.syringeGrid).gameObject;
+            }
+            bars.syringeList[i] = syringes;
+
+            bars.weaponHUDList[i] = WeaponHud("WeaponHUD" + (i + 1), bars.transform);
+
+            var combo = Ui("ComboBar" + (i + 1), bars.transform).AddComponent<ComboBar>();
+            combo.barFill = HudImage("Fill", combo.transform).rectTransform;
+            combo.valueText = HudText("Value", combo.transform);
+            combo.playerNum = i;
+            combo.maxComboValue = 2;
+            bars.comboBarList[i] = combo;
+        }
+
+        var bolts = Ui("BoltHUD", hud.transform).AddComponent<BoltHUDController>();
+        bolts.boltConterLabel = HudText("Bolts", bolts.transform);
+        var keys = Ui("KeyInterface", hud.transform).AddComponent<KeyInterface>();
+        keys.keyCounterLabel = HudText("Keys", keys.transform);
+
+        // The pool clones its template's bar: a frame with the full, red and purple fills.
+        var pool = Ui("EnemyLifeBarPool", hud.transform).AddComponent<EnemyLifeBarPool>();
+        pool.bossNameText = HudText("BossName", hud.transform, false);
+        var bar = Prefab("EnemyLifeBar");
+        bar.AddComponent<Image>().sprite = Blank();
+        var lifeBar = bar.AddComponent<EnemyLifeBars>();
+        lifeBar.fullFill = HudImage("FullFill", bar.transform).rectTransform;
+        lifeBar.redFill = HudImage("RedFill", bar.transform).rectTransform;
+        lifeBar.purpleFill = HudImage("PurpleFill", bar.transform).rectTransform;
+        pool.prefab = bar;
+
+        var cutscenes = Obj("CutsceneController", root.transform).AddComponent<CutsceneController>();
+        cutscenes.fadeSprite = Obj("Fade", cutscenes.transform).AddComponent<SpriteRenderer>();
+        cutscenes.fadeSprite.enabled = false;
+        root.GetComponent<Lists>().skipCutsceneInputText = HudText("SkipCutscene", canvas.transform, false).gameObject;
+
+        // What the cutscenes' dialogue box shows beside the text: its background, the speakers' names and times,
+        // and their heart rows.
+        var dialogue = canvas.GetComponentInChildren<DialogueSystem>();
+        dialogue.boxTransform.gameObject.AddComponent<Image>().sprite = Blank();
+        var line = dialogue.myWriter.dialogueText;
+        line.linesParent = Ui("Lines", line.transform).GetComponent<RectTransform>();
+        line.linesParent.gameObject.AddComponent<GridLayoutGroup>();
+        line.lineModel = Prefab("Line");
+        line.lineModel.AddComponent<HorizontalLayoutGroup>();
+        dialogue.npcNameLeft = HudText("NameLeft", dialogue.transform, false);
+        dialogue.npcNameRight = HudText("NameRight", dialogue.transform, false);
+        dialogue.npcTimeLeft = HudText("TimeLeft", dialogue.transform, false);
+        dialogue.npcTimeRight = HudText("TimeRight", dialogue.transform, false);
+        dialogue.heartListLeft = Ui("HeartsLeft", dialogue.transform, false).transform;
+        dialogue.heartListRight = Ui("HeartsRight", dialogue.transform, false).transform;
+    }
+
+    // A gun's ammo row (ten bullet icons in a grid), its reload prompt and the timed-reload bar with its moving cursor.
+    static WeaponHUDController WeaponHud(string name, Transform parent)
+    {
+        var g = Ui(name, parent);
+        var w = g.AddComponent<WeaponHUDController>();
+        w.weaponIcon = HudImage("WeaponIcon", g.transform);
+        w.reloadText = HudText("ReloadText", g.transform, false);
+        w.reloadText.gameObject.AddComponent<UITranslateText>().myElement = "Reload";
+        w.reloadText.gameObject.AddComponent<FollowUIElement>().elementToFollow = w.weaponIcon.rectTransform;
+        w.bulletParent = Ui("Bullets", g.transform).transform;
+        w.bulletParent.gameObject.AddComponent<GridLayoutGroup>();
+        for (int b = 0; b < 10; b++) HudImage("Bullet", w.bulletParent);
+        w.emptyBullet = Blank();
+        w.filledBullet = Blank();
+        w.mediumColor = Color.yellow;
+        w.depletedColor = Color.red;
+        w.p1Buffs = new GameObject[0];
+        w.reloadBar = Ui("ReloadBar", g.transform, false).transform;
+        var track = HudImage("Track", w.reloadBar);
+        track.gameObject.AddComponent<TweenColor>().enabled = false;
+        w.reloadBarCursor = Ui("Cursor", track.transform).GetComponent<RectTransform>();
+        w.reloadBarCursor.gameObject.AddComponent<TweenPosition>().onCompleteEvent = new UnityEngine.Events.UnityEvent();
+        w.reloadBarWeaponIcon = HudImage("WeaponIcon", w.reloadBar);
+        return w;
+    }
+
+    static Image HudImage(string name, Transform parent)
+    {
+        var img = Ui(name, parent).AddComponent<Image>();
+        img.sprite = Blank();
+        return img;
+    }
+
+    // A label in the game's own text component, with the line layout it writes into.
+    static FText HudText(string name, Transform parent, bool active = true)
+    {
+        var text = Ui(name, parent, active).AddComponent<FText>();
+        text.linesParent = Ui("Lines", text.transform).GetComponent<RectTransform>();
+        text.linesParent.gameObject.AddComponent<GridLayoutGroup>();
+        text.lineModel = Prefab("Line");
+        text.lineModel.AddComponent<HorizontalLayoutGroup>();
+        return text;
+    }
+}
