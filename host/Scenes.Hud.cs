@@ -1,7 +1,7 @@
 // The in-game HUD under GlobalGameManager.inGameHUD (shown by a level, hidden in cutscenes): the players' life bars,
 // syringes, gun ammo and combo bars (LifeBarsManager), the bolt and key counters, and the enemy life bars with the
-// boss name. Beside it, the cutscene controller with its fade sprite and the skip-cutscene prompt, which the levels'
-// cutscenes share. Blank art.
+// boss name, the clock. Beside it, the cutscene controller with its fade sprite and the skip-cutscene prompt, which the levels'
+// cutscenes share, the dialogue box's labels, the low-life tints and the popup a death opens. Blank art.
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -55,6 +55,14 @@ public static partial class Scenes
             bars.comboBarList[i] = combo;
         }
 
+        // The day and time, and the speedrun clock; they move aside when the second player's bars show.
+        var clock = Ui("InGameClock", hud.transform).AddComponent<InGameClock>();
+        clock.clockText = HudText("Clock", clock.transform);
+        clock.dayText = HudText("Day", clock.transform);
+        clock.speedrunClock = Ui("SpeedrunClock", clock.transform, false).AddComponent<TMPro.TextMeshPro>();
+        clock.speedrunClockShadow = Ui("SpeedrunClockShadow", clock.transform).AddComponent<TMPro.TextMeshPro>();
+        clock.player2HUD = bars.lifeBarList[1].gameObject;
+
         var bolts = Ui("BoltHUD", hud.transform).AddComponent<BoltHUDController>();
         bolts.boltConterLabel = HudText("Bolts", bolts.transform);
         var keys = Ui("KeyInterface", hud.transform).AddComponent<KeyInterface>();
@@ -66,15 +74,29 @@ public static partial class Scenes
         var bar = Prefab("EnemyLifeBar");
         bar.AddComponent<Image>().sprite = Blank();
         var lifeBar = bar.AddComponent<EnemyLifeBars>();
-        lifeBar.fullFill = HudImage("FullFill", bar.transform).rectTransform;
-        lifeBar.redFill = HudImage("RedFill", bar.transform).rectTransform;
-        lifeBar.purpleFill = HudImage("PurpleFill", bar.transform).rectTransform;
+        lifeBar.fullFill = HudImage("FullFill", bar.transform, true).rectTransform;
+        lifeBar.redFill = HudImage("RedFill", bar.transform, true).rectTransform;
+        lifeBar.purpleFill = HudImage("PurpleFill", bar.transform, true).rectTransform;
         pool.prefab = bar;
 
         var cutscenes = Obj("CutsceneController", root.transform).AddComponent<CutsceneController>();
         cutscenes.fadeSprite = Obj("Fade", cutscenes.transform).AddComponent<SpriteRenderer>();
         cutscenes.fadeSprite.enabled = false;
         root.GetComponent<Lists>().skipCutsceneInputText = HudText("SkipCutscene", canvas.transform, false).gameObject;
+
+        // The screen's edge tints on a hit and at low life; outside the HUD, so they stay while it hides.
+        var tints = Ui("LowHealthEffect", canvas.transform).AddComponent<LowHealthEffect>();
+        tints.cables = HudImage("Cables", tints.transform);
+        tints.vignette = HudImage("Vignette", tints.transform);
+
+        // The popup a player's death opens: the death quote and its two buttons.
+        var death = Prefab("DeathPopup");
+        death.AddComponent<PopupObject>().impossibleToReturn = true;
+        var deathPopup = death.AddComponent<DeathPopup>();
+        deathPopup.deathQuote = HudText("DeathQuote", death.transform, true, true);
+        deathPopup.button1 = Button(Prefab("Button1", death.transform), "Continue").gameObject;
+        deathPopup.button2 = Button(Prefab("Button2", death.transform), "QuitToTitle").gameObject;
+        root.GetComponent<Lists>().deathPopup = death;
 
         // What the cutscenes' dialogue box shows beside the text: its background, the speakers' names and times,
         // and their heart rows.
@@ -119,18 +141,19 @@ public static partial class Scenes
         return w;
     }
 
-    static Image HudImage(string name, Transform parent)
+    // Pieces of a prefab template are templates too (asset = true).
+    static Image HudImage(string name, Transform parent, bool asset = false)
     {
-        var img = Ui(name, parent).AddComponent<Image>();
+        var img = (asset ? Prefab(name, parent) : Ui(name, parent)).AddComponent<Image>();
         img.sprite = Blank();
         return img;
     }
 
     // A label in the game's own text component, with the line layout it writes into.
-    static FText HudText(string name, Transform parent, bool active = true)
+    static FText HudText(string name, Transform parent, bool active = true, bool asset = false)
     {
-        var text = Ui(name, parent, active).AddComponent<FText>();
-        text.linesParent = Ui("Lines", text.transform).GetComponent<RectTransform>();
+        var text = (asset ? Prefab(name, parent) : Ui(name, parent, active)).AddComponent<FText>();
+        text.linesParent = (asset ? Prefab("Lines", text.transform) : Ui("Lines", text.transform)).GetComponent<RectTransform>();
         text.linesParent.gameObject.AddComponent<GridLayoutGroup>();
         text.lineModel = Prefab("Line");
         text.lineModel.AddComponent<HorizontalLayoutGroup>();

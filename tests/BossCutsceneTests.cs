@@ -5,22 +5,51 @@ using static Build;
 
 public class BossCutsceneTests : GameTest
 {
-    // The global managers (the HUD among them), the players, then a level with its camera, as a room holds them.
+    // The global managers (the HUD among them) and a room, entered through the map, that holds the players, a level
+    // and its camera.
     internal static PlayerInfo Room()
     {
-        Load("GlobalGameManagerScene");
+        var map = LevelTests.Map("Clearing");
         PlayerKit.World();
-        var p = PlayerKit.Players();
+        PlayerKit.Data.dataStrings.Remove("Iris"); // no Iris bot in this room
+        StubEngine.RegisterScene("Clearing", RoomObjects);
+        map.LoadRoom("Clearing", false);
+        Seconds(1);
+        var p = PlayersManager.instance.playerObjects[0];
+        p.myCharacter.myPhysics.grounded = true;
+        return p;
+    }
+
+    // The players get the pieces their death and respawn use: shadow, ground mark, overlay, parry box, upper body,
+    // particle effects, sorting group.
+    static void RoomObjects()
+    {
+        foreach (var player in PlayerKit.Players().transform.parent.GetComponentsInChildren<BasicCharacterController>(true))
+        {
+            player.gameObject.AddComponent<UnityEngine.Rendering.SortingGroup>();
+            player.GetComponent<TopdownPhysics>().shadowSprite = Obj("Shadow", player.transform).transform;
+            player.GetComponent<TopdownPhysics>().groundObject = Obj("Ground", player.transform).transform;
+            player.deathOverlay = Obj("DeathOverlay", player.transform, false);
+            player.deathParticles = Obj("DeathParticles", player.transform, false);
+            player.parryCollider = Obj("Parry", player.transform, false);
+            var animations = player.GetComponent<BasicCharacterAnimations>();
+            animations.myController = player;
+            var upper = animations.myUpperBodyAnimator = Obj("UpperBody", player.transform).AddComponent<SpriteAnimator>();
+            upper.mySpriteRenderer = upper.gameObject.AddComponent<SpriteRenderer>();
+            upper.myReflex = Obj("Reflex", upper.transform).AddComponent<SpriteRenderer>();
+            animations.myUpperBodyAnimations = upper.gameObject.AddComponent<SpriteAnimations>();
+            foreach (var f in typeof(BasicCharacterController).GetFields())
+                if (f.FieldType == typeof(ParticleSystem)) f.SetValue(player, Obj(f.Name, player.transform).AddComponent<ParticleSystem>());
+        }
         LevelTests.Level();
+        var level = Object.FindObjectsOfType<LevelController>()[0];
+        level.locationPopupPrefab = StubEngine.NewPrefab("LocationPopup");
         var cam = Obj("CameraSystem", null, false).AddComponent<CameraSystem>();
         cam.cameraView = Obj("Camera", cam.transform).AddComponent<Camera>();
         cam.UICamera = Obj("UICamera", cam.transform).AddComponent<Camera>();
         cam.silhouetteRenderer = Obj("Silhouette", cam.transform).AddComponent<SpriteRenderer>();
-        LevelController.instance.cameraSystem = cam;
+        level.cameraSystem = cam;
         cam.gameObject.SetActive(true);
-        p.myCharacter.myPhysics.grounded = true;
-        Seconds(0.5f);
-        return p;
     }
 
     // Iris's contacts tutorial plays once the player holds meteor dust and stands still: the HUD hides for it, three
