@@ -1,7 +1,8 @@
 // The in-game HUD under GlobalGameManager.inGameHUD (shown by a level, hidden in cutscenes): the players' life bars,
 // syringes, gun ammo and combo bars (LifeBarsManager), the bolt and key counters, and the enemy life bars with the
 // boss name, the clock. Beside it, the cutscene controller with its fade sprite and the skip-cutscene prompt, which the levels'
-// cutscenes share, the dialogue box's labels, the low-life tints and the popup a death opens. Blank art.
+// cutscenes share, the dialogue box's labels, the low-life tints, the floating
+// texts and the popup a death opens. Blank art.
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -88,6 +89,34 @@ public static partial class Scenes
         var tints = Ui("LowHealthEffect", canvas.transform).AddComponent<LowHealthEffect>();
         tints.cables = HudImage("Cables", tints.transform);
         tints.vignette = HudImage("Vignette", tints.transform);
+
+        // The numbers and words that float up in the world (damage, pickups), from a pool of outlined texts, and each
+        // player's gain counter.
+        var texts = Obj("InGameTextController", root.transform).AddComponent<InGameTextController>();
+        texts.inGameTextPool = Obj("InGameTextPool", texts.transform).AddComponent<ObjectPool>();
+        var floating = StubEngine.NewPrefab("InGameText");
+        floating.AddComponent<TextMesh>();
+        floating.AddComponent<MeshRenderer>();
+        var outline = StubEngine.NewPrefab("Outline");
+        outline.AddComponent<TextMesh>();
+        outline.transform.SetParent(floating.transform, false);
+        var pop = floating.AddComponent<TweenScale>();
+        pop.onBeginEvent = new UnityEngine.Events.UnityEvent();
+        pop.onCompleteEvent = new UnityEngine.Events.UnityEvent();
+        floating.AddComponent<Move>();
+        var colors = floating.AddComponent<ColorAnimation>();
+        colors.myColors = new[] { new ColorAnimation.ColorAnimationObject(), new ColorAnimation.ColorAnimationObject() };
+        colors.onComplete = new UnityEngine.Events.UnityEvent();
+        floating.AddComponent<DisableAfter>();
+        floating.AddComponent<ApplyOutlineText>();
+        texts.inGameTextPool.prefab = floating;
+        texts.player1ValueObject = Obj("Player1Gain", texts.transform, false);
+        texts.player2ValueObject = Obj("Player2Gain", texts.transform, false);
+        foreach (var gain in new[] { texts.player1ValueObject, texts.player2ValueObject })
+        {
+            gain.AddComponent<TextMesh>();
+            gain.AddComponent<MeshRenderer>();
+        }
 
         // The popup a player's death opens: the death quote and its two buttons.
         var death = Prefab("DeathPopup");

@@ -44,6 +44,9 @@ public class BossCutsceneTests : GameTest
         LevelTests.Level();
         var level = Object.FindObjectsOfType<LevelController>()[0];
         level.locationPopupPrefab = StubEngine.NewPrefab("LocationPopup");
+        var effects = Object.FindObjectsOfType<ObjectPoolManager>()[0].poolParents[0];
+        foreach (var name in new[] { "HitParticleSmaller", "Explosion" })
+            Obj(name, effects).AddComponent<ObjectPool>().prefab = StubEngine.NewPrefab("Effect");
         var cam = Obj("CameraSystem", null, false).AddComponent<CameraSystem>();
         cam.cameraView = Obj("Camera", cam.transform).AddComponent<Camera>();
         cam.UICamera = Obj("UICamera", cam.transform).AddComponent<Camera>();
@@ -86,5 +89,65 @@ public class BossCutsceneTests : GameTest
         Seconds(1);
         Assert.False(PlayerInfo.cutscene);
         Assert.Single(save.dataStrings.FindAll(s => s == "IrisContactsListTutorial"));
+    }
+
+    // The moon goddess as her room holds her: body, sprite, shadow, rotation axis, and a hit box (no blood) with the boss
+    // bar and her name.
+    static MoongodessController Goddess(Vector3 at)
+    {
+        var g = Obj("Moongodess", null, false).AddComponent<MoongodessController>();
+        g.transform.position = at;
+        var body = g.GetComponent<TopdownPhysics>();
+        body.objectSprite = Obj("Sprite", g.transform).transform;
+        body.groundObject = Obj("Ground", g.transform).transform;
+        body.shadowSprite = Obj("Shadow", g.transform).transform;
+        body.myCollider = g.gameObject.AddComponent<BoxCollider2D>();
+        g.myAnimator = body.objectSprite.gameObject.AddComponent<SpriteAnimator>();
+        g.myAnimator.mySpriteRenderer = body.objectSprite.gameObject.AddComponent<SpriteRenderer>();
+        g.spriteRotationAxis = Obj("Axis", g.transform).AddComponent<Rotate>();
+        g.myHitBox = Obj("HitBox", g.transform).AddComponent<EnemyHitBox>();
+        g.myHitBox.gameObject.AddComponent<BoxCollider2D>();
+        g.myHitBox.myController = g;
+        g.myHitBox.bossBar = true;
+        g.myHitBox.dripBlood = false;
+        var life = g.myHitBox.GetComponent<Atributes>();
+        life.totalLife = 30;
+        life.bossName = "Moongodess";
+        g.gameObject.SetActive(true);
+        return g;
+    }
+
+    // The boss's fight starts when she appears: she turns to the player. Each swing of the player's sword that reaches
+    // her hit box takes its damage off her life and shows her bar with her name; at no life she dies, and a swing at
+    // her then does nothing; the boss bars clear and she leaves.
+    [Fact]
+    public void ABossTakesThePlayersHitsAndDies()
+    {
+        var p = Room();
+        p.myCharacter.myPhysics.SetDependencies(); // as its first ground check does; the player's physics stay off
+        var sword = Obj("Sword", p.transform, false);
+        sword.transform.localPosition = new Vector3(10, 0, 0);
+        sword.layer = 11;
+        sword.AddComponent<BoxCollider2D>();
+        var swing = sword.AddComponent<Atributes>();
+        swing.myOwner = p.myCharacter.myPhysics;
+        swing.myType = HitObjectType.PlayerMelee;
+        swing.damage = 20;
+        var goddess = Goddess(new Vector3(10, 0, 0));
+        var life = goddess.myHitBox.myAtributes;
+        void Swing() { sword.SetActive(true); Seconds(0.2f); sword.SetActive(false); Seconds(0.4f); }
+        Frames(2);
+        Assert.True(goddess.facingDirection.x < 0);
+        Swing();
+        Assert.Equal(10, life.life);
+        Assert.True(EnemyLifeBarPool.instance.bossNameText.gameObject.activeSelf);
+        Swing();
+        Assert.True(goddess.dead);
+        Assert.Equal(-10, life.life);
+        Swing();
+        Assert.Equal(-10, life.life);
+        Seconds(2);
+        Assert.False(goddess.gameObject.activeSelf);
+        Assert.False(EnemyLifeBarPool.instance.bossNameText.gameObject.activeSelf);
     }
 }
