@@ -1,8 +1,8 @@
 // The in-game HUD under GlobalGameManager.inGameHUD (shown by a level, hidden in cutscenes): the players' life bars,
-// syringes, gun ammo and combo bars (LifeBarsManager), the bolt and key counters, and the enemy life bars with the
-// boss name, the clock. Beside it, the cutscene controller with its fade sprite and the skip-cutscene prompt, which the levels'
-// cutscenes share, the dialogue box's labels, the low-life tints, the floating
-// texts and the popup a death opens. Blank art.
+// syringes, gun ammo and combo bars (LifeBarsManager), the clock, the bolt and key counters, and the enemy life bars
+// with the boss name. Beside it, what the levels share with it: the cutscene controller with its fade sprite and the
+// skip-cutscene prompt, the low-life tints, the floating texts, the popup a death opens, and the dialogue box's
+// labels. Blank art.
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
