@@ -75,11 +75,10 @@ public class EnemyTests : GameTest
         Assert.All(drops, d => Assert.Equal("DarkEssence", d.itemName));
     }
 
-    // A room with a level, an enemy as a level lays one out (body, sprite, rotation axis, hit box) and the enemy life bars.
+    // A room with a level and an enemy as a level lays one out (body, sprite, rotation axis, hit box).
     static void Arena()
     {
         LevelTests.Level();
-        Obj("LifeBars").AddComponent<EnemyLifeBarPool>().bossNameText = Obj("BossName", null, false).AddComponent<FText>();
         var e = Obj("Slime").AddComponent<EnemyController>();
         var body = e.GetComponent<TopdownPhysics>();
         body.objectSprite = Obj("Sprite", e.transform).transform;
@@ -94,7 +93,7 @@ public class EnemyTests : GameTest
     }
 
     // An enemy that fell to its death in a room stays dead there when the room is entered again; one of the same
-    // name in another room doesn't. (The life bars are hidden: no bar template is built.)
+    // name in another room doesn't.
     [Fact]
     public void AnEnemyKilledInARoomStaysDeadThere()
     {
@@ -104,7 +103,6 @@ public class EnemyTests : GameTest
         StubEngine.RegisterScene("Cave", Arena);
         map.LoadRoom("Clearing", false);
         Seconds(0.5f);
-        EnemyLifeBarPool.instance.gameObject.SetActive(false);
         var slime = LevelController.instance.roomEnemyList[0];
         Assert.True(slime.gameObject.activeSelf);
         slime.DeathByHole();
