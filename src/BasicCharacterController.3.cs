@@ -638,6 +638,7 @@ public partial class BasicCharacterController : MonoBehaviour {
             PseudoSingleton<InGameTextController>.instance.ShowText("MISS!", transform.position + Vector3.up * (myPhysics.globalHeight + myPhysics.Zsize * 1.5f), 1, ColorNames.White, 0, 1, true, ColorNames.White, 1, ColorNames.Black);
         }
         if (fishItemName != "") {
+            currentFishSpot.AddUse();
             currentFishSpot.MaterialJumpToPlayer(myPhysics.transform, fishSpotPosition, fishItemName);
         }
 
