@@ -199,4 +199,112 @@ public class WorldObjectTests : GameTest
         Assert.True(GameObject.Find("OwnedChest").GetComponent<ItemChest>().interactionTrigger.activeSelf);
         Assert.Null(StubEngine.LastException);
     }
+
+    // The "press interact" balloon that NPCs ask the global prompt pool for (the host's pool has no template).
+    static void Balloons()
+    {
+        var balloon = Prefab("InputBalloon");
+        balloon.AddComponent<UIFollowTargetPosition>();
+        var prompt = balloon.AddComponent<IngameInputPopup>();
+        prompt.graphicsContainer = Ui("Graphics", balloon.transform).GetComponent<RectTransform>();
+        prompt.backgroundRect = Ui("Background", prompt.graphicsContainer).GetComponent<RectTransform>();
+        prompt.buttonName = Ui("Name", Ui("Label", prompt.graphicsContainer, false).transform).AddComponent<FText>(); // not drawn
+        prompt.buttonIcon = Ui("Icon", prompt.graphicsContainer).AddComponent<UnityEngine.UI.Image>();
+        IngameInputPopupManager.instance.prefab = balloon;
+        IngameInputPopupManager.instance.GetDependencies();
+    }
+
+    // A terminal as a room holds it: under its stand and the stand's holder, with its animator and spotlight.
+    static Terminal Terminal()
+    {
+        var stand = Obj("Stand", Obj("TerminalHolder").transform);
+        var g = Obj("Terminal", stand.transform, false);
+        var t = g.AddComponent<Terminal>();
+        t.terminalActivatedPopup = Prefab("TerminalActivated");
+        t.terminalAnimator = g.AddComponent<SpriteAnimator>();
+        g.AddComponent<SpriteAnimations>();
+        t.mySpotlight = Obj("Spotlight", g.transform, false).AddComponent<CallSpotlight>();
+        t.balloonPosition = g.transform;
+        g.SetActive(true);
+        return t;
+    }
+
+    static void Reach(Terminal t)
+    {
+        t.currentPlayer = PlayersManager.instance.players[0].myCharacter;
+        t.PlayersEnteredMyTrigger();
+        Frames(2);
+    }
+
+    // Reaching a terminal makes it the save's last terminal and lights it; reaching another room's moves it there.
+    // One touched while the player is passing between screens is not recorded.
+    [Fact]
+    public void ReachingATerminalRecordsItAsTheLast()
+    {
+        var map = Room("Clearing", () => { Level(); Terminal(); });
+        StubEngine.RegisterScene("Elsewhere", () => { Level(); Terminal(); });
+        Seconds(0.5f);
+        Balloons();
+        var first = GameObject.Find("Terminal").GetComponent<Terminal>();
+        Assert.False(first.IsCurrentTerminalOn());
+        Reach(first);
+        Assert.Equal("Forest Clearing", Save.lastTerminalData.areaName + " " + Save.lastTerminalData.sceneName);
+        Assert.True(first.IsCurrentTerminalOn());
+        Assert.True(first.mySpotlight.enabled);
+
+        map.LoadRoom("Elsewhere", false);
+        Seconds(0.5f);
+        var second = GameObject.Find("Terminal").GetComponent<Terminal>();
+        ScreenTransition.playerTransitioningScreens = true;
+        Reach(second);
+        Assert.Equal("Clearing", Save.lastTerminalData.sceneName);
+        Assert.False(second.IsCurrentTerminalOn());
+        ScreenTransition.playerTransitioningScreens = false;
+        Reach(second);
+        Assert.Equal("Elsewhere", Save.lastTerminalData.sceneName);
+        Assert.Null(StubEngine.LastException);
+    }
+
+    // The teleport map shows only the terminals the save has unlocked; choosing one records its region's terminal as
+    // the last and takes the player to its room. A button that names no region does nothing.
+    [Fact]
+    public void TeleportGoesToAnUnlockedRegionOnly()
+    {
+        Room("Clearing", () => Level());
+        Seconds(0.5f);
+        Lists.instance.regionDatabase.regionList = new[] { new RegionDescription { regionName = "Woods", terminalArea = "Forest", terminalNode = "Elsewhere" },
+            new RegionDescription { regionName = "Peak", terminalArea = "Forest", terminalNode = "Clearing" } };
+        Save.dataStrings.Add("WoodsTerminal");
+        var popup = Prefab("TeleportPopup");
+        popup.AddComponent<PopupObject>();
+        var teleport = popup.AddComponent<TeleportPopup>();
+        teleport.worldMapPrefab = Prefab("WorldMap");
+        var worldMap = teleport.worldMapPrefab.AddComponent<WorldMapScreenController>();
+        worldMap.areaNames = new GameObject[0];
+        teleport.worldMapParent = Ui("MapParent", popup.transform);
+        teleport.terminalsParent = Ui("Terminals", popup.transform).transform;
+        foreach (var name in new[] { "Woods", "Peak", "Nowhere" }) Button(Ui(name, teleport.terminalsParent), name).transform.position = Vector3.right * name.Length;
+        teleport.lastTerminalButton = Button(Ui("LastTerminal", popup.transform), "LastTerminal").gameObject;
+        teleport.returnButton = Button(Ui("Return", popup.transform), "Return").gameObject;
+        PopupManager.instance.AddPopup(popup, GameObject.Find("Level"));
+        Frames(2);
+        var open = PopupManager.instance.currentPopups[0].GetComponent<TeleportPopup>();
+        Assert.True(open.terminalsParent.Find("Woods").gameObject.activeSelf);
+        Assert.False(open.terminalsParent.Find("Peak").gameObject.activeSelf);
+        Assert.Same(open.terminalsParent.Find("Woods").gameObject, open.returnButton.GetComponent<TButtonNavigation>().onRight);
+
+        open.ClickedOn(open.terminalsParent.Find("Nowhere").gameObject);
+        Frames(2);
+        Assert.Null(Save.lastTerminalData);
+        Assert.Single(PopupManager.instance.currentPopups);
+
+        open.ClickedOn(open.terminalsParent.Find("Woods").gameObject);
+        Seconds(3);
+        Assert.Null(StubEngine.LastException);
+        Assert.Equal("Forest Elsewhere", Save.lastTerminalData.areaName + " " + Save.lastTerminalData.sceneName);
+        Assert.Equal("Elsewhere", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("Elsewhere", MapManager.instance.playerRoom.sceneName);
+        Assert.Empty(PopupManager.instance.currentPopups);
+        Assert.Null(StubEngine.LastException);
+    }
 }
