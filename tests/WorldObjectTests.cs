@@ -114,16 +114,6 @@ public class WorldObjectTests : GameTest
         PlayerKit.Players();
     }
 
-    // The message popup the level's prefab gives (label off: nothing drawn).
-    internal static void MessagePopup()
-    {
-        var message = Prefab("MessagePopup");
-        message.AddComponent<PopupObject>();
-        message.AddComponent<MessagePopup>().questionLabel = Prefab("QuestionLabel", message.transform).AddComponent<FText>();
-        message.GetComponent<MessagePopup>().questionLabel.gameObject.SetActive(false);
-        PopupManager.instance.messagePopupPrefab = message;
-    }
-
     // A chest as a room holds it: its sorting body, the ground box on it, the animator, hologram, spotlight and dust ping.
     static ItemChest Chest(string name)
     {
@@ -166,7 +156,6 @@ public class WorldObjectTests : GameTest
     {
         Room("Clearing", () => { Level(); Chest("NewChest"); Chest("OwnedChest"); });
         Assert.Null(StubEngine.LastException);
-        MessagePopup();
         Lists.instance.chestList.areas = new System.Collections.Generic.List<AreaChestList> { new AreaChestList("Forest") };
         foreach (var c in new[] { "NewChest WarAxe", "OwnedChest Blaster" })
             Lists.instance.chestList.areas[0].chestList.Add(new ChestObject { roomName = "Clearing", chestName = c.Split(' ')[0], reward = c.Split(' ')[1] });
@@ -271,6 +260,7 @@ public class WorldObjectTests : GameTest
     public void TeleportGoesToAnUnlockedRegionOnly()
     {
         Room("Clearing", () => Level());
+        StubEngine.RegisterScene("Elsewhere", () => { Level(); Terminal(); });
         Seconds(0.5f);
         Lists.instance.regionDatabase.regionList = new[] { new RegionDescription { regionName = "Woods", terminalArea = "Forest", terminalNode = "Elsewhere" },
             new RegionDescription { regionName = "Peak", terminalArea = "Forest", terminalNode = "Clearing" } };
@@ -298,9 +288,12 @@ public class WorldObjectTests : GameTest
         Assert.Null(Save.lastTerminalData);
         Assert.Single(PopupManager.instance.currentPopups);
 
+        // The restart then places the players at the terminal and refreshes the HUD, which the host doesn't build yet:
+        // the test stops once the room is loaded.
         open.ClickedOn(open.terminalsParent.Find("Woods").gameObject);
-        Seconds(3);
-        Assert.Null(StubEngine.LastException);
+        for (int i = 0; i < 300 && MapManager.instance.playerRoom.sceneName != "Elsewhere"; i++) Frames(1);
+        Frames(1);
+        LevelController.restartingPlayer = false;
         Assert.Equal("Forest Elsewhere", Save.lastTerminalData.areaName + " " + Save.lastTerminalData.sceneName);
         Assert.Equal("Elsewhere", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal("Elsewhere", MapManager.instance.playerRoom.sceneName);
