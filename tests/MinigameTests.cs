@@ -78,4 +78,56 @@ public class MinigameTests : GameTest
         Assert.Contains("LabBulbsSolved", Save.dataStrings);
         Assert.Null(StubEngine.LastException);
     }
+
+    // The gym as its room holds it: the trainer, the parry counter (its label not drawn), two spawn points and a spider
+    // template whose copies stay still (an enemy's own behaviour needs more of a level). Beside the global managers, the
+    // cutscene controller the round ends through (the host's global scene has none yet).
+    static void Gym()
+    {
+        WorldObjectTests.Level();
+        var gym = Obj("Gym").AddComponent<GymMinigame>();
+        gym.challengeMusic = "event:/music/challenge";
+        gym.myNPC = Obj("Trainer", null, false).AddComponent<AvatarNPC>();
+        gym.inGameText = Obj("Counter", Obj("Labels", gym.transform, false).transform).AddComponent<ShowInGameText>();
+        gym.originPoints = new[] { Obj("West").transform, Obj("East").transform };
+        gym.originPoints[1].position = Vector3.right * 20;
+        gym.spiderPrefab = StubEngine.NewPrefab("Spider");
+        gym.spiderPrefab.SetActive(false);
+        gym.spiderPrefab.AddComponent<EnemyController>().mySpawner = gym.spiderPrefab.AddComponent<EnemyVisibilitySpawner>();
+        gym.sharkPrefab = gym.slugPrefab = gym.spiderPrefab;
+    }
+
+    // An endurance round: parries and deflected bullets count (a critical hit only counts in the spider drill), the music
+    // rises with them, spiders come in from the point away from the player, and the first hit on the player ends the round
+    // with the count saved as the new record.
+    [Fact]
+    public void AGymRoundCountsParriesUntilThePlayerIsHit()
+    {
+        WorldObjectTests.Room("Gym", Gym);
+        var cutscenes = Obj("CutsceneController", GlobalGameManager.instance.transform).AddComponent<CutsceneController>();
+        cutscenes.fadeSprite = Obj("Fade", cutscenes.transform).AddComponent<SpriteRenderer>();
+        Lists.instance.npcDatabase.npcList = new NPCObject[0];
+        Save.npcData = new System.Collections.Generic.List<NPCData> { new NPCData("AvatarNPC", 48, new System.Collections.Generic.List<string>(), "") };
+        Seconds(1);
+        var gym = GymMinigame.instance;
+        gym.StartCoroutine("EnduranceMinigame");
+        Seconds(1);
+        Assert.True(gym.duringMinigame);
+        var spider = Assert.Single(gym.spawnedEnemies);
+        Assert.Equal(20f, spider.transform.position.x);
+        for (int i = 0; i < 6; i++) gym.EnemyParry();
+        gym.BulletDeflected();
+        gym.EnemyCriticalHit();
+        Assert.Equal(7, gym.numberOfParries);
+        float level;
+        FmodMusicController.instance.currentMusicEvent.getParameterValue("parrychallenge", out level);
+        Assert.Equal(1f, level);
+
+        gym.PlayerGotHit();
+        Seconds(3);
+        Assert.True(spider == null);
+        Assert.Equal(7, Save.parryChallengeRecord);
+        Assert.NotNull(Assert.Single(PopupManager.instance.currentPopups).GetComponent<MessagePopup>());
+        Assert.Null(StubEngine.LastException);
+    }
 }
