@@ -130,4 +130,130 @@ public class MinigameTests : GameTest
         Assert.NotNull(Assert.Single(PopupManager.instance.currentPopups).GetComponent<MessagePopup>());
         Assert.Null(StubEngine.LastException);
     }
+
+    // A label in the game's own text component with the line layout it writes into, under a hidden holder (not drawn).
+    static FText Text(Transform labels)
+    {
+        var text = Ui("Text", labels).AddComponent<FText>();
+        text.linesParent = Ui("Lines", text.transform).GetComponent<RectTransform>();
+        text.linesParent.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>();
+        text.lineModel = Prefab("Line");
+        text.lineModel.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+        return text;
+    }
+
+    static RectTransform Rect(string name, Transform parent, bool active = true) { return Ui(name, parent, active).GetComponent<RectTransform>(); }
+
+    // The card table as its popup lays it out: the info labels, the selection frame, both hands with their draw points,
+    // three field slots a side, both players' stamina and life boxes, the turn banner, the message window and a card
+    // template with its faces.
+    static CardGamePopup CardTable()
+    {
+        var g = Ui("CardGamePopup", null, false);
+        var game = g.AddComponent<CardGamePopup>();
+        var labels = Ui("Labels", g.transform, false).transform;
+        game.cardName = Text(labels);
+        game.cardDescription = Text(labels);
+        game.cardType = Text(labels);
+        game.cardChipSlots = Text(labels);
+        game.cardHealth = Text(labels);
+        game.damageText = Text(labels);
+        game.cardSelection = Rect("Selection", g.transform);
+        var frame = Ui("Frame", game.cardSelection);
+        Ui("Sparks", frame.transform).AddComponent<ParticleSystem>();
+        Ui("Outline", frame.transform).AddComponent<UnityEngine.UI.Image>();
+        game.highlightContainer = Ui("Highlight", g.transform).transform;
+        game.drawCardOrigin = Ui("Deck", g.transform).transform;
+        game.endTurnButton = Ui("EndTurn", g.transform);
+        game.attackPopup = Ui("AttackPopup", g.transform, false).AddComponent<CardGameAttackPopup>();
+        CardFieldSlot Slot(bool opponent)
+        {
+            var slot = Ui("Slot", g.transform).AddComponent<CardFieldSlot>();
+            slot.opponentField = opponent;
+            slot.slotLight = Ui("Light", slot.transform, false);
+            slot.heartIcon = Ui("Heart", slot.transform, false);
+            return slot;
+        }
+        game.playerFieldSlots = new[] { Slot(false), Slot(false), Slot(false) };
+        game.opponentFieldSlots = new[] { Slot(true), Slot(true), Slot(true) };
+        game.playersInterface = new CardGamePlayerInterface[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var box = game.playersInterface[i] = Ui("Player" + i, g.transform).AddComponent<CardGamePlayerInterface>();
+            box.staminaBarContainer = Rect("Stamina", box.transform);
+            box.staminaBarFill = Rect("Fill", box.staminaBarContainer);
+            box.staminaBarMaxIndicator = Rect("Max", box.staminaBarContainer);
+            box.staminaBarDepletion = Rect("Depletion", box.staminaBarContainer);
+            box.particles = Ui("Particles", box.transform);
+            box.heartParticles = Ui("Hearts", box.transform).AddComponent<ParticleSystem>();
+            box.staminaText = Text(labels);
+            box.deckText = Text(labels);
+            box.heartText = Text(labels);
+        }
+        Ui("Hand", g.transform).AddComponent<CardHandController>().GetComponent<RectTransform>().sizeDelta = new Vector2(200, 40);
+        var opponent = Ui("OpponentHand", g.transform).AddComponent<OpponentCardHandController>();
+        opponent.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 40);
+        opponent.p2DrawCardOrigin = Ui("OpponentDeck", g.transform).transform;
+        var banner = Ui("TurnMessage", g.transform).AddComponent<CardGameTurnMessage>();
+        banner.text = Text(labels);
+        banner.bg = Rect("Background", banner.transform, false);
+        Ui("MessageWindow", g.transform).AddComponent<CardGameMessageWindow>().myText = Text(labels);
+
+        var card = Prefab("Card").AddComponent<CardController>();
+        card.cardSideLeft = Rect("Left", card.transform);
+        card.spritesParent = Rect("Face", card.transform);
+        card.cardBack = Rect("Back", card.transform);
+        card.cardSideRight1 = Rect("Right1", card.transform);
+        card.cardSideRight2 = Rect("Right2", card.transform);
+        card.cardSideRight3 = Rect("Right3", card.transform);
+        card.cardSideRight4 = Rect("Right4", card.transform);
+        card.cardSideRight5 = Rect("Right5", card.transform);
+        card.cardSideRight6 = Rect("Right6", card.transform);
+        card.cardSideRight7 = Rect("Right7", card.transform);
+        card.cardFaceLightning = Ui("Lightning", card.transform).AddComponent<UnityEngine.UI.Image>();
+        card.subSelectionOutline = Ui("Outline", card.transform, false);
+        game.cardPrefab = card.gameObject;
+        g.SetActive(true);
+        return game;
+    }
+
+    // One turn at the card table: both sides are dealt five cards and start at 20 life; the player draws a sixth, sets a
+    // hand card on a field slot and ends the turn; the opponent then draws and play comes back to the player, who draws
+    // again. Ending the turn while the cards are still being dealt is ignored.
+    [Fact]
+    public void ACardGameTurnDealsSetsACardAndPassesPlay()
+    {
+        WorldObjectTests.Room("CardRoom", () => { WorldObjectTests.Level(); CardTable(); });
+        var game = CardGamePopup.instance;
+        var hand = CardHandController.instance.transform;
+        var opponentHand = OpponentCardHandController.instance.transform;
+        Seconds(0.5f);
+        game.EndTurn();
+        Seconds(3);
+        Assert.True(game.playerTurn);
+        Assert.Equal(6, hand.childCount);
+        Assert.Equal(5, opponentHand.childCount);
+        Assert.All(game.playersInterface, p => Assert.Equal(20, p.currentLife));
+        Assert.True(PlayerInfo.cutscene);
+
+        var card = hand.GetChild(2).GetComponent<CardController>();
+        card.OnClick();
+        Assert.Same(card, game.highlightedCard);
+        game.playerFieldSlots[1].OnClick();
+        Assert.Same(card, game.playerFieldSlots[1].currentCardOnThisField);
+        Assert.True(card.cardOnField);
+        Assert.Same(game.playerFieldSlots[0], game.FindEmptySlot(0));
+
+        game.EndTurn();
+        Frames(1);
+        Assert.False(game.playerTurn);
+        Seconds(1.2f);
+        Assert.True(game.opponentTurn);
+        Seconds(4);
+        Assert.Equal(6, opponentHand.childCount);
+        Assert.False(game.opponentTurn);
+        Assert.True(game.playerTurn);
+        Assert.Equal(6, hand.childCount);
+        Assert.Null(StubEngine.LastException);
+    }
 }
