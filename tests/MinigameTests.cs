@@ -18,7 +18,6 @@ public class MinigameTests : GameTest
         var bulb = g.AddComponent<BulbButton>();
         bulb.myEnemyHitBox = Obj("HitBox", g.transform).AddComponent<EnemyHitBox>();
         bulb.mySpriteAnimator = body.objectSprite.gameObject.AddComponent<SpriteAnimator>();
-        body.objectSprite.gameObject.AddComponent<SpriteAnimations>();
         bulb.mySpriteAnimator.mySpriteRenderer = body.objectSprite.gameObject.AddComponent<SpriteRenderer>();
         bulb.mySpotlightCaller = Obj("Spotlight", g.transform, false).AddComponent<CallSpotlight>();
         bulb.messageRecievers = new[] { puzzle };
@@ -132,7 +131,7 @@ public class MinigameTests : GameTest
     }
 
     // A label in the game's own text component with the line layout it writes into, under a hidden holder (not drawn).
-    static FText Text(Transform labels)
+    internal static FText Text(Transform labels)
     {
         var text = Ui("Text", labels).AddComponent<FText>();
         text.linesParent = Ui("Lines", text.transform).GetComponent<RectTransform>();

@@ -125,7 +125,6 @@ public class WorldObjectTests : GameTest
         chest.myCollider = Obj("Top", g.transform).AddComponent<BoxCollider2D>();
         chest.myCollider.gameObject.AddComponent<ElevatedGround>();
         chest.myAnimator = body.objectSprite.gameObject.AddComponent<SpriteAnimator>();
-        chest.myAnimator.gameObject.AddComponent<SpriteAnimations>();
         chest.myAnimator.mySpriteRenderer = body.objectSprite.gameObject.AddComponent<SpriteRenderer>();
         chest.interactionTrigger = Obj("Trigger", g.transform);
         chest.ItemHologram = Obj("Hologram", g.transform, false).AddComponent<SpriteRenderer>();
@@ -211,7 +210,6 @@ public class WorldObjectTests : GameTest
         var t = g.AddComponent<Terminal>();
         t.terminalActivatedPopup = Prefab("TerminalActivated");
         t.terminalAnimator = g.AddComponent<SpriteAnimator>();
-        g.AddComponent<SpriteAnimations>();
         t.mySpotlight = Obj("Spotlight", g.transform, false).AddComponent<CallSpotlight>();
         t.balloonPosition = g.transform;
         g.SetActive(true);
@@ -299,5 +297,209 @@ public class WorldObjectTests : GameTest
         Assert.Equal("Elsewhere", MapManager.instance.playerRoom.sceneName);
         Assert.Empty(PopupManager.instance.currentPopups);
         Assert.Null(StubEngine.LastException);
+    }
+
+    // A sprite animator with an idle animation of one blank frame.
+    static SpriteAnimator Animator(string name, Transform parent, bool active = true)
+    {
+        var g = Obj(name, parent, active);
+        var animator = g.AddComponent<SpriteAnimator>();
+        animator.mySpriteRenderer = g.AddComponent<SpriteRenderer>();
+        g.GetComponent<SpriteAnimations>().animationList = new[] { new SpriteAnimations.SpriteAnimationObject { animationName = "Idle",
+            sprites = new[] { Blank() }, frameTimes = new[] { 0.1f } } };
+        return animator;
+    }
+
+    // The on-screen keyboard that names a rescued dog: its typed-name label, key template and portrait.
+    static GameObject NamePopup()
+    {
+        var popup = Prefab("EnterNamePopup");
+        var names = popup.AddComponent<EnterNamePopup>();
+        var labels = Ui("Labels", popup.transform, false).transform;
+        names.maxChars = 6;
+        names.charList = new[] { "A", "B" };
+        names.writtenName = MinigameTests.Text(labels);
+        names.keyboardGrid = Ui("Keys", popup.transform).AddComponent<UnityEngine.UI.GridLayoutGroup>();
+        names.keyPrefab = Ui("Key", names.keyboardGrid.transform).AddComponent<KeyboardKey>();
+        names.keyPrefab.keyLabel = MinigameTests.Text(labels);
+        names.myPortrait = Animator("Portrait", popup.transform, false);
+        names.confirmButton = Ui("Confirm", popup.transform);
+        return popup;
+    }
+
+    // A caged dog as a room holds it: the five breeds' animators (dogID picks one), the cage, its floor, the love balloon
+    // and the trigger; the level's companion templates stay still when spawned (a companion's own behaviour needs more
+    // of a level).
+    static void Kennel()
+    {
+        Level();
+        var level = GameObject.Find("Level").GetComponent<LevelController>();
+        var dog = StubEngine.NewPrefab("StBernard");
+        dog.SetActive(false);
+        var body = dog.AddComponent<TopdownPhysics>();
+        body.objectSprite = Obj("Sprite", dog.transform).transform;
+        body.groundObject = Obj("Ground", dog.transform).transform;
+        dog.AddComponent<CompanionController>();
+        level.shibaCompanion = level.stBernardCompanion = dog;
+        var g = Obj("Cage", null, false);
+        g.transform.position = new Vector3(3, 1, 0);
+        var cage = g.AddComponent<DogRescue>();
+        cage.dogID = 1;
+        cage.dog0 = Animator("Shiba", g.transform, false);
+        cage.dog1 = Animator("StBernard", g.transform, false);
+        cage.dog2 = Animator("Doberman", g.transform, false);
+        cage.dog3 = Animator("Poodle", g.transform, false);
+        cage.dog4 = Animator("Cat", g.transform, false);
+        cage.jailAnimator = Animator("Jail", g.transform);
+        cage.jailGround = Obj("JailGround", g.transform);
+        cage.loveBalloon = Obj("Love", g.transform, false);
+        cage.myInteractionTrigger = Obj("Trigger", g.transform).AddComponent<InteractionTrigger>();
+        cage.myInteractionTrigger.balloonPosition = cage.transform;
+        cage.enterNamePopup = NamePopup();
+        g.SetActive(true);
+    }
+
+    // A text label's line layout that the host's labels lack.
+    static void Lines(FText text)
+    {
+        text.linesParent = Ui("Lines", text.transform).GetComponent<RectTransform>();
+        text.linesParent.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>();
+        text.lineModel = Prefab("Line");
+        text.lineModel.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+    }
+
+    // The global parts the rescue goes through that the host's global scene lacks yet: the cutscene controller, the
+    // dialogue box's and the tutorial's labels, and the achievement banner (kept off: nothing shown).
+    static void CutsceneParts()
+    {
+        var root = GlobalGameManager.instance.transform;
+        var cutscenes = Obj("CutsceneController", root).AddComponent<CutsceneController>();
+        cutscenes.fadeSprite = Obj("Fade", cutscenes.transform).AddComponent<SpriteRenderer>();
+        var d = DialogueSystem.instance;
+        d.boxTransform.gameObject.AddComponent<UnityEngine.UI.Image>();
+        Lines(d.myWriter.dialogueText);
+        Lines(TutorialController.instance.myText);
+        d.npcNameLeft = Ui("NameLeft", d.transform, false).AddComponent<FText>();
+        d.npcNameRight = Ui("NameRight", d.transform, false).AddComponent<FText>();
+        d.npcTimeLeft = Ui("TimeLeft", d.transform, false).AddComponent<FText>();
+        d.npcTimeRight = Ui("TimeRight", d.transform, false).AddComponent<FText>();
+        d.heartListLeft = Ui("HeartsLeft", d.transform, false).transform;
+        d.heartListRight = Ui("HeartsRight", d.transform, false).transform;
+        Lists.instance.achievementDatabase.achievementList = new AchievementObject[0];
+        Ui("AchievementUnlockedPopup", GlobalGameManager.instance.globalCanvas.transform).AddComponent<AchievementUnlockedPopup>().gameObject.SetActive(false);
+        Lists.instance.dogMusic = "event:/music/dogs";
+    }
+
+    // The dog menu as its prefab lays it out: the menu's own mood balloon, the five breeds' pictures, the berry count,
+    // clock and name labels, the fade and five hearts; petting opens the breed's petting popup.
+    static GameObject PetMenu()
+    {
+        var popup = Prefab("PetPopup");
+        popup.AddComponent<PopupObject>();
+        var menu = popup.AddComponent<PetPopup>();
+        var labels = Ui("Labels", popup.transform, false).transform;
+        menu.myEmotionController = Animator("Mood", popup.transform, false).gameObject.AddComponent<DogEmotionController>();
+        menu.myEmotionController.myAnimator = menu.myEmotionController.GetComponent<SpriteAnimator>();
+        menu.shibaSprite = Ui("Shiba", popup.transform, false);
+        menu.stBernardSprite = Ui("StBernard", popup.transform, false);
+        menu.dobermanSprite = Ui("Doberman", popup.transform, false);
+        menu.poodleSprite = Ui("Poodle", popup.transform, false);
+        menu.catSprite = Ui("Cat", popup.transform, false);
+        menu.berryQuanty = MinigameTests.Text(labels);
+        menu.hoursText = MinigameTests.Text(labels);
+        menu.dogName = MinigameTests.Text(labels);
+        menu.fadeImage = Ui("Fade", popup.transform, false).AddComponent<UnityEngine.UI.Image>();
+        menu.heartsParent = Ui("Hearts", popup.transform).transform;
+        for (int i = 0; i < 5; i++) Ui("Heart", menu.heartsParent).AddComponent<UnityEngine.UI.Image>();
+        menu.fullHeart = Blank();
+        menu.emptyHeart = Blank();
+        menu.petStBernardPopup = Prefab("PetStBernard");
+        menu.petStBernardPopup.AddComponent<PopupObject>();
+        return popup;
+    }
+
+    static void PressUntil(System.Func<bool> done)
+    {
+        for (int i = 0; i < 60 && !done(); i++) { Press(KeyCode.Return); Frames(10); }
+    }
+
+    // Rescuing a dog: the cage opens, the dog is named on the keyboard (an empty name is refused), it is saved as
+    // rescued and taken, with its starting stats, and joins the player at the cage. Then it is fed from its menu.
+    // (The dialogue text logs errors until the global scene has its fonts, so no check of logged errors here.)
+    [Fact]
+    public void ARescuedDogIsNamedAndJoins()
+    {
+        Room("Kennel", Kennel);
+        CutsceneParts();
+        Seconds(0.5f);
+        var cage = GameObject.Find("Cage").GetComponent<DogRescue>();
+        Assert.True(cage.dog1.gameObject.activeSelf);
+        cage.Interaction(PlayersManager.instance.players[0]);
+        Seconds(3.5f);
+        Assert.True(cage.jailOpen && cage.loveBalloon.activeSelf);
+        PressUntil(() => PopupManager.instance.currentPopups.Count > 0);
+        var names = Assert.Single(PopupManager.instance.currentPopups).GetComponent<EnterNamePopup>();
+        names.Finish();
+        Assert.Single(PopupManager.instance.currentPopups);
+        names.EnterLetter("R");
+        names.EnterLetter("e");
+        names.EnterLetter("x");
+        names.Finish();
+        Frames(2);
+        Press(KeyCode.Return);
+        Frames(5);
+        PressUntil(() => !cage.gameObject.activeSelf);
+        var saved = Helpers.instance.GetDogData(1);
+        Assert.Equal("Rex", saved.dogName);
+        Assert.True(saved.rescued && saved.taken);
+        Assert.Equal(new[] { 1f, 10f, 1300f }, new[] { (float)saved.love, (float)saved.hunger, (float)saved.sleep });
+        Assert.Same(saved, Helpers.instance.GetCurrentDog());
+        var companion = Assert.Single(LevelController.instance.currentDogs);
+        Assert.Equal(cage.transform.position, companion.transform.position);
+        Assert.Contains("RescuePupper", GlobalGameData.instance.currentData.achievements);
+        Assert.False(PlayerInfo.cutscene);
+
+        // Feeding, from the dog menu opened at the companion: refused without a berry; a berry makes the dog less hungry
+        // (by 300) and happier while it was hungry, saved to its data; a dog that is not hungry refuses it.
+        var list = new System.Collections.Generic.List<ItemObject>(Lists.instance.itemDatabase.itemList) { new ItemObject("PetBerry", ItemType.material, 5) };
+        Lists.instance.itemDatabase.itemList = list.ToArray();
+        // The companion's mood (the still companion stand-in has none running).
+        var mood = Animator("RexMood", companion.transform.parent, false).gameObject.AddComponent<DogEmotionController>();
+        mood.dogID = 1;
+        mood.myAnimator = mood.GetComponent<SpriteAnimator>();
+        mood.myCompanionController = companion.GetComponent<CompanionController>();
+        mood.gameObject.SetActive(true);
+        var menuPrefab = PetMenu();
+        PetPopup Menu()
+        {
+            PopupManager.instance.AddPopup(menuPrefab, companion);
+            var menu = PopupManager.instance.currentPopups[0].GetComponent<PetPopup>();
+            menu.SetDogID(1);
+            menu.inGameEmotionController = mood;
+            return menu;
+        }
+        var open = Menu();
+        Assert.True(open.stBernardSprite.activeSelf);
+        int hunger = mood.hunger;
+        open.Feed();
+        Assert.Equal(hunger, mood.hunger);
+        Assert.Single(PopupManager.instance.currentPopups);
+        PopupManager.instance.ClosePopup();
+        Helpers.instance.AddPlayerItem("PetBerry", 4);
+        for (int i = 0; i < 3; i++)
+        {
+            hunger = mood.hunger;
+            int happiness = mood.happiness;
+            Menu().Feed();
+            Assert.Equal(System.Math.Min(1000, hunger + 300) - 1, mood.hunger); // its mood clock restarts with a tick
+            Assert.Equal(happiness + (hunger < 650 ? 1 : 0), mood.happiness);
+            Assert.Equal(mood.hunger, saved.hunger);
+            Assert.Empty(PopupManager.instance.currentPopups);
+        }
+        Assert.Equal(1, Helpers.instance.PlayerHaveItem("PetBerry"));
+        hunger = mood.hunger;
+        Menu().Feed();
+        Assert.Equal(hunger, mood.hunger);
+        Assert.Equal(1, Helpers.instance.PlayerHaveItem("PetBerry"));
     }
 }
