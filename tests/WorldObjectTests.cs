@@ -24,6 +24,7 @@ public class WorldObjectTests : GameTest
     static DigHole Hole(string name, bool rare)
     {
         var g = Obj(name);
+        g.layer = 9;
         g.AddComponent<BoxCollider2D>();
         var hole = g.AddComponent<DigHole>();
         hole.rareHole = rare;
@@ -35,7 +36,8 @@ public class WorldObjectTests : GameTest
     }
 
     // A dug hole is saved by name and room once, however often it is dug (a rare one also counts as a rare treasure
-    // once); entering the room again shows both open and no longer diggable.
+    // once); entering the room again shows both open and no longer diggable. (The shovel's SaveHole is called as the
+    // player's dig does it: the player's shovel needs the full player body, which a test player lacks.)
     [Fact]
     public void ADugHoleIsRecordedOnce()
     {
@@ -64,7 +66,8 @@ public class WorldObjectTests : GameTest
     }
 
     // A fish spot: the first catch saves the time it was fished, a second doesn't move that time; after two catches the
-    // spot hides, and it comes back (with its save entry gone) once more than ten minutes have passed.
+    // spot hides, and it comes back (with its save entry gone) once more than ten minutes have passed. (A catch is
+    // counted and the spot checked as the player's fishing does after a catch.)
     [Fact]
     public void AFishSpotHidesAfterCatchesUntilTimePasses()
     {
