@@ -75,12 +75,11 @@ public class MinigameTests : GameTest
         Hit(order[2]);
         Assert.All(order, b => Assert.True(b.active));
         Assert.Contains("LabBulbsSolved", Save.dataStrings);
-        Assert.Null(StubEngine.LastException);
+        WorldObjectTests.NoErrors();
     }
 
     // The gym as its room holds it: the trainer, the parry counter (its label not drawn), two spawn points and a spider
-    // template whose copies stay still (an enemy's own behaviour needs more of a level). Beside the global managers, the
-    // cutscene controller the round ends through (the host's global scene has none yet).
+    // template whose copies stay still (an enemy's own behaviour needs more of a level).
     static void Gym()
     {
         WorldObjectTests.Level();
@@ -103,8 +102,6 @@ public class MinigameTests : GameTest
     public void AGymRoundCountsParriesUntilThePlayerIsHit()
     {
         WorldObjectTests.Room("Gym", Gym);
-        var cutscenes = Obj("CutsceneController", GlobalGameManager.instance.transform).AddComponent<CutsceneController>();
-        cutscenes.fadeSprite = Obj("Fade", cutscenes.transform).AddComponent<SpriteRenderer>();
         Lists.instance.npcDatabase.npcList = new NPCObject[0];
         Save.npcData = new System.Collections.Generic.List<NPCData> { new NPCData("AvatarNPC", 48, new System.Collections.Generic.List<string>(), "") };
         Seconds(1);
@@ -127,7 +124,7 @@ public class MinigameTests : GameTest
         Assert.True(spider == null);
         Assert.Equal(7, Save.parryChallengeRecord);
         Assert.NotNull(Assert.Single(PopupManager.instance.currentPopups).GetComponent<MessagePopup>());
-        Assert.Null(StubEngine.LastException);
+        WorldObjectTests.NoErrors();
     }
 
     // A label in the game's own text component with the line layout it writes into, under a hidden holder (not drawn).
@@ -253,6 +250,6 @@ public class MinigameTests : GameTest
         Assert.False(game.opponentTurn);
         Assert.True(game.playerTurn);
         Assert.Equal(6, hand.childCount);
-        Assert.Null(StubEngine.LastException);
+        WorldObjectTests.NoErrors();
     }
 }

@@ -20,6 +20,14 @@ public class WorldObjectTests : GameTest
 
     static PlayerData Save { get { return Helpers.instance.GetPlayerData(); } }
 
+    // No error logged on the way, other than the in-game HUD's labels failing to draw: the host's global scene has no
+    // fonts yet. (Once it has, this is Assert.Null(StubEngine.LastException).)
+    internal static void NoErrors()
+    {
+        var e = StubEngine.LastException;
+        Assert.True(e == null || e.StackTrace.Contains("FText.ApplyTextCoroutine"), e?.ToString());
+    }
+
     // A dig spot as a room holds it: a box on the dig layer, its sprite and the treasure that jumps out.
     static DigHole Hole(string name, bool rare)
     {
@@ -100,12 +108,10 @@ public class WorldObjectTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
-    // What a level's room has around its objects: the level, the enemy life bars (of the in-game HUD), a camera rig
-    // and the players.
+    // What a level's room has around its objects: the level, a camera rig and the players.
     internal static void Level()
     {
         LevelTests.Level();
-        Obj("LifeBars").AddComponent<EnemyLifeBarPool>().bossNameText = Obj("BossName", null, false).AddComponent<FText>();
         var cam = Obj("CameraSystem", null, false).AddComponent<CameraSystem>();
         cam.cameraView = Obj("Camera", cam.transform).AddComponent<Camera>();
         cam.UICamera = Obj("UICamera", cam.transform).AddComponent<Camera>();
@@ -157,7 +163,6 @@ public class WorldObjectTests : GameTest
     public void AChestGivesItsItemOnceAndRefusesAnOwnedOne()
     {
         Room("Clearing", () => { Level(); Chest("NewChest"); Chest("OwnedChest"); });
-        Assert.Null(StubEngine.LastException);
         Lists.instance.chestList.areas = new System.Collections.Generic.List<AreaChestList> { new AreaChestList("Forest") };
         foreach (var c in new[] { "NewChest WarAxe", "OwnedChest Blaster" })
             Lists.instance.chestList.areas[0].chestList.Add(new ChestObject { roomName = "Clearing", chestName = c.Split(' ')[0], reward = c.Split(' ')[1] });
@@ -188,7 +193,7 @@ public class WorldObjectTests : GameTest
         Seconds(1);
         Assert.False(GameObject.Find("NewChest").GetComponent<ItemChest>().interactionTrigger.activeSelf);
         Assert.True(GameObject.Find("OwnedChest").GetComponent<ItemChest>().interactionTrigger.activeSelf);
-        Assert.Null(StubEngine.LastException);
+        NoErrors();
     }
 
     // The "press interact" balloon that NPCs ask the global prompt pool for (the host's pool has no template).
@@ -252,7 +257,7 @@ public class WorldObjectTests : GameTest
         ScreenTransition.playerTransitioningScreens = false;
         Reach(second);
         Assert.Equal("Elsewhere", Save.lastTerminalData.sceneName);
-        Assert.Null(StubEngine.LastException);
+        NoErrors();
     }
 
     // The teleport map shows only the terminals the save has unlocked; choosing one records its region's terminal as
@@ -299,7 +304,7 @@ public class WorldObjectTests : GameTest
         Assert.Equal("Elsewhere", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal("Elsewhere", MapManager.instance.playerRoom.sceneName);
         Assert.Empty(PopupManager.instance.currentPopups);
-        Assert.Null(StubEngine.LastException);
+        NoErrors();
     }
 
     // A sprite animator with an idle animation of one blank frame.
@@ -362,34 +367,16 @@ public class WorldObjectTests : GameTest
         g.SetActive(true);
     }
 
-    // A text label's line layout that the host's labels lack.
-    static void Lines(FText text)
+    // What the rescue goes through that the host's global scene lacks: the tutorial label's line layout, and the dogs'
+    // music and the achievement list in the databases.
+    static void RescueParts()
     {
+        var text = TutorialController.instance.myText;
         text.linesParent = Ui("Lines", text.transform).GetComponent<RectTransform>();
         text.linesParent.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>();
         text.lineModel = Prefab("Line");
         text.lineModel.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
-    }
-
-    // The global parts the rescue goes through that the host's global scene lacks yet: the cutscene controller, the
-    // dialogue box's and the tutorial's labels, and the achievement banner (kept off: nothing shown).
-    static void CutsceneParts()
-    {
-        var root = GlobalGameManager.instance.transform;
-        var cutscenes = Obj("CutsceneController", root).AddComponent<CutsceneController>();
-        cutscenes.fadeSprite = Obj("Fade", cutscenes.transform).AddComponent<SpriteRenderer>();
-        var d = DialogueSystem.instance;
-        d.boxTransform.gameObject.AddComponent<UnityEngine.UI.Image>();
-        Lines(d.myWriter.dialogueText);
-        Lines(TutorialController.instance.myText);
-        d.npcNameLeft = Ui("NameLeft", d.transform, false).AddComponent<FText>();
-        d.npcNameRight = Ui("NameRight", d.transform, false).AddComponent<FText>();
-        d.npcTimeLeft = Ui("TimeLeft", d.transform, false).AddComponent<FText>();
-        d.npcTimeRight = Ui("TimeRight", d.transform, false).AddComponent<FText>();
-        d.heartListLeft = Ui("HeartsLeft", d.transform, false).transform;
-        d.heartListRight = Ui("HeartsRight", d.transform, false).transform;
         Lists.instance.achievementDatabase.achievementList = new AchievementObject[0];
-        Ui("AchievementUnlockedPopup", GlobalGameManager.instance.globalCanvas.transform).AddComponent<AchievementUnlockedPopup>().gameObject.SetActive(false);
         Lists.instance.dogMusic = "event:/music/dogs";
     }
 
@@ -428,12 +415,11 @@ public class WorldObjectTests : GameTest
 
     // Rescuing a dog: the cage opens, the dog is named on the keyboard (an empty name is refused), it is saved as
     // rescued and taken, with its starting stats, and joins the player at the cage. Then it is fed from its menu.
-    // (The dialogue text logs errors until the global scene has its fonts, so no check of logged errors here.)
     [Fact]
     public void ARescuedDogIsNamedAndJoins()
     {
         Room("Kennel", Kennel);
-        CutsceneParts();
+        RescueParts();
         Seconds(0.5f);
         var cage = GameObject.Find("Cage").GetComponent<DogRescue>();
         Assert.True(cage.dog1.gameObject.activeSelf);
@@ -504,5 +490,6 @@ public class WorldObjectTests : GameTest
         Menu().Feed();
         Assert.Equal(hunger, mood.hunger);
         Assert.Equal(1, Helpers.instance.PlayerHaveItem("PetBerry"));
+        NoErrors();
     }
 }
