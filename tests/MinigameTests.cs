@@ -106,7 +106,7 @@ public class MinigameTests : GameTest
         Save.npcData = new System.Collections.Generic.List<NPCData> { new NPCData("AvatarNPC", 48, new System.Collections.Generic.List<string>(), "") };
         Seconds(1);
         var gym = GymMinigame.instance;
-        gym.StartCoroutine("EnduranceMinigame");
+        gym.StartCoroutine(gym.Challenge());
         Seconds(1);
         Assert.True(gym.duringMinigame);
         var spider = Assert.Single(gym.spawnedEnemies);
