@@ -294,8 +294,9 @@ public class WorldObjectTests : GameTest
         Assert.Null(Save.lastTerminalData);
         Assert.Single(PopupManager.instance.currentPopups);
 
-        // The restart then places the players at the terminal and refreshes the HUD, which the host doesn't build yet:
-        // the test stops once the room is loaded.
+        // The restart then recharges the players at the terminal, which stops all their actions: that needs the whole
+        // player body (effects, upper body) that the test players lack, so the test stops once the room is loaded and
+        // takes the restart flag down itself.
         open.ClickedOn(open.terminalsParent.Find("Woods").gameObject);
         for (int i = 0; i < 300 && MapManager.instance.playerRoom.sceneName != "Elsewhere"; i++) Frames(1);
         Frames(1);
