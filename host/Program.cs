@@ -11,6 +11,7 @@ using UnityEngine.SceneManagement;
 public static class Program
 {
     static volatile bool inputEnded;
+    static string screen;
 
     public static int Main(string[] args)
     {
@@ -51,6 +52,8 @@ public static class Program
             if (sel != selected) { selected = sel; if (sel != null) Console.WriteLine("[selected] " + sel.name); }
 
             if (StubEngine.QuitRequested) { Console.WriteLine("[quit]"); break; }
+            var shown = Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : " windowed");
+            if (shown != screen) Console.WriteLine("[screen] " + (screen = shown));
             if (frames < 0 && inputEnded && keys.IsEmpty) break;
             long wait = (long)((frame + 1) * dt * 1000) - clock.ElapsedMilliseconds;
             if (wait > 0) Thread.Sleep((int)wait);

@@ -33,8 +33,11 @@ public static partial class Scenes
         options.fontSizeButton = main[2].gameObject;
         Send(options.fontSizeButton, popup, "ClickedOnFontSizeButton");
         var fullscreen = main[3].gameObject.AddComponent<FullscreenButton>();
+        // The checkbox's two sprites, blank, each with a word that tells which is shown.
         fullscreen.uncheckedSprite = Prefab("Unchecked", fullscreen.transform);
         fullscreen.checkedSprite = Prefab("Checked", fullscreen.transform);
+        PlainLabel(fullscreen.uncheckedSprite).text = "Off";
+        PlainLabel(fullscreen.checkedSprite).text = "On";
         for (int i = 0; i < 2; i++)
         {
             var volume = main[4 + i].gameObject.AddComponent<SoundVolumeButton>();
@@ -66,10 +69,25 @@ public static partial class Scenes
         return popup;
     }
 
-    // A child label (child 0) that the game's buttons write their state into.
+    // The button's label (its first child), that the game's buttons write their state into.
     static FText Caption(GameObject button)
     {
-        return Prefab("Label", button.transform).AddComponent<FText>();
+        var label = button.transform.childCount > 0 ? button.transform.GetChild(0).GetComponent<FText>() : null;
+        return label != null ? label : PlainLabel(Prefab("Label", button.transform));
+    }
+
+    // An FText shown at once, its lines made from lineModel under linesParent; set up while inactive.
+    static FText PlainLabel(GameObject g)
+    {
+        g.SetActive(false);
+        var text = g.AddComponent<FText>();
+        text.timeBetweenChars = 0f;
+        text.linesParent = Prefab("Lines", g.transform).GetComponent<RectTransform>();
+        text.linesParent.gameObject.AddComponent<GridLayoutGroup>();
+        text.lineModel = Prefab("Line");
+        text.lineModel.AddComponent<HorizontalLayoutGroup>();
+        g.SetActive(true);
+        return text;
     }
 
     static void Send(GameObject button, GameObject target, string message)
@@ -104,8 +122,8 @@ public static partial class Scenes
     {
         var popup = Window("VolumeLevelPopup");
         var volume = popup.AddComponent<VolumeLevelPopup>();
-        volume.title = Prefab("Title", popup.transform).AddComponent<FText>();
-        volume.volumeLevelText = Prefab("VolumeLevel", popup.transform).AddComponent<FText>();
+        volume.title = PlainLabel(Prefab("Title", popup.transform));
+        volume.volumeLevelText = PlainLabel(Prefab("VolumeLevel", popup.transform));
         volume.icon = Prefab("Icon", popup.transform).GetComponent<RectTransform>();
         volume.leftArrow = Prefab("LeftArrow", popup.transform);
         volume.rightArrow = Prefab("RightArrow", popup.transform);
@@ -144,7 +162,7 @@ public static partial class Scenes
 
         var detect = Window("DetectInputPopup");
         detect.GetComponent<ClosePopupWithEsc>().enabled = false;  // Escape is a key to bind here.
-        detect.AddComponent<DetectDeviceWindow>().myText = Prefab("Message", detect.transform).AddComponent<FText>();
+        detect.AddComponent<DetectDeviceWindow>().myText = PlainLabel(Prefab("Message", detect.transform));
 
         var windows = platforms.pcScreen.AddComponent<PlayerInputWindowsManager>();
         var names = new string[actions.Length + 7];
@@ -167,7 +185,7 @@ public static partial class Scenes
         {
             var input = b[i].gameObject.AddComponent<ChangeInputButton>();
             input.inputName = actions[i];
-            input.buttonName = b[i].transform.GetChild(0).GetComponent<FText>();
+            input.buttonName = PlainLabel(Prefab("Key", b[i].transform));  // child 1: the key's name
             input.buttonIcon = Prefab("Icon", b[i].transform).AddComponent<Image>();
             input.detectInputPopup = detect;
             input.myDeviceButton = device;
