@@ -26,6 +26,8 @@ public static partial class Scenes
         options.mainWindow = Prefab("MainWindow", popup.transform);
         var main = Menu(options.mainWindow, "Language", "PixelArtFont", "TextSize", "Fullscreen", "Music", "SFX", "Controls");
         foreach (var b in main) Caption(b.gameObject);
+        // OptionsPopup writes these three labels itself (e.g. "Language - English"): no term is looked up for them.
+        for (int i = 0; i < 3; i++) UnityEngine.Object.DestroyImmediate(Caption(main[i].gameObject).GetComponent<UITranslateText>());
         options.languageButton = main[0].gameObject;
         options.languageButton.AddComponent<AddPopupButton>().prefab = LanguagePopup();
         options.pixelArtFontButton = main[1].gameObject;
@@ -42,7 +44,7 @@ public static partial class Scenes
         {
             var volume = main[4 + i].gameObject.AddComponent<SoundVolumeButton>();
             volume.isMusic = i == 0;
-            volume.myText = volume.transform.GetChild(0).GetComponent<FText>();
+            volume.myText = PlainLabel(Prefab("Level", volume.transform));
             volume.volumePopup = VolumePopup();
         }
         main[6].gameObject.AddComponent<AddPopupButton>().prefab = ControlsPopup();
