@@ -176,6 +176,8 @@ public partial class OptionsPopup : MonoBehaviour
     /// </summary>
     public void ClosedPopup()
     {
+        // A popup opened from this one closed: this one is still open and waits for its own close.
+        if (PseudoSingleton<PopupManager>.instance.currentPopups.Contains(GetComponent<PopupObject>())) return;
         PseudoSingleton<PopupManager>.instance.popupClosedDelegate -= this.ClosedPopup;
         if (SceneManager.GetActiveScene().name == "TitleScreen")
         {
