@@ -14,13 +14,12 @@ public class ControllerPopupPlatforms : MonoBehaviour
 	public GameObject xboxScreen;
 	public GameObject ps4Screen;
 	public void OnEnable (){
-		// The handler removes itself when this popup closes; each enable adds one subscription.
+		// The handler removes itself when called, so each enable listens for exactly one popup
+		// closing.
 		PopupManager.instance.popupClosedDelegate +=  ClosedPopup;
 		pcScreen.gameObject.SetActive(true);
 	}
 	public void ClosedPopup (){
-		// The detect window closing leaves this popup open: it waits for its own close.
-		if (PopupManager.instance.currentPopups.Contains(GetComponent<PopupObject>())) return;
 		PopupManager.instance.popupClosedDelegate -=  ClosedPopup;
 		if (SceneManager.GetActiveScene().name == "TitleScreen"){
 			// Skips saving if options were saved less than one second ago, yet still stamps the

@@ -7,8 +7,8 @@ using Xunit;
 
 public class OptionsTests : GameTest
 {
-    // Each test's engine starts its clock at zero; the options popup's save waits a second after the last one.
-    public OptionsTests() { OptionsPopup.lastOptionsSave = -1f; }
+    // Each test's engine starts its clock at zero: the options popup's save and Escape's close wait after the last ones.
+    public OptionsTests() { OptionsPopup.lastOptionsSave = ClosePopupWithEsc.lastTimePopupClose = -1f; }
 
     static GameObject Selected { get { return TEventSystem.instance.selectedObject; } }
     static GameObject Top { get { return PopupManager.instance.currentPopups[PopupManager.instance.currentPopups.Count - 1].gameObject; } }
@@ -52,18 +52,18 @@ public class OptionsTests : GameTest
         var language = languages[languages.Length - 1].thisLanguage;
         Key(KeyCode.UpArrow);
         Key(KeyCode.Return, 0.5f);    // the last language; its popup closes
-        Key(KeyCode.DownArrow);
-        Key(KeyCode.Return);          // pixel-art font off
-        Key(KeyCode.DownArrow);
+        for (int i = 0; i < 3; i++) Key(KeyCode.DownArrow);
+        Key(KeyCode.Return);          // fullscreen off (saved at once)
+        Key(KeyCode.UpArrow);
         Key(KeyCode.Return);          // text size Small -> Medium
         Key(KeyCode.RightArrow);
         Assert.Equal("Resolution1280Button", Selected.name);
         Key(KeyCode.Return);
         Key(KeyCode.LeftArrow);
-        Key(KeyCode.DownArrow);
-        Key(KeyCode.Return);          // fullscreen off
+        Key(KeyCode.UpArrow);
+        Key(KeyCode.Return);          // pixel-art font off; these two are saved when Options closes
         Key(KeyCode.Escape, 2);
-        Assert.Empty(PopupManager.instance.currentPopups);
+        Assert.Equal("OptionsButton", Selected.name);
         Assert.Null(StubEngine.LastException);
 
         Restart();
