@@ -26,8 +26,7 @@ public static partial class Scenes
         options.mainWindow = Prefab("MainWindow", popup.transform);
         var main = Menu(options.mainWindow, "Language", "PixelArtFont", "TextSize", "Fullscreen", "Music", "SFX", "Controls");
         foreach (var b in main) Caption(b.gameObject);
-        // OptionsPopup writes these three labels itself (e.g. "Language - English"): no term is looked up for them.
-        for (int i = 0; i < 3; i++) UnityEngine.Object.DestroyImmediate(Caption(main[i].gameObject).GetComponent<UITranslateText>());
+        for (int i = 0; i < 3; i++) OwnLabel(main[i].gameObject);
         options.languageButton = main[0].gameObject;
         options.languageButton.AddComponent<AddPopupButton>().prefab = LanguagePopup();
         options.pixelArtFontButton = main[1].gameObject;
@@ -76,6 +75,12 @@ public static partial class Scenes
     {
         var label = button.transform.childCount > 0 ? button.transform.GetChild(0).GetComponent<FText>() : null;
         return label != null ? label : PlainLabel(Prefab("Label", button.transform));
+    }
+
+    // A label the button's own class writes (e.g. "Language - English"): no term is looked up for it.
+    static void OwnLabel(GameObject button)
+    {
+        UnityEngine.Object.DestroyImmediate(Caption(button).GetComponent<UITranslateText>());
     }
 
     // An FText shown at once, its lines made from lineModel under linesParent; set up while inactive.
@@ -168,10 +173,12 @@ public static partial class Scenes
 
         var windows = platforms.pcScreen.AddComponent<PlayerInputWindowsManager>();
         var names = new string[actions.Length + 7];
-        for (int i = 0; i < actions.Length; i++) names[i] = char.ToUpper(actions[i][0]) + actions[i].Substring(1);
-        new[] { "Device", "Default", "AutoAim", "AnalogMovement", "Run", "Player1", "Player2" }.CopyTo(names, actions.Length);
+        // Labelled with the terms the detect window's prompt names the actions by.
+        for (int i = 0; i < actions.Length; i++) names[i] = actions[i] == "sword" ? "MainWeapon" : actions[i] == "gun" ? "SideWeapon" : char.ToUpper(actions[i][0]) + actions[i].Substring(1);
+        new[] { "Device", "DefaultConfig", "AutoAim", "AnalogMovement", "Run", "Player1", "Player2" }.CopyTo(names, actions.Length);
         var b = Menu(platforms.pcScreen, names);
         foreach (var button in b) Caption(button.gameObject);
+        for (int i = 2; i < 5; i++) OwnLabel(b[actions.Length + i].gameObject);
         var device = b[actions.Length].gameObject.AddComponent<ChangeInputDeviceButton>();
         device.detectInputPopup = detect;
         device.myDeviceIcon = Prefab("DeviceIcon", device.transform).AddComponent<DeviceIcon>();
