@@ -43,37 +43,41 @@ public class OptionsTests : GameTest
     [Fact]
     public void SettingsChangedInOptionsAreBackOnTheNextStart()
     {
-        OpenOptions();
-        Key(KeyCode.Return, 0.5f);
-        var languages = Top.GetComponentsInChildren<ChangeLanguageButton>();
-        var shipped = Array.FindAll((Languages[])Enum.GetValues(typeof(Languages)), l =>
-            File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", "Languages", "Final", l.ToString().ToLower() + ".xml")));
-        Assert.Equal(shipped, Array.ConvertAll(languages, b => b.thisLanguage));
-        var language = languages[languages.Length - 1].thisLanguage;
-        Key(KeyCode.UpArrow);
-        Key(KeyCode.Return, 0.5f);    // the last language; its popup closes
-        for (int i = 0; i < 3; i++) Key(KeyCode.DownArrow);
-        Key(KeyCode.Return);          // fullscreen off (saved at once)
-        Key(KeyCode.UpArrow);
-        Key(KeyCode.Return);          // text size Small -> Medium
-        Key(KeyCode.RightArrow);
-        Assert.Equal("Resolution1280Button", Selected.name);
-        Key(KeyCode.Return);
-        Key(KeyCode.LeftArrow);
-        Key(KeyCode.UpArrow);
-        Key(KeyCode.Return);          // pixel-art font off; these two are saved when Options closes
-        Key(KeyCode.Escape, 2);
-        Assert.Equal("OptionsButton", Selected.name);
-        Assert.Null(StubEngine.LastException);
+        try
+        {
+            OpenOptions();
+            Key(KeyCode.Return, 0.5f);
+            var languages = Top.GetComponentsInChildren<ChangeLanguageButton>();
+            var shipped = Array.FindAll((Languages[])Enum.GetValues(typeof(Languages)), l =>
+                File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", "Languages", "Final", l.ToString().ToLower() + ".xml")));
+            Assert.Equal(shipped, Array.ConvertAll(languages, b => b.thisLanguage));
+            var language = languages[languages.Length - 1].thisLanguage;
+            Key(KeyCode.UpArrow);
+            Key(KeyCode.Return, 0.5f);    // the last language; its popup closes
+            for (int i = 0; i < 3; i++) Key(KeyCode.DownArrow);
+            Key(KeyCode.Return);          // fullscreen off (saved at once)
+            Key(KeyCode.UpArrow);
+            Key(KeyCode.Return);          // text size Small -> Medium
+            Key(KeyCode.RightArrow);
+            Assert.Equal("Resolution1280Button", Selected.name);
+            Key(KeyCode.Return);
+            Key(KeyCode.LeftArrow);
+            Key(KeyCode.UpArrow);
+            Key(KeyCode.Return);          // pixel-art font off; these two are saved when Options closes
+            Key(KeyCode.Escape, 2);
+            Assert.Equal("OptionsButton", Selected.name);
+            Assert.Null(StubEngine.LastException);
 
-        Restart();
-        var data = GlobalGameData.instance.currentData;
-        Assert.Equal(language, data.language);
-        Assert.True(data.acessibilityFont);
-        Assert.Equal(FontSize.Medium, data.fontSize);
-        Assert.False(data.fullscreen);
-        Assert.Equal(new[] { 1280, 720 }, new[] { Screen.width, Screen.height });
-        Assert.False(Screen.fullScreen);
+            Restart();
+            var data = GlobalGameData.instance.currentData;
+            Assert.Equal(language, data.language);
+            Assert.True(data.acessibilityFont);
+            Assert.Equal(FontSize.Medium, data.fontSize);
+            Assert.False(data.fullscreen);
+            Assert.Equal(new[] { 1280, 720 }, new[] { Screen.width, Screen.height });
+            Assert.False(Screen.fullScreen);
+        }
+        finally { TranslationSystem.UpdateLanguage(Languages.English); Screen.SetResolution(1920, 1080, true); }
     }
 
     // Up rebound to K in Options > Controls: K moves the title menu up, W no longer does, and it stays so.
