@@ -167,8 +167,8 @@ public static partial class Scenes
         platforms.ps4Screen.SetActive(false);
         platforms.pcScreen = Prefab("PcScreen", popup.transform);
 
-        var detect = Window("DetectInputPopup");
-        detect.GetComponent<ClosePopupWithEsc>().enabled = false;  // Escape is a key to bind here.
+        var detect = Prefab("DetectInputPopup");  // not closed by Escape: it is a key to bind
+        detect.AddComponent<PopupObject>();
         detect.AddComponent<DetectDeviceWindow>().myText = PlainLabel(Prefab("Message", detect.transform));
 
         var windows = platforms.pcScreen.AddComponent<PlayerInputWindowsManager>();
