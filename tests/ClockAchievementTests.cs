@@ -6,7 +6,7 @@ using static Build;
 public class ClockAchievementTests : GameTest
 {
     // A room of the map with its level (whose own room entry is not built: its controller stays off), the players
-    // in it, the HUD's clock and the room's day/night tint.
+    // in it, the host's HUD with its clock, and the room's day/night tint.
     static (InGameClock, SpriteRenderer) Room(int hour, int minute)
     {
         var map = LevelTests.Map("Clearing");
@@ -18,18 +18,13 @@ public class ClockAchievementTests : GameTest
         Frames(2);
         PlayerKit.World();
         PlayerKit.Players();
-        var clock = Obj("Clock", null, false).AddComponent<InGameClock>();
-        clock.clockText = Ui("Time", clock.transform, false).AddComponent<FText>();
-        clock.dayText = Ui("Day", clock.transform, false).AddComponent<FText>();
-        clock.speedrunClock = Obj("Speedrun", clock.transform, false).AddComponent<TMPro.TextMeshPro>();
-        clock.player2HUD = Obj("P2Hud", clock.transform, false);
+        GlobalGameManager.instance.inGameHUD.SetActive(true);
         var tint = Obj("Tint", null, false).AddComponent<SpriteRenderer>();
         var cycle = tint.gameObject.AddComponent<DayCycleColor>();
         cycle.eveningColor = Color.red;
         cycle.nightColor = Color.blue;
-        clock.gameObject.SetActive(true);
         tint.gameObject.SetActive(true);
-        return (clock, tint);
+        return (InGameClock.instance, tint);
     }
 
     // With time of day passing, each 1.25 s of play is an in-game minute: 18:58 becomes 19:00 (night: the clock's
