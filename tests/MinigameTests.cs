@@ -75,7 +75,7 @@ public class MinigameTests : GameTest
         Hit(order[2]);
         Assert.All(order, b => Assert.True(b.active));
         Assert.Contains("LabBulbsSolved", Save.dataStrings);
-        WorldObjectTests.NoErrors();
+        Assert.Null(StubEngine.LastException);
     }
 
     // The gym as its room holds it: the trainer, the parry counter (its label not drawn), two spawn points and a spider
@@ -124,7 +124,7 @@ public class MinigameTests : GameTest
         Assert.True(spider == null);
         Assert.Equal(7, Save.parryChallengeRecord);
         Assert.NotNull(Assert.Single(PopupManager.instance.currentPopups).GetComponent<MessagePopup>());
-        WorldObjectTests.NoErrors();
+        Assert.Null(StubEngine.LastException);
         PlayerInfo.cutscene = false; // a static flag that would outlive the test
     }
 
@@ -251,7 +251,7 @@ public class MinigameTests : GameTest
         Assert.False(game.opponentTurn);
         Assert.True(game.playerTurn);
         Assert.Equal(6, hand.childCount);
-        WorldObjectTests.NoErrors();
+        Assert.Null(StubEngine.LastException);
         PlayerInfo.cutscene = false; // a static flag that would outlive the test
     }
 }

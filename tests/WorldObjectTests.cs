@@ -20,14 +20,6 @@ public class WorldObjectTests : GameTest
 
     static PlayerData Save { get { return Helpers.instance.GetPlayerData(); } }
 
-    // No error logged on the way, other than the in-game HUD's labels failing to draw: the host's global scene has no
-    // fonts yet. (Once it has, this is Assert.Null(StubEngine.LastException).)
-    internal static void NoErrors()
-    {
-        var e = StubEngine.LastException;
-        Assert.True(e == null || e.StackTrace.Contains("FText.ApplyTextCoroutine"), e?.ToString());
-    }
-
     // A dig spot as a room holds it: a box on the dig layer, its sprite and the treasure that jumps out.
     static DigHole Hole(string name, bool rare)
     {
@@ -193,7 +185,7 @@ public class WorldObjectTests : GameTest
         Seconds(1);
         Assert.False(GameObject.Find("NewChest").GetComponent<ItemChest>().interactionTrigger.activeSelf);
         Assert.True(GameObject.Find("OwnedChest").GetComponent<ItemChest>().interactionTrigger.activeSelf);
-        NoErrors();
+        Assert.Null(StubEngine.LastException);
     }
 
     // The "press interact" balloon that NPCs ask the global prompt pool for (the host's pool has no template).
@@ -257,7 +249,7 @@ public class WorldObjectTests : GameTest
         ScreenTransition.playerTransitioningScreens = false;
         Reach(second);
         Assert.Equal("Elsewhere", Save.lastTerminalData.sceneName);
-        NoErrors();
+        Assert.Null(StubEngine.LastException);
     }
 
     // The teleport map shows only the terminals the save has unlocked; choosing one records its region's terminal as
@@ -305,7 +297,7 @@ public class WorldObjectTests : GameTest
         Assert.Equal("Elsewhere", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal("Elsewhere", MapManager.instance.playerRoom.sceneName);
         Assert.Empty(PopupManager.instance.currentPopups);
-        NoErrors();
+        Assert.Null(StubEngine.LastException);
         PlayerInfo.cutscene = false; // a static flag that would outlive the test
     }
 
@@ -492,6 +484,6 @@ public class WorldObjectTests : GameTest
         Menu().Feed();
         Assert.Equal(hunger, mood.hunger);
         Assert.Equal(1, Helpers.instance.PlayerHaveItem("PetBerry"));
-        NoErrors();
+        Assert.Null(StubEngine.LastException);
     }
 }
