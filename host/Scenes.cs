@@ -72,10 +72,10 @@ public static partial class Scenes
         dialogue.myWriter.dialogueText = Ui("DialogueText", dialogue.boxTransform).AddComponent<FText>();
 
         var tutorial = Ui("TutorialController", canvas.transform).AddComponent<TutorialController>();
-        tutorial.myText = Ui("TutorialText", tutorial.transform, false).AddComponent<FText>();
+        tutorial.myText = HudText("TutorialText", tutorial.transform, false);
         tutorial.tutorialOverlay = Ui("TutorialOverlay", tutorial.transform, false);
 
-        Ui("IngameInputPopupManager", canvas.transform).AddComponent<IngameInputPopupManager>();
+        Ui("IngameInputPopupManager", canvas.transform).AddComponent<IngameInputPopupManager>().prefab = InputBalloon();
 
         var popups = Ui("PopupManager", canvas.transform).AddComponent<PopupManager>();
         popups.popupOverlay = Ui("PopupOverlay", canvas.transform, false);
@@ -103,6 +103,20 @@ public static partial class Scenes
         GlobalFonts(root, canvas);
         GlobalParts(root, canvas);
         GlobalHud(root, canvas);
+    }
+
+    // The "press interact" balloon that NPCs and terminals ask the prompt pool for: it follows its target and shows the
+    // button's icon and name.
+    static GameObject InputBalloon()
+    {
+        var balloon = Prefab("InputBalloon");
+        balloon.AddComponent<UIFollowTargetPosition>();
+        var prompt = balloon.AddComponent<IngameInputPopup>();
+        prompt.graphicsContainer = Prefab("Graphics", balloon.transform).GetComponent<RectTransform>();
+        prompt.backgroundRect = Prefab("Background", prompt.graphicsContainer).GetComponent<RectTransform>();
+        prompt.buttonName = HudText("Name", Prefab("Label", prompt.graphicsContainer).transform, true, true);
+        prompt.buttonIcon = HudImage("Icon", prompt.graphicsContainer, true);
+        return balloon;
     }
 
     // The "press any key" window: waits for the first input, shows which device it came from, then moves on.

@@ -188,20 +188,6 @@ public class WorldObjectTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
-    // The "press interact" balloon that NPCs ask the global prompt pool for (the host's pool has no template).
-    static void Balloons()
-    {
-        var balloon = Prefab("InputBalloon");
-        balloon.AddComponent<UIFollowTargetPosition>();
-        var prompt = balloon.AddComponent<IngameInputPopup>();
-        prompt.graphicsContainer = Ui("Graphics", balloon.transform).GetComponent<RectTransform>();
-        prompt.backgroundRect = Ui("Background", prompt.graphicsContainer).GetComponent<RectTransform>();
-        prompt.buttonName = Ui("Name", Ui("Label", prompt.graphicsContainer, false).transform).AddComponent<FText>(); // not drawn
-        prompt.buttonIcon = Ui("Icon", prompt.graphicsContainer).AddComponent<UnityEngine.UI.Image>();
-        IngameInputPopupManager.instance.prefab = balloon;
-        IngameInputPopupManager.instance.GetDependencies();
-    }
-
     // A terminal as a room holds it: under its stand and the stand's holder, with its animator and spotlight.
     static Terminal Terminal()
     {
@@ -231,7 +217,6 @@ public class WorldObjectTests : GameTest
         var map = Room("Clearing", () => { Level(); Terminal(); });
         StubEngine.RegisterScene("Elsewhere", () => { Level(); Terminal(); });
         Seconds(0.5f);
-        Balloons();
         var first = GameObject.Find("Terminal").GetComponent<Terminal>();
         Assert.False(first.IsCurrentTerminalOn());
         Reach(first);
@@ -361,16 +346,9 @@ public class WorldObjectTests : GameTest
         g.SetActive(true);
     }
 
-    // What the rescue goes through that the host's global scene lacks: the tutorial label's line layout, and the dogs'
-    // music and the achievement list in the databases.
+    // The dogs' music, which the rescue plays (an asset's setting; the host's is empty).
     static void RescueParts()
     {
-        var text = TutorialController.instance.myText;
-        text.linesParent = Ui("Lines", text.transform).GetComponent<RectTransform>();
-        text.linesParent.gameObject.AddComponent<UnityEngine.UI.GridLayoutGroup>();
-        text.lineModel = Prefab("Line");
-        text.lineModel.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
-        Lists.instance.achievementDatabase.achievementList = new AchievementObject[0];
         Lists.instance.dogMusic = "event:/music/dogs";
     }
 
