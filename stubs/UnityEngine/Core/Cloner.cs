@@ -112,13 +112,37 @@ namespace UnityEngine
             return p;
         }
 
+        // A listener wired as in the inspector calls the clone of an object inside the cloned tree: its target, or an
+        // object its closure holds.
+        static Delegate Rebind(Delegate d, Dictionary<Object, Object> map)
+        {
+            object target = d.Target;
+            if (d.GetInvocationList().Length > 1) return d;
+            if (target is Object o) { if (!map.TryGetValue(o, out Object m)) return d; target = m; }
+            else if (target != null && target.GetType().IsDefined(typeof(CompilerGeneratedAttribute), false))
+            {
+                bool moved = false;
+                target = RuntimeHelpers.GetUninitializedObject(target.GetType());
+                foreach (var f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    object x = f.GetValue(d.Target);
+                    if (x is Object xo && map.TryGetValue(xo, out Object xm)) { x = xm; moved = true; }
+                    f.SetValue(target, x);
+                }
+                if (!moved) return d;
+            }
+            else return d;
+            return Delegate.CreateDelegate(d.GetType(), target, d.Method);
+        }
+
         static bool TryCopy(object v, bool all, Dictionary<Object, Object> map, int depth, out object result)
         {
             result = v;
             if (v == null) return true;
             var t = v.GetType();
             if (v is Object o) { if (map.TryGetValue(o, out Object m)) result = m; return true; }
-            if (Plain(t) || v is Delegate || v is Type) return true;
+            if (v is Delegate dl) { result = Rebind(dl, map); return true; }
+            if (Plain(t) || v is Type) return true;
             if (depth > 10) return false;
             if (t.IsArray)
             {
