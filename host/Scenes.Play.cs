@@ -1,7 +1,7 @@
 // The title menu's Play: the save slot popup and every popup a slot opens, built as their prefabs would be with the
 // game's classes and blank art; and the databases' entries that the start and a new game name.
 using System;
-using System.Runtime.Serialization;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -27,7 +27,7 @@ public static partial class Scenes
         lists.armorDatabase.armorList = new[] { new ArmorObject { itemName = "BlueMail", itemType = ItemType.armor } };
         lists.itemDatabase.itemList = new[] { new ItemObject("Syringe", ItemType.material, 0f) };
         // Serialized data gets no constructor call (RoomDescription has only a copying one).
-        var room = (RoomDescription)FormatterServices.GetUninitializedObject(typeof(RoomDescription));
+        var room = (RoomDescription)RuntimeHelpers.GetUninitializedObject(typeof(RoomDescription));
         room.sceneName = "LabStartingRoom";
         room.areaName = "Lab";
         var rooms = ScriptableObject.CreateInstance<RoomsDatabase>();

@@ -1,6 +1,7 @@
-// Save data (GlobalGameData through Serializer) and the new-game choices of the save slot popup.
+// Save data (GlobalGameData through Serializer), the host's save slot popup and a new game started from it.
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -104,91 +105,95 @@ public class SaveDataTests : GameTest
         Assert.Null(Serializer.Load<SavedData>(file));
     }
 
-    static GameObject PopupPrefab(string name, Transform parent = null)
-    {
-        var p = Build.Prefab(name, parent);
-        p.AddComponent<PopupObject>();
-        return p;
-    }
-
-    // The save slot popup as a prefab: three slot buttons and the three mode tabs (each with its Image child).
-    static GameObject SaveSlotPopupPrefab()
-    {
-        var p = PopupPrefab("SaveSlotPopup");
-        var popup = p.AddComponent<SaveSlotPopup>();
-        popup.descriptionText = Build.Prefab("Description", p.transform).AddComponent<FText>();
-        popup.descriptionText.gameObject.SetActive(false);
-        GameObject Tab(string n) { var t = Build.Prefab(n, p.transform); Build.Prefab("Icon", t.transform).AddComponent<Image>(); return t; }
-        popup.mainStoryButton = Tab("MainStory");
-        popup.dungeonButton = Tab("Dungeon");
-        popup.bossRushButton = Tab("BossRush");
-        popup.saveSlotButtons = new SaveSlotButton[3];
-        for (int i = 0; i < 3; i++)
-        {
-            var b = popup.saveSlotButtons[i] = Build.Prefab("Slot" + i, p.transform).AddComponent<SaveSlotButton>();
-            b.mySaveSlotPopup = popup;
-            b.haveSaveStuff = Build.Prefab("Have", b.transform);
-            b.dontHaveSaveStuff = Build.Prefab("DontHave", b.transform);
-            b.myEraseButton = Build.Prefab("Erase", b.transform);
-            b.copyButton = Build.Prefab("Copy", b.transform);
-            b.difficultyPopup = PopupPrefab("DifficultyPopup");
-            b.spoilerPopup = PopupPrefab("SpoilerPopup");
-            b.dungeonRaidOptionsPopup = PopupPrefab("DungeonOptionsPopup");
-            b.bossRushOptionsPopup = PopupPrefab("BossRushOptionsPopup");
-        }
-        return p;
-    }
-
     static string Top { get { var l = PopupManager.instance.currentPopups; return l[l.Count - 1].name; } }
 
-    // Opened by a story-only popup button; each tab maps the three buttons onto its own slots, and an empty
-    // slot's click writes the chosen mode into it and opens that mode's next popup.
+    // The title menu (its press-any-key window already passed), then its Play button: the host's save slot popup.
+    static SaveSlotPopup OpenSaveSlots()
+    {
+        PressAnyKeyScreen.inputPopupAlreadyAppeared = true;
+        Load("TitleScreen");
+        Seconds(1);
+        Press(KeyCode.Return);
+        Frames(2);
+        return PopupManager.instance.currentPopups[1].GetComponent<SaveSlotPopup>();
+    }
+
+    // Each tab maps the three buttons onto its own slots; an empty slot's click writes the chosen mode into it and
+    // opens that mode's next popup; Escape goes back. A slot with a save is listed and loads its room.
     [Fact]
     public void SaveSlotPopupStartsTheChosenKindOfGame()
     {
-        var pm = PopupManager.instance;
-        pm.ayceeFace = Build.Ui("AyceeFace", pm.transform);
-        pm.ayceeFace.AddComponent<CanvasGroup>();
-        var play = Build.Ui("PlayButton").AddComponent<AddPopupButton>();
-        play.onlyOnMainStory = true;
-        play.prefab = SaveSlotPopupPrefab();
-        play.OnClick();
-        Frames(1);
-        var popup = pm.currentPopups[0].GetComponent<SaveSlotPopup>();
+        Slot(1).lastCheckpoint = new TemporaryCheckpointLocation(Vector3.zero, "Lab", "LabStartingRoom");
+        Data.SaveData();
+        var popup = OpenSaveSlots();
         var b = popup.saveSlotButtons;
         Assert.Equal(GameType.MainStory, popup.currentGameType);
         Assert.Equal(new[] { 0, 1, 2 }, new[] { b[0].saveSlot, b[1].saveSlot, b[2].saveSlot });
         Assert.True(b[0].dontHaveSaveStuff.activeSelf && !b[0].haveSaveStuff.activeSelf);
+        Assert.True(b[1].haveSaveStuff.activeSelf && b[1].myEraseButton.activeSelf);
+        Assert.Same(b[0].gameObject, TEventSystem.instance.selectedObject);
 
-        popup.ChangeGameType(1);
+        Press(KeyCode.UpArrow);
+        Press(KeyCode.RightArrow);
+        Press(KeyCode.Return);
         Assert.Equal(new[] { 3, 4, 5 }, new[] { b[0].saveSlot, b[1].saveSlot, b[2].saveSlot });
         Assert.Equal(Color.white, popup.dungeonButton.GetComponentInChildren<Image>().color);
         Assert.Equal(Color.grey * 0.5f, popup.mainStoryButton.GetComponentInChildren<Image>().color);
-        b[1].OnClick();
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.Return);
         Assert.Equal("SpoilerPopup(Clone)", Top);
-        Assert.Equal(GameType.Dungeon, Slot(4).gameType);
-        Assert.Equal(Difficulty.Medium, Slot(4).difficulty);
+        Assert.Equal(GameType.Dungeon, Slot(3).gameType);
+        Assert.Equal(Difficulty.Medium, Slot(3).difficulty);
+        Seconds(0.5f);
+        Press(KeyCode.Escape);
+        Assert.Equal("SaveSlotPopup(Clone)", Top);
         Data.currentData.completedMainStory = true;
         b[1].OnClick();
-        Assert.Equal("DungeonOptionsPopup(Clone)", Top);
+        Assert.Equal("DungeonRaidConfigPopup(Clone)", Top);
 
         popup.ChangeGameType(2);
         Assert.Equal(new[] { 6, 7, 8 }, new[] { b[0].saveSlot, b[1].saveSlot, b[2].saveSlot });
         b[2].OnClick();
-        Assert.Equal("BossRushOptionsPopup(Clone)", Top);
+        Assert.Equal("BossRushConfigPopup(Clone)", Top);
         Assert.Equal(GameType.BossRush, Slot(8).gameType);
+
+        // A story-only button refuses while a dungeon or boss rush slot is loaded.
+        int open = PopupManager.instance.currentPopups.Count;
+        var storyOnly = Build.Ui("StoryOnly").AddComponent<AddPopupButton>();
+        storyOnly.onlyOnMainStory = true;
+        storyOnly.prefab = GameObject.Find("PlayButton").GetComponent<AddPopupButton>().prefab;
+        storyOnly.OnClick();
+        Assert.Equal(open, PopupManager.instance.currentPopups.Count);
 
         popup.ChangeGameType(7);
         Assert.Equal(GameType.MainStory, popup.currentGameType);
         b[0].OnClick();
-        Assert.Equal("DifficultyPopup(Clone)", Top);
+        Assert.Equal("SelectDifficultyPopup(Clone)", Top);
         Assert.Equal(GameType.MainStory, Slot(0).gameType);
+        Seconds(0.5f);
+        Press(KeyCode.Escape);
+        b[1].OnClick();
+        Seconds(3);
+        Assert.Equal("LabStartingRoom", SceneManager.GetActiveScene().name);
+        Assert.Null(StubEngine.LastException);
+    }
 
-        // A story-only button refuses while a dungeon or boss rush slot is loaded.
-        int open = pm.currentPopups.Count;
-        Data.loadedSlot = 8;
-        play.OnClick();
-        Assert.Equal(open, pm.currentPopups.Count);
+    // An empty story slot, then Normal: the slot starts afresh (the syringe taken), the first room loads, the file is written.
+    [Fact]
+    public void NormalOnAnEmptyStorySlotStartsANewGameInTheLab()
+    {
+        OpenSaveSlots();
+        Press(KeyCode.Return);
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.Return);
+        Seconds(4);
+        Assert.Equal("LabStartingRoom", SceneManager.GetActiveScene().name);
+        Assert.Empty(PopupManager.instance.currentPopups);
+        var saved = Serializer.Load<SavedData>(Path.Combine(dataDir, "GlobalGameData.dat")).playerDataSlots[0];
+        Assert.Equal(GameType.MainStory, saved.gameType);
+        Assert.Equal(Difficulty.Medium, saved.difficulty);
+        Assert.Empty(saved.playerItems);
+        Assert.Contains(saved.seenRooms, r => r.roomDescriptionName == "LabStartingRoom");
         Assert.Null(StubEngine.LastException);
     }
 
