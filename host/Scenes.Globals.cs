@@ -33,6 +33,11 @@ public static partial class Scenes
         popups.ayceeFace = Ui("AyceeFace", canvas.transform, false);
         popups.ayceeFace.AddComponent<CanvasGroup>();
         popups.ayceeFace.AddComponent<Image>().sprite = Blank();
+        // The in-game texts over player one, player two or no one, hidden until something shows them (a room load hides them).
+        popups.p1InGameText = Ui("P1InGameText", canvas.transform, false);
+        popups.p2InGameText = Ui("P2InGameText", canvas.transform, false);
+        popups.neutralInGameText = Ui("NeutralInGameText", canvas.transform, false);
+        foreach (var t in new[] { popups.p1InGameText, popups.p2InGameText, popups.neutralInGameText }) t.AddComponent<FText>();
         popups.messagePopupPrefab = Prefab("MessagePopup");
         popups.messagePopupPrefab.AddComponent<PopupObject>();
         popups.messagePopupPrefab.AddComponent<MessagePopup>().questionLabel = Prefab("QuestionLabel", popups.messagePopupPrefab.transform).AddComponent<FText>();

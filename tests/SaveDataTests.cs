@@ -106,6 +106,7 @@ public class SaveDataTests : GameTest
     }
 
     static string Top { get { var l = PopupManager.instance.currentPopups; return l[l.Count - 1].name; } }
+    static void Key(KeyCode k) { Press(k); Frames(2); }
 
     // The title menu (its press-any-key window already passed), then its Play button: the host's save slot popup.
     static SaveSlotPopup OpenSaveSlots()
@@ -113,7 +114,7 @@ public class SaveDataTests : GameTest
         PressAnyKeyScreen.inputPopupAlreadyAppeared = true;
         Load("TitleScreen");
         Seconds(1);
-        Press(KeyCode.Return);
+        Key(KeyCode.Return);
         Frames(2);
         return PopupManager.instance.currentPopups[1].GetComponent<SaveSlotPopup>();
     }
@@ -133,19 +134,19 @@ public class SaveDataTests : GameTest
         Assert.True(b[1].haveSaveStuff.activeSelf && b[1].myEraseButton.activeSelf);
         Assert.Same(b[0].gameObject, TEventSystem.instance.selectedObject);
 
-        Press(KeyCode.UpArrow);
-        Press(KeyCode.RightArrow);
-        Press(KeyCode.Return);
+        Key(KeyCode.UpArrow);
+        Key(KeyCode.RightArrow);
+        Key(KeyCode.Return);
         Assert.Equal(new[] { 3, 4, 5 }, new[] { b[0].saveSlot, b[1].saveSlot, b[2].saveSlot });
-        Assert.Equal(Color.white, popup.dungeonButton.GetComponentInChildren<Image>().color);
-        Assert.Equal(Color.grey * 0.5f, popup.mainStoryButton.GetComponentInChildren<Image>().color);
-        Press(KeyCode.DownArrow);
-        Press(KeyCode.Return);
+        Assert.Equal(Color.white, popup.dungeonButton.transform.GetChild(0).GetComponent<Image>().color);
+        Assert.Equal(Color.grey * 0.5f, popup.mainStoryButton.transform.GetChild(0).GetComponent<Image>().color);
+        Key(KeyCode.DownArrow);
+        Key(KeyCode.Return);
         Assert.Equal("SpoilerPopup(Clone)", Top);
         Assert.Equal(GameType.Dungeon, Slot(3).gameType);
         Assert.Equal(Difficulty.Medium, Slot(3).difficulty);
         Seconds(0.5f);
-        Press(KeyCode.Escape);
+        Key(KeyCode.Escape);
         Assert.Equal("SaveSlotPopup(Clone)", Top);
         Data.currentData.completedMainStory = true;
         b[1].OnClick();
@@ -171,7 +172,7 @@ public class SaveDataTests : GameTest
         Assert.Equal("SelectDifficultyPopup(Clone)", Top);
         Assert.Equal(GameType.MainStory, Slot(0).gameType);
         Seconds(0.5f);
-        Press(KeyCode.Escape);
+        Key(KeyCode.Escape);
         b[1].OnClick();
         Seconds(3);
         Assert.Equal("LabStartingRoom", SceneManager.GetActiveScene().name);
@@ -183,9 +184,9 @@ public class SaveDataTests : GameTest
     public void NormalOnAnEmptyStorySlotStartsANewGameInTheLab()
     {
         OpenSaveSlots();
-        Press(KeyCode.Return);
-        Press(KeyCode.DownArrow);
-        Press(KeyCode.Return);
+        Key(KeyCode.Return);
+        Key(KeyCode.DownArrow);
+        Key(KeyCode.Return);
         Seconds(4);
         Assert.Equal("LabStartingRoom", SceneManager.GetActiveScene().name);
         Assert.Empty(PopupManager.instance.currentPopups);
