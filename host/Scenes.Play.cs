@@ -14,8 +14,9 @@ public static partial class Scenes
         button.AddComponent<AddPopupButton>().prefab = SaveSlotPopup();
     }
 
-    // In their plainest form: the equipment GlobalGameData's default slot names, the item a new game gives and
-    // takes, and the first room a new story game loads with its area.
+    // In their plainest form: the equipment GlobalGameData's default slot names, the items a new game gives or takes
+    // (a dungeon or boss rush run's JumpBoots, the blueprints of a new game extra: the values of what they make),
+    // and the first room a new story game loads with its area.
     static partial void Databases(Lists lists)
     {
         lists.weaponDatabase.weaponList = new[]
@@ -23,9 +24,19 @@ public static partial class Scenes
             new WeaponObject { itemName = "Null", itemType = ItemType.weapon, weaponClass = EquipmentClass.Melee },
             new WeaponObject { itemName = "IronEdge", itemType = ItemType.weapon, weaponClass = EquipmentClass.Melee, meleeWeaponClass = MeleeWeaponClass.Sword },
             new WeaponObject { itemName = "Blaster", itemType = ItemType.gun, weaponClass = EquipmentClass.Gun },
+            new WeaponObject { itemName = "WarAxe", itemType = ItemType.weapon, weaponClass = EquipmentClass.Melee, meleeWeaponClass = MeleeWeaponClass.Axe },
+            new WeaponObject { itemName = "IronStar", itemType = ItemType.weapon, weaponClass = EquipmentClass.Melee, meleeWeaponClass = MeleeWeaponClass.Shuriken },
+            new WeaponObject { itemName = "Spinner", itemType = ItemType.gun, weaponClass = EquipmentClass.Gun },
+            new WeaponObject { itemName = "Hookshot1", itemType = ItemType.gun, weaponClass = EquipmentClass.Gun },
+            new WeaponObject { itemName = "IceGranade", itemType = ItemType.gun, weaponClass = EquipmentClass.Gun },
         };
         lists.armorDatabase.armorList = new[] { new ArmorObject { itemName = "BlueMail", itemType = ItemType.armor } };
-        lists.itemDatabase.itemList = new[] { new ItemObject("Syringe", ItemType.material, 0f) };
+        lists.itemDatabase.itemList = new[]
+        {
+            new ItemObject("Syringe", ItemType.material, 0f),
+            new ItemObject("DisposableSyringe", ItemType.material, 0f),
+            new ItemObject("JumpBoots", ItemType.questItem, 0f),
+        };
         // Serialized data gets no constructor call (RoomDescription has only a copying one).
         var room = (RoomDescription)RuntimeHelpers.GetUninitializedObject(typeof(RoomDescription));
         room.sceneName = "LabStartingRoom";
@@ -33,6 +44,8 @@ public static partial class Scenes
         var rooms = ScriptableObject.CreateInstance<RoomsDatabase>();
         rooms.availableRooms = new[] { room };
         lists.areaDatabase.areas = new[] { new AreaDescription { areaName = "Lab", roomsDatabase = rooms } };
+        // The skip-cutscene hint the explorer mode's options hide.
+        lists.skipCutsceneInputText = Obj("SkipCutsceneInputText", lists.transform, false);
     }
 
     // The save slot popup: the mode tabs in a row above three slot buttons (each with its erase and copy buttons);
