@@ -107,6 +107,7 @@ public class SaveDataTests : GameTest
 
     static string Top { get { var l = PopupManager.instance.currentPopups; return l[l.Count - 1].name; } }
     static void Key(KeyCode k) { Press(k); Frames(2); }
+    static void Back() { Seconds(0.5f); Key(KeyCode.Escape); }
 
     // The title menu (its press-any-key window already passed), then its Play button: the host's save slot popup.
     static SaveSlotPopup OpenSaveSlots()
@@ -145,34 +146,34 @@ public class SaveDataTests : GameTest
         Assert.Equal("SpoilerPopup(Clone)", Top);
         Assert.Equal(GameType.Dungeon, Slot(3).gameType);
         Assert.Equal(Difficulty.Medium, Slot(3).difficulty);
-        Seconds(0.5f);
-        Key(KeyCode.Escape);
+        Back();
         Assert.Equal("SaveSlotPopup(Clone)", Top);
         Data.currentData.completedMainStory = true;
-        b[1].OnClick();
+        Key(KeyCode.Return);
         Assert.Equal("DungeonRaidConfigPopup(Clone)", Top);
+        Back();
+
+        // A story-only button refuses while a dungeon or boss rush slot is loaded.
+        int open = PopupManager.instance.currentPopups.Count;
+        var storyOnly = Build.Ui("StoryOnly").AddComponent<AddPopupButton>();
+        storyOnly.onlyOnMainStory = true;
+        storyOnly.prefab = PopupManager.instance.currentPopups[0].GetComponentInChildren<AddPopupButton>(true).prefab;
+        storyOnly.OnClick();
+        Assert.Equal(open, PopupManager.instance.currentPopups.Count);
 
         popup.ChangeGameType(2);
         Assert.Equal(new[] { 6, 7, 8 }, new[] { b[0].saveSlot, b[1].saveSlot, b[2].saveSlot });
         b[2].OnClick();
         Assert.Equal("BossRushConfigPopup(Clone)", Top);
         Assert.Equal(GameType.BossRush, Slot(8).gameType);
-
-        // A story-only button refuses while a dungeon or boss rush slot is loaded.
-        int open = PopupManager.instance.currentPopups.Count;
-        var storyOnly = Build.Ui("StoryOnly").AddComponent<AddPopupButton>();
-        storyOnly.onlyOnMainStory = true;
-        storyOnly.prefab = GameObject.Find("PlayButton").GetComponent<AddPopupButton>().prefab;
-        storyOnly.OnClick();
-        Assert.Equal(open, PopupManager.instance.currentPopups.Count);
+        Back();
 
         popup.ChangeGameType(7);
         Assert.Equal(GameType.MainStory, popup.currentGameType);
         b[0].OnClick();
         Assert.Equal("SelectDifficultyPopup(Clone)", Top);
         Assert.Equal(GameType.MainStory, Slot(0).gameType);
-        Seconds(0.5f);
-        Key(KeyCode.Escape);
+        Back();
         b[1].OnClick();
         Seconds(3);
         Assert.Equal("LabStartingRoom", SceneManager.GetActiveScene().name);
