@@ -119,6 +119,7 @@ public static partial class Scenes
         var b = g.AddComponent<SaveSlotButton>();
         b.mySaveSlotPopup = popup;
         b.dontHaveSaveStuff = Prefab("NoSave", g.transform);
+        Label("NewGameLabel", b.dontHaveSaveStuff.transform, "NewGame");
         var have = b.haveSaveStuff = Prefab("Save", g.transform);
         b.playTime = PlayLabel("PlayTime", have.transform);
         b.hoursRemain = PlayLabel("HoursRemain", have.transform);
