@@ -302,11 +302,9 @@ public static partial class Scenes
         e.AddPersistentListener(() => call(target));
     }
 
-    // A label the popup writes into; inactive, as no text is drawn here.
+    // A label the popup writes into.
     static FText PlayLabel(string name, Transform parent)
     {
-        var t = Prefab(name, parent).AddComponent<FText>();
-        t.gameObject.SetActive(false);
-        return t;
+        return FLabel(Prefab(name, parent));
     }
 }
