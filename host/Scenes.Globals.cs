@@ -35,18 +35,16 @@ public static partial class Scenes
         popups.ayceeFace.AddComponent<CanvasGroup>();
         popups.ayceeFace.AddComponent<Image>().sprite = Blank();
         // The in-game texts over player one, player two or no one, hidden until something shows them (a room load hides them).
-        popups.p1InGameText = Ui("P1InGameText", canvas.transform, false);
-        popups.p2InGameText = Ui("P2InGameText", canvas.transform, false);
-        popups.neutralInGameText = Ui("NeutralInGameText", canvas.transform, false);
-        foreach (var t in new[] { popups.p1InGameText, popups.p2InGameText, popups.neutralInGameText }) t.AddComponent<FText>();
+        popups.p1InGameText = HudText("P1InGameText", canvas.transform, false).gameObject;
+        popups.p2InGameText = HudText("P2InGameText", canvas.transform, false).gameObject;
+        popups.neutralInGameText = HudText("NeutralInGameText", canvas.transform, false).gameObject;
         popups.messagePopupPrefab = Prefab("MessagePopup");
         popups.messagePopupPrefab.AddComponent<PopupObject>();
-        popups.messagePopupPrefab.AddComponent<MessagePopup>().questionLabel = Prefab("QuestionLabel", popups.messagePopupPrefab.transform).AddComponent<FText>();
-        popups.messagePopupPrefab.GetComponent<MessagePopup>().questionLabel.gameObject.SetActive(false);
+        popups.messagePopupPrefab.AddComponent<MessagePopup>().questionLabel = HudText("QuestionLabel", popups.messagePopupPrefab.transform, true, true);
 
         // The banner that slides in for each unlocked achievement.
         var achievements = Ui("AchievementUnlockedPopup", canvas.transform, false).AddComponent<AchievementUnlockedPopup>();
-        achievements.achievementName = Ui("Name", achievements.transform, false).AddComponent<FText>();
+        achievements.achievementName = HudText("Name", achievements.transform, false);
         achievements.achievementIcon = Ui("Icon", achievements.transform).AddComponent<Image>();
         achievements.achievementWindow = Ui("Window", achievements.transform, false);
         achievements.gameObject.SetActive(true);

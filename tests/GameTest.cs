@@ -17,6 +17,9 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         StubEngine.Reset();
         Scenes.Register();
+        // The game's static flags as a new start of the program has them.
+        PlayerInfo.cutscene = LevelController.restartingPlayer = ScreenTransition.playerTransitioningScreens = gameTime.paused = false;
+        ClosePopupWithEsc.lastTimePopupClose = 0f;
     }
 
     // Loads a scene as the game does and runs its first frame.

@@ -237,8 +237,6 @@ public class ItemTests : GameTest
     // A pickup in the world, sold or given (the level's trigger and label objects included).
     CollectableItem Pickup(string item, bool shop)
     {
-        PopupManager.instance.p1InGameText = Label("P1InGameText", PopupManager.instance.transform).gameObject;
-        PopupManager.instance.p2InGameText = Label("P2InGameText", PopupManager.instance.transform).gameObject;
         var g = new GameObject(item);
         g.SetActive(false);
         var c = g.AddComponent<CollectableItem>();

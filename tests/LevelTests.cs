@@ -5,15 +5,11 @@ using static Build;
 
 public class LevelTests : GameTest
 {
-    // The global managers (the map keeper among them), the in-game text popups it hides on a room change, and one
+    // The global managers (the map keeper among them) and one
     // area's rooms as the map database lists them (made as Unity's loader makes them: no constructor, empty strings).
     internal static MapManager Map(params string[] rooms)
     {
         Load("GlobalGameManagerScene");
-        var popups = PopupManager.instance;
-        popups.p1InGameText = Obj("P1Text", popups.transform);
-        popups.p2InGameText = Obj("P2Text", popups.transform);
-        popups.neutralInGameText = Obj("Text", popups.transform);
         var area = new AreaDescription { roomsDatabase = ScriptableObject.CreateInstance<RoomsDatabase>() };
         foreach (var f in typeof(AreaDescription).GetFields()) if (f.FieldType == typeof(string)) f.SetValue(area, "");
         area.areaName = "Forest";

@@ -125,7 +125,6 @@ public class MinigameTests : GameTest
         Assert.Equal(7, Save.parryChallengeRecord);
         Assert.NotNull(Assert.Single(PopupManager.instance.currentPopups).GetComponent<MessagePopup>());
         Assert.Null(StubEngine.LastException);
-        PlayerInfo.cutscene = false; // a static flag that would outlive the test
     }
 
     // A label in the game's own text component with the line layout it writes into, under a hidden holder (not drawn).
@@ -252,6 +251,5 @@ public class MinigameTests : GameTest
         Assert.True(game.playerTurn);
         Assert.Equal(6, hand.childCount);
         Assert.Null(StubEngine.LastException);
-        PlayerInfo.cutscene = false; // a static flag that would outlive the test
     }
 }

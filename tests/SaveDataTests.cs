@@ -113,7 +113,6 @@ public class SaveDataTests : GameTest
     static SaveSlotPopup OpenSaveSlots()
     {
         PressAnyKeyScreen.inputPopupAlreadyAppeared = true;
-        ClosePopupWithEsc.lastTimePopupClose = 0f; // a static an earlier test's clock may have left ahead of this one's
         Load("TitleScreen");
         Seconds(1);
         Key(KeyCode.Return);

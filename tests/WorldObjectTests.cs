@@ -283,7 +283,6 @@ public class WorldObjectTests : GameTest
         Assert.Equal("Elsewhere", MapManager.instance.playerRoom.sceneName);
         Assert.Empty(PopupManager.instance.currentPopups);
         Assert.Null(StubEngine.LastException);
-        PlayerInfo.cutscene = false; // a static flag that would outlive the test
     }
 
     // A sprite animator with an idle animation of one blank frame.
