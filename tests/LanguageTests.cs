@@ -8,6 +8,9 @@ public class LanguageTests : GameTest
 {
     static string Label(string button) { return GameObject.Find(button).GetComponentInChildren<FText>().text; }
 
+    // Each test's engine starts its clock at zero: Escape's close waits after the last one.
+    public LanguageTests() { ClosePopupWithEsc.lastTimePopupClose = -1f; }
+
     [Fact]
     public void ChoosingPortugueseRelabelsTheMenuAndIsKeptForTheNextStart()
     {
@@ -18,16 +21,15 @@ public class LanguageTests : GameTest
         Assert.Equal("Play", Label("PlayButton"));
         try
         {
-            // A language list as the Options popup opens it: the click switches, saves and closes the list.
-            var list = Build.Prefab("LanguagePopup");
-            list.AddComponent<PopupObject>();
-            var choice = Build.Button(Build.Prefab("PortugueseButton", list.transform), "Portuguese");
-            choice.startSelected = true;
-            choice.gameObject.AddComponent<ChangeLanguageButton>().thisLanguage = Languages.Portuguese;
-            PopupManager.instance.AddPopup(list, TEventSystem.instance.selectedObject);
-            Seconds(1);
-            Press(KeyCode.Return);
-            Seconds(1);
+            // Options, its language list, the second language (Portuguese): the list closes, Options shows again.
+            foreach (var k in new[] { KeyCode.DownArrow, KeyCode.Return, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return })
+            {
+                Press(k);
+                Seconds(0.5f);
+            }
+            Assert.Equal("Idioma - Português", Label("LanguageButton"));
+            Press(KeyCode.Escape);
+            Seconds(2);
             Assert.Equal("Jogar", Label("PlayButton"));
             Assert.Equal("Sair", Label("QuitButton"));
             Assert.Equal(5, GameObject.Find("PlayButton").GetComponentsInChildren<FontCharacterObject>().Length);
