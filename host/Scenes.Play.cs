@@ -219,10 +219,10 @@ public static partial class Scenes
         e.warningMessage3 = PlayLabel("Warning3", e.window);
         e.warningMessage4 = PlayLabel("Warning4", e.window);
         var b = Menu(Prefab("Options", e.window), "SlowTime", "EasierCombat", "Invincibility", "MoreStamina", "Confirm", "Return");
-        e.slowTimeButtonText = PlayLabel("Label", b[0].transform);
-        e.easierCombatButtonText = PlayLabel("Label", b[1].transform);
-        e.invincibilityButtonText = PlayLabel("Label", b[2].transform);
-        e.staminaButtonText = PlayLabel("Label", b[3].transform);
+        e.slowTimeButtonText = OwnLabel(b[0].gameObject);
+        e.easierCombatButtonText = OwnLabel(b[1].gameObject);
+        e.invincibilityButtonText = OwnLabel(b[2].gameObject);
+        e.staminaButtonText = OwnLabel(b[3].gameObject);
         Sends(b[0], p, "ClickedOnTime");
         Sends(b[1], p, "ClickedOnCombat");
         Sends(b[2], p, "ClickedOnInvincibility");
@@ -271,8 +271,8 @@ public static partial class Scenes
         var c = p.AddComponent<DungeonRaidConfigPopup>();
         c.newGamePopup = newGame;
         var b = Menu(p, "DungeonRaidEquipOption", "DungeonRaidPermadeathOption", "Continue");
-        c.autoEquipButton = PlayLabel("Label", b[0].transform);
-        c.permaDeathButton = PlayLabel("Label", b[1].transform);
+        c.autoEquipButton = OwnLabel(b[0].gameObject);
+        c.permaDeathButton = OwnLabel(b[1].gameObject);
         Sends(b[0], p, "ClickedOnAutoequip");
         Sends(b[1], p, "ClickedOnPermadeath");
         Sends(b[2], p, "Continue");
