@@ -25,7 +25,6 @@ public static partial class Scenes
         var options = popup.AddComponent<OptionsPopup>();
         options.mainWindow = Prefab("MainWindow", popup.transform);
         var main = Menu(options.mainWindow, "Language", "PixelArtFont", "TextSize", "Fullscreen", "Music", "SFX", "Controls");
-        foreach (var b in main) Caption(b.gameObject);
         for (int i = 0; i < 3; i++) OwnLabel(main[i].gameObject);
         options.languageButton = main[0].gameObject;
         options.languageButton.AddComponent<AddPopupButton>().prefab = LanguagePopup();
@@ -37,13 +36,13 @@ public static partial class Scenes
         // The checkbox's two sprites, blank, each with a word that tells which is shown.
         fullscreen.uncheckedSprite = Prefab("Unchecked", fullscreen.transform);
         fullscreen.checkedSprite = Prefab("Checked", fullscreen.transform);
-        PlainLabel(fullscreen.uncheckedSprite).text = "Off";
-        PlainLabel(fullscreen.checkedSprite).text = "On";
+        FLabel(fullscreen.uncheckedSprite).text = "Off";
+        FLabel(fullscreen.checkedSprite).text = "On";
         for (int i = 0; i < 2; i++)
         {
             var volume = main[4 + i].gameObject.AddComponent<SoundVolumeButton>();
             volume.isMusic = i == 0;
-            volume.myText = PlainLabel(Prefab("Level", volume.transform));
+            volume.myText = FLabel(Prefab("Level", volume.transform));
             volume.volumePopup = VolumePopup();
         }
         main[6].gameObject.AddComponent<AddPopupButton>().prefab = ControlsPopup();
@@ -70,31 +69,10 @@ public static partial class Scenes
         return popup;
     }
 
-    // The button's label (its first child), that the game's buttons write their state into.
-    static FText Caption(GameObject button)
-    {
-        var label = button.transform.childCount > 0 ? button.transform.GetChild(0).GetComponent<FText>() : null;
-        return label != null ? label : PlainLabel(Prefab("Label", button.transform));
-    }
-
-    // A label the button's own class writes (e.g. "Language - English"): no term is looked up for it.
+    // The button's label (its first child) that its own class writes (e.g. "Language - English"): no term is looked up.
     static void OwnLabel(GameObject button)
     {
-        UnityEngine.Object.DestroyImmediate(Caption(button).GetComponent<UITranslateText>());
-    }
-
-    // An FText shown at once, its lines made from lineModel under linesParent; set up while inactive.
-    static FText PlainLabel(GameObject g)
-    {
-        g.SetActive(false);
-        var text = g.AddComponent<FText>();
-        text.timeBetweenChars = 0f;
-        text.linesParent = Prefab("Lines", g.transform).GetComponent<RectTransform>();
-        text.linesParent.gameObject.AddComponent<GridLayoutGroup>();
-        text.lineModel = Prefab("Line");
-        text.lineModel.AddComponent<HorizontalLayoutGroup>();
-        g.SetActive(true);
-        return text;
+        UnityEngine.Object.DestroyImmediate(button.transform.GetChild(0).GetComponent<UITranslateText>());
     }
 
     static void Send(GameObject button, GameObject target, string message)
@@ -129,8 +107,8 @@ public static partial class Scenes
     {
         var popup = Window("VolumeLevelPopup");
         var volume = popup.AddComponent<VolumeLevelPopup>();
-        volume.title = PlainLabel(Prefab("Title", popup.transform));
-        volume.volumeLevelText = PlainLabel(Prefab("VolumeLevel", popup.transform));
+        volume.title = FLabel(Prefab("Title", popup.transform));
+        volume.volumeLevelText = FLabel(Prefab("VolumeLevel", popup.transform));
         volume.icon = Prefab("Icon", popup.transform).GetComponent<RectTransform>();
         volume.leftArrow = Prefab("LeftArrow", popup.transform);
         volume.rightArrow = Prefab("RightArrow", popup.transform);
@@ -169,7 +147,7 @@ public static partial class Scenes
 
         var detect = Prefab("DetectInputPopup");  // not closed by Escape: it is a key to bind
         detect.AddComponent<PopupObject>();
-        detect.AddComponent<DetectDeviceWindow>().myText = PlainLabel(Prefab("Message", detect.transform));
+        detect.AddComponent<DetectDeviceWindow>().myText = FLabel(Prefab("Message", detect.transform));
 
         var windows = platforms.pcScreen.AddComponent<PlayerInputWindowsManager>();
         var names = new string[actions.Length + 7];
@@ -177,7 +155,6 @@ public static partial class Scenes
         for (int i = 0; i < actions.Length; i++) names[i] = actions[i] == "sword" ? "MainWeapon" : actions[i] == "gun" ? "SideWeapon" : char.ToUpper(actions[i][0]) + actions[i].Substring(1);
         new[] { "Device", "DefaultConfig", "AutoAim", "AnalogMovement", "Run", "Player1", "Player2" }.CopyTo(names, actions.Length);
         var b = Menu(platforms.pcScreen, names);
-        foreach (var button in b) Caption(button.gameObject);
         for (int i = 2; i < 5; i++) OwnLabel(b[actions.Length + i].gameObject);
         var device = b[actions.Length].gameObject.AddComponent<ChangeInputDeviceButton>();
         device.detectInputPopup = detect;
@@ -194,7 +171,7 @@ public static partial class Scenes
         {
             var input = b[i].gameObject.AddComponent<ChangeInputButton>();
             input.inputName = actions[i];
-            input.buttonName = PlainLabel(Prefab("Key", b[i].transform));  // child 1: the key's name
+            input.buttonName = FLabel(Prefab("Key", b[i].transform));  // child 1: the key's name
             input.buttonIcon = Prefab("Icon", b[i].transform).AddComponent<Image>();
             input.detectInputPopup = detect;
             input.myDeviceButton = device;
