@@ -98,17 +98,9 @@ public class BossCutsceneTests : GameTest
     {
         var g = Obj("Moongodess", null, false).AddComponent<MoongodessController>();
         g.transform.position = at;
-        var body = g.GetComponent<TopdownPhysics>();
-        body.objectSprite = Obj("Sprite", g.transform).transform;
-        body.groundObject = Obj("Ground", g.transform).transform;
-        body.shadowSprite = Obj("Shadow", g.transform).transform;
-        body.myCollider = g.gameObject.AddComponent<BoxCollider2D>();
-        g.myAnimator = body.objectSprite.gameObject.AddComponent<SpriteAnimator>();
-        g.myAnimator.mySpriteRenderer = body.objectSprite.gameObject.AddComponent<SpriteRenderer>();
-        g.spriteRotationAxis = Obj("Axis", g.transform).AddComponent<Rotate>();
-        g.myHitBox = Obj("HitBox", g.transform).AddComponent<EnemyHitBox>();
+        EnemyTests.Body(g);
+        g.GetComponent<TopdownPhysics>().shadowSprite = Obj("Shadow", g.transform).transform;
         g.myHitBox.gameObject.AddComponent<BoxCollider2D>();
-        g.myHitBox.myController = g;
         g.myHitBox.bossBar = true;
         g.myHitBox.dripBlood = false;
         var life = g.myHitBox.GetComponent<Atributes>();

@@ -75,11 +75,9 @@ public class EnemyTests : GameTest
         Assert.All(drops, d => Assert.Equal("DarkEssence", d.itemName));
     }
 
-    // A room with a level and an enemy as a level lays one out (body, sprite, rotation axis, hit box).
-    static void Arena()
+    // An enemy's parts as a level lays them out: body, sprite, rotation axis and hit box.
+    internal static void Body(EnemyController e)
     {
-        LevelTests.Level();
-        var e = Obj("Slime").AddComponent<EnemyController>();
         var body = e.GetComponent<TopdownPhysics>();
         body.objectSprite = Obj("Sprite", e.transform).transform;
         body.groundObject = Obj("Ground", e.transform).transform;
@@ -89,6 +87,14 @@ public class EnemyTests : GameTest
         e.spriteRotationAxis = Obj("Axis", e.transform).AddComponent<Rotate>();
         e.myHitBox = Obj("HitBox", e.transform).AddComponent<EnemyHitBox>();
         e.myHitBox.myController = e;
+    }
+
+    // A room with a level and an enemy in it.
+    static void Arena()
+    {
+        LevelTests.Level();
+        var e = Obj("Slime").AddComponent<EnemyController>();
+        Body(e);
         e.myHitBox.GetComponent<Atributes>().totalLife = 10;
     }
 
