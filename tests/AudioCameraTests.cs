@@ -10,22 +10,14 @@ public class AudioCameraTests : GameTest
     static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.05f, actual.ToString()); }
     static float Param(EventInstance e, string name) { e.getParameterValue(name, out var v); return v; }
 
-    // The music volume setting (0-10) reaches the VCA squared. A room's music (as a level plays it on entry) is its
+    // A room's music (as a level plays it on entry) is its
     // area's, with the ambiance (outdoors, combat 0); a room with its own music replaces it, the old instance stops,
     // the room's parameter is turned on, and asking again doesn't restart it. The final boss's music comes from the
     // music database by name, in combat; stopping frees it, and an empty event name is refused.
     [Fact]
-    public void RoomAndBossMusicPlayAndStopAndTheVolumeReachesTheVca()
+    public void RoomAndBossMusicPlayAndStop()
     {
         var map = LevelTests.Map("Clearing", "Cave");
-        var popup = new GameObject("Volume").AddComponent<VolumeLevelPopup>();
-        popup.icon = Build.Ui("Icon", popup.transform).GetComponent<RectTransform>();
-        popup.volumeLevelText = Build.Ui("Text", popup.transform, false).AddComponent<FText>();
-        popup.isMusic = true;
-        popup.SetVolumeTo(5);
-        RuntimeManager.GetVCA("vca:/Music").getVolume(out var volume);
-        Assert.Equal(0.25f, volume, 4);
-        Assert.Equal(5, GlobalGameData.instance.currentData.musicVolume);
         var area = Lists.instance.areaDatabase.areas[0];
         area.music = "event:/Music/Forest";
         area.ambiance = "event:/Ambiance/Forest";

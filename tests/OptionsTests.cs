@@ -126,7 +126,7 @@ public class OptionsTests : GameTest
         Assert.Equal(dash, Selected);
     }
 
-    // A volume bar sets the level (music here) and the popup's close saves it.
+    // A volume bar sets the level (music here), which reaches the mixer squared; the popup's close saves it.
     [Fact]
     public void AVolumeBarSetsTheLevelAndClosingSavesIt()
     {
@@ -136,6 +136,8 @@ public class OptionsTests : GameTest
         Key(KeyCode.Return, 0.5f);
         Top.transform.Find("Bar3").GetComponent<VolumeBarMouseDetector>().OnPointerClick(null);
         Assert.Equal(3, GlobalGameData.instance.currentData.musicVolume);
+        FMODUnity.RuntimeManager.GetVCA("vca:/Music").getVolume(out var volume);
+        Assert.Equal(0.09f, volume, 4);
         Key(KeyCode.Escape, 0.5f);
         Assert.NotNull(Top.GetComponent<OptionsPopup>());
         Assert.Null(StubEngine.LastException);
