@@ -1,6 +1,5 @@
 // Music and sound through FmodMusicController (the FMOD stand-in's instances and VCAs), and the level camera.
 using FMOD.Studio;
-using FMODUnity;
 using UnityEngine;
 using Xunit;
 
