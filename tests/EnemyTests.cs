@@ -52,12 +52,6 @@ public class EnemyTests : GameTest
     {
         Load("GlobalGameManagerScene");
         LevelController.dropInfo.Clear();
-        var drop = StubEngine.NewPrefab("MaterialDrop");
-        var body = drop.AddComponent<TopdownPhysics>();
-        body.objectSprite = Obj("Sprite", drop.transform).transform;
-        body.groundObject = Obj("Ground", drop.transform).transform;
-        drop.AddComponent<MaterialCollectable>();
-        Lists.instance.materialPrefab = drop;
         var kind = new DropController { enemyNameID = "Slime", itemList = new System.Collections.Generic.List<string> { "DarkEssence", "" } };
         EnemyController Enemy()
         {
