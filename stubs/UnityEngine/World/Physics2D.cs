@@ -287,7 +287,9 @@ namespace UnityEngine
             object arg = other;
             if (!trigger)
             {
-                arg = new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = (self.Center + other.Center) * 0.5f } } };
+                // A destroyed collider still gets its exit sent; the contact is then taken at this one's centre.
+                Vector2 point = other ? (self.Center + other.Center) * 0.5f : self.Center;
+                arg = new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = point } } };
             }
             string message = (trigger ? "OnTrigger" : "OnCollision") + when + "2D";
             self.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
