@@ -1,11 +1,15 @@
 // What the levels' world reads from the global managers: Lists' materials, icons and the effect prefabs the game
 // clones from it (splashes, reactions, burns, the unsighted transformation, chip glows, portraits, a material drop),
 // the mouse cursors and button sprites. Blank art.
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
 using static Build;
+using Object = UnityEngine.Object;
 
 public static partial class Scenes
 {
@@ -55,6 +59,28 @@ public static partial class Scenes
         material.particleEffect.SetActive(false);
         body.shadowSprite = Child("Shadow", drop.transform).transform;
         lists.materialPrefab = drop;
+
+        var seen = new HashSet<object>();
+        foreach (var f in typeof(Lists).GetFields()) if (f.GetValue(lists) is ScriptableObject database) Serialized(database, seen);
+    }
+
+    // Unity's serializer never leaves a string, array or list of a serialized object null: it gives "" or an empty one.
+    // The same for the databases' entries that the host builds in code, down through their arrays and assets.
+    static void Serialized(object o, HashSet<object> seen)
+    {
+        if (!seen.Add(o)) return;
+        foreach (var f in o.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+        {
+            if (f.IsNotSerialized || !f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+            var t = f.FieldType;
+            var v = f.GetValue(o);
+            if (v == null && t == typeof(string)) f.SetValue(o, "");
+            else if (v == null && t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+            else if (v == null && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(t));
+            else if (v is ScriptableObject) Serialized(v, seen);
+            else if (v is IList list && !(v is Object))
+                foreach (var e in list) if (e != null && (e is ScriptableObject || !(e is Object) && e.GetType().IsClass && e.GetType() != typeof(string))) Serialized(e, seen);
+        }
     }
 
     // Every empty material and sprite field gets a blank one.

@@ -23,7 +23,7 @@ public class BossCutsceneTests : GameTest
     // The room's scene: the players, with the pieces their death and respawn use (shadow, ground mark, overlay, parry
     // box, upper body, particle effects, sorting group); a level with the effect pools a hit and a death ask for; its
     // camera.
-    static void RoomObjects()
+    internal static void RoomObjects()
     {
         foreach (var player in PlayerKit.Players().transform.parent.GetComponentsInChildren<BasicCharacterController>(true))
         {

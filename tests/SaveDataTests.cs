@@ -7,7 +7,12 @@ using Xunit;
 
 public class SaveDataTests : GameTest
 {
-    public SaveDataTests() { Load("GlobalGameManagerScene"); }
+    // The first room loads empty unless a test builds it.
+    public SaveDataTests()
+    {
+        Load("GlobalGameManagerScene");
+        StubEngine.RegisterScene("LabStartingRoom", () => { });
+    }
 
     static GlobalGameData Data { get { return GlobalGameData.instance; } }
     static PlayerData Slot(int i) { return Data.currentData.playerDataSlots[i]; }
@@ -180,10 +185,14 @@ public class SaveDataTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
-    // An empty story slot, then Normal: the slot starts afresh (the syringe taken), the first room loads, the file is written.
+    // An empty story slot, then Normal: the slot starts afresh (the syringe taken), the first room loads with its level and
+    // players and plays its area's music, the file is written.
     [Fact]
     public void NormalOnAnEmptyStorySlotStartsANewGameInTheLab()
     {
+        // The first room as a level holds it: the players, the level and its camera (no Iris bot in it).
+        StubEngine.RegisterScene("LabStartingRoom", () => { Helpers.instance.GetPlayerData().dataStrings.Remove("Iris"); BossCutsceneTests.RoomObjects(); });
+        Lists.instance.areaDatabase.areas[0].music = "event:/Music/Lab";
         OpenSaveSlots();
         Key(KeyCode.Return);
         Key(KeyCode.DownArrow);
@@ -196,6 +205,7 @@ public class SaveDataTests : GameTest
         Assert.Equal(Difficulty.Medium, saved.difficulty);
         Assert.Empty(saved.playerItems);
         Assert.Contains(saved.seenRooms, r => r.roomDescriptionName == "LabStartingRoom");
+        Assert.Equal("event:/Music/Lab", FmodMusicController.instance.currentMusicName);
         Assert.Null(StubEngine.LastException);
     }
 
