@@ -1,6 +1,7 @@
 // What the levels' world reads from the global managers: Lists' materials, icons and the effect prefabs the game
-// clones from it (splashes, reactions, burns, the unsighted transformation, chip glows, portraits, a material drop),
-// the mouse cursors and button sprites. Blank art.
+// clones from it (splashes, reactions, burns, the unsighted transformation, chip glows, a material drop), the mouse
+// cursors and button sprites, the dungeon map's loader and generator, and Unity's serialized defaults on the databases'
+// entries. Blank art.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -60,7 +61,13 @@ public static partial class Scenes
         body.shadowSprite = Child("Shadow", drop.transform).transform;
         lists.materialPrefab = drop;
 
+        // The dungeon map's loader and generator, under GlobalGameManager: a room change unloads the room it starts from.
+        var dungeon = Obj("DungeonMapLoader", root.transform);
+        dungeon.AddComponent<DungeonMapGenerator>().originalGraphsDatabase = ScriptableObject.CreateInstance<DungeonGraphDatabase>();
+        dungeon.AddComponent<DungeonMapLoader>();
+
         var seen = new HashSet<object>();
+        Serialized(dungeon.GetComponent<DungeonMapGenerator>().originalGraphsDatabase, seen);
         foreach (var f in typeof(Lists).GetFields()) if (f.GetValue(lists) is ScriptableObject database) Serialized(database, seen);
     }
 

@@ -26,8 +26,9 @@ public class DungeonTests : GameTest
             extraDoors = new ExtraDoors[0], areaConnections = new AreaConnection[0], music = "", ambiance = "" };
     }
 
-    // The graph asset (a hub and the boss room next to it) and the area's rooms; the loader copies the graph database at
-    // Start and generates the area: the map starts at the hub, and the hub and the boss room have doors to each other.
+    // The graph asset (a hub and the boss room next to it) and the area's rooms; the global loader copies the graph
+    // database and generates the area: the map starts at the hub, and the hub and the boss room have doors to each other.
+    // The loader loads the hub and, through the hub's door, the boss room: the hub's scene goes, the boss room's is active.
     [Fact]
     public void GeneratedMapHoldsTheHubAndTheBossRoomLinked()
     {
@@ -35,13 +36,10 @@ public class DungeonTests : GameTest
         var area = new AreaDescription { areaName = "Downtown", music = "", ambiance = "", roomsDatabase = ScriptableObject.CreateInstance<RoomsDatabase>() };
         area.roomsDatabase.availableRooms = new[] { Room("Hub"), Room("BossRoom") };
         Lists.instance.areaDatabase.areas = new[] { area };
-        var graphs = ScriptableObject.CreateInstance<DungeonGraphDatabase>();
-        graphs.areaGraphs = new[] { new AreaGraph { areaName = "Downtown", secretRoomsPool = new DungeonNode[0],
+        DungeonMapGenerator.instance.originalGraphsDatabase.areaGraphs = new[] { new AreaGraph { areaName = "Downtown", secretRoomsPool = new DungeonNode[0],
             nodes = new[] { Node("Hub"), Node("BossRoom", new DungeonConnection { nodeName = "Hub", connectionRoomType = new List<RoomType>() }) } } };
-        var g = Obj("Dungeon");
-        g.AddComponent<DungeonMapGenerator>().originalGraphsDatabase = graphs;
-        var loader = g.AddComponent<DungeonMapLoader>();
-        Frames(1);
+        var loader = DungeonMapLoader.instance;
+        loader.CreateInstanceOfGraphDatabase();
         loader.StartCoroutine(loader.GenerateAreaMap("Downtown"));
         Seconds(1);
 
@@ -51,6 +49,18 @@ public class DungeonTests : GameTest
         Assert.Equal("BossRoom", map[1].nodeName);
         Assert.Equal(map[1].index, Assert.Single(map[0].doors).targetIndex);
         Assert.Equal(map[0].index, Assert.Single(map[1].doors).targetIndex);
+
+        StubEngine.RegisterScene("Hub", () => Obj("HubFloor"));
+        StubEngine.RegisterScene("BossRoom", () => Obj("BossFloor"));
+        loader.LoadNodeScene("Hub");
+        Seconds(2);
+        Assert.NotNull(GameObject.Find("HubFloor"));
+        loader.MoveToNextRoom(map[0].doors[0].doorDirection);
+        Seconds(2);
+        Assert.Equal("BossRoom", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Null(GameObject.Find("HubFloor"));
+        Assert.NotNull(GameObject.Find("BossFloor"));
+        Assert.Same(map[1], loader.playerRoom);
         Assert.Null(StubEngine.LastException);
     }
 
