@@ -69,6 +69,12 @@ public static partial class Scenes
         var keys = Ui("KeyInterface", hud.transform).AddComponent<KeyInterface>();
         keys.keyCounterLabel = HudText("Keys", keys.transform);
 
+        // The list of items just picked up: each line shows one pickup and hides again after a while.
+        var collected = Ui("ItemCollectUI", hud.transform).AddComponent<ItemCollectUI>();
+        collected.gameObject.AddComponent<GridLayoutGroup>();
+        collected.p2Buffs = new GameObject[0];
+        for (int i = 0; i < 4; i++) HudText("Item", collected.transform, false).gameObject.AddComponent<DisableAfter>().time = 2f;
+
         // The pool clones its template's bar: a frame with the full, red and purple fills.
         var pool = Ui("EnemyLifeBarPool", hud.transform).AddComponent<EnemyLifeBarPool>();
         pool.bossNameText = HudText("BossName", hud.transform, false);
@@ -116,7 +122,15 @@ public static partial class Scenes
         {
             gain.AddComponent<TextMesh>();
             gain.AddComponent<MeshRenderer>();
+            Obj("Outline", gain.transform).AddComponent<TextMesh>();
+            gain.AddComponent<ApplyOutlineText>();
+            gain.AddComponent<DisableAfter>().time = 1f;
         }
+
+        // The prompt to interact with a companion dog, one per player, placed under the dog.
+        var pets = Obj("PetInteractionHUD", root.transform).AddComponent<PetInteractionHUD>();
+        pets.p1PetHud = Obj("P1PetHud", pets.transform, false);
+        pets.p2PetHud = Obj("P2PetHud", pets.transform, false);
 
         // The popup a player's death opens: the death quote and its two buttons.
         var death = Prefab("DeathPopup");
@@ -127,10 +141,17 @@ public static partial class Scenes
         deathPopup.button2 = Button(Prefab("Button2", death.transform), "QuitToTitle").gameObject;
         root.GetComponent<Lists>().deathPopup = death;
 
-        // What the cutscenes' dialogue box shows beside the text: its background, the speakers' names and times,
-        // and their heart rows.
+        // What the cutscenes' dialogue box shows beside the text: its background, where the speakers' portraits stand
+        // (left, right, or in the digital window), their names and times, and their rows of four hearts.
         var dialogue = canvas.GetComponentInChildren<DialogueSystem>();
-        dialogue.boxTransform.gameObject.AddComponent<Image>().sprite = Blank();
+        dialogue.boxTransformImage = dialogue.boxTransform.gameObject.AddComponent<Image>();
+        dialogue.boxTransformImage.sprite = Blank();
+        dialogue.leftPortraitPosition = Ui("LeftPortrait", dialogue.transform).transform;
+        dialogue.rightPortraitPosition = Ui("RightPortrait", dialogue.transform).transform;
+        dialogue.digitalPortraitParent = Ui("DigitalWindow", dialogue.transform, false).transform;
+        dialogue.digitalPortraitPosition = Ui("DigitalPortrait", dialogue.digitalPortraitParent).transform;
+        dialogue.heartFull = Blank();
+        dialogue.heartEmpty = Blank();
         var line = dialogue.myWriter.dialogueText;
         line.linesParent = Ui("Lines", line.transform).GetComponent<RectTransform>();
         line.linesParent.gameObject.AddComponent<GridLayoutGroup>();
@@ -142,6 +163,11 @@ public static partial class Scenes
         dialogue.npcTimeRight = HudText("TimeRight", dialogue.transform, false);
         dialogue.heartListLeft = Ui("HeartsLeft", dialogue.transform, false).transform;
         dialogue.heartListRight = Ui("HeartsRight", dialogue.transform, false).transform;
+        for (int i = 0; i < 4; i++)
+        {
+            HudImage("Heart", dialogue.heartListLeft);
+            HudImage("Heart", dialogue.heartListRight);
+        }
     }
 
     // A gun's ammo row (ten bullet icons in a grid), its reload prompt and the timed-reload bar with its moving cursor.
@@ -165,7 +191,14 @@ public static partial class Scenes
         var track = HudImage("Track", w.reloadBar);
         track.gameObject.AddComponent<TweenColor>().enabled = false;
         w.reloadBarCursor = Ui("Cursor", track.transform).GetComponent<RectTransform>();
-        w.reloadBarCursor.gameObject.AddComponent<TweenPosition>().onCompleteEvent = new UnityEngine.Events.UnityEvent();
+        // The cursor crosses the bar once; a press near its middle is a perfect reload, and reaching the end finishes it.
+        var cursor = w.reloadBarCursor.gameObject.AddComponent<TweenPosition>();
+        cursor.from = new Vector3(-20f, 0f, 0f);
+        cursor.to = new Vector3(20f, 0f, 0f);
+        cursor.duration = 1f;
+        cursor.loopTimes = 1;
+        cursor.onCompleteEvent = new UnityEngine.Events.UnityEvent();
+        cursor.onCompleteEvent.AddListener(w.ReloadBarFinished);
         w.reloadBarWeaponIcon = HudImage("WeaponIcon", w.reloadBar);
         return w;
     }

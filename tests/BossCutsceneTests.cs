@@ -41,6 +41,7 @@ public class BossCutsceneTests : GameTest
             animations.myUpperBodyAnimations = upper.gameObject.AddComponent<SpriteAnimations>();
             foreach (var f in typeof(BasicCharacterController).GetFields())
                 if (f.FieldType == typeof(ParticleSystem)) f.SetValue(player, Obj(f.Name, player.transform).AddComponent<ParticleSystem>());
+            player.GetComponent<TopdownPhysics>().SetDependencies(); // as its first ground check does; the physics stay off
         }
         LevelTests.Level();
         var level = Object.FindObjectsOfType<LevelController>()[0];
@@ -48,12 +49,38 @@ public class BossCutsceneTests : GameTest
         var effects = Object.FindObjectsOfType<ObjectPoolManager>()[0].poolParents[0];
         foreach (var name in new[] { "HitParticleSmaller", "Explosion" })
             Obj(name, effects).AddComponent<ObjectPool>().prefab = StubEngine.NewPrefab("Effect");
+        LostBolts(level, effects);
         var cam = Obj("CameraSystem", null, false).AddComponent<CameraSystem>();
         cam.cameraView = Obj("Camera", cam.transform).AddComponent<Camera>();
         cam.UICamera = Obj("UICamera", cam.transform).AddComponent<Camera>();
         cam.silhouetteRenderer = Obj("Silhouette", cam.transform).AddComponent<SpriteRenderer>();
         level.cameraSystem = cam;
         cam.gameObject.SetActive(true);
+    }
+
+    // The ball that keeps the bolts a death drops (hidden until then), and the pools of the bolts it pays back and of
+    // their trails.
+    static void LostBolts(LevelController level, Transform pools)
+    {
+        var ball = level.parafusoBall = Obj("ParafusoBall", null, false).AddComponent<ParafusoBallCollectable>();
+        var body = ball.gameObject.AddComponent<TopdownPhysics>();
+        body.objectSprite = Obj("Sprite", ball.transform).transform;
+        body.groundObject = Obj("Ground", ball.transform).transform;
+        body.shadowSprite = Obj("Shadow", ball.transform).transform;
+        ball.gameObject.AddComponent<BoxCollider2D>();
+        ball.parafusoSprite = Obj("Bolt", Obj("Icon", body.objectSprite).transform);
+        ball.parafusoSprite.AddComponent<SpriteRenderer>();
+        ball.parafusoCollectedAnimation = Obj("Collected", ball.transform, false);
+        ball.popupPrefab = Prefab("BoltsRecovered");
+        var bolt = StubEngine.NewPrefab("Bolt").AddComponent<ParafusoCollectable>();
+        bolt.myCollider = bolt.gameObject.AddComponent<BoxCollider2D>();
+        bolt.myCollider.isTrigger = true; // it reaches the player by its flight (the stand-in knows no layers that never collide)
+        bolt.spritePivot = Obj("Pivot", bolt.transform).transform;
+        (level.parafusoPool = Obj("Bolts", pools).AddComponent<ObjectPool>()).prefab = bolt.gameObject;
+        var trail = StubEngine.NewPrefab("Trail").AddComponent<TrailController>();
+        Obj("Line", trail.transform).AddComponent<TrailRenderer>();
+        trail.gameObject.AddComponent<UnityEngine.Rendering.SortingGroup>();
+        (level.trailPool = Obj("Trails", pools).AddComponent<ObjectPool>()).prefab = trail.gameObject;
     }
 
     // Iris's contacts tutorial plays once the player holds meteor dust and stands still: the HUD hides for it, three
@@ -117,7 +144,6 @@ public class BossCutsceneTests : GameTest
     public void ABossTakesThePlayersHitsAndDies()
     {
         var p = Room();
-        p.myCharacter.myPhysics.SetDependencies(); // as its first ground check does; the player's physics stay off
         var sword = Obj("Sword", p.transform, false);
         sword.transform.localPosition = new Vector3(10, 0, 0);
         sword.layer = 11;

@@ -7,12 +7,14 @@ using static Build;
 public class DeathCheatTests : GameTest
 {
     // A player's death plays the death scene (the HUD hides, the death popup counts it; a second call while it plays
-    // counts but starts no other), then the room is loaded again and the player stands at the last checkpoint with
-    // full life.
+    // counts but starts no other; half his bolts, rounded down, are lost), then the room is loaded again and the player
+    // stands at the last checkpoint with full life, the lost bolts in a ball where he died. Touching it pays them back,
+    // bolt by bolt.
     [Fact]
     public void APlayerWhoDiesRespawnsAtTheCheckpoint()
     {
         var p = BossCutsceneTests.Room();
+        p.currentPlayerStats.playerMoney = 85;
         var checkpoint = Obj("Checkpoint");
         checkpoint.transform.position = new Vector3(4, 2, 0);
         checkpoint.AddComponent<CheckpointTrigger>().CreateCheckpoint();
@@ -25,7 +27,10 @@ public class DeathCheatTests : GameTest
         Assert.Equal(2, PlayerKit.Data.totalDeaths);
         Assert.True(p.myCharacter.dead);
         Assert.False(GlobalGameManager.instance.inGameHUD.activeSelf);
-        Seconds(10);
+        Seconds(2);
+        Assert.Equal(43, p.currentPlayerStats.playerMoney);
+        Assert.Null(StubEngine.LastException);
+        Seconds(8);
         var again = PlayersManager.instance.playerObjects[0];
         Assert.NotSame(p, again);
         Assert.Equal(new Vector3(4, 2, 0), again.transform.position);
@@ -33,6 +38,15 @@ public class DeathCheatTests : GameTest
         Assert.False(PlayerInfo.cutscene);
         Assert.True(GlobalGameManager.instance.inGameHUD.activeSelf);
         Assert.Equal(62f, LifeBarsManager.instance.lifeBarList[0].barFill.sizeDelta.x);
+        Assert.Equal(43, again.currentPlayerStats.playerMoney);
+        var ball = LevelController.instance.parafusoBall;
+        Assert.True(ball.gameObject.activeSelf);
+        Assert.Equal(42, ball.value);
+        StubEngine.LastException = null; // the new player's walk animation, which has no sprite sheets here, has thrown
+        ball.ItemCollected(again);
+        Seconds(4);
+        Assert.Equal(85, again.currentPlayerStats.playerMoney);
+        Assert.Null(StubEngine.LastException);
     }
 
     // Infinite money fills the wallet and the HUD's bolt counter shows it at once; invincibility makes hits do no

@@ -231,10 +231,11 @@ public class PlayerTests : GameTest
     }
 
     // Weapons: the equipped weapon is taken in hand shortly after the player appears; switching slots and equipping
-    // another weapon change what is held; bullets refill to the level's capacity.
+    // another weapon change what is held; a reload fills the bullets to the level's capacity.
     [Fact]
     public void EquippedWeaponsAreHeldAndLoaded()
     {
+        GlobalGameManager.instance.inGameHUD.SetActive(true); // as a level shows it
         Seconds(0.2f);
         Assert.Equal("IronEdge", p.lastHoldWeapon);
         p.HoldWeaponAt(1);
@@ -251,7 +252,14 @@ public class PlayerTests : GameTest
         p.EmptyAllBullets();
         p.AddTenthOfBullets();
         Assert.Equal(3, Helpers.instance.GetEquipmentData("Blaster").currentBullets[0]);
-        p.RefillAllBullets();
+        // A reload left alone (the reload pose as ReloadAnimation sets it, and the HUD's bar it opens): the bar's cursor
+        // crosses it, the reload ends and the gun fills up.
+        p.myCharacter.reloadPressed = p.myCharacter.healing = p.myCharacter.duringReload = true;
+        var bar = LifeBarsManager.instance.weaponHUDList[0];
+        bar.ReloadBarAppear();
+        Seconds(3);
+        Assert.False(bar.reloadBar.gameObject.activeSelf);
         Assert.Equal(28, Helpers.instance.GetEquipmentData("Blaster").currentBullets[0]);
+        Assert.Null(StubEngine.LastException);
     }
 }
