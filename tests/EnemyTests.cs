@@ -46,13 +46,14 @@ public class EnemyTests : GameTest
     }
 
     // Each kill of an enemy kind drops the next entry of its drop list, empty entries dropping nothing, and
-    // the turn is shared by every enemy of that kind and wraps round.
+    // the turn is shared by every enemy of that kind and wraps round. A drop the player reaches is his, as is a key he
+    // picks up, each listed on the HUD as it is added.
     [Fact]
     public void DropsFollowTheListInTurnAcrossEnemiesOfAKind()
     {
-        Load("GlobalGameManagerScene");
+        WorldObjectTests.Room("Clearing", () => { WorldObjectTests.Level(); Key(); });
         LevelController.dropInfo.Clear();
-        var kind = new DropController { enemyNameID = "Slime", itemList = new System.Collections.Generic.List<string> { "DarkEssence", "" } };
+        var kind = new DropController { enemyNameID = "Slime", itemList = new System.Collections.Generic.List<string> { "Scrap", "" } };
         EnemyController Enemy()
         {
             var e = Obj("Slime", null, false).AddComponent<EnemyController>();
@@ -66,7 +67,32 @@ public class EnemyTests : GameTest
         a.DropItem();
         var drops = Object.FindObjectsOfType<MaterialCollectable>();
         Assert.Equal(2, drops.Length);
-        Assert.All(drops, d => Assert.Equal("DarkEssence", d.itemName));
+        Assert.All(drops, d => Assert.Equal("Scrap", d.itemName));
+
+        Seconds(3);
+        drops[0].ItemCollected(); // as its trigger does when the player reaches it
+        Object.FindObjectsOfType<KeyCollectable>()[0].KeyCollected();
+        Seconds(1.5f);
+        Assert.Equal(1, Helpers.instance.PlayerHaveItem("Scrap"));
+        Assert.Equal(1, Helpers.instance.PlayerHaveItem("Key"));
+        var lines = ItemCollectUI.instance.transform;
+        Assert.True(lines.GetChild(0).gameObject.activeSelf && lines.GetChild(1).gameObject.activeSelf);
+        Assert.Null(StubEngine.LastException);
+    }
+
+    // A key as a room holds it, and the level's pool of the flash its pickup shows.
+    static void Key()
+    {
+        var g = Obj("Key", null, false);
+        var body = g.AddComponent<SortingObject>();
+        body.objectSprite = Obj("Sprite", g.transform).transform;
+        body.groundObject = Obj("Ground", g.transform).transform;
+        g.AddComponent<KeyCollectable>().mySortingObject = body;
+        g.SetActive(true);
+        var flash = StubEngine.NewPrefab("KeyFlash").AddComponent<SortingObject>();
+        flash.objectSprite = Obj("Sprite", flash.transform).transform;
+        flash.groundObject = Obj("Ground", flash.transform).transform;
+        Obj("KeyCollected", Object.FindObjectsOfType<ObjectPoolManager>()[0].poolParents[0]).AddComponent<ObjectPool>().prefab = flash.gameObject;
     }
 
     // An enemy's parts as a level lays them out: body, sprite, rotation axis and hit box.
