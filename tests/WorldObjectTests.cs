@@ -314,18 +314,30 @@ public class WorldObjectTests : GameTest
     }
 
     // A caged dog as a room holds it: the five breeds' animators (dogID picks one), the cage, its floor, the love balloon
-    // and the trigger; the level's companion templates stay still when spawned (a companion's own behaviour needs more
-    // of a level).
+    // and the trigger; and the level's companion template: body, sprite, walk, bite and mood balloon.
     static void Kennel()
     {
         Level();
         var level = GameObject.Find("Level").GetComponent<LevelController>();
         var dog = StubEngine.NewPrefab("StBernard");
-        dog.SetActive(false);
         var body = dog.AddComponent<TopdownPhysics>();
         body.objectSprite = Obj("Sprite", dog.transform).transform;
         body.groundObject = Obj("Ground", dog.transform).transform;
-        dog.AddComponent<CompanionController>();
+        body.shadowSprite = Obj("Shadow", dog.transform).transform;
+        body.myCollider = dog.AddComponent<BoxCollider2D>();
+        dog.AddComponent<Move>();
+        var companion = dog.AddComponent<CompanionController>();
+        companion.myPhysics = body;
+        companion.myAnimator = Animator("Body", body.objectSprite);
+        companion.myAnimations = companion.myAnimator.GetComponent<SpriteAnimations>();
+        companion.myAttackCollider = Obj("Bite", dog.transform, false).AddComponent<BoxCollider2D>();
+        companion.myAttackCollider.gameObject.AddComponent<Atributes>();
+        companion.walkSpeed = companion.runSpeed = 6f;
+        companion.acceleration = 30f;
+        var mood = companion.myEmotionController = Animator("Mood", dog.transform).gameObject.AddComponent<DogEmotionController>();
+        mood.dogID = 1;
+        mood.myAnimator = mood.GetComponent<SpriteAnimator>();
+        mood.myCompanionController = companion;
         level.shibaCompanion = level.stBernardCompanion = dog;
         var g = Obj("Cage", null, false);
         g.transform.position = new Vector3(3, 1, 0);
@@ -345,10 +357,12 @@ public class WorldObjectTests : GameTest
         g.SetActive(true);
     }
 
-    // The dogs' music, which the rescue plays (an asset's setting; the host's is empty).
+    // The dogs' music, which the rescue plays, and the achievement its banner shows (an asset's settings; the host's are
+    // empty).
     static void RescueParts()
     {
         Lists.instance.dogMusic = "event:/music/dogs";
+        Lists.instance.achievementDatabase.achievementList = new[] { new AchievementObject { achievementName = "RescuePupper" } };
     }
 
     // The dog menu as its prefab lays it out: the menu's own mood balloon, the five breeds' pictures, the berry count,
@@ -412,23 +426,26 @@ public class WorldObjectTests : GameTest
         var saved = Helpers.instance.GetDogData(1);
         Assert.Equal("Rex", saved.dogName);
         Assert.True(saved.rescued && saved.taken);
-        Assert.Equal(new[] { 1f, 10f, 1300f }, new[] { (float)saved.love, (float)saved.hunger, (float)saved.sleep });
+        Assert.Equal(new[] { 1f, 9f, 1299f }, new[] { (float)saved.love, (float)saved.hunger, (float)saved.sleep }); // after its mood's first tick
         Assert.Same(saved, Helpers.instance.GetCurrentDog());
         var companion = Assert.Single(LevelController.instance.currentDogs);
         Assert.Equal(cage.transform.position, companion.transform.position);
         Assert.Contains("RescuePupper", GlobalGameData.instance.currentData.achievements);
         Assert.False(PlayerInfo.cutscene);
+        // It follows the player to within a step, and there shows the player's prompt to interact with it.
+        var player = PlayersManager.instance.players[0].transform;
+        player.gameObject.layer = 10; // the players' layer
+        player.position = new Vector3(-6, 0, 0);
+        Seconds(4);
+        Assert.True(Vector3.Distance(companion.transform.position, player.position) < 1.5f);
+        Assert.True(PetInteractionHUD.instance.p1PetHud.activeSelf);
+        Assert.Null(StubEngine.LastException);
 
         // Feeding, from the dog menu opened at the companion: refused without a berry; a berry makes the dog less hungry
         // (by 300) and happier while it was hungry, saved to its data; a dog that is not hungry refuses it.
         var list = new System.Collections.Generic.List<ItemObject>(Lists.instance.itemDatabase.itemList) { new ItemObject("PetBerry", ItemType.material, 5) };
         Lists.instance.itemDatabase.itemList = list.ToArray();
-        // The companion's mood (the still companion stand-in has none running).
-        var mood = Animator("RexMood", companion.transform.parent, false).gameObject.AddComponent<DogEmotionController>();
-        mood.dogID = 1;
-        mood.myAnimator = mood.GetComponent<SpriteAnimator>();
-        mood.myCompanionController = companion.GetComponent<CompanionController>();
-        mood.gameObject.SetActive(true);
+        var mood = companion.GetComponent<CompanionController>().myEmotionController;
         var menuPrefab = PetMenu();
         PetPopup Menu()
         {
