@@ -6,31 +6,19 @@ using static Build;
 
 public class DialogueTests : GameTest
 {
-    // The global managers, plus the box's background image, the text's line layout, and the speaker-name labels
-    // and heart rows that ShowDialogue hides when no portrait speaks.
+    // The global managers, with the dialogue box opened.
     static DialogueSystem Box()
     {
         Load("GlobalGameManagerScene");
         var d = DialogueSystem.instance;
-        d.boxTransform.gameObject.AddComponent<Image>();
-        var text = d.myWriter.dialogueText;
-        text.linesParent = Ui("Lines", text.transform).GetComponent<RectTransform>();
-        text.linesParent.gameObject.AddComponent<GridLayoutGroup>();
-        text.lineModel = Prefab("Line");
-        text.lineModel.AddComponent<HorizontalLayoutGroup>();
-        d.npcNameLeft = Ui("NameLeft", d.transform, false).AddComponent<FText>();
-        d.npcNameRight = Ui("NameRight", d.transform, false).AddComponent<FText>();
-        d.npcTimeLeft = Ui("TimeLeft", d.transform, false).AddComponent<FText>();
-        d.npcTimeRight = Ui("TimeRight", d.transform, false).AddComponent<FText>();
-        d.heartListLeft = Ui("HeartsLeft", d.transform, false).transform;
-        d.heartListRight = Ui("HeartsRight", d.transform, false).transform;
         d.StartCoroutine(d.OpenDialogueBox(Vector3.zero));
         Seconds(0.3f);
         return d;
     }
 
-    // A script shows its lines in the opened box; a confirm while a line is typing only shows it whole, the next
-    // confirm ends it. An id the language file lacks shows a "text not found" line, so a missing entry is visible.
+    // A script shows its lines in the opened box, the speaker's portrait on its side with his name and hearts; a confirm
+    // while a line is typing only shows it whole, the next confirm ends it and takes the portrait away. An id the
+    // language file lacks shows a "text not found" line, so a missing entry is visible.
     [Fact]
     public void ShowDialogueWritesTheLineAndEndsOnConfirm()
     {
@@ -38,15 +26,27 @@ public class DialogueTests : GameTest
         Assert.True(d.inDialogueMode);
         Assert.True(d.boxTransform.gameObject.activeSelf);
         var caller = Obj("Npc");
-        d.StartCoroutine(d.ShowDialogue("Nobody", "Hello", caller));
+        var portrait = Prefab("BlacksmithPortrait");
+        portrait.AddComponent<Image>().sprite = Blank();
+        portrait.AddComponent<PortraitController>().npcName = "Blacksmith";
+        Lists.instance.npcDatabase.npcList = new[] { new NPCObject { npcName = "Blacksmith", totalHours = 48 } };
+        Helpers.instance.GetPlayerData().timeOfDayPasses = true;
+        d.StartCoroutine(d.ShowDialogue("Nobody", "Hello", caller, PortraitType.RightPortrait, portrait));
         Seconds(1);
         Assert.Equal("text not found for Nobody with id Hello", d.myWriter.dialogueText.text);
+        Assert.Equal(d.rightPortraitPosition.position, d.currentPortraitPrefab.transform.position);
+        Assert.True(d.npcNameRight.gameObject.activeSelf && d.heartListRight.gameObject.activeSelf);
+        var hearts = new[] { d.heartListRight.GetChild(0).GetComponent<Image>().sprite, d.heartListRight.GetChild(1).GetComponent<Image>().sprite };
+        Assert.Equal(new[] { d.heartFull, d.heartEmpty }, hearts);
+        Assert.All(hearts, Assert.NotNull);
         Press(KeyCode.Return);
         Frames(2);
         Assert.True(d.alreadyInDialogue);
         Press(KeyCode.Return);
         Frames(2);
         Assert.False(d.alreadyInDialogue);
+        Assert.True(d.currentPortraitPrefab == null);
+        Assert.Null(StubEngine.LastException);
     }
 
     // Only one script runs at a time: a second call while one is showing is dropped, not queued.
