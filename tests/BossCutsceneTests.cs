@@ -119,6 +119,36 @@ public class BossCutsceneTests : GameTest
         Assert.Single(save.dataStrings.FindAll(s => s == "IrisContactsListTutorial"));
     }
 
+    // A villager whose time has run out turns into its enemy once no other cutscene plays and the camera sees it: the
+    // cutscene flashes it, shows the transformation, lets the enemy out where it stood, gives the game back and saves it.
+    [Fact]
+    public void AVillagerWhoseTimeRanOutTurnsIntoItsEnemy()
+    {
+        Room();
+        Lists.instance.npcDatabase.npcList = new[] { new NPCObject { npcName = "Rat" } };
+        var npc = Obj("Rat", null, false).AddComponent<NPCCharacter>();
+        npc.npcName = "Rat";
+        npc.interactionTrigger = Obj("Trigger", npc.transform);
+        var body = npc.GetComponent<TopdownPhysics>();
+        body.objectSprite = Obj("Sprite", npc.transform).transform;
+        body.groundObject = Obj("Ground", npc.transform).transform;
+        npc.myAnimator = body.objectSprite.gameObject.AddComponent<SpriteAnimator>();
+        npc.myRenderer = npc.myAnimator.mySpriteRenderer = body.objectSprite.gameObject.AddComponent<SpriteRenderer>();
+        var enemy = Obj("RatEnemy", null, false).AddComponent<EnemyController>();
+        EnemyTests.Body(enemy);
+        npc.myTargetEnemy = enemy.gameObject;
+        npc.gameObject.SetActive(true);
+        npc.StartCoroutine(npc.WaitForTransformation());
+        Seconds(2);
+        Assert.True(PlayerInfo.cutscene);
+        Seconds(9);
+        Assert.False(PlayerInfo.cutscene);
+        Assert.True(enemy.gameObject.activeSelf && enemy.npcUnsighted);
+        Assert.False(npc.gameObject.activeSelf);
+        Assert.Contains("Ratunsighted", PlayerKit.Data.dataStrings);
+        Assert.Null(StubEngine.LastException);
+    }
+
     // The moon goddess as her room holds her: body, sprite, shadow, rotation axis, and a hit box (no blood) with the boss
     // bar and her name.
     static MoongodessController Goddess(Vector3 at)
