@@ -1,5 +1,5 @@
 // What the levels' world reads from the global managers: Lists' materials, icons and the effect prefabs the game
-// clones from it (splashes, reactions, burns, the unsighted transformation, chip glows, a material drop), the mouse
+// clones from it (splashes, reactions, burns, the unsighted transformation, chip glows, portraits, a material drop), the mouse
 // cursors and button sprites, the dungeon map's loader and generator, and Unity's serialized defaults on the databases'
 // entries. Blank art.
 using System;
@@ -47,6 +47,11 @@ public static partial class Scenes
         lists.doubleChipGlow = Prefab("DoubleChipGlow");
         lists.tripleChipGlow = Prefab("TripleChipGlow");
         foreach (var glow in new[] { lists.singleChipGlow, lists.doubleChipGlow, lists.tripleChipGlow }) glow.AddComponent<Image>().sprite = Blank();
+
+        // The dialogue portraits: an image whose animator plays the mood the line names, its voice, no name label.
+        lists.irisPortrait = Portrait("IrisPortrait");
+        lists.almaPortrait = Portrait("AlmaPortrait");
+        lists.raquelPortrait = Portrait("RaquelPortrait");
 
         // An enemy's material drop: it bounces, flies to the nearest player and, collected, flashes and shrinks away.
         var drop = Standing("MaterialDrop", true);
@@ -124,5 +129,15 @@ public static partial class Scenes
     {
         var g = parent == null ? StubEngine.NewPrefab(name) : Child(name, parent);
         return g.AddComponent<ParticleSystem>();
+    }
+
+    static GameObject Portrait(string name)
+    {
+        var g = Prefab(name);
+        g.AddComponent<Image>().sprite = Blank();
+        IdleAnimation(g);
+        g.AddComponent<PortraitController>().npcName = "";
+        g.AddComponent<VoiceController>();
+        return g;
     }
 }
