@@ -53,9 +53,15 @@ public static partial class Scenes
         lists.almaPortrait = Portrait("AlmaPortrait");
         lists.raquelPortrait = Portrait("RaquelPortrait");
 
-        // An enemy's material drop: it bounces, flies to the nearest player and, collected, flashes and shrinks away.
+        // An enemy's material drop: it bounces, flies to the nearest player and, collected when it touches him, flashes and
+        // shrinks away.
         var drop = Standing("MaterialDrop", true);
         var material = drop.AddComponent<MaterialCollectable>();
+        drop.AddComponent<BoxCollider2D>();
+        var pickup = drop.AddComponent<DetectPlayerTrigger>();
+        pickup.playerEnter = new UnityEngine.Events.UnityEvent();
+        pickup.playerExit = new UnityEngine.Events.UnityEvent();
+        Persistent(pickup.playerEnter, material, m => m.ItemCollected());
         var body = drop.GetComponent<TopdownPhysics>();
         material.debrisRenderer = body.objectSprite.GetComponent<SpriteRenderer>();
         material.spriteScalingEffect = body.objectSprite.gameObject.AddComponent<TweenScale>();
