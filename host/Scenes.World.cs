@@ -1,7 +1,7 @@
 // What the levels' world reads from the global managers: Lists' materials, icons and the effect prefabs the game
-// clones from it (splashes, reactions, burns, the unsighted transformation, chip glows, portraits, a material drop), the mouse
-// cursors and button sprites, the dungeon map's loader and generator, and Unity's serialized defaults on the databases'
-// entries. Blank art.
+// clones from it (splashes, reactions, burns, the unsighted transformation, chip glows, portraits, a material drop),
+// the mouse cursors and button sprites, the dungeon map's loader and generator, and Unity's serialized defaults on the
+// databases' entries. Blank art.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,8 +53,8 @@ public static partial class Scenes
         lists.almaPortrait = Portrait("AlmaPortrait");
         lists.raquelPortrait = Portrait("RaquelPortrait");
 
-        // An enemy's material drop: it bounces, flies to the nearest player and, collected when it touches him, flashes and
-        // shrinks away.
+        // An enemy's material drop: it bounces, flies to the nearest player and, collected when it touches him,
+        // flashes and shrinks away.
         var drop = Standing("MaterialDrop", true);
         var material = drop.AddComponent<MaterialCollectable>();
         drop.AddComponent<BoxCollider2D>();
@@ -72,11 +72,12 @@ public static partial class Scenes
         body.shadowSprite = Child("Shadow", drop.transform).transform;
         lists.materialPrefab = drop;
 
-        // The dungeon map's loader and generator, under GlobalGameManager: a room change unloads the room it starts from.
+        // The dungeon map's loader and generator, under GlobalGameManager: a room change unloads the room it leaves.
         var dungeon = Obj("DungeonMapLoader", root.transform);
         dungeon.AddComponent<DungeonMapGenerator>().originalGraphsDatabase = ScriptableObject.CreateInstance<DungeonGraphDatabase>();
         dungeon.AddComponent<DungeonMapLoader>();
 
+        // The databases (the host's entries among them) as Unity would load them.
         var seen = new HashSet<object>();
         Serialized(dungeon.GetComponent<DungeonMapGenerator>().originalGraphsDatabase, seen);
         foreach (var f in typeof(Lists).GetFields()) if (f.GetValue(lists) is ScriptableObject database) Serialized(database, seen);
@@ -96,8 +97,8 @@ public static partial class Scenes
             else if (v == null && t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
             else if (v == null && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(t));
             else if (v is ScriptableObject) Serialized(v, seen);
-            else if (v is IList list && !(v is Object))
-                foreach (var e in list) if (e != null && (e is ScriptableObject || !(e is Object) && e.GetType().IsClass && e.GetType() != typeof(string))) Serialized(e, seen);
+            else if (v is IList list)
+                foreach (var e in list) if (e is ScriptableObject || e != null && !(e is Object) && !(e is string) && e.GetType().IsClass) Serialized(e, seen);
         }
     }
 

@@ -120,7 +120,8 @@ public class BossCutsceneTests : GameTest
     }
 
     // A villager whose time has run out turns into its enemy once no other cutscene plays and the camera sees it: the
-    // cutscene flashes it, shows the transformation, lets the enemy out where it stood, gives the game back and saves it.
+    // cutscene flashes it, shows the transformation, lets the enemy out where it stood, gives the game back and saves
+    // it.
     [Fact]
     public void AVillagerWhoseTimeRanOutTurnsIntoItsEnemy()
     {

@@ -27,8 +27,9 @@ public class DungeonTests : GameTest
     }
 
     // The graph asset (a hub and the boss room next to it) and the area's rooms; the global loader copies the graph
-    // database and generates the area: the map starts at the hub, and the hub and the boss room have doors to each other.
-    // The loader loads the hub and, through the hub's door, the boss room: the hub's scene goes, the boss room's is active.
+    // database and generates the area: the map starts at the hub, and the hub and the boss room have doors to each
+    // other. The loader loads the hub and, through the hub's door, the boss room: the hub's scene goes, the boss
+    // room's is active.
     [Fact]
     public void GeneratedMapHoldsTheHubAndTheBossRoomLinked()
     {

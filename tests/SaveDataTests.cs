@@ -185,8 +185,8 @@ public class SaveDataTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
-    // An empty story slot, then Normal: the slot starts afresh (the syringe taken), the first room loads with its level and
-    // players and plays its area's music, the file is written.
+    // An empty story slot, then Normal: the slot starts afresh (the syringe taken), the first room loads with its level
+    // and players and plays its area's music, the file is written.
     [Fact]
     public void NormalOnAnEmptyStorySlotStartsANewGameInTheLab()
     {
