@@ -24,11 +24,7 @@ public static partial class Scenes
         root.AddComponent<GlobalGraphicsSettings>();
         root.GetComponent<FmodMusicController>().fmodMusicDatabase = ScriptableObject.CreateInstance<FmodMusicDatabase>();
 
-        var map = Obj("MapManager", root.transform, false).AddComponent<MapManager>();
-        map.mapPopup = Prefab("MapPopup");
-        map.mapPopup.AddComponent<PopupObject>();
-        map.mapPopup.AddComponent<MapPopupController>();
-        map.gameObject.SetActive(true);
+        Obj("MapManager", root.transform).AddComponent<MapManager>();
 
         var popups = canvas.GetComponentInChildren<PopupManager>();
         popups.ayceeFace = Ui("AyceeFace", canvas.transform, false);

@@ -22,6 +22,7 @@ public static partial class Scenes
     static partial void GlobalFonts(GameObject root, GameObject canvas);
     static partial void GlobalParts(GameObject root, GameObject canvas);
     static partial void GlobalHud(GameObject root, GameObject canvas);
+    static partial void GlobalMap(GameObject root, GameObject canvas);
     static partial void PlayButton(GameObject button);
     static partial void OptionsButton(GameObject button);
 
@@ -103,6 +104,7 @@ public static partial class Scenes
         GlobalFonts(root, canvas);
         GlobalParts(root, canvas);
         GlobalHud(root, canvas);
+        GlobalMap(root, canvas);
     }
 
     // The "press interact" balloon that NPCs and terminals ask the prompt pool for: it follows its target and shows the

@@ -28,20 +28,27 @@ public class ClockAchievementTests : GameTest
     }
 
     // With time of day passing, each 1.25 s of play is an in-game minute: 18:58 becomes 19:00 (night: the clock's
-    // symbol turns to '@') and the tint goes from evening to night; pause stops the minutes. With time of day not
-    // passing (before the story starts it), no minute passes and the clock is blank.
+    // symbol turns to '@') and the tint goes from evening to night; the hour leaves a met villager under 24 hours, so
+    // her notification shows her portrait. Pause stops the minutes. With time of day not passing (before the story
+    // starts it), no minute passes and the clock is blank.
     [Fact]
     public void InGameMinutesPassTheClockShowsThemAndNightFalls()
     {
         var (clock, tint) = Room(18, 58);
         var time = Helpers.instance.GetPlayerData().currentGameplayTime;
+        var olga = Blank();
+        Lists.instance.npcDatabase.npcList = new[] { new NPCObject { npcName = "OlgaNPC", showNotification = true, idleSprites = new[] { olga } } };
+        Helpers.instance.GetPlayerData().npcData = new System.Collections.Generic.List<NPCData> { new NPCData("OlgaNPC", 24, null, "") { met = true } };
         Seconds(0.5f);
         Assert.Equal(Color.red, tint.color);
         Seconds(2.5f);
         Assert.Equal(19, time.inGameHours);
         Assert.Equal(0, time.inGameMinutes);
         Assert.Equal("@19:00", clock.clockText.text);
-        Seconds(6);
+        Seconds(2);
+        Assert.True(NotificationPopup.instance.notificationWindowTransform.gameObject.activeSelf);
+        Assert.Same(olga, NotificationPopup.instance.SpritePortrait.sprite);
+        Seconds(4);
         Assert.Equal(Color.blue, tint.color);
 
         int minutes = time.inGameMinutes;

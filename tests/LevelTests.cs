@@ -187,14 +187,6 @@ public class LevelTests : GameTest
         Load("GlobalGameManagerScene");
         PlayerInfo.cutscene = false;
         var quests = NewQuestPopupManager.instance;
-        var banner = StubEngine.NewPrefab("NewQuestPopup").AddComponent<NewQuestPopup>();
-        banner.popupTypeLabel = Obj("Type", banner.transform, false).AddComponent<FText>();
-        banner.questNameLabel = Obj("Name", banner.transform, false).AddComponent<FText>();
-        banner.questObjectiveLabel = Obj("Objective", banner.transform, false).AddComponent<FText>();
-        banner.objectiveCompletedIcon = Obj("Done", banner.transform, false);
-        banner.objectiveFailedIcon = Obj("Failed", banner.transform, false);
-        banner.questCompletedIcon = Obj("Complete", banner.transform, false);
-        quests.newQuestPopupPrefab = banner.gameObject;
         var phases = new System.Collections.Generic.List<QuestPhases> { new QuestPhases { objectiveName = "FindKey" } };
         Lists.instance.questDatabase.questList = new[] { new QuestObject { questName = "LostKey", questPhases = phases } };
         quests.questPopupRow.Add(new NewQuestPopupRowItem("LostKey", QuestPopupType.NewQuest, 0));
@@ -206,7 +198,9 @@ public class LevelTests : GameTest
         Seconds(1);
         var first = Assert.Single(Object.FindObjectsOfType<NewQuestPopup>());
         Assert.Equal(2, quests.questPopupRow.Count);
-        Seconds(5);
+        Seconds(1);
+        Assert.StartsWith("-", first.questObjectiveLabel.text);
+        Seconds(4);
         Assert.True(first == null);
         Assert.Single(quests.questPopupRow);
         Assert.Single(Object.FindObjectsOfType<NewQuestPopup>());
