@@ -6,7 +6,8 @@ using static Build;
 public class MapTests : GameTest
 {
     // The map button opens the map over the paused game: it shows the seen room and hides the unseen one, and the
-    // completion counts the seen rooms among the map's; Escape closes it and the game goes on.
+    // completion counts the seen rooms among the map's; Escape closes it and the game goes on. (The button's handler
+    // is called as the player's input calls it: the test player's own Update would need a whole body.)
     [Fact]
     public void TheMapButtonShowsTheSeenRoomsCompletion()
     {
