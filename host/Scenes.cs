@@ -19,6 +19,7 @@ public static partial class Scenes
 
     // Pieces that other files of the host build (each file owns its part).
     static partial void Databases(Lists lists);
+    static partial void Achievements(Lists lists);
     static partial void GlobalFonts(GameObject root, GameObject canvas);
     static partial void GlobalParts(GameObject root, GameObject canvas);
     static partial void GlobalHud(GameObject root, GameObject canvas);
@@ -47,6 +48,7 @@ public static partial class Scenes
         foreach (var f in typeof(Lists).GetFields(BindingFlags.Public | BindingFlags.Instance))
             if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType)) f.SetValue(lists, ScriptableObject.CreateInstance(f.FieldType));
         Databases(lists);
+        Achievements(lists);
         root.AddComponent<gameTime>();
         root.AddComponent<GlobalInputManager>().controllerDebugText = Obj("ControllerDebugText", root.transform, false).AddComponent<Text>();
         root.AddComponent<GlobalGameData>();

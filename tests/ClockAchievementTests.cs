@@ -59,15 +59,13 @@ public class ClockAchievementTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
-    // An achievement is recorded once in the save and its banner slides in, shows its icon and goes; Steam and GOG
-    // are not signed in here, so neither is told. One not given on Easy is refused on Easy.
+    // An achievement of the host's database is recorded once in the save and its banner slides in, shows its name and
+    // icon and goes; Steam and GOG are not signed in here, so neither is told. One not given on Easy is refused on Easy.
     [Fact]
     public void AnAchievementIsRecordedOnceAndItsBannerShows()
     {
         Load("GlobalGameManagerScene");
-        var icon = Blank();
-        Lists.instance.achievementDatabase.achievementList = new[] { new AchievementObject { achievementName = "MuseumBoss", achievementIcon = icon },
-            new AchievementObject { achievementName = "HardWin", notAvailableOnEasy = true } };
+        var icon = Helpers.instance.GetAchievementObject("MuseumBoss").achievementIcon;
         var popup = AchievementUnlockedPopup.instance;
         var saved = GlobalGameData.instance.currentData;
 
@@ -78,6 +76,7 @@ public class ClockAchievementTests : GameTest
         Assert.True(popup.achievementWindow.activeSelf);
         Assert.Equal(new Vector2(-4f, -4f), popup.achievementWindow.GetComponent<RectTransform>().anchoredPosition);
         Assert.Same(icon, popup.achievementIcon.sprite);
+        Assert.Equal("Museum Boss", popup.achievementName.text);
         Seconds(4);
         Assert.False(popup.achievementWindow.activeSelf);
         Assert.Empty(popup.achievementsToShow);
@@ -87,8 +86,9 @@ public class ClockAchievementTests : GameTest
         Galaxy.Api.GalaxyInstance.Stats().GetAchievement("MuseumBoss", ref gog, ref when);
         Assert.False(steam || gog);
 
+        Helpers.instance.GetAchievementObject("CompleteGameHard").notAvailableOnEasy = true;
         Helpers.instance.GetPlayerData().difficulty = Difficulty.Easy;
-        popup.AddAchievement("HardWin");
+        popup.AddAchievement("CompleteGameHard");
         Assert.Single(saved.achievements);
         Assert.Null(StubEngine.LastException);
     }
