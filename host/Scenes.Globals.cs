@@ -1,5 +1,5 @@
 // The global scene's parts that the menus, a new game and the levels read: the audio channels, the map keeper,
-// the graphics settings, the message popup, the Aycee face, the pause snapshot, the temp camera that the room
+// the graphics settings, the Aycee face, the pause snapshot, the temp camera that the room
 // transition shows while it covers the screen, the achievement banner and the players' aim cursors. Blank art.
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,9 +38,6 @@ public static partial class Scenes
         popups.p1InGameText = HudText("P1InGameText", canvas.transform, false).gameObject;
         popups.p2InGameText = HudText("P2InGameText", canvas.transform, false).gameObject;
         popups.neutralInGameText = HudText("NeutralInGameText", canvas.transform, false).gameObject;
-        popups.messagePopupPrefab = Prefab("MessagePopup");
-        popups.messagePopupPrefab.AddComponent<PopupObject>();
-        popups.messagePopupPrefab.AddComponent<MessagePopup>().questionLabel = HudText("QuestionLabel", popups.messagePopupPrefab.transform, true, true);
 
         // The banner that slides in for each unlocked achievement.
         var achievements = Ui("AchievementUnlockedPopup", canvas.transform, false).AddComponent<AchievementUnlockedPopup>();

@@ -130,7 +130,7 @@ public static partial class Scenes
     // opens the detect window, which hands the next key to the button (InputDetected).
     static GameObject ControlsPopup()
     {
-        var icons = PseudoSingleton<Lists>.instance.deviceIconDatabase;
+        var icons = UnityEngine.Object.FindObjectsOfType<Lists>()[0].deviceIconDatabase; // also built with the global scene, before Lists wakes
         if (icons.devicesList == null)
             icons.devicesList = Array.ConvertAll((InputType[])Enum.GetValues(typeof(InputType)), t => new DeviceIconSprites { myInputType = t, deviceIcon = Blank(), joyIcons = new Sprite[0] });
 

@@ -21,6 +21,7 @@ public static partial class Scenes
     static partial void Databases(Lists lists);
     static partial void GlobalFonts(GameObject root, GameObject canvas);
     static partial void GlobalParts(GameObject root, GameObject canvas);
+    static partial void GlobalPopups(GameObject root, GameObject canvas);
     static partial void GlobalHud(GameObject root, GameObject canvas);
     static partial void PlayButton(GameObject button);
     static partial void OptionsButton(GameObject button);
@@ -81,7 +82,7 @@ public static partial class Scenes
         popups.popupOverlay = Ui("PopupOverlay", canvas.transform, false);
         popups.popupLetterbox = Ui("PopupLetterbox", canvas.transform, false);
         popups.pressAnyKeyPopupPrefab = PressAnyKeyPopup(Prefab("PressAnyKeyPopup")).gameObject;
-        popups.confirmationPopupPrefab = ConfirmationPopup();
+        popups.confirmationPopupPrefab = ConfirmationPopup("ConfirmationPopup");
 
         var scenes = Ui("GlobalSceneManager", canvas.transform);
         var transition = scenes.AddComponent<TransitionManager>();
@@ -102,6 +103,7 @@ public static partial class Scenes
 
         GlobalFonts(root, canvas);
         GlobalParts(root, canvas);
+        GlobalPopups(root, canvas);
         GlobalHud(root, canvas);
     }
 
@@ -197,10 +199,10 @@ public static partial class Scenes
         return buttons;
     }
 
-    // The yes/no question PopupManager.ConfirmationPopup fills in (the quit button asks it).
-    static GameObject ConfirmationPopup()
+    // The yes/no question PopupManager.ConfirmationPopup fills in (the quit button asks it); the red one is built alike.
+    static GameObject ConfirmationPopup(string name)
     {
-        var popup = Prefab("ConfirmationPopup");
+        var popup = Prefab(name);
         var confirm = popup.AddComponent<ConfirmationPopup>();
         confirm.questionLabel = FLabel(Prefab("QuestionLabel", popup.transform));
         var buttons = Menu(popup, "Yes", "No");

@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Reflection;
+using System.Xml;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -64,5 +66,29 @@ public class DialogueTests : GameTest
         Frames(2);
         Assert.False(d.alreadyInDialogue);
         Assert.Equal("text not found for Nobody with id First", d.myWriter.dialogueText.text);
+    }
+
+    // A <question> shows its choices in the choice popup, the first selected; the chosen one's event (with its "p")
+    // reaches the NPC, the popup closes and the script ends.
+    [Fact]
+    public void AQuestionSendsTheChosenChoiceToTheNpc()
+    {
+        var d = Box();
+        var xml = (XmlDocument)typeof(TranslationSystem).GetField("languageXml", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        var dialogue = xml.DocumentElement.AppendChild(xml.CreateElement("Dialogue"));
+        dialogue.InnerXml = "<Npc><dialogueAsk><question><c event='Positive' p='Stay'>Stay</c><c event='Positive' p='Leave'>Leave</c></question></dialogueAsk></Npc>";
+        var npc = Obj("Npc").AddComponent<MenuClicks>();
+        d.StartCoroutine(d.ShowDialogue("Npc", "Ask", npc.gameObject));
+        Frames(2);
+        var choices = Assert.Single(PopupManager.instance.currentPopups).GetComponentsInChildren<SendMessageOnClick>();
+        Assert.Equal(new[] { "Stay", "Leave" }, System.Array.ConvertAll(choices, c => c.transform.GetChild(1).GetComponent<FText>().text));
+        Press(KeyCode.DownArrow);
+        Frames(2);
+        Press(KeyCode.Return);
+        Frames(2);
+        Assert.Equal("Leave", npc.positive);
+        Assert.Empty(PopupManager.instance.currentPopups);
+        Assert.False(d.alreadyInDialogue);
+        Assert.Null(StubEngine.LastException);
     }
 }

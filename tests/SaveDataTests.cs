@@ -125,7 +125,7 @@ public class SaveDataTests : GameTest
     [Fact]
     public void SaveSlotPopupStartsTheChosenKindOfGame()
     {
-        Slot(1).lastCheckpoint = new TemporaryCheckpointLocation(Vector3.zero, "Lab", "LabStartingRoom");
+        Slot(1).lastCheckpoint = Slot(2).lastCheckpoint = new TemporaryCheckpointLocation(Vector3.zero, "Lab", "LabStartingRoom");
         Data.SaveData();
         var popup = OpenSaveSlots();
         var b = popup.saveSlotButtons;
@@ -135,6 +135,15 @@ public class SaveDataTests : GameTest
         Assert.True(b[1].haveSaveStuff.activeSelf && b[1].myEraseButton.activeSelf);
         Assert.Same(b[0].gameObject, TEventSystem.instance.selectedObject);
 
+        // Erase on the third slot asks; Yes erases it and says so; Return closes the message, the slot selected again.
+        foreach (var k in new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.Return, KeyCode.Return }) Key(k);
+        Assert.Equal("MessagePopup(Clone)", Top);
+        Assert.True(b[2].dontHaveSaveStuff.activeSelf && Slot(2).lastCheckpoint == null);
+        Key(KeyCode.Return);
+        Assert.Equal("SaveSlotPopup(Clone)", Top);
+        Assert.Same(b[2].gameObject, TEventSystem.instance.selectedObject);
+        Key(KeyCode.UpArrow);
+        Key(KeyCode.UpArrow);
         Key(KeyCode.UpArrow);
         Key(KeyCode.RightArrow);
         Key(KeyCode.Return);
