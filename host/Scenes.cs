@@ -19,9 +19,12 @@ public static partial class Scenes
 
     // Pieces that other files of the host build (each file owns its part).
     static partial void Databases(Lists lists);
+    static partial void Achievements(Lists lists);
     static partial void GlobalFonts(GameObject root, GameObject canvas);
     static partial void GlobalParts(GameObject root, GameObject canvas);
+    static partial void GlobalPopups(GameObject root, GameObject canvas);
     static partial void GlobalHud(GameObject root, GameObject canvas);
+    static partial void GlobalMap(GameObject root, GameObject canvas);
     static partial void GlobalWorld(GameObject root, GameObject canvas);
     static partial void PlayButton(GameObject button);
     static partial void OptionsButton(GameObject button);
@@ -48,6 +51,7 @@ public static partial class Scenes
         foreach (var f in typeof(Lists).GetFields(BindingFlags.Public | BindingFlags.Instance))
             if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType)) f.SetValue(lists, ScriptableObject.CreateInstance(f.FieldType));
         Databases(lists);
+        Achievements(lists);
         root.AddComponent<gameTime>();
         root.AddComponent<GlobalInputManager>().controllerDebugText = Obj("ControllerDebugText", root.transform, false).AddComponent<Text>();
         root.AddComponent<GlobalGameData>();
@@ -82,7 +86,7 @@ public static partial class Scenes
         popups.popupOverlay = Ui("PopupOverlay", canvas.transform, false);
         popups.popupLetterbox = Ui("PopupLetterbox", canvas.transform, false);
         popups.pressAnyKeyPopupPrefab = PressAnyKeyPopup(Prefab("PressAnyKeyPopup")).gameObject;
-        popups.confirmationPopupPrefab = ConfirmationPopup();
+        popups.confirmationPopupPrefab = ConfirmationPopup("ConfirmationPopup");
 
         var scenes = Ui("GlobalSceneManager", canvas.transform);
         var transition = scenes.AddComponent<TransitionManager>();
@@ -103,7 +107,9 @@ public static partial class Scenes
 
         GlobalFonts(root, canvas);
         GlobalParts(root, canvas);
+        GlobalPopups(root, canvas);
         GlobalHud(root, canvas);
+        GlobalMap(root, canvas);
         GlobalWorld(root, canvas);
     }
 
@@ -199,10 +205,10 @@ public static partial class Scenes
         return buttons;
     }
 
-    // The yes/no question PopupManager.ConfirmationPopup fills in (the quit button asks it).
-    static GameObject ConfirmationPopup()
+    // The yes/no question PopupManager.ConfirmationPopup fills in (the quit button asks it); the red one is built alike.
+    static GameObject ConfirmationPopup(string name)
     {
-        var popup = Prefab("ConfirmationPopup");
+        var popup = Prefab(name);
         var confirm = popup.AddComponent<ConfirmationPopup>();
         confirm.questionLabel = FLabel(Prefab("QuestionLabel", popup.transform));
         var buttons = Menu(popup, "Yes", "No");

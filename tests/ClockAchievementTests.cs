@@ -28,20 +28,27 @@ public class ClockAchievementTests : GameTest
     }
 
     // With time of day passing, each 1.25 s of play is an in-game minute: 18:58 becomes 19:00 (night: the clock's
-    // symbol turns to '@') and the tint goes from evening to night; pause stops the minutes. With time of day not
-    // passing (before the story starts it), no minute passes and the clock is blank.
+    // symbol turns to '@') and the tint goes from evening to night; the hour leaves a met villager under 24 hours, so
+    // her notification shows her portrait. Pause stops the minutes. With time of day not passing (before the story
+    // starts it), no minute passes and the clock is blank.
     [Fact]
     public void InGameMinutesPassTheClockShowsThemAndNightFalls()
     {
         var (clock, tint) = Room(18, 58);
         var time = Helpers.instance.GetPlayerData().currentGameplayTime;
+        var olga = Blank();
+        Lists.instance.npcDatabase.npcList = new[] { new NPCObject { npcName = "OlgaNPC", showNotification = true, idleSprites = new[] { olga } } };
+        Helpers.instance.GetPlayerData().npcData = new System.Collections.Generic.List<NPCData> { new NPCData("OlgaNPC", 24, null, "") { met = true } };
         Seconds(0.5f);
         Assert.Equal(Color.red, tint.color);
         Seconds(2.5f);
         Assert.Equal(19, time.inGameHours);
         Assert.Equal(0, time.inGameMinutes);
         Assert.Equal("@19:00", clock.clockText.text);
-        Seconds(6);
+        Seconds(2);
+        Assert.True(NotificationPopup.instance.notificationWindowTransform.gameObject.activeSelf);
+        Assert.Same(olga, NotificationPopup.instance.SpritePortrait.sprite);
+        Seconds(4);
         Assert.Equal(Color.blue, tint.color);
 
         int minutes = time.inGameMinutes;
@@ -59,15 +66,13 @@ public class ClockAchievementTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
-    // An achievement is recorded once in the save and its banner slides in, shows its icon and goes; Steam and GOG
-    // are not signed in here, so neither is told. One not given on Easy is refused on Easy.
+    // An achievement of the host's database is recorded once in the save and its banner slides in, shows its name and
+    // icon and goes; Steam and GOG are not signed in here, so neither is told. One not given on Easy is refused on Easy.
     [Fact]
     public void AnAchievementIsRecordedOnceAndItsBannerShows()
     {
         Load("GlobalGameManagerScene");
-        var icon = Blank();
-        Lists.instance.achievementDatabase.achievementList = new[] { new AchievementObject { achievementName = "MuseumBoss", achievementIcon = icon },
-            new AchievementObject { achievementName = "HardWin", notAvailableOnEasy = true } };
+        var icon = Helpers.instance.GetAchievementObject("MuseumBoss").achievementIcon;
         var popup = AchievementUnlockedPopup.instance;
         var saved = GlobalGameData.instance.currentData;
 
@@ -78,6 +83,7 @@ public class ClockAchievementTests : GameTest
         Assert.True(popup.achievementWindow.activeSelf);
         Assert.Equal(new Vector2(-4f, -4f), popup.achievementWindow.GetComponent<RectTransform>().anchoredPosition);
         Assert.Same(icon, popup.achievementIcon.sprite);
+        Assert.Equal("Museum Boss", popup.achievementName.text);
         Seconds(4);
         Assert.False(popup.achievementWindow.activeSelf);
         Assert.Empty(popup.achievementsToShow);
@@ -87,8 +93,9 @@ public class ClockAchievementTests : GameTest
         Galaxy.Api.GalaxyInstance.Stats().GetAchievement("MuseumBoss", ref gog, ref when);
         Assert.False(steam || gog);
 
+        Helpers.instance.GetAchievementObject("CompleteGameHard").notAvailableOnEasy = true;
         Helpers.instance.GetPlayerData().difficulty = Difficulty.Easy;
-        popup.AddAchievement("HardWin");
+        popup.AddAchievement("CompleteGameHard");
         Assert.Single(saved.achievements);
         Assert.Null(StubEngine.LastException);
     }
