@@ -1,8 +1,9 @@
 // The in-game HUD under GlobalGameManager.inGameHUD (shown by a level, hidden in cutscenes): the players' life bars,
-// syringes, gun ammo and combo bars (LifeBarsManager), the clock, the bolt and key counters, and the enemy life bars
-// with the boss name. Beside it, what the levels share with it: the cutscene controller with its fade sprite and the
-// skip-cutscene prompt, the low-life tints, the floating texts, the popup a death opens, and the dialogue box's
-// labels. Blank art.
+// syringes, gun ammo with the reload bar and combo bars (LifeBarsManager), the clock, the bolt and key counters, the
+// list of items picked up, and the enemy life bars with the boss name. Beside it, what the levels share with it: the
+// cutscene controller with its fade sprite and the skip-cutscene prompt, the low-life tints, the floating texts and
+// gain counters, the companion dog's prompts, the popup a death opens, and the dialogue box's labels, portrait places
+// and hearts. Blank art.
 using UnityEngine;
 using UnityEngine.UI;
 using static Build;
@@ -97,7 +98,7 @@ public static partial class Scenes
         tints.vignette = HudImage("Vignette", tints.transform);
 
         // The numbers and words that float up in the world (damage, pickups), from a pool of outlined texts, and each
-        // player's gain counter.
+        // player's gain counter (outlined too; it sums the gains that come while it shows and hides after a second).
         var texts = Obj("InGameTextController", root.transform).AddComponent<InGameTextController>();
         texts.inGameTextPool = Obj("InGameTextPool", texts.transform).AddComponent<ObjectPool>();
         var floating = StubEngine.NewPrefab("InGameText");
@@ -191,7 +192,7 @@ public static partial class Scenes
         var track = HudImage("Track", w.reloadBar);
         track.gameObject.AddComponent<TweenColor>().enabled = false;
         w.reloadBarCursor = Ui("Cursor", track.transform).GetComponent<RectTransform>();
-        // The cursor crosses the bar once; a press near its middle is a perfect reload, and reaching the end finishes it.
+        // The cursor crosses the bar once: a press near its middle is a perfect reload; reaching the end finishes it.
         var cursor = w.reloadBarCursor.gameObject.AddComponent<TweenPosition>();
         cursor.from = new Vector3(-20f, 0f, 0f);
         cursor.to = new Vector3(20f, 0f, 0f);

@@ -16,9 +16,9 @@ public class DialogueTests : GameTest
         return d;
     }
 
-    // A script shows its lines in the opened box, the speaker's portrait on its side with his name and hearts; a confirm
-    // while a line is typing only shows it whole, the next confirm ends it and takes the portrait away. An id the
-    // language file lacks shows a "text not found" line, so a missing entry is visible.
+    // A script shows its lines in the opened box, the speaker's portrait on its side with his name and hearts; a
+    // confirm while a line is typing only shows it whole, the next confirm ends it and takes the portrait away. An id
+    // the language file lacks shows a "text not found" line, so a missing entry is visible.
     [Fact]
     public void ShowDialogueWritesTheLineAndEndsOnConfirm()
     {

@@ -252,8 +252,8 @@ public class PlayerTests : GameTest
         p.EmptyAllBullets();
         p.AddTenthOfBullets();
         Assert.Equal(3, Helpers.instance.GetEquipmentData("Blaster").currentBullets[0]);
-        // A reload left alone (the reload pose as ReloadAnimation sets it, and the HUD's bar it opens): the bar's cursor
-        // crosses it, the reload ends and the gun fills up.
+        // A reload left alone (the reload pose as ReloadAnimation sets it, and the HUD's bar it opens): the bar's
+        // cursor crosses it, the reload ends and the gun fills up.
         p.myCharacter.reloadPressed = p.myCharacter.healing = p.myCharacter.duringReload = true;
         var bar = LifeBarsManager.instance.weaponHUDList[0];
         bar.ReloadBarAppear();

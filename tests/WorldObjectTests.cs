@@ -357,8 +357,8 @@ public class WorldObjectTests : GameTest
         g.SetActive(true);
     }
 
-    // The dogs' music, which the rescue plays, and the achievement its banner shows (an asset's settings; the host's are
-    // empty).
+    // The dogs' music, which the rescue plays, and the achievement its banner shows (an asset's settings; the host's
+    // are empty).
     static void RescueParts()
     {
         Lists.instance.dogMusic = "event:/music/dogs";
