@@ -357,12 +357,10 @@ public class WorldObjectTests : GameTest
         g.SetActive(true);
     }
 
-    // The dogs' music, which the rescue plays, and the achievement its banner shows (an asset's settings; the host's
-    // are empty).
+    // The dogs' music, which the rescue plays (an asset's setting; the host's is empty).
     static void RescueParts()
     {
         Lists.instance.dogMusic = "event:/music/dogs";
-        Lists.instance.achievementDatabase.achievementList = new[] { new AchievementObject { achievementName = "RescuePupper" } };
     }
 
     // The dog menu as its prefab lays it out: the menu's own mood balloon, the five breeds' pictures, the berry count,
