@@ -10,7 +10,12 @@ public static partial class Scenes
     static partial void GlobalMap(GameObject root, GameObject canvas)
     {
         var lists = root.GetComponent<Lists>();
-        lists.mapPopup = canvas.GetComponentInChildren<PopupManager>().mapPopup = root.GetComponentInChildren<MapManager>().mapPopup = MapPopup(lists);
+        var popups = canvas.GetComponentInChildren<PopupManager>();
+        lists.mapPopup = popups.mapPopup = root.GetComponentInChildren<MapManager>().mapPopup = MapPopup(lists);
+        // The pause menu's map button opens it too (refused outside the story and in the flashback room).
+        var mapButton = popups.pausePopup.transform.Find("MapButton").gameObject.AddComponent<AddPopupButton>();
+        mapButton.prefab = lists.mapPopup;
+        mapButton.mapButton = mapButton.onlyOnMainStory = true;
         // The map places a pin where the pointer hits the global canvas.
         canvas.AddComponent<GraphicRaycaster>();
 
