@@ -30,7 +30,7 @@ public static partial class Scenes
         banner.objectiveFailedIcon = Hidden("ObjectiveFailed", banner.transform);
         banner.questCompletedIcon = Hidden("QuestCompleted", banner.transform);
         quests.newQuestPopupPrefab = banner.gameObject;
-        quests.questRewardPopup = Popup("QuestRewardPopup");
+        quests.questRewardPopup = PlayPopup("QuestRewardPopup");
         var reward = quests.questRewardPopup.AddComponent<QuestRewardPopup>();
         reward.questName = HudText("QuestName", reward.transform, true, true);
         reward.boltsRewardLabel = HudText("Bolts", reward.transform, true, true);
@@ -53,7 +53,7 @@ public static partial class Scenes
         note.myText = HudText("Text", note.notificationWindowTransform);
 
         // The dust radar's tutorial: its ping, restarted every few seconds.
-        lists.radarTutorialPopup = Popup("RadarTutorialPopup");
+        lists.radarTutorialPopup = PlayPopup("RadarTutorialPopup");
         lists.radarTutorialPopup.AddComponent<DustRadarTutorial>().pingObject = HudImage("Ping", lists.radarTutorialPopup.transform, true).gameObject;
         Closes(lists.radarTutorialPopup, true);
         lists.equipNewWeaponPopup = EquipNewWeaponPopup();
@@ -65,7 +65,7 @@ public static partial class Scenes
     // pauses the game while it shows and closes as the pause popups do.
     static GameObject MapPopup(Lists lists)
     {
-        var popup = Popup("MapPopup");
+        var popup = PlayPopup("MapPopup", false);
         popup.AddComponent<PausePopup>();
         var map = popup.AddComponent<MapPopupController>();
         map.mapParent = Prefab("Map", popup.transform).transform;
@@ -95,7 +95,7 @@ public static partial class Scenes
         map.teleportInputText = Hidden("TeleportInput", popup.transform);
         map.chestInfoPC = Hidden("ChestInfoPC", popup.transform);
         map.chestInfoJoysticks = Hidden("ChestInfoJoysticks", popup.transform);
-        Closes(map.chestHelpPopup = Popup("ChestHelpPopup"), true);
+        Closes(map.chestHelpPopup = PlayPopup("ChestHelpPopup"), true);
         map.changeFloorInput = Label("ChangeFloorInput", popup.transform, "ChangeFloors");
         map.returnButton = Label("ReturnButton", popup.transform, "Return");
         return popup;
@@ -105,7 +105,7 @@ public static partial class Scenes
     // screen's labels), each a button that equips it there; Return or Escape keeps the weapons as they are.
     static GameObject EquipNewWeaponPopup()
     {
-        var popup = Popup("EquipNewWeaponPopup");
+        var popup = PlayPopup("EquipNewWeaponPopup");
         var equip = popup.AddComponent<EquipWeaponPopup>();
         equip.newWeaponLabel = WeaponLabel("NewWeapon", popup.transform).transform;
         var screen = equip.equipmentScreen = popup.AddComponent<PlayerEquipmentAndLevelScreen>();
@@ -140,22 +140,13 @@ public static partial class Scenes
         return label;
     }
 
-    // What closes an information popup: Escape, and a Return button (selected when it opens, if asked).
+    // The Return button that closes an information popup as Escape does (selected when it opens, if asked).
     static GameObject Closes(GameObject popup, bool selected)
     {
-        popup.AddComponent<ClosePopupWithEsc>();
-        var back = Button(Prefab("ReturnButton", popup.transform), "Return");
+        var back = OnlyButton(popup, "Return");
         back.startSelected = selected;
         back.gameObject.AddComponent<ClosePopupButton>();
         return back.gameObject;
-    }
-
-    // A popup template: what PopupManager opens and closes.
-    static GameObject Popup(string name)
-    {
-        var popup = Prefab(name);
-        popup.AddComponent<PopupObject>();
-        return popup;
     }
 
     // A blank mark or prompt inside a template, hidden until the game shows it.

@@ -95,8 +95,7 @@ public static partial class Scenes
         c.heartFullSprite = c.heartEmptySprite = Blank();
         c.killTitle = Prefab("KillTitle", p.transform);
         c.killTitle.SetActive(false);
-        c.returnButton = OnlyButton(p, "Return").gameObject;
-        c.returnButton.AddComponent<ClosePopupButton>();
+        c.returnButton = Closes(p, true);
 
         var row = Prefab("Contact", p.transform);
         var b = row.AddComponent<ContactButton>();
