@@ -61,7 +61,9 @@ public class AchievementUnlockedPopup : PseudoSingleton<AchievementUnlockedPopup
 		achievementName.text = TranslationSystem.FindTerm("AchievementNames", newAch);
 		achievementName.originalText = "";
 		achievementName.ApplyText();
-		achievementIcon.sprite = PseudoSingleton<Helpers>.instance.GetAchievementObject(newAch).achievementIcon;
+		var achObject = PseudoSingleton<Helpers>.instance.GetAchievementObject(newAch);
+		achievementIcon.sprite = (achObject != null) ? achObject.achievementIcon : null;
+		achievementIcon.enabled = achievementIcon.sprite != null;
 		achievementIcon.SetNativeSize();
 		// With more entries waiting, each banner holds 2 s instead of 3 s so the backlog clears
 		// faster.
