@@ -156,7 +156,7 @@ public class AlmaNearDeathFlashback : MonoBehaviour
 		
 		yield return gameTime.WaitForSeconds(5);
 		
-		PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(cameraPos2.transform.position, 3f).SetEase(Ease.InOutSine);
+		PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(cameraPos2.transform.position - Vector3.forward * 15, 3f).SetEase(Ease.InOutSine);
 		yield return gameTime.WaitForSeconds(3.5f);
 		
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(transform.position));				
@@ -178,7 +178,7 @@ public class AlmaNearDeathFlashback : MonoBehaviour
 		
 		raquel1Animator.PlayAnimationLoop("Idle");
 		
-		PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(cameraPos3.transform.position, 1.5f).SetEase(Ease.InOutSine);		
+		PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(cameraPos3.transform.position - Vector3.forward * 15, 1.5f).SetEase(Ease.InOutSine);		
 		
 		yield return gameTime.WaitForSeconds(2f);
 		//Alma Gets Up
