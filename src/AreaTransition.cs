@@ -117,15 +117,20 @@ public class AreaTransition : MonoBehaviour
     {
         yield return new WaitForSeconds(0.05f);
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
-        // Only the first N player slots, N being the live count, are re-linked after the load;
+        // Each live player is re-linked after the load;
         // each is unparented and has its scale reset before its ground is checked.
-        for (int i = 0; i < PlayerInfo.NumberOfAlivePlayers(); i++)
+        int aliveCount = PlayerInfo.NumberOfAlivePlayers();
+        int relinked = 0;
+        foreach (var player in PseudoSingleton<PlayersManager>.instance.players)
         {
-            PseudoSingleton<PlayersManager>.instance.players[i].GetDependencies();
-            PseudoSingleton<PlayersManager>.instance.players[i].myCharacter.GetDependencies();
-            PseudoSingleton<PlayersManager>.instance.players[i].transform.parent = null;
-            PseudoSingleton<PlayersManager>.instance.players[i].transform.localScale = Vector3.one;
-            PseudoSingleton<PlayersManager>.instance.players[i].myCharacter.myPhysics.CheckCurrentGround(forceOnBiggestGround);
+            if (relinked >= aliveCount) break;
+            if (player.myCharacter.dead) continue;
+            player.GetDependencies();
+            player.myCharacter.GetDependencies();
+            player.transform.parent = null;
+            player.transform.localScale = Vector3.one;
+            player.myCharacter.myPhysics.CheckCurrentGround(forceOnBiggestGround);
+            relinked++;
         }
         // The camera is raised by player one's height to keep elevated players framed.
         PseudoSingleton<CameraSystem>.instance.myTransform.position += Vector3.up * PseudoSingleton<PlayersManager>.instance.players[0].myCharacter.myPhysics.globalHeight;
