@@ -39,11 +39,12 @@ public class AudioController : PseudoSingleton<AudioController>
 	public static EventInstance Play(string eventName, float volume = 1f, float pitch = 1f)
 	{
 		EventInstance eventInstance;
-		// Names under six characters are rejected and an unstarted placeholder instance is
-		// returned.
+		// Names under six characters are rejected and an unstarted, already released placeholder
+		// handle is returned.
 		if (eventName.Length < 6)
 		{
 			eventInstance = RuntimeManager.CreateInstance("event:/empty");
+			eventInstance.release();
 			Debug.LogWarning("[FE] Fmod event too short");
 			return eventInstance;
 		}
