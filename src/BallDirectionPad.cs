@@ -110,7 +110,7 @@ public class BallDirectionPad : MonoBehaviour
 				}
 				// A new ball cancels any earlier WaitForBall, so currentBall and the collider
 				// state pass to the new one.
-				StopAllCoroutines();
+				StopCoroutine("WaitForBall");
 				StartCoroutine("WaitForBall", hit.transform.GetComponent<Atributes>().myOwner.gameObject.GetComponent<RollingBall>());
 			}
 		}
