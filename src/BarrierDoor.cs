@@ -48,9 +48,23 @@ public class BarrierDoor : MonoBehaviour
 
 	public bool cutsceneDoor = true;
 
+	private bool cutsceneRunning;
+
     public void InteractWithPlayer()
     {
         interactedWithPlayer = true;
+    }
+
+    private void RestoreInterruptedCutscene()
+    {
+        if (!cutsceneRunning)
+        {
+            return;
+        }
+        cutsceneRunning = false;
+        PlayerInfo.cutscene = false;
+        PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;
+        Time.timeScale = PseudoSingleton<gameTime>.instance.defaultTimeScale;
     }
 
     public void BlockButtonActivated()
@@ -279,6 +293,7 @@ public class BarrierDoor : MonoBehaviour
 
     public IEnumerator CloseDoor()
 	{
+		RestoreInterruptedCutscene();
 		// A value of 0 turns the check off. Otherwise closing waits, checking every 0.1 s, until
 		// no live, active player stands above that Y.
 		if (dontCloseIfPlayerPosYHigherThan != 0)
@@ -346,6 +361,7 @@ public class BarrierDoor : MonoBehaviour
 
     public IEnumerator OpenDoor()
 	{
+		RestoreInterruptedCutscene();
 		Debug.Log("Opening door");
 		myCollider.gameObject.SetActive(true);
 		myCollider.enabled = false;
@@ -375,6 +391,7 @@ public class BarrierDoor : MonoBehaviour
 			{
 				PseudoSingleton<PlayersManager>.instance.StopAllPlayers(false);
 				PlayerInfo.cutscene = true;
+				cutsceneRunning = true;
 				PseudoSingleton<CameraSystem>.instance.scriptedMovement = true;
 				PseudoSingleton<GlobalGameManager>.instance.ForceGarbageCollect(10);
 			    if(buttonOpenedThisDoor)
@@ -457,6 +474,7 @@ public class BarrierDoor : MonoBehaviour
 			PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;
 			Time.timeScale = PseudoSingleton<gameTime>.instance.defaultTimeScale;
 			cameraMoved = false;
+			cutsceneRunning = false;
 		}
 		// Repeated here because closing coroutines may have changed the flag during the waits.
 		doorClosed = false;
