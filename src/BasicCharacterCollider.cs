@@ -272,7 +272,7 @@ public class BasicCharacterCollider : MonoBehaviour {
 					sortingObject2 = hit.transform.parent.GetComponent<SortingObject>();
 				}
 
-				if (sortingObject2.GetComponent<BulletRaycaster>() != null && sortingObject2.GetComponent<BulletRaycaster>().ricochetBulletPool != null){
+				if (sortingObject2 != null && sortingObject2.GetComponent<BulletRaycaster>() != null && sortingObject2.GetComponent<BulletRaycaster>().ricochetBulletPool != null){
 					return;
 				}
 			}
