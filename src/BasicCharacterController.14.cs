@@ -139,6 +139,12 @@ public partial class BasicCharacterController : MonoBehaviour
             if (!currentWallHit.transform.GetComponent<BoxCollider2D>().enabled || PlayerInfo.cutscene)
             {
                 //Edge case, if the character is no longer grounded or is in cutscene, dont launch the player towards the wall hit (ie. if it was moving and the player moved away with it. The collider will be disabled then)
+                currentWallHit.transform.DOPlay();
+                if (currentWallHit.transform.parent != null)
+                {
+                    currentWallHit.transform.parent.DOPlay();
+                }
+                ManageWallHitRotation(currentWallHit, true);
                 myPhysics.delta = Vector3.zero;
                 transform.parent = null;
                 pullingEnemyWithHookshot = false;
