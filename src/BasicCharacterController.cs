@@ -388,8 +388,7 @@ public partial class BasicCharacterController : MonoBehaviour
         // The speed at Awake is captured so RestoreOriginalSpeed can undo later changes.
         originalSpeed = speed;
         myDirection = Vector3.right;
-        // This subscription is removed in OnDisable but added only in Awake. After the object is
-        // disabled and enabled again, Landing is no longer subscribed.
+        // This subscription is removed in OnDisable and added again in OnEnable.
         myPhysics.landedDelegate += Landing;
     }
 
@@ -457,6 +456,8 @@ public partial class BasicCharacterController : MonoBehaviour
     {
         invencible = false;
         MakePlayerVisible();
+        myPhysics.landedDelegate -= Landing;
+        myPhysics.landedDelegate += Landing;
 
         // The Contains check keeps the sprite transform from being added to the camera targets
         // twice when the object is re-enabled.
