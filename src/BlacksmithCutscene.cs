@@ -137,6 +137,7 @@ public class BlacksmithCutscene : MonoBehaviour
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 
         // The normal end and the skip path both finish through PlayerRecovery.
+        StopCoroutine("SkipCutsceneInput");
         yield return PlayerRecovery();
     }
 
@@ -167,7 +168,7 @@ public class BlacksmithCutscene : MonoBehaviour
     }
 
     /// <summary>
-    /// Loops until EndCutscene stops it; the press count is never reset, so presses need not be in
+    /// Loops until EndCutscene or the normal end stops it; the press count is never reset, so presses need not be in
     /// a row.
     /// </summary>
     IEnumerator SkipCutsceneInput()
