@@ -204,6 +204,8 @@ public class BuddhaMinion : EnemyController
             // Cancels the hop loop or any running attack before the spin; it also stops
             // LaserAimLine if a laser was running.
             StopAllCoroutines();
+            laserAimLine.enabled = false;
+            laserSpawnPoint.gameObject.SetActive(false);
             StartCoroutine("SpinAttack");
         }
     }
@@ -227,8 +229,8 @@ public class BuddhaMinion : EnemyController
         yield return new WaitForSeconds(0.1f);
         myAnimator.mySpriteRenderer.color = Color.white;
         myAnimator.PlayAnimationOnce("Attack");
-        // The sprite is scaled to 1.35 for the swing and only returned to 1 by
-        // ReturnToNormalScale, which the parry path calls.
+        // The sprite is scaled to 1.35 for the swing and returned to 1 by
+        // ReturnToNormalScale, which the parry path and the end of the swing call.
         myAnimator.mySpriteRenderer.transform.DOScale(1.35f, 0.1f);
         myPhysics.delta = Vector3.zero;
         yield return new WaitForSeconds(0.1f);
@@ -244,6 +246,7 @@ public class BuddhaMinion : EnemyController
         deflectPlayerAttacks = false;
         myPhysics.delta = Vector3.zero;
         extraColliders.gameObject.SetActive(false);
+        ReturnToNormalScale();
         yield return new WaitForSeconds(0.3f);
         PlayIdleAnimation();
         yield break;
@@ -356,6 +359,7 @@ public class BuddhaMinion : EnemyController
             // As with the spin, this cancels the hop loop and any previous laser, including its
             // aim line coroutine.
             StopAllCoroutines();
+            extraColliders.gameObject.SetActive(false);
             StartCoroutine("FireLaser");
         }
     }
