@@ -38,6 +38,7 @@ public class CallObjectPoolCoroutine : MonoBehaviour {
             myTransform = this.transform;
         }
         // The coroutine is started by name, so StopAllCoroutines in OnDisable ends it.
+        currentLoop = 0;
         StartCoroutine ("Cycle");
     }
 	
@@ -75,8 +76,7 @@ public class CallObjectPoolCoroutine : MonoBehaviour {
                     yield return gameTime.WaitForSeconds(myTargets[i].timeAfter);
                 }
             }
-			// currentLoop is never reset, so after a disable and re-enable the count carries over
-			// from the earlier run.
+			// currentLoop is reset on every enable, so each run counts its loops from zero.
 			currentLoop++;
 		} while (currentLoop< maxLoops || maxLoops<= 0);
 	}
