@@ -528,8 +528,12 @@ public class CameraSystem : PseudoSingleton<CameraSystem>
                 i--;
             }
         }
-        // If every target was removed here the count is zero and the division yields non-finite
-        // values.
+        // If every target was removed here the current position is returned, as for an empty
+        // list.
+        if (targetsList.Count == 0)
+        {
+            return myPosition;
+        }
         media /= targetsList.Count;
         media.z = -15;
         if (PlayersManager.instance.GetFirstAlivePlayer() != null)
