@@ -16,12 +16,15 @@ public class CannonBallEntrance : MonoBehaviour {
 	public bool spawnOnlyInSameHeightAsPlayer;
 	private float lastBallSpawnTime;
 	private GameObject lastSpawnedBall;
+	private bool roomFlipChecked;
 	public CollisionTrigger myCollisionTrigger;
 	// Use this for initialization
 	public void OnEnable () {
-		CheckRoomFlip ();
+		if (!roomFlipChecked) {
+			roomFlipChecked = true;
+			CheckRoomFlip ();
+		}
 		// Side launchers rest at 0.15 while firing and at 0.5 when they only catch balls.
-		SetZPosition (0.15f);
 		if (interval > 0) {
 			if (myDirection == AxisDirections.RIGHT || myDirection == AxisDirections.LEFT) {
 				SetZPosition (0.15f);
