@@ -192,9 +192,9 @@ public class CardGamePopup : PseudoSingleton<CardGamePopup>
             CardController card = GetOpponentCardThatHaventAttacked();
             if (card == null)
             {
-                // With no card left able to attack, the turn ends right here: the card set, the
-                // final wait, the attack-status reset and opponentTurn = false are all skipped.
-                yield break;
+                // With no card left able to attack, the attack loop ends and the turn continues
+                // to the card set, the final wait, the attack-status reset and opponentTurn = false.
+                break;
             }
             UnsightedCardMove move = new UnsightedCardMove();
             move.stamina = 1;
@@ -457,9 +457,9 @@ public class CardGamePopup : PseudoSingleton<CardGamePopup>
         yield return gameTime.WaitForSeconds(0.2f);
         attackingCard.CardAlreadyAttacked();
 
-        // Input is released even on the opponent's turn; there it is reset by the opponent loop
-        // and the turn-end code.
-        ignorePlayerInput = false;
+        // Input is released only on the player's turn; during the opponent's turn it stays
+        // blocked.
+        ignorePlayerInput = opponentTurn;
         playingAnimation = false;
     }
 
