@@ -39,16 +39,17 @@ public class ChangeWallSizeOnEnable : MonoBehaviour
             // editorTime is bumped before every ApplyWallSize call, including the later one on
             // this object.
             ElevatedGroundGenerator.editorTime++;
+            float previousUpWallSize = Mathf.Max(PseudoSingleton<DungeonWallsGenerator>.instance.upWall1.sizeZ, 6f);
             PseudoSingleton<DungeonWallsGenerator>.instance.upWall1.sizeZ = upWallSize;
             PseudoSingleton<DungeonWallsGenerator>.instance.upWall2.sizeZ = upWallSize;
 
             PseudoSingleton<DungeonWallsGenerator>.instance.upWall1.ApplyWallSize(false);
             PseudoSingleton<DungeonWallsGenerator>.instance.upWall2.ApplyWallSize(false);
 
-            // The ground and camera bounds grow by the extra size beyond 6 and shift up by half of
-            // it so the bottom edge stays put; for a size of 10, 4 is added and the centre moves
-            // up 2.
-            float sizeToAdd = upWallSize - 6;
+            // The ground and camera bounds grow by the extra size beyond the previous size (at least 6)
+            // and shift up by half of it so the bottom edge stays put; for a size of 10 over 6, 4 is
+            // added and the centre moves up 2.
+            float sizeToAdd = upWallSize - previousUpWallSize;
             PseudoSingleton<DungeonWallsGenerator>.instance.groundSprite.size += Vector2.up * sizeToAdd;
             PseudoSingleton<DungeonWallsGenerator>.instance.groundSprite.transform.position += Vector3.up * sizeToAdd * 0.5f;
             PseudoSingleton<DungeonWallsGenerator>.instance.cameraBoundaries.localScale += Vector3.up * sizeToAdd;
