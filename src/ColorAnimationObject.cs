@@ -56,6 +56,11 @@ public class ColorAnimation :MonoBehaviour{
 		i = 0;
 		while(maxLoops < 0 || i < maxLoops)
 		{
+			if(myColors.Length == 0)
+			{
+				yield return null;
+				continue;
+			}
 			foreach(ColorAnimationObject myColor in myColors)
 			{
 				if(myRenderer != null)
