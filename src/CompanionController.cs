@@ -259,6 +259,10 @@ public class CompanionController : MonoBehaviour
 		{
 			return;
 		}
+		if (target == null || target.GetComponent<BasicCharacterController>() == null)
+		{
+			return;
+		}
 		// Opens the popup only if no popup is open, but always sets up the top popup. The 0.1 s
 		// check skips the press that ended mecha riding.
 		if (ButtonSystem.GetKeyDown(PseudoSingleton<GlobalInputManager>.instance.inputData.GetInputProfile(playerNum).interact) && Vector3.Distance(base.transform.position, PseudoSingleton<PlayersManager>.instance.playerObjects[playerNum].transform.position) < 1.5f && !PseudoSingleton<PlayersManager>.instance.playerObjects[playerNum].myCharacter.holdingObject && PseudoSingleton<PlayersManager>.instance.playerObjects[playerNum].myCharacter.NearAHoldableObject() == null && !PseudoSingleton<PlayersManager>.instance.playerObjects[playerNum].myCharacter.nearNPC && !PseudoSingleton<PlayersManager>.instance.playerObjects[playerNum].myCharacter.carryingRaquel && !PseudoSingleton<PlayersManager>.instance.playerObjects[playerNum].myCharacter.climbing && !IngameInputPopupManager.instance.AtLeastOneActive() && !target.GetComponent<BasicCharacterController>().ridingMecha && !target.GetComponent<BasicCharacterController>().fishing && !target.GetComponent<BasicCharacterController>().usingShovel && !(Time.time <= target.GetComponent<BasicCharacterController>().endedRidingMechaTime + 0.1f))
@@ -848,9 +852,13 @@ public class CompanionController : MonoBehaviour
 		if (PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("DogChip", 0) > 0 || PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("DogChip", 1) > 0)
 		{
 			// Damage becomes originalAttack × 1.25 × the total DogChips on both players, e.g. 10
-			// base damage with 2 chips gives (int)25 = 25. It is never reset, so the last boosted
-			// value stays.
+			// base damage with 2 chips gives (int)25 = 25. Without the chip the original damage
+			// is used.
 			myAttackCollider.GetComponent<Atributes>().damage = (int)((float)originalAttack * 1.25f * (float)(PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("DogChip", 0) + PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("DogChip", 1)));
+		}
+		else
+		{
+			myAttackCollider.GetComponent<Atributes>().damage = originalAttack;
 		}
 		// The target can be destroyed during the wind-up wait, so it is checked again before the
 		// lunge.
