@@ -90,20 +90,19 @@ public class ConsoleInputController : PseudoSingleton<ConsoleInputController>
         return false;
     }
     /// <summary>
-    /// joyNum is ignored; the player comes from currentPlayer as left by the last key translation,
-    /// not from the argument.
+    /// joyNum selects the player whose keys are read.
     /// </summary>
     public float LeftAnalogValueV(int joyNum)
     {
 
-        if (currentPlayer == 0)
+        if (joyNum == 0)
         {
             if (Input.GetKey(KeyCode.S))
                 return -1;
             if (Input.GetKey(KeyCode.W))
                 return 1;
         }
-        if (currentPlayer == 1)
+        if (joyNum == 1)
         {
             if (Input.GetKey(KeyCode.K))
                 return -1;
@@ -116,14 +115,14 @@ public class ConsoleInputController : PseudoSingleton<ConsoleInputController>
     public float LeftAnalogValueH(int joyNum)
     {
 
-        if (currentPlayer == 0)
+        if (joyNum == 0)
         {
             if (Input.GetKey(KeyCode.A))
                 return -1;
             if (Input.GetKey(KeyCode.D))
                 return 1;
         }
-        if (currentPlayer == 1)
+        if (joyNum == 1)
         {
             if (Input.GetKey(KeyCode.J))
                 return -1;
@@ -156,7 +155,7 @@ public class ConsoleInputController : PseudoSingleton<ConsoleInputController>
     {
         if (targetAction == CharacterActions.Weapon1)
         {
-            // Unlike the stick methods, this uses joyNum directly, so both players' triggers are
+            // Like the stick methods, this uses joyNum directly, so both players' triggers are
             // polled each frame regardless of currentPlayer.
             if (joyNum == 0 && Input.GetKey(KeyCode.O))
                 return 1;
@@ -223,8 +222,7 @@ public class ConsoleInputController : PseudoSingleton<ConsoleInputController>
     /// </summary>
     public float VerticalAxisInterface()
     {
-        // Both calls read currentPlayer rather than the 0 or 1 passed, so the two branches read
-        // the same player.
+        // Each branch reads the player passed, so player 0 is checked before player 1.
         if (Mathf.Abs(LeftAnalogValueV(0)) > 0.3f)
         {
             return Mathf.Sign(LeftAnalogValueV(0));
