@@ -298,8 +298,17 @@ public class CrabBossClaw : MonoBehaviour
 			this.myLimb.curvedLimb = false;
             yield return new WaitForSeconds(0.4f);
 		}
+        if (this.parried)
+        {
+            yield break;
+        }
         this.clawAnimator.mySpriteRenderer.color = Color.red;
         yield return new WaitForSeconds(0.25f);
+        if (this.parried)
+        {
+            this.clawAnimator.mySpriteRenderer.color = Color.white;
+            yield break;
+        }
 
         AudioController.Play(this.myController.clawAttack, 1f, 1f);
         // The direction is measured again after the wind-up, so the lunge and warning line aim at
@@ -324,7 +333,15 @@ public class CrabBossClaw : MonoBehaviour
         this.warningLine.DOColor(new Color2(col1, col1), new Color2(col1, col2), 0.25f).SetLoops(2, LoopType.Yoyo);
         yield return new WaitForSeconds(0.15f);
         this.clawAnimator.mySpriteRenderer.color = Color.white;
+        if (this.parried)
+        {
+            yield break;
+        }
         yield return new WaitForSeconds(0.15f);
+        if (this.parried)
+        {
+            yield break;
+        }
         this.clawAnimator.PlayAnimationOnce("CloseClaw");
         this.lastAttackDirection = vector;
         // The claw can only be clashed during the 0.3s lunge window; it is turned off again below.
