@@ -72,9 +72,12 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 		{
 			craftingMaterialButtonGrid.GetChild(i).GetComponent<CraftingMaterialButton>().InitiateButton(materialsList[i]);
 		}
-		// With no materials, i is 0 and GetChild(-1) throws. At least one owned material is needed
-		// to reach the rest of this method.
-		craftingMaterialButtonGrid.GetChild(i - 1).GetComponent<TButtonNavigation>().onRight = confirmButton;
+		// With no materials, i is 0 and there is no last filled button to link to the confirm
+		// button.
+		if (i > 0)
+		{
+			craftingMaterialButtonGrid.GetChild(i - 1).GetComponent<TButtonNavigation>().onRight = confirmButton;
+		}
 		if (materialsList.Count > 0)
 		{
 			selectedItem = materialsList[0];
