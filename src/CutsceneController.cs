@@ -79,7 +79,7 @@ public class CutsceneController : PseudoSingleton<CutsceneController>
             ExitCutsceneMode();
     }
     /// <summary>
-    /// Not reset between cutscenes, so presses carry over from earlier scenes.
+    /// Reset when each cutscene starts reading skip input, so presses do not carry over.
     /// </summary>
     int numberOfPresses;
 
@@ -89,6 +89,7 @@ public class CutsceneController : PseudoSingleton<CutsceneController>
     /// </summary>
     IEnumerator SkipCutsceneInput()
     {
+        numberOfPresses = 0;
         yield return gameTime.IndependentWaitSeconds(.3f);
 
         while (cutscenePrefabInstance != null)
