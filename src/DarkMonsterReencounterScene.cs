@@ -133,10 +133,12 @@ public class DarkMonsterReencounterScene : MonoBehaviour
 
         CameraSystem.instance.scriptedMovement = false;
         CutsceneController.instance.ExitCutsceneMode();
-        // This is added even when dontMoveMonsterDown skipped the lowering in Start, which puts
-        // the monster 1000 above where it began.
-        targetDarkMonster.transform.position += Vector3.up * 1000f;
-        targetDarkMonster.mySpawner.transform.position += Vector3.up * 1000f;
+        // This is added only when Start did the lowering, so the monster returns to where it began.
+        if (dontMoveMonsterDown == false)
+        {
+            targetDarkMonster.transform.position += Vector3.up * 1000f;
+            targetDarkMonster.mySpawner.transform.position += Vector3.up * 1000f;
+        }
         cutsceneDarkMonster.gameObject.SetActive(false);
     }
 
