@@ -20,20 +20,23 @@ public class DialogueTrigger : SkippableCutsceneBase {
 
 	public void OnEnable () {
 		if (irisDialogue) {
-			// The disabling checks do not return, so playOnEnable can still start the dialogue on
+			// Each disabling check returns, so playOnEnable never starts the dialogue on
 			// an object that was just switched off.
 			if (!Helpers.instance.GetPlayerData().dataStrings.Contains("Iris")) {
 				gameObject.SetActive(false);
+				return;
 			}
 		}
 		if (!string.IsNullOrEmpty(dataName)) {
 			if (PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].dataStrings.Contains(dataName)) {
 				gameObject.SetActive(false);
+				return;
 			}
 		}
 		if (!string.IsNullOrEmpty(dontShowIfThisData)) {
 			if (PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].dataStrings.Contains(dontShowIfThisData)) {
 				gameObject.SetActive(false);
+				return;
 			}
 		}
 		if (playOnEnable) {
@@ -45,12 +48,14 @@ public class DialogueTrigger : SkippableCutsceneBase {
 		if (irisDialogue) {
 			if (!Helpers.instance.GetPlayerData().dataStrings.Contains("Iris")) {
 				gameObject.SetActive(false);
+				return;
 			}
 		}
 		if (onlyIfNoChipsEquipped) {
 			// Both player equip slots are read, so the save data must always hold two entries.
 			if (Helpers.instance.GetPlayerData().playersEquipData[0].chips.Count != 0 || Helpers.instance.GetPlayerData().playersEquipData[1].chips.Count != 0) {
 				gameObject.SetActive(false);
+				return;
 			}
 		}
 		if (!string.IsNullOrEmpty(dataName)) {
