@@ -32,6 +32,14 @@ public class DrillNPCWelcome : SkippableCutsceneBase
         // as welcomed and resumes here on the next load.
         if(PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("NPCWelcome" + myNPC.npcName))
         {
+            // A quit before the handover leaves no shovel; grant it now and show its popup.
+            if(PseudoSingleton<Helpers>.instance.PlayerHaveItem("TreasurePhotos") == 0 && PseudoSingleton<Helpers>.instance.PlayerHaveItem("Shovel") == 0)
+            {
+                PseudoSingleton<Helpers>.instance.AddPlayerItem("Shovel", 1);
+
+                StartCoroutine("WaitForShovel");
+            }
+
             // Resume the dig step only while the shovel is held and no photos are found yet;
             // arrows over holes already used stay hidden.
             if(PseudoSingleton<Helpers>.instance.PlayerHaveItem("TreasurePhotos") == 0 && PseudoSingleton<Helpers>.instance.PlayerHaveItem("Shovel") > 0)
