@@ -533,7 +533,7 @@ public class DungeonMapGenerator : PseudoSingleton<DungeonMapGenerator>
                 CreateDoorBetween(fillerRoom, lastPlacedRoom, smallestPath[indexPath].coordinates, false);
                 lastPlacedRoom = fillerRoom;
             }
-            if (indexPath == keyIndex)
+            if (indexPath == keyIndex || indexPath + 1 == keyIndex)
             {
                 fillerRoom.roomReward = RoomReward.Key;
                 keySet = true;
@@ -565,8 +565,7 @@ public class DungeonMapGenerator : PseudoSingleton<DungeonMapGenerator>
             indexPath += 2;
         }
         // This holds when the path length is odd: the last unpaired cell becomes a 1x1 room. That
-        // room takes the key if no earlier room got it, even when the connection has no key
-        // reward.
+        // room takes the key if the connection has a key reward and no earlier room got it.
         if (indexPath < smallestPath.Count)
         {
             AlreadyPlacedRoom fillerRoom = CreateFillRoom(lastPlacedRoom, corridorIndex, GetFillRoomDescription(connection, 1, 1), (int)smallestPath[indexPath].coordinates.x, (int)smallestPath[indexPath].coordinates.y, connection);
@@ -575,7 +574,7 @@ public class DungeonMapGenerator : PseudoSingleton<DungeonMapGenerator>
             lastPlacedRoom = fillerRoom;
             created.Add(fillerRoom);
 
-            if (!keySet)
+            if (connection.haveKeyAsReward && !keySet)
             {
                 fillerRoom.roomReward = RoomReward.Key;
                 keySet = true;
@@ -1028,7 +1027,7 @@ public class DungeonMapGenerator : PseudoSingleton<DungeonMapGenerator>
                     // tile within the new room's extent.
                     Vector2 testPosition = new Vector2(-x, y);
                     MoveRoomTo(currentRoom, (door) + testPosition);
-                    if (PossibleRoomSpace(currentRoom.roomSize, (door) + testPosition, currentRoom.areaConnections))
+                    if (RoomSpaceInsideMatrix(currentRoom.roomSize, (door) + testPosition, currentRoom.areaConnections))
                     {
                         currentRoom.coordinates = (door) + testPosition;
                         AxisDirections newRoomDirection = GetDoorDirection(currentRoom, neighboorRoom);
@@ -1327,8 +1326,8 @@ public class DungeonMapGenerator : PseudoSingleton<DungeonMapGenerator>
     /// Besides the room footprint, an area connection also reserves a fixed corridor shape beyond
     /// its side: a column 4 tall with a 5-wide band at the top for UP, 3 with a band for DOWN, and
     /// 7 cells straight out for RIGHT or LEFT. These offsets must stay identical to the ones
-    /// ApplyRoomToMatrix marks. Cells outside the matrix throw, and the caller does not catch that
-    /// here.
+    /// ApplyRoomToMatrix marks. Cells outside the matrix throw; PlaceAdjacentRoom counts that as
+    /// no space.
     /// </summary>
     public bool PossibleRoomSpace(Vector2 roomSize, Vector2 roomPosition, AreaConnection[] areaConnection)
     {
@@ -1603,8 +1602,8 @@ public class DungeonMapGenerator : PseudoSingleton<DungeonMapGenerator>
         return list;
     }
     /// <summary>
-    /// Any out-of-range write here, for example a margin past the matrix edge, is caught and
-    /// restarts generation.
+    /// Any out-of-range write here, for example a margin past the matrix edge, is caught,
+    /// restarts generation and is thrown again so the calling generation stops.
     /// </summary>
     public void ApplyRoomToMatrix(AlreadyPlacedRoom currentRoom)
     {
@@ -1699,6 +1698,18 @@ public class DungeonMapGenerator : PseudoSingleton<DungeonMapGenerator>
         catch (System.Exception)
         {
             Reload();
+            throw;
+        }
+    }
+    private bool RoomSpaceInsideMatrix(Vector2 roomSize, Vector2 roomPosition, AreaConnection[] areaConnection)
+    {
+        try
+        {
+            return PossibleRoomSpace(roomSize, roomPosition, areaConnection);
+        }
+        catch (System.IndexOutOfRangeException)
+        {
+            return false;
         }
     }
     public void InsertTileAtMatrix(int x, int y, AlreadyPlacedRoom currentRoom)
@@ -1793,8 +1804,8 @@ public class DungeonMapGenerator : PseudoSingleton<DungeonMapGenerator>
                     {
 
                         // A cell already queued is re-parented only when the route through the
-                        // current cell is not longer than the one it already has.
-                        if (!posNextsToVistit.Contains(cel) || cel.distanceToBeginning < currentVertex.distanceToBeginning + 1)
+                        // current cell is shorter than the one it already has.
+                        if (!posNextsToVistit.Contains(cel) || cel.distanceToBeginning > currentVertex.distanceToBeginning + 1)
                         {
                             if (!posNextsToVistit.Contains(cel))
                             {
