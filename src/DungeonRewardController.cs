@@ -82,9 +82,9 @@ public class DungeonRewardController : DungeonItemSpawner
             possibleRewards.RemoveAt(chooseReward);
         }
 
-        // With a single configured type that type fills every slot; this indexes chosenRewards[0],
-        // so the list must not be empty, which holds only if that type passed its filter.
-        if(rewardTypes.Count == 1)
+        // With a single configured type that type fills every slot, provided that type passed
+        // its filter; otherwise chosenRewards stays empty.
+        if(rewardTypes.Count == 1 && chosenRewards.Count > 0)
         {
             for (int i = 0; i < numberOfItems - 1; i++)
             {
