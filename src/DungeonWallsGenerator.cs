@@ -253,7 +253,7 @@ public class DungeonWallsGenerator : PseudoSingleton<DungeonWallsGenerator> {
 
 		// In a flipped room the stored direction is swapped back, so the door records its side in
 		// the unmirrored data.
-		if (DungeonRoomController.instance.flipRoom)
+		if (DungeonRoomController.instance != null && DungeonRoomController.instance.flipRoom)
 			if (doorDirection == AxisDirections.RIGHT)
 				doorDirection = AxisDirections.LEFT;
 			else if (doorDirection == AxisDirections.LEFT)
@@ -371,6 +371,9 @@ public class DungeonWallsGenerator : PseudoSingleton<DungeonWallsGenerator> {
 
 				if (lastSpawnedObject != spawnTransform.gameObject.name)
 					break;
+
+				if (attempts < 10 && PseudoSingleton<MapManager>.instance.currentAreaDescription.groundDetails.Length > 1)
+					GameObject.Destroy(spawnTransform.gameObject);
 
 			} while (attempts < 10 && PseudoSingleton<MapManager>.instance.currentAreaDescription.groundDetails.Length > 1);
 
