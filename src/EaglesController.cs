@@ -400,8 +400,8 @@ public class EaglesController : MonoBehaviour {
             if (firstSchokPassed && enemyNumber < secondaryHarpies.Length) {
                 // This extends the phase by 4 s while the current harpy is still alive. Past 50 s
                 // from the start, the penalty drops by 9999 so the loop ends on its next check.
-                if (Time.time > shockTimer + shockDuration + schokPunishment) {
-                    if (!secondaryHarpies[enemyNumber].dead || secondaryHarpies[enemyNumber].gameObject.activeInHierarchy) {
+                if (Time.time + 3.5f >= shockTimer + shockDuration + schokPunishment) {
+                    if (!secondaryHarpies[enemyNumber].dead && secondaryHarpies[enemyNumber].gameObject.activeInHierarchy) {
                         schokPunishment += 4;
                     }
                 }
