@@ -96,6 +96,11 @@ public class ElevatedGround : MonoBehaviour
 	public bool deparentCeilingIfInfinityWall = true;
 	private bool resizeInfinityWalls = false;
 	private float playerTraversalPercentage;
+	private bool slopeFlipped;
+	private bool platformHidden;
+	private float shownScaleX;
+	private Material groundMaterial;
+	private Material wallMaterial;
 
 	void OnEnable()
 	{
@@ -226,13 +231,15 @@ public class ElevatedGround : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.2f);
 		// Left and right ramps swap when the player's room is flipped. This runs after a delay,
-		// and a later enable runs it again, so a ramp swapped once is swapped back.
-		if(slopeDirection == AxisDirections.LEFT && PseudoSingleton<MapManager>.instance.playerRoom.flip)
+		// and a later enable runs it again, so the swap is only applied once.
+		if(!slopeFlipped && slopeDirection == AxisDirections.LEFT && PseudoSingleton<MapManager>.instance.playerRoom.flip)
 		{
 			slopeDirection = AxisDirections.RIGHT;
-		} else if(slopeDirection == AxisDirections.RIGHT && PseudoSingleton<MapManager>.instance.playerRoom.flip)
+			slopeFlipped = true;
+		} else if(!slopeFlipped && slopeDirection == AxisDirections.RIGHT && PseudoSingleton<MapManager>.instance.playerRoom.flip)
 		{
 			slopeDirection = AxisDirections.LEFT;
+			slopeFlipped = true;
 		}
 		if(infinityWall && height == 0 && resizeInfinityWalls)
 		{
@@ -306,6 +313,13 @@ public class ElevatedGround : MonoBehaviour
 			return;
 		SpriteRenderer sprite = GetComponent<ElevatedGroundGenerator>().groundSprite;
 		SpriteRenderer wallsprite = GetComponent<ElevatedGroundGenerator>().wallSprite;
+		if(!platformHidden)
+		{
+			platformHidden = true;
+			shownScaleX = myTransform.localScale.x;
+			groundMaterial = sprite.sharedMaterial;
+			wallMaterial = wallsprite.sharedMaterial;
+		}
 		GetComponent<ElevatedGroundGenerator>().wallDegrade.enabled = false;
 			
 		AudioController.Play(GlobalGameManager.instance.gameSounds.energySound, 1f, 1);
@@ -329,6 +343,15 @@ public class ElevatedGround : MonoBehaviour
 		SpriteRenderer sprite = GetComponent<ElevatedGroundGenerator>().groundSprite;
 		SpriteRenderer wallsprite = GetComponent<ElevatedGroundGenerator>().wallSprite;
 		SpriteRenderer Wallwalk = GetComponent<ElevatedGroundGenerator>().wallDegrade;
+		if(platformHidden)
+		{
+			platformHidden = false;
+			myTransform.DOKill();
+			myTransform.localScale = new Vector3(shownScaleX, myTransform.localScale.y, myTransform.localScale.z);
+			sprite.sharedMaterial = groundMaterial;
+			wallsprite.sharedMaterial = wallMaterial;
+			Wallwalk.enabled = true;
+		}
 		// The wall gradient's colour is stored before its alpha is cleared, so the fade restores
 		// the designed tint.
 		Color walkColor = GetComponent<ElevatedGroundGenerator>().wallDegrade.color;
