@@ -266,8 +266,10 @@ public class EnemyController : MonoBehaviour
 		}
 		if (npcUnsighted && PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains(GetNPCUnsightedName()))
 		{
+			dead = true;
 			SetCorpse();
 			gameObject.SetActive(false);
+			return true;
 		}
 		return false;
 	}
@@ -756,7 +758,7 @@ public class EnemyController : MonoBehaviour
 		}
 		else
 		{
-			myPhysics.delta = (transform.position - basicCharacterController.transform.position).normalized;
+			myPhysics.delta = (transform.position - hitObject.myOwner.transform.position).normalized;
 		}
 		myPhysics.delta *= 14f;
 		StartCoroutine("ClashedCoroutine");
@@ -909,7 +911,7 @@ public class EnemyController : MonoBehaviour
 						jumpPoint = GetJumpPoint();
 						if (jumpPoint != Vector3.zero)
 						{
-							if (wallCollider.hole || myPhysics.currentElevatedGround.deepWater || myPhysics.currentElevatedGround.spikes)
+							if (wallCollider != null && wallCollider.hole || myPhysics.currentElevatedGround != null && (myPhysics.currentElevatedGround.deepWater || myPhysics.currentElevatedGround.spikes))
 							{
 								yield return DashCoroutine(false, 10f, 0.3f, 0f);
 								wallHit = PseudoSingleton<Helpers>.instance.WorldRaycast(myTransform.position, GetPlayerDirection(), myPhysics.globalHeight, Mathf.Clamp(GetPlayerDistance(), 0f, 2f), true, myPhysics.currentElevatedGround);
@@ -1002,6 +1004,16 @@ public class EnemyController : MonoBehaviour
 			if (wallHit.collider != null)
 			{
 				ElevatedGround wallCollider = wallHit.transform.GetComponent<ElevatedGround>();
+				if (wallCollider == null)
+				{
+					if (!idleSearching)
+					{
+						PlayerHidden();
+						idleSearchingCoroutine = StartCoroutine(IdleSearchingCoroutine());
+					}
+					yield return gameTime.WaitForSeconds(0.1f);
+					continue;
+				}
 				if (wallCollider.slope || myPhysics.currentElevatedGround != null && myPhysics.currentElevatedGround.slope)
 				{
 					if (myPhysics.currentElevatedGround != null && myPhysics.currentElevatedGround.slope)
