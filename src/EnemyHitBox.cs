@@ -367,7 +367,7 @@ public class EnemyHitBox : MonoBehaviour
             {
                 if (otherAtributes.myType == HitObjectType.PlayerMelee && otherAtributes.myOwner.GetComponent<BasicCharacterController>() != null && otherAtributes.myOwner.GetComponent<BasicCharacterController>().ridingSpinner)
                 {
-                    if (myController.deflectPlayerAttacks)
+                    if (myController != null && myController.deflectPlayerAttacks)
                         return;
                     if (!otherAtributes.myOwner.GetComponent<BasicCharacterController>().spinnerAttacking)
                         return;
@@ -640,6 +640,7 @@ public class EnemyHitBox : MonoBehaviour
             }
         }
 
+        hitCharacterController = null;
         if (hitObject.transform.parent != null)
         {
             hitCharacterController = hitObject.transform.parent.GetComponent<BasicCharacterController>();
@@ -744,11 +745,11 @@ public class EnemyHitBox : MonoBehaviour
             {
                 return;
             }
-            if(hitObject.myOwner == null || hitObject.myOwner.myTransform == null)
+            if(hitObject.myOwner != null && hitObject.myOwner.myTransform == null)
             {
                 hitObject.myOwner.SetDependencies();
             }
-            ObjectPoolManager.instance.ActivatePoolObject("HitParticleSmaller", Vector3.one * 0.5f, true).transform.position = (hitObject.myOwner.myTransform.position + myAtributes.myOwner.myTransform.position) * 0.5f + Vector3.up * myAtributes.myOwner.globalHeight;
+            ObjectPoolManager.instance.ActivatePoolObject("HitParticleSmaller", Vector3.one * 0.5f, true).transform.position = ((hitObject.myOwner != null ? hitObject.myOwner.myTransform.position : hitObject.transform.position) + myAtributes.myOwner.myTransform.position) * 0.5f + Vector3.up * myAtributes.myOwner.globalHeight;
         }
         else if (hitObject.myType == HitObjectType.SmallBullet)
         {
@@ -1262,7 +1263,7 @@ public class EnemyHitBox : MonoBehaviour
         {
             return false;
         }
-        if ((hitObject.myOwner != null && hitObject.myOwner.GetComponent<PlayerInfo>() != null) || hitObject.myOwner.GetComponent<ShurikenController>() != null)
+        if (hitObject.myOwner != null && (hitObject.myOwner.GetComponent<PlayerInfo>() != null || hitObject.myOwner.GetComponent<ShurikenController>() != null))
         {
             int playerNum = 0;
             if(hitObject.myOwner != null && hitObject.myOwner.GetComponent<PlayerInfo>() != null)
