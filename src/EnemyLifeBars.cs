@@ -28,6 +28,15 @@ public class EnemyLifeBars : MonoBehaviour
 
 	private Tween purpleFillTween;
 
+	private Atributes currentTarget;
+
+	private Vector2 defaultFillPosition;
+
+	private void Awake()
+	{
+		defaultFillPosition = fullFill.anchoredPosition;
+	}
+
 	public void Start()
 	{
 		GetComponent<Image>().color = Color.grey;
@@ -56,6 +65,7 @@ public class EnemyLifeBars : MonoBehaviour
 			return;
 		}
 		target.myLifeBarHUD = this;
+		currentTarget = target;
 		if (bossBar)
 		{
 			fullFill.sizeDelta = new Vector2(250f, 6f);
@@ -125,6 +135,7 @@ public class EnemyLifeBars : MonoBehaviour
 		}
 		else
 		{
+			fullFill.anchoredPosition = defaultFillPosition;
 			while (Time.time < endBarTime && target != null)
 			{
 				// While the owner is inactive, the bar stays at the last seen position above its
@@ -153,6 +164,10 @@ public class EnemyLifeBars : MonoBehaviour
 		if (lastBarWasBossBar)
 		{
 			EnemyLifeBarPool.instance.ClearBossName();
+		}
+		if (currentTarget != null && currentTarget.myLifeBarHUD == this)
+		{
+			currentTarget.myLifeBarHUD = null;
 		}
 		base.gameObject.SetActive(false);
 	}
