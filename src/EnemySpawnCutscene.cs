@@ -202,6 +202,7 @@ public class EnemySpawnCutscene : MonoBehaviour
 				}
 				enemies = null;
 			}
+			enemies = null;
 		}
 		if (saveDefeatedEnemies)
 		{
