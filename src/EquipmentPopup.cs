@@ -307,7 +307,14 @@ public class EquipmentPopup : MonoBehaviour
 		this.lastButtonSelectedWasHelp = false;
 		this.lastSelectedWeapon = itemButton;
 		// selectedItemIndex is the weapon slot set by whoever opened the popup.
-		PseudoSingleton<Helpers>.instance.EquipWeapon(itemButton.name, this.playerNum, EquipmentPopup.selectedItemIndex);
+		if (EquipmentPopup.selectedEquipmentClass == EquipmentClass.Armor)
+		{
+			PseudoSingleton<Helpers>.instance.GetPlayerData().playersEquipData[this.playerNum].equippedArmor = itemButton.name;
+		}
+		else
+		{
+			PseudoSingleton<Helpers>.instance.EquipWeapon(itemButton.name, this.playerNum, EquipmentPopup.selectedItemIndex);
+		}
 		this.GetAlreadyEquippedItems();
 		this.SetEquippedItemIcon(false);
 	}
