@@ -216,6 +216,11 @@ public class EscapeCutsceneIntro : MonoBehaviour
 		PseudoSingleton<CameraSystem>.instance.minRoomY = PseudoSingleton<CameraSystem>.instance.minY;
 		PseudoSingleton<CameraSystem>.instance.maxRoomY = PseudoSingleton<CameraSystem>.instance.maxY;
 		PseudoSingleton<FmodMusicController>.instance.StopMusic(true);
+		PseudoSingleton<FmodMusicController>.instance.PlayMusic(escapeMusic);
+		DepthOfFieldModel.Settings dofSettings = PseudoSingleton<LevelPostProcessingController>.instance.currentPostProcessProfile.depthOfField.settings;
+		dofSettings.focusDistance = 1000;
+		PseudoSingleton<LevelPostProcessingController>.instance.currentPostProcessProfile.depthOfField.settings = dofSettings;
+		PseudoSingleton<LevelPostProcessingController>.instance.currentPostProcessProfile.depthOfField.enabled = false;
 		UnityEngine.Object.Instantiate<GameObject>(escapeSequenceTimer, PseudoSingleton<GlobalGameManager>.instance.globalCanvas.transform);
 		PseudoSingleton<PlayersManager>.instance.Skip();
 		yield break;
