@@ -38,6 +38,10 @@ public class EventAnimation : MonoBehaviour
 			yield return gameTime.WaitForSeconds(delay);
 		}
 		i = 0;
+		if (myEvents.Length == 0)
+		{
+			yield break;
+		}
 		// i counts single events, not full passes. With 3 events and maxLoops 2, the whole array
 		// still finishes once before the check, so 3 events run.
 		while (maxLoops < 0 || i < maxLoops)
