@@ -380,8 +380,9 @@ public class ExportLanguageDataToCSV : MonoBehaviour
         int column = 0;
         int row = 0;
 
-        // Fields fill the columns in order. This relies on every field being non-empty, since
-        // SplitCsv drops empty fields and any gap shifts every later value into the wrong column.
+        // Fields fill the columns in order. This relies on every empty field being quoted, since
+        // SplitCsv drops empty unquoted fields and any gap shifts every later value into the
+        // wrong column.
         for (; actualLine < lines.Length; actualLine++)
         {
             translatedTableData[column][row] = lines[actualLine];
@@ -419,7 +420,8 @@ public class ExportLanguageDataToCSV : MonoBehaviour
 
     /// <summary>
     /// Hand-written splitter: quoted text is kept whole, including commas and newlines, while
-    /// unquoted commas and newlines end a field. Empty or whitespace-only fields are discarded.
+    /// unquoted commas and newlines end a field. Unquoted empty or whitespace-only fields are
+    /// discarded; quoted fields are kept even when empty.
     /// </summary>
     public string[] SplitCsv(string fileData)
     {
@@ -446,7 +448,8 @@ public class ExportLanguageDataToCSV : MonoBehaviour
                     line = line.TrimEnd(new char[] { ' ', '"', '\n', '\r', '"', ',' });
                     textAreaActive = false;
 
-                    if (!string.IsNullOrEmpty(line) && line != "," && line != "\n" && line!=" ")
+                    // A quoted field is kept even when empty, so later columns stay aligned.
+                    if (line != null)
                     { 
                         result.Add(line);                       
                     }
@@ -634,21 +637,27 @@ public class ExportLanguageDataToCSV : MonoBehaviour
             {
                 XmlNode subNode = CreateNewNode(dilgoueIDNode, "action");
 
-                XmlAttribute eventAttribute = xmlInstance.CreateAttribute("event");
-                // Remove(0, 8) strips the "event = " prefix that ExportLanguagesCSV writes; a key
-                // part shorter than eight characters throws.
-                eventAttribute.Value = keyInfos[4].Remove(0, 8);
+                // The p part follows the event part, or takes its place when there is no event.
+                int pIndex = 4;
 
-                subNode.Attributes.Append(eventAttribute);
+                if (keyInfos[4].StartsWith("event = ", StringComparison.Ordinal))
+                {
+                    XmlAttribute eventAttribute = xmlInstance.CreateAttribute("event");
+                    // Remove(0, 8) strips the "event = " prefix that ExportLanguagesCSV writes.
+                    eventAttribute.Value = keyInfos[4].Remove(0, 8);
 
-                if (keyInfos.Length > 5)
+                    subNode.Attributes.Append(eventAttribute);
+                    pIndex = 5;
+                }
+
+                if (keyInfos.Length > pIndex)
                 {
                     // Remove(0, 4) strips "p = "; parts of three characters or fewer, such as the
                     // empty trailing part, are ignored.
-                    if (keyInfos[5].Length > 3)
+                    if (keyInfos[pIndex].Length > 3)
                     {
                         XmlAttribute pAttribute = xmlInstance.CreateAttribute("p");
-                        pAttribute.Value = keyInfos[5].Remove(0, 4);
+                        pAttribute.Value = keyInfos[pIndex].Remove(0, 4);
 
                         subNode.Attributes.Append(pAttribute);
                     }
@@ -688,17 +697,23 @@ public class ExportLanguageDataToCSV : MonoBehaviour
 
                 XmlNode subNode = CreateNewNode(childNode, "option");
 
-                XmlAttribute eventAttribute = xmlInstance.CreateAttribute("event");
-                eventAttribute.Value = keyInfos[4].Remove(0, 8);
+                int pIndex = 4;
 
-                subNode.Attributes.Append(eventAttribute);
-
-                if (keyInfos.Length > 5)
+                if (keyInfos[4].StartsWith("event = ", StringComparison.Ordinal))
                 {
-                    if (keyInfos[5].Length > 3)
+                    XmlAttribute eventAttribute = xmlInstance.CreateAttribute("event");
+                    eventAttribute.Value = keyInfos[4].Remove(0, 8);
+
+                    subNode.Attributes.Append(eventAttribute);
+                    pIndex = 5;
+                }
+
+                if (keyInfos.Length > pIndex)
+                {
+                    if (keyInfos[pIndex].Length > 3)
                     {
                         XmlAttribute pAttribute = xmlInstance.CreateAttribute("p");
-                        pAttribute.Value = keyInfos[5].Remove(0, 4);
+                        pAttribute.Value = keyInfos[pIndex].Remove(0, 4);
 
                         subNode.Attributes.Append(pAttribute);
                     }
