@@ -464,6 +464,7 @@ public class FText : MonoBehaviour
 
 		var jumpFixer = false;
 		var i = 0;
+		var holdIndex = false;
 		Sprite currentCaracterSprite = null;
 		// Tags in square brackets are stripped from the text as they are reached, so i keeps
 		// pointing at the character that followed the tag. A "[" with no closing "]" later in the
@@ -631,6 +632,7 @@ public class FText : MonoBehaviour
 					if (i < 0)
 					{
 						i = 0;
+						holdIndex = true;
 					}
 				}
 			}
@@ -773,7 +775,11 @@ public class FText : MonoBehaviour
 				}
 			}
 
-			i++;
+			if (!holdIndex)
+			{
+				i++;
+			}
+			holdIndex = false;
 		}
 
 		yield return new WaitForSecondsRealtime(.05f);
