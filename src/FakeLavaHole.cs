@@ -27,12 +27,15 @@ public class FakeLavaHole : MonoBehaviour
     /// The original light colours are stored before any tween, so ShowSprites can return to them
     /// after HideSprites blacks them out.
     /// </summary>
-    private void OnEnable()
+    private void Awake()
     {
         light1Color = light1.color;
         light2Color = light2.color;
         light3Color = light3.color;
+    }
 
+    private void OnEnable()
+    {
         StartCoroutine("DelayedOnEnable");
     }
 
@@ -47,7 +50,7 @@ public class FakeLavaHole : MonoBehaviour
 	
     public void OnDisable()
 	{
-        if (PseudoSingleton<LavaButton>.instance.lavaChanged != null)
+        if (PseudoSingleton<LavaButton>.instance != null && PseudoSingleton<LavaButton>.instance.lavaChanged != null)
             PseudoSingleton<LavaButton>.instance.lavaChanged -= CheckStatus;
     }
 
