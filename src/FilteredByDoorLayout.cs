@@ -76,10 +76,11 @@ public class FilteredByDoorLayout : MonoBehaviour
 
 	public bool CheckDoorFilter()
 	{
-		// This changes the lists themselves, so a second call on a flipped room flips them back.
-		if (PseudoSingleton<DungeonMapLoader>.instance.playerRoom.flip)
+		// This changes the lists themselves, so they are flipped only when their state differs from the room's.
+		if (PseudoSingleton<DungeonMapLoader>.instance.playerRoom.flip != this.filtersFlipped)
 		{
 			this.FlipDoorFilters();
+			this.filtersFlipped = !this.filtersFlipped;
 		}
 		// An empty filter never blocks anything. With Disable, any listed match hides the object.
 		// With Enable, every non-empty filter must match.
@@ -145,4 +146,6 @@ public class FilteredByDoorLayout : MonoBehaviour
 	public ActivationType activationType;
 
 	public float checkDelay = 0.025f;
+
+	private bool filtersFlipped;
 }
