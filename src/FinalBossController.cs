@@ -240,14 +240,17 @@ public class FinalBossController : PseudoSingleton<FinalBossController>
                 phase2CutscenePassed = true;
                 yield return Phase2Cutscene();
             }
-            else
+            if (phase2CutscenePassed)
             {
                 PseudoSingleton<FmodMusicController>.instance.SetMusicParameter("factorymuseum", 1f);
                 PseudoSingleton<FmodMusicController>.instance.SetMusicParameter("aquariumgarden", 0);
-                // previousSprites is only set by AssignBG, so in this loop it still refers to the
-                // last background from phase one.
+                // previousSprites refers to the background shown last, from phase one or the
+                // previous pair.
                 StartCoroutine(HideBG(previousSprites, previousColors, previousBGParent));
                 StartCoroutine(ShowBG(museumFactoryBGSprites, museumFactoryBGColors, museumFactoryBGParent));
+                previousBGParent = museumFactoryBGParent;
+                previousColors = museumFactoryBGColors;
+                previousSprites = museumFactoryBGSprites;
                 museumBoss.transform.position = boss1Pos.position;
                 factoryBoss.transform.position = boss2Pos.position;
                 museumBoss.gameObject.SetActive(true);
@@ -264,6 +267,9 @@ public class FinalBossController : PseudoSingleton<FinalBossController>
             PseudoSingleton<FmodMusicController>.instance.SetMusicParameter("aquariumgarden", 1f);
             StartCoroutine(HideBG(previousSprites, previousColors, previousBGParent));
             StartCoroutine(ShowBG(gardenAquariumBGSprites, gardenAquariumBGColors, gardenAquariumBGParent));
+            previousBGParent = gardenAquariumBGParent;
+            previousColors = gardenAquariumBGColors;
+            previousSprites = gardenAquariumBGSprites;
             gardenBoss.transform.position = boss1Pos.position;
             aquariumBoss.transform.position = boss2Pos.position;
             gardenBoss.gameObject.SetActive(true);
@@ -339,6 +345,9 @@ public class FinalBossController : PseudoSingleton<FinalBossController>
             StopAllMusicParameters();
             PseudoSingleton<FmodMusicController>.instance.SetMusicParameter("aquarium", 1f);
             StartCoroutine(ShowBG(aquariumBGSprites, aquariumBGColors, aquariumBGParent));
+            previousBGParent = aquariumBGParent;
+            previousColors = aquariumBGColors;
+            previousSprites = aquariumBGSprites;
         }
 
         if (bossObject == gardenBoss)
@@ -346,6 +355,9 @@ public class FinalBossController : PseudoSingleton<FinalBossController>
             StopAllMusicParameters();
             PseudoSingleton<FmodMusicController>.instance.SetMusicParameter("garden", 1f);
             StartCoroutine(ShowBG(gardenBGSprites, gardenBGColors, gardenBGParent));
+            previousBGParent = gardenBGParent;
+            previousColors = gardenBGColors;
+            previousSprites = gardenBGSprites;
         }
 
         if (bossObject == factoryBoss)
@@ -353,6 +365,9 @@ public class FinalBossController : PseudoSingleton<FinalBossController>
             StopAllMusicParameters();
             PseudoSingleton<FmodMusicController>.instance.SetMusicParameter("factory", 1f);
             StartCoroutine(ShowBG(factoryBGSprites, factoryBGColors, factoryBGParent));
+            previousBGParent = factoryBGParent;
+            previousColors = factoryBGColors;
+            previousSprites = factoryBGSprites;
         }
 
         if (bossObject == museumBoss)
@@ -360,6 +375,9 @@ public class FinalBossController : PseudoSingleton<FinalBossController>
             StopAllMusicParameters();
             PseudoSingleton<FmodMusicController>.instance.SetMusicParameter("museum", 1f);
             StartCoroutine(ShowBG(museumBGSprites, museumBGColors, museumBGParent));
+            previousBGParent = museumBGParent;
+            previousColors = museumBGColors;
+            previousSprites = museumBGSprites;
         }
     }
 
