@@ -99,8 +99,8 @@ public class FishSpot : MonoBehaviour
 
     public void AddUse ()
 	{
-		// Only the first catch saves a timestamp, so later catches never push the cooldown back.
-		if (uses == 0)
+		// Only the first catch, or the first after an expired timestamp, saves a timestamp, so later catches never push the cooldown back.
+		if (uses == 0 || FishSpotAvailable())
 		{
             SaveFishSpotUse();
 		}
