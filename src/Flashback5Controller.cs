@@ -176,6 +176,8 @@ public class Flashback5Controller : MonoBehaviour
         yield return gameTime.WaitForSeconds(4f);
         // The current track is stopped before the crater music starts, so the two do not overlap.
         FmodMusicController.instance.StopMusic(true);
+        alarmEvent.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        alarmEvent.release();
         FmodMusicController.instance.PlayMusic(craterFlashback);
         yield return gameTime.WaitForSeconds(8f);
 
