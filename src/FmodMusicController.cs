@@ -246,7 +246,7 @@ public class FmodMusicController : PseudoSingleton<FmodMusicController>
 #region Mute SFX / Music
 
     /// <summary>
-    /// This sets the VCA to full volume, not back to the player's saved SFX volume.
+    /// Unmuting sets the VCA back to the player's saved SFX volume.
     /// </summary>
     public void MuteSFX()
     {
@@ -254,7 +254,7 @@ public class FmodMusicController : PseudoSingleton<FmodMusicController>
     }
     public void UnMuteSFX()
     {
-        sfxVCA.setVolume(1);
+        SetSFXVolume(PseudoSingleton<GlobalGameData>.instance.currentData.sfxVolume);
     }
     public void MuteMusic()
     {
