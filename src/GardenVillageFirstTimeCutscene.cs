@@ -106,7 +106,7 @@ public class GardenVillageFirstTimeCutscene : PseudoSingleton<GardenVillageFirst
 		DOTween.Kill (PseudoSingleton<CameraSystem>.instance.myTransform);
 		PseudoSingleton<CameraSystem>.instance.myTransform.position = cameraPos6.position;
 		PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;
-		PlayerInfo.cutscene = true;
+		PlayerInfo.cutscene = false;
 
 		StartCoroutine (RepositionIris ());
 	}
