@@ -192,10 +192,11 @@ public class GlobalInputManager : PseudoSingleton<GlobalInputManager>
             if (ButtonPressedInThisState(currentState) == true)
             {
                 int originalXInputValue = xInputJoystickNum[defaultJoyNum];
-                // This returns 0 when no slot holds the number, so the swap then writes slot 0
-                // first and slot defaultJoyNum after it.
+                // This returns 0 when no slot holds the number, so the returned slot is only
+                // written when it really holds that number.
                 int whichArrayUsesThatXInputNum = GetPreviousXInputNumForThisJoy(xInpJoy);
-                xInputJoystickNum[whichArrayUsesThatXInputNum] = originalXInputValue;
+                if (xInputJoystickNum[whichArrayUsesThatXInputNum] == xInpJoy)
+                    xInputJoystickNum[whichArrayUsesThatXInputNum] = originalXInputValue;
                 xInputJoystickNum[defaultJoyNum] = xInpJoy;
                 return;
             }
