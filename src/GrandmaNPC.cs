@@ -432,6 +432,7 @@ public class GrandmaNPC : StoreNPC
 		yield return StartCoroutine (PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox ());
 
 		PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;
+		duringInteraction = false;
 		PseudoSingleton<CutsceneController>.instance.ExitCutsceneMode ();
 		Time.timeScale = 1f;
 
