@@ -76,10 +76,11 @@ public class GridButtonOrganizer : MonoBehaviour
                 if(Mathf.Abs(myRectTransform.position.x - upElements[i].position.x) < dist)
                 {
                     myButtonNavigation.onUp = upElements[i].gameObject;
-                    upElements[i].GetComponent<TButtonNavigation>().onDown = this.gameObject;
                     dist = Mathf.Abs(myRectTransform.position.x - upElements[i].position.x);
                 }
             }
+            if (myButtonNavigation.onUp != null)
+                myButtonNavigation.onUp.GetComponent<TButtonNavigation>().onDown = this.gameObject;
         }
         
         if (myButtonNavigation.onDown == null)
@@ -90,10 +91,11 @@ public class GridButtonOrganizer : MonoBehaviour
                 if (Mathf.Abs(myRectTransform.position.x - downElements[i].position.x) < dist)
                 {
                     myButtonNavigation.onDown = downElements[i].gameObject;
-                    downElements[i].GetComponent<TButtonNavigation>().onUp = this.gameObject;
                     dist = Mathf.Abs(myRectTransform.position.x - downElements[i].position.x);
                 }
             }
+            if (myButtonNavigation.onDown != null)
+                myButtonNavigation.onDown.GetComponent<TButtonNavigation>().onUp = this.gameObject;
         }
 
         // Left and right fallbacks compare vertical distance instead, picking the element most
@@ -106,10 +108,11 @@ public class GridButtonOrganizer : MonoBehaviour
                 if (Mathf.Abs(myRectTransform.position.y - rightElements[i].position.y) < dist)
                 {
                     myButtonNavigation.onRight = rightElements[i].gameObject;
-                    rightElements[i].GetComponent<TButtonNavigation>().onLeft = this.gameObject;
                     dist = Mathf.Abs(myRectTransform.position.y - rightElements[i].position.y);
                 }
             }
+            if (myButtonNavigation.onRight != null)
+                myButtonNavigation.onRight.GetComponent<TButtonNavigation>().onLeft = this.gameObject;
         }
 
         if (myButtonNavigation.onLeft == null)
@@ -120,10 +123,11 @@ public class GridButtonOrganizer : MonoBehaviour
                 if (Mathf.Abs(myRectTransform.position.y - leftElements[i].position.y) < dist)
                 {
                     myButtonNavigation.onLeft = leftElements[i].gameObject;
-                    leftElements[i].GetComponent<TButtonNavigation>().onRight = this.gameObject;
                     dist = Mathf.Abs(myRectTransform.position.y - leftElements[i].position.y);
                 }
             }
+            if (myButtonNavigation.onLeft != null)
+                myButtonNavigation.onLeft.GetComponent<TButtonNavigation>().onRight = this.gameObject;
         }
     }
 }
