@@ -81,7 +81,11 @@ public class Handcar : MonoBehaviour
     {
         if (!moving)
         {
-            MoveTo(GetNextPosition());
+            Vector3 nextPosition = GetNextPosition();
+            if (nextPosition != Vector3.zero)
+            {
+                MoveTo(nextPosition);
+            }
         }
     }
 
