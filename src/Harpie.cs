@@ -369,6 +369,10 @@ public class Harpie : EnemyController
     public override void Freeze()
     {
         StopCoroutine("IdleFlightAnimation");
+        if (idleFlight != null)
+        {
+            StopCoroutine(idleFlight);
+        }
         StopCoroutine("FlightAttackAnimation");
         DOTween.Kill(spriteRotationAxis.transform, false);
         spriteRotationAxis.transform.DOLocalMoveY(1f, 0.4f, false).SetEase(Ease.InSine);
