@@ -331,9 +331,9 @@ public class HarpieNPC : StoreNPC
 		}
 		PseudoSingleton<PlayersManager>.instance.StopAllPlayers();
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
-		// Once a player without chips has been turned away, every later visit replays the refusal.
-		// The code shown never resets angryAtAlma.
-		if (angryAtAlma)
+		// Once a player without chips has been turned away, later visits replay the refusal while
+		// the player still has no chips. The code shown never resets angryAtAlma.
+		if (angryAtAlma && (PseudoSingleton<Helpers>.instance.GetPlayerData().playerChips == null || PseudoSingleton<Helpers>.instance.GetPlayerData().playerChips.Count == 0))
 		{
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChips", base.gameObject, currentPortraitDirection, portraitPrefab, "Angry", animationLoop: true, flipPortrait));
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "firstMetNoChipsAlma", base.gameObject, almaPortraitDirection, PseudoSingleton<Lists>.instance.almaPortrait, "Surprised", animationLoop: true, flipPortrait));
