@@ -2948,11 +2948,11 @@ public class Helpers : PseudoSingleton<Helpers>
 	}
 
 	/// <summary>
-	/// DestroyImmediate removes children at once, so indexing forward skips every other child.
+	/// DestroyImmediate removes children at once, so the loop indexes from the last child down.
 	/// </summary>
 	public static void DestroyAllChildEditor(Transform myTransform)
 	{
-		for(int i=0;i<myTransform.childCount;i++)
+		for(int i=myTransform.childCount-1;i>=0;i--)
 		{
 			GameObject.DestroyImmediate(myTransform.GetChild(i).gameObject);
 		}
@@ -3449,9 +3449,10 @@ public class Helpers : PseudoSingleton<Helpers>
 						Helpers.instance.GetPlayerData().p2Buffs.Add(new PlayerBuffs(itemName, 1));
 					}
 				}
-				else if (TButtonNavigation.myPlayer == 0 && GetPlayerData().p1Buffs.Count < Helpers.instance.GetMaxCogs())
+				else if (TButtonNavigation.myPlayer == 0)
 				{
-					Helpers.instance.GetPlayerData().p1Buffs.Add(new PlayerBuffs(itemName, 0));
+					if (GetPlayerData().p1Buffs.Count < Helpers.instance.GetMaxCogs())
+						Helpers.instance.GetPlayerData().p1Buffs.Add(new PlayerBuffs(itemName, 0));
 				}
 				else if (GetPlayerData().p2Buffs.Count < Helpers.instance.GetMaxCogs())
 				{
