@@ -16,6 +16,12 @@ public class HookshotAim : MonoBehaviour
 
     public float raySize;
     public float rayHeight;
+    private float baseRayHeight;
+
+    void Awake ()
+    {
+        baseRayHeight = rayHeight;
+    }
 	
     public void OnEnable()
     {
@@ -29,10 +35,12 @@ public class HookshotAim : MonoBehaviour
 
 		ray = new Ray (myTransform.parent.position + Vector3.up * 0.05f, Vector3.up);
 
-		hit = Physics2D.Raycast (ray.origin, ray.direction, rayHeight, 256);
+		hit = Physics2D.Raycast (ray.origin, ray.direction, baseRayHeight, 256);
 
 		if (hit.collider != null) {
 			rayHeight = hit.point.y - myTransform.parent.position.y - 0.05f;
+		} else {
+			rayHeight = baseRayHeight;
 		}
 
 		myTransform.localPosition = Vector3.up * rayHeight;
