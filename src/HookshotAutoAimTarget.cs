@@ -13,6 +13,14 @@ public class HookshotAutoAimTarget : MonoBehaviour
         StartCoroutine(CheckCoroutine());
     }
 
+    public void OnDisable()
+    {
+        if (PseudoSingleton<LevelController>.instance != null)
+        {
+            PseudoSingleton<LevelController>.instance.autoAimTargets.Remove(mySortingObject);
+        }
+    }
+
     IEnumerator CheckCoroutine()
     {
         // The first wait lets ElevatedGround and SortingObject initialise. Zero height or Zsize is
