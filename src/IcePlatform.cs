@@ -149,7 +149,7 @@ public class IcePlatform : MonoBehaviour
 			ElevatedGround component = collider2D.transform.GetComponent<ElevatedGround>();
 			// The first tide under the platform sets the drift bounds and speed, and the platform
 			// joins that tide's parent so it moves in the same local space.
-			if (component.GetComponent<TideEffect>() != null && GetComponent<IcePlatformMovement>() != null)
+			if (component != null && component.GetComponent<TideEffect>() != null && GetComponent<IcePlatformMovement>() != null)
 			{
 				GetComponent<IcePlatformMovement>().enabled = true;
 				GetComponent<IcePlatformMovement>().maxXPosition = component.GetComponent<TideEffect>().maxXPosition;
