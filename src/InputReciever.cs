@@ -37,9 +37,9 @@ public class InputReciever
 	
 	public float HorizontalAxis()
 	{
-		// Applies the reversed-controls effect for this player by flipping the sign. The array is
-		// indexed by playerNum, so it must hold an entry for every player number in use.
-		if(LevelController.instance != null &&  LevelController.instance.reverseControls != null  && LevelController.instance.reverseControls.Length > 0 && LevelController.instance.reverseControls[myContainer.playerNum] == true)
+		// Applies the reversed-controls effect for this player by flipping the sign, when the array
+		// holds an entry for this player.
+		if(LevelController.instance != null &&  LevelController.instance.reverseControls != null  && LevelController.instance.reverseControls.Length > myContainer.playerNum && LevelController.instance.reverseControls[myContainer.playerNum] == true)
 		{
 			
 			return HorizontalAxis(true) * -1;
@@ -143,9 +143,8 @@ public class InputReciever
 	
 	public float VerticalAxis()
 	{
-		// Unlike the horizontal version, there is no null or length check on reverseControls here,
-		// so an empty array throws when a LevelController exists.
-		if(LevelController.instance != null && LevelController.instance.reverseControls[myContainer.playerNum] == true)
+		// Checks that reverseControls exists and holds an entry for this player before reading it.
+		if(LevelController.instance != null && LevelController.instance.reverseControls != null && LevelController.instance.reverseControls.Length > myContainer.playerNum && LevelController.instance.reverseControls[myContainer.playerNum] == true)
 		{
 			return VerticalAxis(true) * -1;
 		}
@@ -304,7 +303,7 @@ public class InputReciever
 	
 	public Vector3 GetSideAxis()
 	{
-		if(LevelController.instance != null && LevelController.instance.reverseControls[myContainer.playerNum] == true)
+		if(LevelController.instance != null && LevelController.instance.reverseControls != null && LevelController.instance.reverseControls.Length > myContainer.playerNum && LevelController.instance.reverseControls[myContainer.playerNum] == true)
 		{
 			return GetSideAxis(true) *-1;
 		}
@@ -343,7 +342,7 @@ public class InputReciever
 	
 	public Vector3 GetAxis()
 	{
-		if(LevelController.instance != null && LevelController.instance.reverseControls[myContainer.playerNum] == true)
+		if(LevelController.instance != null && LevelController.instance.reverseControls != null && LevelController.instance.reverseControls.Length > myContainer.playerNum && LevelController.instance.reverseControls[myContainer.playerNum] == true)
 		{
 			return GetAxis(true) * -1;
 		}
