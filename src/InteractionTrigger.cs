@@ -15,6 +15,8 @@ public class InteractionTrigger : BasicNPC
 
     public bool flipButtonPopupOnRoomFlip;
 
+    private bool triggerRaised;
+
     void Start()
     {
         if(flipButtonPopupOnRoomFlip)
@@ -60,6 +62,11 @@ public class InteractionTrigger : BasicNPC
     {
         // Restarting cancels a pending run so the trigger is moved only once.
         StopCoroutine("RestoreTriggerCoroutine");
+        if(triggerRaised)
+        {
+            transform.position -= Vector3.up*50f;
+            triggerRaised = false;
+        }
         StartCoroutine("RestoreTriggerCoroutine");
     }
 
@@ -71,9 +78,11 @@ public class InteractionTrigger : BasicNPC
         // Moving away for a frame and back makes the physics re-detect a player still standing
         // inside.
         transform.position += Vector3.up*50f;
+        triggerRaised = true;
 
         yield return null;
 
         transform.position -= Vector3.up*50f;
+        triggerRaised = false;
     }
 }
