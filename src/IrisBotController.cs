@@ -33,6 +33,7 @@ public class IrisBotController : MonoBehaviour
     private float nearestEnemyDistance;
     public bool worried;
     public bool tooFarAway;
+    private bool attacking;
 
     public void OnEnable()
     {
@@ -57,6 +58,7 @@ public class IrisBotController : MonoBehaviour
         // Stops following so the two loops don't fight over delta. ResetBehaviour starts following
         // again.
         StopCoroutine("FollowPlayer");
+        CancelAttack();
         // Facing is set once from the start position and is not updated during the trip.
         if (target.x < transform.position.x)
         {
@@ -103,9 +105,20 @@ public class IrisBotController : MonoBehaviour
     public void ResetBehaviour()
     {
         StopAllCoroutines();
+        CancelAttack();
         // Stops every running routine, including a half-done attack or trip, before following
         // again.
         StartCoroutine("FollowPlayer");
+    }
+
+    private void CancelAttack()
+    {
+        if (attacking)
+        {
+            attacking = false;
+            myAttackHitBox.enabled = false;
+            myAnimator.transform.GetComponent<TweenPosition>().myTween.TogglePause();
+        }
     }
     IEnumerator FollowPlayer()
     {
@@ -192,6 +205,7 @@ public class IrisBotController : MonoBehaviour
         // Pauses the hover tween during the attack. Every path through this method reaches the
         // matching toggle further down, so the pause and resume stay paired.
         myAnimator.transform.GetComponent<TweenPosition>().myTween.TogglePause();
+        attacking = true;
         if (deltaTween != null)
         {
             deltaTween.Kill();
@@ -233,6 +247,7 @@ public class IrisBotController : MonoBehaviour
                 }
             }
         }
+        attacking = false;
         myAnimator.transform.GetComponent<TweenPosition>().myTween.TogglePause();
         myAnimator.PlayAnimationLoop("Idle");
         if (!DuringCutscene())
