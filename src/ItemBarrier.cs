@@ -35,6 +35,7 @@ public class ItemBarrier : UniqueCollectable {
 			}
 
 			Destroy(gameObject);
+			return;
 
 		}
 
@@ -69,6 +70,10 @@ public class ItemBarrier : UniqueCollectable {
     public List <EnemyController> myEnemyList = new List<EnemyController>();
 
 	public void Start(){
+
+		if (ObjectRegistred()) {
+			return;
+		}
 
 		if (reactToRoomPuzzle) {
 			if (PseudoSingleton<RoomPuzzleController>.instance != null) {
