@@ -103,7 +103,7 @@ public class JumpAnimation : MonoBehaviour
 
 	public virtual void AddGravity()
 	{
-		jumpDelta -= gravity * gameTime.deltaTime;
+		jumpDelta += gravity * gameTime.deltaTime;
 
 		// Below zero counts as a landing: each bounce starts at friction times the last force,
 		// e.g. 10, 9, 8.1.
