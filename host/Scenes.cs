@@ -158,15 +158,23 @@ public static partial class Scenes
         return g;
     }
 
-    // The studio logo scene: LogoController shows the logo, under which a press-any-key window waits for input
-    // (initialScreen: not a popup); the detected input loads TitleScreen.
+    // The studio logo scene: LogoController fades the first logo out and the Unity and FMOD logos in and out, then
+    // shows the studio logo, under which a press-any-key window waits for input (initialScreen: not a popup); the
+    // detected input loads TitleScreen.
     static void Logo()
     {
         var logo = Obj("LogoController").AddComponent<LogoController>();
+        logo.backgroundColor = Obj("BackgroundColor", logo.transform).AddComponent<SpriteRenderer>();
+        logo.humbleLogoGif = Obj("HumbleLogoGif", logo.transform).AddComponent<SpriteRenderer>();
+        logo.unityLogo = Obj("UnityLogo", logo.transform).AddComponent<SpriteRenderer>();
+        logo.fmodLogo = Obj("FmodLogo", logo.transform).AddComponent<SpriteRenderer>();
+        logo.unityLogo.color = logo.fmodLogo.color = new Color(1, 1, 1, 0);
         logo.dravaVexLogo = Obj("DravaVexLogo", logo.transform, false);
         logo.dravaVexLogo.AddComponent<DravaVexLogo>();
         var window = Object.Instantiate(PopupManager.instance.pressAnyKeyPopupPrefab, logo.dravaVexLogo.transform);
         window.GetComponent<DetectDeviceWindow>().initialScreen = true;
+        // The first logo's animation ends with an event that calls AfterHumbleLogo; with no art it ends at once.
+        logo.AfterHumbleLogo();
     }
 
     // The title screen: TitleScreenScene opens the title popup, a menu of buttons linked up and down.

@@ -13,7 +13,7 @@ public class LogoController : MonoBehaviour
 
     public void Start()
     {
-        dravaVexLogo.gameObject.SetActive(true);
+        dravaVexLogo.gameObject.SetActive(false);
         PseudoSingleton<MouseController>.instance.MakeMouseVisible();
 
     }

@@ -9,7 +9,7 @@ public class BootTests : GameTest
     public void SplashLeadsThroughTheLogoToTheTitleMenu()
     {
         Load("SplashScreenScene");
-        Seconds(4);
+        Seconds(7);
         Assert.Equal("DravaVexLogo", SceneManager.GetActiveScene().name);
         Assert.NotNull(GlobalGameManager.instance);
         Press(KeyCode.Return);

@@ -173,7 +173,7 @@ public class ClockAchievementTests : GameTest
     public void NoLaunchTelemetryOfflineAndTheConsentChoiceIsSaved()
     {
         Load("SplashScreenScene");
-        Seconds(4);
+        Seconds(7);
         Press(KeyCode.Return);
         Seconds(6);
         Assert.Equal("TitleScreen", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);

@@ -15,7 +15,7 @@ public class LanguageTests : GameTest
     public void ChoosingPortugueseRelabelsTheMenuAndIsKeptForTheNextStart()
     {
         Load("SplashScreenScene");
-        Seconds(4);
+        Seconds(7);
         Press(KeyCode.Return);
         Seconds(6);
         Assert.Equal("Play", Label("PlayButton"));

@@ -24,7 +24,7 @@ public class OptionsTests : GameTest
     static void OpenOptions()
     {
         Load("SplashScreenScene");
-        Seconds(4);
+        Seconds(7);
         Key(KeyCode.Return, 6);
         Key(KeyCode.DownArrow);
         Key(KeyCode.Return, 0.5f);
