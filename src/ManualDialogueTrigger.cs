@@ -76,8 +76,11 @@ public class ManualDialogueTrigger : BasicNPC
 				target = dialogueObj.cameraTarget.position;
 				// Sets the camera depth to -15 before clamping.
 				target.z = -15;
-				// Reads CameraSystem.instance before the null check below.
-				target = CameraSystem.instance.ClampPosition(target);
+				// Clamps only when a camera system exists.
+				if(CameraSystem.instance != null)
+				{
+					target = CameraSystem.instance.ClampPosition(target);
+				}
 
 				if(CameraSystem.instance != null)
 				{
