@@ -167,11 +167,12 @@ public class MapManager : PseudoSingleton<MapManager>
     {
         Debug.Log("Interaction = false");
         LevelController.playerInteractedWithScene = false;
-        playerRoom = PseudoSingleton<Helpers>.instance.GetRoomDescription(roomName);
+        RoomDescription targetRoom = PseudoSingleton<Helpers>.instance.GetRoomDescription(roomName);
+        playerRoom = targetRoom;
 
-        PseudoSingleton<Helpers>.instance.CreateVisitedRoomDescriptionData(playerRoom);
+        PseudoSingleton<Helpers>.instance.CreateVisitedRoomDescriptionData(targetRoom);
 
-        StartCoroutine(LoadPlayerRoom(AxisDirections.MIDDLE, playerRoom.sceneName, useTransition));
+        StartCoroutine(LoadPlayerRoom(AxisDirections.MIDDLE, targetRoom.sceneName, useTransition));
     }
 
     /// <summary>
