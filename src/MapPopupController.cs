@@ -600,9 +600,8 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
             }
         }        
 
-        // The numerator is every seen room, so seen rooms that are not in the lists or are
-        // excluded can push the result over 100.
-        float actualRoomCompleted = (PseudoSingleton<Helpers>.instance.GetPlayerData().seenRooms.Count);
+        // The numerator counts only seen rooms that are also counted in the total above.
+        float actualRoomCompleted = abovegroundRooms.Concat(surfaceRooms).Concat(undergroundRooms).Count(r => r.GetComponent<MapPopupRoom>() != null && !r.GetComponent<MapPopupRoom>().dontCountToCompletion && PseudoSingleton<Helpers>.instance.GetPlayerData().seenRooms.Any(v => v.roomDescriptionName == r.name));
         // With no counted rooms this divides by zero and gives infinity or NaN for the float.
         float actualPercentage = (float)(((float)actualRoomCompleted * 100.0f) / (float)totalRoomAboveground);
 
@@ -701,9 +700,8 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
                     }
                     
                    
-                    // The terminal lookups below call GetComponent<MapPopupRoom> without a null
-                    // check, so a room with no MapPopupRoom fails here.
-                    if(mrm.GetComponent<MapPopupRoom>().myTerminalIcon != null)
+                    // A room with no MapPopupRoom has no terminal and skips the terminal setup.
+                    if(mrm.GetComponent<MapPopupRoom>() != null && mrm.GetComponent<MapPopupRoom>().myTerminalIcon != null)
                     {
                        
 
@@ -756,7 +754,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
             // A room not yet seen whose myMapTerminal key is in the save is shown half revealed:
             // it and each direct child get the semiMapMask material. This does not count toward
             // hasRooms.
-            if (!activated && !string.IsNullOrEmpty(mrm.GetComponent<MapPopupRoom>().myMapTerminal) && PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains(mrm.GetComponent<MapPopupRoom>().myMapTerminal))
+            if (!activated && mrm.GetComponent<MapPopupRoom>() != null && !string.IsNullOrEmpty(mrm.GetComponent<MapPopupRoom>().myMapTerminal) && PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains(mrm.GetComponent<MapPopupRoom>().myMapTerminal))
             {
                 mrm.SetActive(true);
                 mrm.GetComponent<Image>().material = PseudoSingleton<Lists>.instance.semiMapMask;
