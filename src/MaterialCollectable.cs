@@ -83,6 +83,9 @@ public class MaterialCollectable : MonoBehaviour {
 		if(itemName != "DarkEssence"){
 			GlobalGameData.instance.AddPlayerItem(itemName, 1);
 		}else if(Helpers.instance.GetPlayerData().dataStrings.Contains("CraftedMeteorWeapon") && !Helpers.instance.GetPlayerData().dataStrings.Contains("MeteorWeaponAtPedestal")){
+			if(myPlayer == null){
+				myPlayer = Helpers.instance.GetNearestPlayer(transform.position).transform.GetComponent<SortingObject>();
+			}
 			InGameTextController.instance.ShowText(TranslationSystem.FindTerm("Terms", "MeteorWeaponLevelUp"), myPlayer.transform.position + Vector3.up*(myPlayer.globalHeight + myPlayer.Zsize * 1.35f), 1.5f, ColorNames.White , 0, 1 , true, ColorNames.White, 1, ColorNames.Black);
 
 		}
