@@ -99,11 +99,11 @@ public class MaterialsPopup : MonoBehaviour
             {
                 GameObject itemButton = Instantiate(itemButtonPrefab, itemButtonPrefab.transform.parent);
                 // The button name is the lookup key for the label, the description and the click
-                // handling, so "Blueprint" is removed here before any of them use it.
-                itemButton.gameObject.name = playerItem.itemName.Replace("Blueprint", "");
+                // handling; "Blueprint" is removed only for the label and description lookups.
+                itemButton.gameObject.name = playerItem.itemName;
                 itemButton.transform.GetChild(0).GetComponent<FText>().fontID = 3;
                 itemButton.transform.GetChild(0).GetComponent<FText>().regularTextCantBeBig = true;
-                itemButton.transform.GetChild(0).GetComponent<FText>().text = PseudoSingleton<Helpers>.instance.GetCorrectItemName(itemButton.gameObject.name);
+                itemButton.transform.GetChild(0).GetComponent<FText>().text = PseudoSingleton<Helpers>.instance.GetCorrectItemName(itemButton.gameObject.name.Replace("Blueprint", ""));
                 itemButton.transform.GetChild(1).GetComponent<FText>().fontID = 3;
                 itemButton.transform.GetChild(1).GetComponent<FText>().text = "x" + playerItem.quanty.ToString();
                 itemButton.transform.GetChild(2).GetComponent<Image>().sprite = PseudoSingleton<Helpers>.instance.GetItemObject(playerItem.itemName).itemMenuIcon;
@@ -206,7 +206,7 @@ public class MaterialsPopup : MonoBehaviour
         // types out from the start.
         description.originalText = "";
         description.color = Color.white;
-        description.text = PseudoSingleton<Helpers>.instance.GetCorrectItemDescription(itemButton.name);
+        description.text = PseudoSingleton<Helpers>.instance.GetCorrectItemDescription(itemButton.name.Replace("Blueprint", ""));
         description.ApplyText(forceApply: true, checkPlayerNum: true);
     }
 
