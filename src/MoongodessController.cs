@@ -501,7 +501,7 @@ public class MoongodessController : EnemyController {
 		targetObject.gameObject.SetActive(true);
 		// The second path always uses the other object with the same mirroring, so together both
 		// shapes are covered.
-		if(myHitBox.myAtributes.life < myHitBox.myAtributes.totalLife * 0.6f || (Helpers.instance.GetPlayerData().difficulty == Difficulty.Hard && !finalBossVersion) || !FinalBossController.instance.phaseTwo){
+		if(myHitBox.myAtributes.life < myHitBox.myAtributes.totalLife * 0.6f || (Helpers.instance.GetPlayerData().difficulty == Difficulty.Hard && !finalBossVersion) || FinalBossController.instance == null || !FinalBossController.instance.phaseTwo){
 			yield return gameTime.WaitForSeconds(0.5f);
 			if(targetObject == groundEnergyX){
 				targetObject = groundEnergyX2;
