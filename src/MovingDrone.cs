@@ -109,6 +109,11 @@ public class MovingDrone : MonoBehaviour {
 	{
 		droneSoundInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
 		droneSoundInstance.release();
+		if(playerDetected) {
+			hitParticles.gameObject.SetActive(false);
+			hitObjects.gameObject.SetActive(false);
+			playerDetected = false;
+		}
 	}
 
 	bool playerDetected;
