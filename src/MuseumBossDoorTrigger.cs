@@ -84,9 +84,9 @@ public class MuseumBossDoorTrigger : MonoBehaviour
 		int flipMul = 1;
 		if (MapManager.instance.playerRoom.flip)
         {
-			// The flip sign mirrors the slide direction, because the door references were swapped
-			// in Start.
-			flipMul *= -1;
+			// The door references were already swapped in Start, so the slide direction needs no
+			// further mirroring.
+			flipMul *= 1;
 		}
 		leftDoor.DOMoveX(leftDoor.position.x - flipMul * 5, doorTime).SetEase(Ease.Linear).SetUpdate<Tweener>(true);
 		rightDoor.DOMoveX(rightDoor.position.x + flipMul * 5, doorTime).SetEase(Ease.Linear).SetUpdate<Tweener>(true);
