@@ -212,15 +212,15 @@ public class NPCCharacter : MonoBehaviour
 		yield return gameTime.WaitForSeconds(1.0);
 		PseudoSingleton<FmodMusicController>.instance.currentMusicEvent.setParameterValue("unsighted", 1f);
 		AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.turnUnsightedAntecipation, 1f, 1f);
-		this.i = 0;
+		int flashCount = 0;
 		// Ten flashes of 0.05 s on and 0.05 s off take 1 s.
-		while (this.i < 10)
+		while (flashCount < 10)
 		{
 			this.myAnimator.mySpriteRenderer.material = PseudoSingleton<Lists>.instance.flashMaterial;
 			yield return gameTime.WaitForSeconds(0.0500000007450581);
 			this.myAnimator.mySpriteRenderer.material = PseudoSingleton<Lists>.instance.defaultSpriteMaterial;
 			yield return gameTime.WaitForSeconds(0.0500000007450581);
-			this.i++;
+			flashCount++;
 		}
 		AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.turnUnsighted, 1f, 1f);
 		UnityEngine.Object.Instantiate<GameObject>(PseudoSingleton<Lists>.instance.unsightedTransformationEffect, null).transform.position = this.transform.position + Vector3.up * this.effectHeight;
