@@ -60,8 +60,8 @@ public class ObjectPoolManager : MonoBehaviour
 
 	public void SetDependencies()
 	{
-		// The array is sized by all children, but only children with an ObjectPool fill it, so
-		// trailing slots can stay null and the name lookups below would then throw.
+		// The array is sized by all children, then trimmed to the children that have an ObjectPool,
+		// so the name lookups below see no empty slots.
 		int lenght = 0;
 		foreach (Transform parent in this.poolParents)
 		{
@@ -81,6 +81,7 @@ public class ObjectPoolManager : MonoBehaviour
 				}
 			}
 		}
+		Array.Resize<ObjectPool>(ref this.myPools, n);
 		// Only the active instance points the static pool references at the current level's pools.
 		if (ObjectPoolManager.instance == null || ObjectPoolManager.instance == this)
 		{
