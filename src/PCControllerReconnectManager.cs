@@ -337,7 +337,7 @@ public class PCControllerReconnectManager : PseudoSingleton<PCControllerReconnec
 			for(i = 0; i < 20; i++)
 			{
 				KeyCode joy = (KeyCode)System.Enum.Parse(typeof(KeyCode), "Joystick" + i2.ToString() + "Button" + i.ToString());
-				if(Input.GetKey(joy))
+				if(Input.GetKeyDown(joy))
 				{
 					PressedKey(joy);
 					return;
@@ -371,7 +371,7 @@ public class PCControllerReconnectManager : PseudoSingleton<PCControllerReconnec
 
 		e = Event.current;
 
-		if(e.isKey)
+		if(e.type == EventType.KeyDown)
 		{
 			PressedKey(e.keyCode);
 			return;

@@ -63,7 +63,10 @@ namespace UnityEngine
         public static Event current { get; internal set; } = new Event();
         public bool isKey { get { return keyCode != KeyCode.None; } }
         public KeyCode keyCode { get; internal set; }
+        public EventType type { get { return isKey ? EventType.KeyDown : EventType.Layout; } }
     }
+
+    public enum EventType { Layout, KeyDown }
 
     public static class SystemInfo
     {
