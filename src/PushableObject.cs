@@ -266,7 +266,7 @@ public class PushableObject : TopdownPhysics
         }
         foreach (var iceBlock in LevelController.instance.iceBlocks)
         {
-            if (iceBlock != this && iceBlock.delta != Vector3.zero)
+            if (iceBlock != this && iceBlock != null && iceBlock.isActiveAndEnabled && iceBlock.delta != Vector3.zero)
             {
                 return true;
             }
