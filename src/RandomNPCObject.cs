@@ -239,7 +239,8 @@ public class RandomNPCObject : MonoBehaviour
         if(!myAnimator.mySpriteRenderer.enabled)
         {
             myAnimator.mySpriteRenderer.enabled = true;
-            shadow.enabled = true;
+            if(shadow != null)
+                shadow.enabled = true;
             if(npcName == "SpiderNPC")
             {
                 transform.position = path[startingPathId].transform.position;
