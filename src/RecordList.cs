@@ -58,13 +58,13 @@ public class RecordList
         // Each pass removes exactly one record, so the loop ends after Count passes.
         while(bufferRecords.Count > 0)
         {
-            // Records at or above 999999 seconds never replace the start value, leaving
-            // currentRecord null, so Remove finds nothing and a null is added.
+            // The first record seen is always taken, so a record is picked on every pass
+            // whatever its play time.
             int currentValue = 999999;
             GameRecord currentRecord = null;
             foreach (GameRecord record in bufferRecords)
             {
-                if(record.gameplayTime.TimeInSeconds() < currentValue)
+                if(currentRecord == null || record.gameplayTime.TimeInSeconds() < currentValue)
                 {
                     currentRecord = record;
                     currentValue = record.gameplayTime.TimeInSeconds();
