@@ -23,8 +23,7 @@ public class RoomPuzzleContainer : MonoBehaviour {
         // The 0.25 s delay lets the layout's reward points activate before the farthest one is
         // chosen.
         yield return gameTime.WaitForSeconds(0.25f);
-        // Only Cogs or Key create an item, and every other reward besides None and UnlockDoors
-        // also reaches the barrier line with no item.
+        // Only Cogs or Key create an item, and a barrier is only set up when an item was created.
         if(reward != RoomReward.None && reward != RoomReward.UnlockDoors) {
             GameObject newObject = null;
             Vector3 spawnpoint = GetFarthestRewardLocation(rewardLocationsParent);
@@ -35,8 +34,10 @@ public class RoomPuzzleContainer : MonoBehaviour {
                 newObject = Instantiate(PseudoSingleton<RoomPuzzleController>.instance.keyPrefab, spawnpoint, Quaternion.Euler(Vector3.zero));
             }
 
-            GameObject barrier = Instantiate(PseudoSingleton<RoomPuzzleController>.instance.barrierPrefab, spawnpoint, Quaternion.Euler(Vector3.zero));
-            barrier.GetComponent<ItemBarrier>().myItem = newObject.GetComponent<UniqueCollectable>();
+            if(newObject != null) {
+                GameObject barrier = Instantiate(PseudoSingleton<RoomPuzzleController>.instance.barrierPrefab, spawnpoint, Quaternion.Euler(Vector3.zero));
+                barrier.GetComponent<ItemBarrier>().myItem = newObject.GetComponent<UniqueCollectable>();
+            }
         }
     }
 
