@@ -27,9 +27,9 @@ public class SaveSlotButton : MonoBehaviour
             {
                 return false;
             }
-            // A slot counts as empty when both the terminal and the checkpoint exist but neither
-            // has a scene name. If one of them is null, the other's name is not checked here.
-            if (PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData != null && string.IsNullOrEmpty(PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData.sceneName) && PseudoSingleton<Helpers>.instance.GetPlayerData().lastCheckpoint != null && string.IsNullOrEmpty(PseudoSingleton<Helpers>.instance.GetPlayerData().lastCheckpoint.sceneName))
+            // A slot counts as empty when neither the terminal nor the checkpoint has a scene
+            // name. A null terminal or checkpoint counts as having no scene name.
+            if ((PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData == null || string.IsNullOrEmpty(PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData.sceneName)) && (PseudoSingleton<Helpers>.instance.GetPlayerData().lastCheckpoint == null || string.IsNullOrEmpty(PseudoSingleton<Helpers>.instance.GetPlayerData().lastCheckpoint.sceneName)))
             {
                 return false;
             }
