@@ -95,8 +95,8 @@ public class ScenarioDebris : MonoBehaviour
                     jumpDelta *= 0.75f;
                     myPhysics.heightDelta = jumpDelta;
                     // Spin speed scales with the speed left after the bounce.
-                    spriteRotationComponent.speed = myPhysics.delta.magnitude * 200;
-                    if (jumpDelta < 7 && spriteRotationComponent.enabled) {
+                    if (spriteRotationComponent != null) { spriteRotationComponent.speed = myPhysics.delta.magnitude * 200; }
+                    if (jumpDelta < 7 && spriteRotationComponent != null && spriteRotationComponent.enabled) {
                         spriteRotationComponent.enabled = false;
                     }
                 } else
@@ -104,7 +104,7 @@ public class ScenarioDebris : MonoBehaviour
                     myPhysics.stickToGround = true;
                     myPhysics.CheckCurrentGround(false,true,true,false,false);
                     myPhysics.SetHeightDelta(false);
-                    if (resetRotationOnGround) { spriteRotationComponent.transform.localEulerAngles = Vector3.zero; }
+                    if (resetRotationOnGround && spriteRotationComponent != null) { spriteRotationComponent.transform.localEulerAngles = Vector3.zero; }
                     GetComponent<SortingGroup>().sortingOrder = 1;
                     GetComponent<SortingGroup>().sortingLayerName = "Ground";
                     myPhysics.delta = Vector3.zero;
