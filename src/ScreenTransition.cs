@@ -484,12 +484,12 @@ public class ScreenTransition : MonoBehaviour
         }
 
         // The mecha copies its rider's axis so it walks through the door along with the player.
-        if (PseudoSingleton<PlayersManager>.instance.playerObjects[0].myCharacter.currentMecha != null)
+        if (PseudoSingleton<PlayersManager>.instance.playerObjects[0].myCharacter != null && PseudoSingleton<PlayersManager>.instance.playerObjects[0].myCharacter.currentMecha != null)
         {
             PseudoSingleton<PlayersManager>.instance.playerObjects[0].myCharacter.currentMecha.axis = PseudoSingleton<PlayersManager>.instance.playerObjects[0].myCharacter.axis;
         }
 
-        if (PseudoSingleton<PlayersManager>.instance.playerObjects[1].myCharacter.currentMecha != null)
+        if (PseudoSingleton<PlayersManager>.instance.playerObjects[1].myCharacter != null && PseudoSingleton<PlayersManager>.instance.playerObjects[1].myCharacter.currentMecha != null)
         {
             PseudoSingleton<PlayersManager>.instance.playerObjects[1].myCharacter.currentMecha.axis = PseudoSingleton<PlayersManager>.instance.playerObjects[1].myCharacter.axis;
 		}
