@@ -31,7 +31,7 @@ public class SegmentedLimb : MonoBehaviour
 	{
         // Limbs are built only once. Children added later are not picked up while the array is
         // non-empty.
-        if(limbs == null || limbs.Length == 0)
+        if(limbs == null || limbs.Length == 0 || curvature == null)
         {
             GetLimbs();
         }
