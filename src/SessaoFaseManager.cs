@@ -43,7 +43,7 @@ public class SessaoFaseManager : PseudoSingleton<SessaoFaseManager>
         {
             if (mySections[i].gameObject.activeSelf)
             {
-                if (Physics2D.Linecast(mySections[i].transform.position, point, (1 << 13)).collider != null)
+                if (Physics2D.Linecast(mySections[i].transform.position, point, (1 << 13)).collider == null)
                 {
                     return true;
                 }
