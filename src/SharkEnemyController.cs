@@ -190,7 +190,7 @@ public class SharkEnemyController : EnemyController
 					// horizontal.
 					vector.y *= 0.2f;
 					vector = vector.normalized;
-					this.targetJumpPoint = this.myTransform.position + GetPlayerDirection() * 9.75f;
+					this.targetJumpPoint = this.myTransform.position + vector * 9.75f;
 					if (ValidJumpPoint(this.targetJumpPoint))
 					{
 						yield return JumpTowards(vector, 15f, 18f, true, false, true, false);
