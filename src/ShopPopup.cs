@@ -458,14 +458,18 @@ public class ShopPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Caps are: cogs up to GetMaxCogs minus the buffs the current player holds, stackable chips up
-    /// to 5 owned, DisposableSyringe up to 3 owned, and 99 for anything else. The result can be
-    /// zero or negative.
+    /// Caps are: 1 for armor, weapons and guns, cogs up to GetMaxCogs minus the buffs the current
+    /// player holds, stackable chips up to 5 owned, DisposableSyringe up to 3 owned, and 99 for
+    /// anything else. The result can be zero or negative.
     /// </summary>
     public int GetMaxAmount(GameObject itemButton)
     {
         ItemObject itemCopy = Helpers.instance.GetItemObject(itemButton.gameObject.name);
         
+        if (itemCopy.itemType == ItemType.armor || itemCopy.itemType == ItemType.gun || itemCopy.itemType == ItemType.weapon)
+        {
+            return 1;
+        }
         if (itemCopy.itemType == ItemType.cog)
         {
             if(TButtonNavigation.myPlayer == 0)
@@ -570,8 +574,8 @@ public class ShopPopup : MonoBehaviour
     {
         ItemObject itemCopy = Helpers.instance.GetItemObject(currentBoughtItem);
         
-        // Armor, weapons and guns are added as a single entry whatever selectedAmount is, but the
-        // charge below still multiplies by it.
+        // Armor, weapons and guns are added as a single entry. GetMaxAmount keeps selectedAmount
+        // at 1 for them, so the charge below is for one.
         if(itemCopy.itemType == ItemType.armor)
         {
             Helpers.instance.GetPlayerData().currentArmors.Add(new EquipmentData(currentBoughtItem));
