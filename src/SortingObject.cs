@@ -245,7 +245,7 @@ public class SortingObject : MonoBehaviour
 					myTransform.parent = currentElevatedGround.spritesParent;
                 }
 			}
-            else
+            else if (mySortingGroup != null)
             {
                 mySortingGroup.sortingLayerName = "Ground";
             }
