@@ -436,8 +436,9 @@ public class SpriteAnimator : MonoBehaviour {
 	//Call animation that isn't on this Sprite Animations, but analyse player direction to choose between front animation or back animation
 	//in this function you have to give the front spritesheet AND the back spritesheet
 	public IEnumerator PlayFrontOrBackAnimation(Sprite[] spriteSheet, Sprite[] spriteSheetBack, BasicCharacterController controller, float timeBetweenFrames = 0.075f, int maxLoops = 1, bool timeIndependent = false, UnityEvent eventAfter = null) {
-		// This loop has no id check, so StopAllAnimations does not stop it; only stopping the
-		// coroutine does.
+		// This loop checks its id after each frame wait, so StopAllAnimations stops it too.
+		this.currentAnimationId++;
+		int thisAnimationId = this.currentAnimationId;
 		if (myAnimations == null) {
 			myAnimations = GetComponent<SpriteAnimations> ();
 		}
@@ -459,6 +460,9 @@ public class SpriteAnimator : MonoBehaviour {
 			}
 			//Wait for frames to end
 			yield return StartCoroutine (WaitSeconds (timeBetweenFrames, timeIndependent));
+			if (thisAnimationId != this.currentAnimationId) {
+				yield break;
+			}
 			i++;
 			if (i >= spriteSheet.Length) {
 				i = 0;
@@ -476,10 +480,10 @@ public class SpriteAnimator : MonoBehaviour {
 	//Return Sprite, to get the reference of the sprite using a frame and a specified animation name 
 	//Used to fill the Animations with Player Color
 	public Sprite getSprite(string animationName, int spriteNum = 0) {
-		for (i = 0; i < myAnimations.animationList.Length; i++) {
-			if (myAnimations.animationList [i].animationName == animationName) {
+		for (int j = 0; j < myAnimations.animationList.Length; j++) {
+			if (myAnimations.animationList [j].animationName == animationName) {
 				// spriteNum is not range-checked, so an index past the end throws.
-				return myAnimations.animationList [i].sprites [spriteNum];
+				return myAnimations.animationList [j].sprites [spriteNum];
 			}
 		}
 		return null;
