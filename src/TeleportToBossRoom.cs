@@ -13,8 +13,7 @@ public class TeleportToBossRoom : MonoBehaviour
 
     public void Start()
     {
-        // The flag is static and shared by every instance, and resetting it on Start is the only
-        // place here that touches it.
+        // The flag is static and shared by every instance, and it is reset here on Start.
         teleporting = false;
     }
 
@@ -27,6 +26,7 @@ public class TeleportToBossRoom : MonoBehaviour
         // Only collisions from layer 10 start the teleport.
         if(collision.gameObject.layer == 10)
         {
+            teleporting = true;
             StartCoroutine("TeleportCoroutine", sceneName);
         }
     }
