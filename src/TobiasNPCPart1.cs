@@ -94,7 +94,7 @@ public class TobiasNPCPart1 : StoreNPC
 
 	IEnumerator NPCBehaviour()
 	{
-		if (!PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains ("VisitedPetShop"))
+		if (!isGarden && !PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains ("VisitedPetShop"))
 		{
 			PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Add ("VisitedPetShop");
 		}
