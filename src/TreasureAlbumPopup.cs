@@ -78,6 +78,7 @@ public class TreasureAlbumPopup : MonoBehaviour
         // Slides out 1400 units in the input direction at speed 3, eased in.
         photoObjectTransform.DOAnchorPosX(direction * 1000 + 400 * direction, 3).SetSpeedBased(true).SetEase(Ease.InCirc);
         yield return gameTime.WaitForSeconds(0.6f);
+        photoObjectTransform.DOKill();
         // Jumps to the opposite side so the next photo enters from there.
         photoObjectTransform.anchoredPosition = new Vector3(-(direction * 1000 + 400 * direction), 0f, 0f);
         index += animDirection;
