@@ -94,6 +94,8 @@ public class TriggerPlatform : MonoBehaviour {
             yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(transform.position));
             yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("DarkRoomTween", "1", gameObject, PortraitType.LeftPortrait, null, "", true, false, false, "", 0));
             yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
+            transform.DOKill();
+            currentTween = transform.DOLocalMove(destinyPos, duration).SetEase(Ease.OutBounce).SetUpdate(true);
         }
         else
         {
