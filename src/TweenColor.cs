@@ -80,7 +80,7 @@ public class TweenColor : BaseTween
 
         // The start colour goes to the CanvasRenderer but only the alpha of to is tweened, on a
         // CanvasGroup that must be present on this object.
-        if (myCanvasRenderer != null)
+        if (myCanvasRenderer != null && gameObject.GetComponent<CanvasGroup>() != null)
         {
             myCanvasRenderer.SetColor(from);
 
