@@ -368,13 +368,16 @@ public class UpgradeEquipmentPopup : MonoBehaviour
 
         chosenNecessaryItems = reference.GetNecessaryMaterialsForUpgrade();
 
-        // Cost uses currentLevel + 1, so it must be charged before the level is incremented below.
-        PseudoSingleton<PlayersManager>.instance.players[0].MoneyTransaction(
-            Mathf.CeilToInt(reference.GetUpgradePriceAtLevel(equipmentData.currentLevel + 1) * shopPriceMultiplier));
-
-        foreach (ItemObject currentItem in chosenNecessaryItems)
+        if (!freeUpgradeType)
         {
-            PseudoSingleton<Helpers>.instance.ConsumeItem(currentItem.itemName, 1);
+            // Cost uses currentLevel + 1, so it must be charged before the level is incremented below.
+            PseudoSingleton<PlayersManager>.instance.players[0].MoneyTransaction(
+                Mathf.CeilToInt(reference.GetUpgradePriceAtLevel(equipmentData.currentLevel + 1) * shopPriceMultiplier));
+
+            foreach (ItemObject currentItem in chosenNecessaryItems)
+            {
+                PseudoSingleton<Helpers>.instance.ConsumeItem(currentItem.itemName, 1);
+            }
         }
 
         equipmentData.currentLevel++;
