@@ -42,7 +42,7 @@ public class XInputController : PseudoSingleton<XInputController>
         // Only names like "Joystick6Button3" are served from the pads. "Joystick6Button" is 15
         // characters, and index 8 holds the pad digit, 5 to 8. Other key codes go to Unity's
         // Input.
-        if(keyCodeString[0].ToString() != "J" || keyCodeString.Length < 15 || int.Parse(keyCodeString[8].ToString()) < 5)
+        if(keyCodeString[0].ToString() != "J" || keyCodeString.Length < 15 || !char.IsDigit(keyCodeString[8]) || int.Parse(keyCodeString[8].ToString()) < 5)
         {
             return Input.GetKeyDown(originalKeyCode);
         }
@@ -66,7 +66,7 @@ public class XInputController : PseudoSingleton<XInputController>
         }
 
         keyCodeString = originalKeyCode.ToString();
-        if(keyCodeString[0].ToString() != "J" || keyCodeString.Length < 15 || int.Parse(keyCodeString[8].ToString()) < 5)
+        if(keyCodeString[0].ToString() != "J" || keyCodeString.Length < 15 || !char.IsDigit(keyCodeString[8]) || int.Parse(keyCodeString[8].ToString()) < 5)
         {
             return Input.GetKeyUp(originalKeyCode);
         }
@@ -88,7 +88,7 @@ public class XInputController : PseudoSingleton<XInputController>
         }
 
         keyCodeString = originalKeyCode.ToString();
-        if(keyCodeString[0].ToString() != "J" || keyCodeString.Length < 15 || int.Parse(keyCodeString[8].ToString()) < 5)
+        if(keyCodeString[0].ToString() != "J" || keyCodeString.Length < 15 || !char.IsDigit(keyCodeString[8]) || int.Parse(keyCodeString[8].ToString()) < 5)
         {
             return Input.GetKey(originalKeyCode);
         }
@@ -256,7 +256,7 @@ public class XInputController : PseudoSingleton<XInputController>
     public KeyCode ButtonToKeyCode(XboxButton xb, PlayerIndex pi)
     {
         lastKeyCode = ButtonToKeyCode(xb);
-        stateIndex = PlayerIndexToInt(lastPlayerIndex);
+        stateIndex = PlayerIndexToInt(pi);
         // Player 0 to 3 becomes digit 5 to 8 inserted at index 8. For example, JoystickButton3
         // with stateIndex 1 becomes Joystick6Button3.
         return (KeyCode)System.Enum.Parse(typeof(KeyCode), lastKeyCode.ToString().Insert(8, (stateIndex + 5).ToString()));
