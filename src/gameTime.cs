@@ -280,9 +280,15 @@ public class gameTime : PseudoSingleton<gameTime>
 		Time.timeScale = 0f;
 		yield return IndependentWaitSeconds(stopTimeDuration);
 		// Slow motion runs at 30% speed for the given real-time duration, after the full freeze.
-		Time.timeScale = 0.3f;
+		if (!paused)
+		{
+			Time.timeScale = 0.3f;
+		}
 		yield return IndependentWaitSeconds(duration);
-		Time.timeScale = instance.defaultTimeScale;
+		if (!paused)
+		{
+			Time.timeScale = instance.defaultTimeScale;
+		}
 		lastTimeStop = Time.unscaledTime;
 		duringTimeStop = false;
 	}
