@@ -315,16 +315,16 @@ public class ScreenTransition : MonoBehaviour
 		yield return new WaitForSeconds(0.05f);
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 
-        // Iterates indices from 0 up to the alive count. This assumes the alive players occupy the
-        // first slots of players.
-        for (int i = 0; i < PlayerInfo.NumberOfAlivePlayers(); i++)
+        // Each live player is re-linked after the load.
+        foreach (var player in PseudoSingleton<PlayersManager>.instance.players)
         {
-            PseudoSingleton<PlayersManager>.instance.players[i].GetDependencies();
-            PseudoSingleton<PlayersManager>.instance.players[i].myCharacter.GetDependencies();
+            if (!player.gameObject.activeInHierarchy || player.myCharacter.dead) continue;
+            player.GetDependencies();
+            player.myCharacter.GetDependencies();
 
             // Detaches the players from any parent and resets their scale after the scene change.
-            PseudoSingleton<PlayersManager>.instance.players[i].transform.parent = null;
-            PseudoSingleton<PlayersManager>.instance.players[i].transform.localScale = Vector3.one;
+            player.transform.parent = null;
+            player.transform.localScale = Vector3.one;
         }
 
 
@@ -364,8 +364,8 @@ public class ScreenTransition : MonoBehaviour
         PlayerInfo.cutscene = false;
 
         // The spot just inside the door becomes the respawn ground.
-        for (int i = 0; i < PlayerInfo.NumberOfAlivePlayers(); i++)
-            PseudoSingleton<PlayersManager>.instance.players[i].myCharacter.RegisterSafeGround(true);
+        foreach (var player in PseudoSingleton<PlayersManager>.instance.players)
+            if (player.gameObject.activeInHierarchy && !player.myCharacter.dead) player.myCharacter.RegisterSafeGround(true);
 	}
 
     IEnumerator WaitAndUpdateCamera()
