@@ -100,6 +100,32 @@ public class ClockAchievementTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
+    // A name the achievement database lacks is still recorded and its banner shows, with no icon; the banner queued
+    // after it still shows with its own name and icon.
+    [Fact]
+    public void AnAchievementMissingFromTheDatabaseLeavesLaterBannersShowing()
+    {
+        Load("GlobalGameManagerScene");
+        var icon = Helpers.instance.GetAchievementObject("MuseumBoss").achievementIcon;
+        var popup = AchievementUnlockedPopup.instance;
+
+        popup.AddAchievement("NotInTheDatabase");
+        popup.AddAchievement("MuseumBoss");
+        Assert.Equal(new[] { "NotInTheDatabase", "MuseumBoss" }, GlobalGameData.instance.currentData.achievements);
+        Seconds(1.5f);
+        Assert.True(popup.achievementWindow.activeSelf);
+        Assert.False(popup.achievementIcon.enabled);
+        Seconds(3.5f);
+        Assert.True(popup.achievementWindow.activeSelf);
+        Assert.Equal("Museum Boss", popup.achievementName.text);
+        Assert.Same(icon, popup.achievementIcon.sprite);
+        Assert.True(popup.achievementIcon.enabled);
+        Seconds(4);
+        Assert.False(popup.achievementWindow.activeSelf);
+        Assert.Empty(popup.achievementsToShow);
+        Assert.Null(StubEngine.LastException);
+    }
+
     static void Run(string name, int hours, int minutes)
     {
         var run = Helpers.instance.GetPlayerData();
