@@ -18,7 +18,8 @@ public abstract class GameTest : IDisposable
         StubEngine.Reset();
         Scenes.Register();
         // The game's static flags as a new start of the program has them.
-        PlayerInfo.cutscene = LevelController.restartingPlayer = ScreenTransition.playerTransitioningScreens = gameTime.paused = false;
+        PlayerInfo.cutscene = LevelController.restartingPlayer = LevelController.playerInteractedWithScene = ScreenTransition.playerTransitioningScreens
+            = gameTime.paused = false;
         ClosePopupWithEsc.lastTimePopupClose = 0f;
     }
 

@@ -188,6 +188,45 @@ public class WorldObjectTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
+    // A barrier door as a room holds it, closed: the box that blocks the way (ground that the hookshot reads) and the
+    // parent of its bars.
+    static BarrierDoor Door()
+    {
+        var g = Obj("Door", null, false);
+        g.transform.position = new Vector3(0, 6, 0);
+        var door = g.AddComponent<BarrierDoor>();
+        door.myCollider = Obj("Block", g.transform).AddComponent<BoxCollider2D>();
+        door.myCollider.gameObject.AddComponent<ElevatedGround>();
+        door.barsParent = Obj("Bars", g.transform).transform;
+        door.doorClosed = true;
+        g.SetActive(true);
+        return door;
+    }
+
+    // Once the player has played in the room, opening a closed door stops time and the players while the camera shows
+    // it; a request to close it while that runs ends the door's cutscene: time, the players and the camera come back.
+    [Fact]
+    public void ADoorClosedDuringItsOpeningCutsceneGivesTimeBack()
+    {
+        Room("Clearing", () => { Level(); Door(); });
+        var door = GameObject.Find("Door").GetComponent<BarrierDoor>();
+        Seconds(5);
+        LevelController.playerInteractedWithScene = true;
+        door.OpenDoorCaller();
+        Frames(2);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(PlayerInfo.cutscene);
+        Assert.False(door.doorClosed);
+
+        door.CloseDoorCaller();
+        Seconds(1);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(PlayerInfo.cutscene);
+        Assert.False(CameraSystem.instance.scriptedMovement);
+        Assert.True(door.doorClosed && door.myCollider.enabled);
+        Assert.Null(StubEngine.LastException);
+    }
+
     // A terminal as a room holds it: under its stand and the stand's holder, with its animator and spotlight.
     static Terminal Terminal()
     {
