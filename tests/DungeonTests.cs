@@ -65,6 +65,37 @@ public class DungeonTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
+    // A room whose area connection reserves a corridor past the matrix edge at the first place tried (the 2x1 boss room
+    // below the hub, its right edge under the hub, needs 7 free cells right of it) is placed where the corridor fits:
+    // the map is finished and the two rooms are linked.
+    [Fact]
+    public void ARoomWhoseCorridorWouldLeaveTheMatrixIsPlacedWhereItFits()
+    {
+        Load("GlobalGameManagerScene");
+        var area = new AreaDescription { areaName = "Downtown", music = "", ambiance = "", roomsDatabase = ScriptableObject.CreateInstance<RoomsDatabase>() };
+        var boss = Room("BossRoom");
+        boss.roomSize = new Vector2(2, 1);
+        area.roomsDatabase.availableRooms = new[] { Room("Hub"), boss };
+        Lists.instance.areaDatabase.areas = new[] { area };
+        var bossNode = Node("BossRoom", new DungeonConnection { nodeName = "Hub", connectionRoomType = new List<RoomType>(), exclusiveDoorSide = AxisDirections.UP });
+        bossNode.areaConnections = new[] { new AreaConnection { nextRegionName = "", direction = AxisDirections.RIGHT } };
+        DungeonMapGenerator.instance.originalGraphsDatabase.areaGraphs = new[] { new AreaGraph { areaName = "Downtown", secretRoomsPool = new DungeonNode[0],
+            nodes = new[] { Node("Hub"), bossNode } } };
+        DungeonMapGenerator.instance.matrixSize = 16;
+        var loader = DungeonMapLoader.instance;
+        loader.CreateInstanceOfGraphDatabase();
+        loader.StartCoroutine(loader.GenerateAreaMap("Downtown"));
+        Seconds(1);
+
+        var generated = Helpers.instance.GetGeneratedArea("Downtown");
+        Assert.NotNull(generated);
+        var map = generated.dungeonMap;
+        Assert.Equal(2, map.Count);
+        Assert.Equal(new Vector2(7, 7), map[1].coordinates);
+        Assert.Equal(map[1].index, Assert.Single(map[0].doors).targetIndex);
+        Assert.Null(StubEngine.LastException);
+    }
+
     // The player's death stops what plays through the pausable bus.
     [Fact]
     public void StopPausableSoundsStopsAPlayingSound()
