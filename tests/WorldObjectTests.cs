@@ -65,6 +65,33 @@ public class WorldObjectTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
+    // The digger's welcome was saved but the game was left before he handed over the shovel: on the next visit the
+    // shovel is given, with its popup, the dig arrows show over the unused holes and time holds until the photos are
+    // found.
+    [Fact]
+    public void AWelcomeLeftBeforeTheShovelGivesItOnTheNextVisit()
+    {
+        Room("DigSite", () =>
+        {
+            Level();
+            Lists.instance.npcDatabase.npcList = new[] { new NPCObject { npcName = "DrillNPC", totalHours = 48 } };
+            var items = new System.Collections.Generic.List<ItemObject>(Lists.instance.itemDatabase.itemList) { new ItemObject("Shovel", ItemType.questItem, 0) };
+            Lists.instance.itemDatabase.itemList = items.ToArray();
+            Save.dataStrings.Add("NPCWelcomeDrillNPC");
+            var npc = Obj("DrillNPC", null, false).AddComponent<DrillNPC>();
+            npc.npcName = "DrillNPC";
+            npc.interactionTrigger = Obj("Trigger", npc.transform, false);
+            var welcome = Obj("Welcome").AddComponent<DrillNPCWelcome>();
+            welcome.myNPC = npc;
+            welcome.digTutorialArrows = new[] { Obj("Arrow", Hole("Hole", false).transform, false) };
+        });
+        Assert.Equal(1, Helpers.instance.PlayerHaveItem("Shovel"));
+        Assert.True(GameObject.Find("Arrow").activeSelf);
+        Assert.True(LevelController.instance.dontPassTime);
+        Seconds(1);
+        Assert.NotNull(Assert.Single(PopupManager.instance.currentPopups).GetComponent<MessagePopup>());
+    }
+
     // A fish spot: the first catch saves the time it was fished, a second doesn't move that time; after two catches the
     // spot hides, and it comes back (with its save entry gone) once more than ten minutes have passed. (A catch is
     // counted and the spot checked as the player's fishing does after a catch.)
