@@ -92,6 +92,52 @@ public class WorldObjectTests : GameTest
         Assert.NotNull(Assert.Single(PopupManager.instance.currentPopups).GetComponent<MessagePopup>());
     }
 
+    // A room's energy puzzle with one platform: the ball laid on it once the room has settled slides onto it, the
+    // platform lights and, being the last one off, the room's puzzle is solved.
+    [Fact]
+    public void AnEnergyBallLaidOnTheLastPlatformSolvesThePuzzle()
+    {
+        int solved = 0;
+        EnergyPlatform energy = null;
+        Transform ball = null;
+        Room("Reactor", () =>
+        {
+            Level();
+            Obj("Puzzle").AddComponent<RoomPuzzleController>().puzzleSolvedDelegate = () => solved++;
+            var platform = Obj("EnergyPlatform", null, false);
+            var ground = platform.AddComponent<SortingObject>();
+            ground.objectSprite = Obj("Sprite", platform.transform).transform;
+            ground.groundObject = Obj("Ground", platform.transform).transform;
+            platform.AddComponent<BoxCollider2D>();
+            energy = platform.AddComponent<EnergyPlatform>();
+            energy.mySpriteAnimator = ground.objectSprite.gameObject.AddComponent<SpriteAnimator>();
+            energy.mySpriteAnimator.mySpriteRenderer = ground.objectSprite.gameObject.AddComponent<SpriteRenderer>();
+            energy.particleEffect = Obj("Particles", platform.transform, false);
+            energy.messageRecievers = new GameObject[0];
+            energy.energizedSound = "";
+            platform.SetActive(true);
+            var g = Obj("EnergyBall", null, false);
+            g.transform.position = new Vector3(5, 0, 0);
+            var body = g.AddComponent<TopdownPhysics>();
+            body.objectSprite = Obj("Sprite", g.transform).transform;
+            body.groundObject = Obj("Ground", g.transform).transform;
+            body.myCollider = Obj("Body", g.transform).AddComponent<BoxCollider2D>();
+            var holdable = g.AddComponent<HoldableObject>();
+            holdable.myProjectileSimulator = Obj("Simulator", g.transform, false);
+            holdable.spriteRotationComponent = body.objectSprite.gameObject.AddComponent<Rotate>();
+            holdable.mySpriteRenderer = body.objectSprite.gameObject.AddComponent<SpriteRenderer>();
+            Obj("Trigger", g.transform).AddComponent<HoldableObjectTrigger>().myHoldableObject = holdable;
+            g.SetActive(true);
+            ball = g.transform;
+        });
+        Seconds(3.5f);
+        ball.position = energy.transform.position + Vector3.right * 0.5f;
+        Seconds(1);
+        Assert.True(energy.active);
+        Assert.Equal(energy.transform.position, ball.position);
+        Assert.Equal(1, solved);
+    }
+
     // A fish spot: the first catch saves the time it was fished, a second doesn't move that time; after two catches the
     // spot hides, and it comes back (with its save entry gone) once more than ten minutes have passed. (A catch is
     // counted and the spot checked as the player's fishing does after a catch.)
