@@ -349,6 +349,7 @@ public class GrimReaperNPC : PseudoSingleton<GrimReaperNPC>
 	IEnumerator SkipCutsceneInput()
 	{
 		skippedCutscene = false;
+		numberOfPresses = 0;
 		// The short delay keeps the press that opened the interaction from counting toward the
 		// skip.
 		yield return gameTime.WaitForSeconds(0.3f);
