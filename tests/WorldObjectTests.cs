@@ -590,4 +590,45 @@ public class WorldObjectTests : GameTest
         Assert.Equal(1, Helpers.instance.PlayerHaveItem("PetBerry"));
         Assert.Null(StubEngine.LastException);
     }
+
+    // A handcar as a rail room holds it: on its starting waypoint (the rails' layer), with its body, ground, sprite,
+    // handle and particles.
+    static Handcar Cart(Vector3 at)
+    {
+        var waypoint = Obj("Waypoint");
+        waypoint.layer = 18;
+        waypoint.transform.position = at;
+        waypoint.AddComponent<BoxCollider2D>();
+        var g = Obj("Handcar", null, false);
+        var body = g.AddComponent<TopdownPhysics>();
+        body.myCollider = g.AddComponent<BoxCollider2D>();
+        body.objectSprite = Obj("Sprite", g.transform).transform;
+        body.groundObject = Obj("Ground", g.transform).transform;
+        g.AddComponent<ElevatedGround>();
+        var cart = g.AddComponent<Handcar>();
+        cart.startingWaypoint = waypoint;
+        cart.spriteObjectToRotate = body.objectSprite;
+        cart.spriteObjectToRotate.gameObject.AddComponent<SpriteRenderer>();
+        cart.handlePhysics = Obj("Handle", g.transform).AddComponent<SortingObject>();
+        cart.handlePhysics.objectSprite = Obj("Sprite", cart.handlePhysics.transform).transform;
+        cart.handlePhysics.groundObject = Obj("Ground", cart.handlePhysics.transform).transform;
+        cart.particlesParent = Obj("Particles", g.transform).transform;
+        g.SetActive(true);
+        return cart;
+    }
+
+    // Its eye button hit with no other waypoint on the rails in any direction, the cart has nowhere to go and stays on
+    // its waypoint, instead of rolling off to the world's origin.
+    [Fact]
+    public void AHandcarWithNowhereToGoStaysOnItsWaypoint()
+    {
+        Room("Rails", () => { Level(); Cart(new Vector3(12, 8, 0)); });
+        var cart = GameObject.Find("Handcar").GetComponent<Handcar>();
+        Seconds(0.5f);
+        cart.SendMessage("EyeButtonHit");
+        Seconds(2);
+        Assert.False(cart.moving);
+        Assert.Equal(new Vector3(12, 8, 0), cart.transform.position);
+        Assert.Null(StubEngine.LastException);
+    }
 }
