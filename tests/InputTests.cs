@@ -1,6 +1,7 @@
 // Input: the default bindings GlobalInputManager writes, where a key came from, the keyboard profile's interface
 // reads that menus use, ButtonSystem's forced keys, and the splash scene's resolution choice.
 using UnityEngine;
+using XInputDotNetPure;
 using Xunit;
 
 public class InputTests : GameTest
@@ -48,6 +49,36 @@ public class InputTests : GameTest
         GlobalInputManager.instance.DetectWhereInputCameFrom(key, ref used, ref num);
         Assert.Equal(device, used);
         Assert.Equal(joy, num);
+    }
+
+    // An Xbox pad is given to the joystick it pressed on: pad 3 pressed on joystick 1, then pad 2 on joystick 2 (a
+    // second player joining) leaves joystick 1 with pad 3, whose trigger it still reads.
+    [Fact]
+    public void ASecondXboxPadLeavesTheFirstJoystickItsPad()
+    {
+        StubEngine.SetJoystickNames("Xbox Controller", "Xbox Controller");
+        var pressed = new GamePadState { IsConnected = true };
+        pressed.Buttons.A = ButtonState.Pressed;
+        var idle = new GamePadState { IsConnected = true };
+        try
+        {
+            var used = InputType.Keyboard;
+            int num = 0;
+            GamePad.SetState(PlayerIndex.Three, pressed);
+            GlobalInputManager.instance.DetectWhereInputCameFrom(KeyCode.Joystick1Button0, ref used, ref num);
+            GamePad.SetState(PlayerIndex.Three, idle);
+            GamePad.SetState(PlayerIndex.Two, pressed);
+            GlobalInputManager.instance.DetectWhereInputCameFrom(KeyCode.Joystick2Button0, ref used, ref num);
+            GamePad.SetState(PlayerIndex.Two, idle);
+            idle.Triggers.Right = 1f;
+            GamePad.SetState(PlayerIndex.Three, idle);
+            Assert.Equal(1f, GlobalInputManager.instance.GetXInputTriggers(1, "XboxOneRT"));
+            Assert.Equal(0f, GlobalInputManager.instance.GetXInputTriggers(2, "XboxOneRT"));
+        }
+        finally
+        {
+            for (int i = 0; i < 4; i++) GamePad.SetState((PlayerIndex)i, new GamePadState());
+        }
     }
 
     // What menus read from the keyboard profile: arrows or the profile's WASD as axes, Return/Space to confirm,
