@@ -1,4 +1,5 @@
-// Things a room holds: chests, terminals and the teleport map, dogs, dig holes and fish spots, in a room loaded through the map.
+// Things a room holds: chests, terminals and the teleport map, dogs, dig holes, fish spots and item barriers, in a
+// room loaded through the map.
 using System;
 using UnityEngine;
 using Xunit;
@@ -629,6 +630,44 @@ public class WorldObjectTests : GameTest
         Seconds(2);
         Assert.False(cart.moving);
         Assert.Equal(new Vector3(12, 8, 0), cart.transform.position);
+        Assert.Null(StubEngine.LastException);
+    }
+
+    // A barrier as a room holds it, over the item it guards: its platform (ground to stand on) and the animation of its
+    // breaking; it opens without moving the camera.
+    static ItemBarrier Barrier()
+    {
+        var g = Obj("Barrier", null, false);
+        var barrier = g.AddComponent<ItemBarrier>();
+        barrier.reactToRoomPuzzle = false;
+        barrier.dontPlayCutscene = true;
+        barrier.mySortingObjects = new SortingObject[0];
+        barrier.myPlatformCollider = Obj("Platform", g.transform).AddComponent<BoxCollider2D>();
+        barrier.myPlatformCollider.gameObject.AddComponent<ElevatedGround>();
+        barrier.barrierDestroyAnimation = Obj("Breaking", g.transform, false);
+        barrier.myItem = Obj("Item").AddComponent<UniqueCollectable>();
+        barrier.myItem.myCollider = barrier.myItem.gameObject.AddComponent<BoxCollider2D>();
+        g.SetActive(true);
+        return barrier;
+    }
+
+    // A barrier keeps its item out of reach until it breaks, and is saved as broken: when the room is entered again it
+    // is gone and the item can be taken.
+    [Fact]
+    public void ABrokenBarrierLeavesItsItemReachableOnTheNextVisit()
+    {
+        Room("Clearing", () => { Level(); Barrier(); });
+        var barrier = GameObject.Find("Barrier").GetComponent<ItemBarrier>();
+        Assert.False(barrier.myItem.myCollider.enabled);
+        barrier.BlockButtonActivated();
+        Seconds(3);
+        Assert.True(barrier.myItem.myCollider.enabled);
+        Assert.True(barrier.ObjectRegistred());
+
+        MapManager.instance.LoadRoom("Clearing", false);
+        Seconds(1);
+        Assert.Null(GameObject.Find("Barrier"));
+        Assert.True(GameObject.Find("Item").GetComponent<BoxCollider2D>().enabled);
         Assert.Null(StubEngine.LastException);
     }
 }
