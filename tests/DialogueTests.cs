@@ -91,4 +91,36 @@ public class DialogueTests : GameTest
         Assert.False(d.alreadyInDialogue);
         Assert.Null(StubEngine.LastException);
     }
+
+    // A dialogue trigger in a room without a camera rig (its camera moves are left out): it stops the players for its
+    // lines, also one with a camera target, and gives them back when the last line ends. (The interaction starts as the
+    // player's interact press starts it.)
+    [Fact]
+    public void ATriggersDialogueGivesThePlayersBackAtItsEnd()
+    {
+        WorldObjectTests.Room("Clearing", () =>
+        {
+            LevelTests.Level();
+            GameObject.Find("Level").GetComponent<LevelController>().locationPopupPrefab = StubEngine.NewPrefab("LocationPopup");
+            PlayerKit.World();
+            PlayerKit.Players();
+        });
+        var trigger = Obj("Sign").AddComponent<ManualDialogueTrigger>();
+        trigger.balloonPosition = trigger.transform;
+        trigger.onFinish = new UnityEngine.Events.UnityEvent();
+        trigger.dialogueList = new[] { new DialogueObject { dialogueName = "Nobody", dialogueID = "Look", cameraTarget = Obj("Spot").transform } };
+        trigger.currentPlayer = PlayersManager.instance.players[0].myCharacter;
+        trigger.PlayersEnteredMyTrigger();
+        Seconds(1);
+        trigger.OnClick();
+        Seconds(2);
+        Assert.True(PlayerInfo.cutscene);
+        Assert.Equal("text not found for Nobody with id Look", DialogueSystem.instance.myWriter.dialogueText.text);
+        Press(KeyCode.Return);
+        Seconds(1);
+        Press(KeyCode.Return);
+        Seconds(1);
+        Assert.False(PlayerInfo.cutscene);
+        Assert.Null(StubEngine.LastException);
+    }
 }
