@@ -156,12 +156,12 @@ public class BetaTitleScreen : PseudoSingleton<BetaTitleScreen>
     }
 
     /// <summary>
-    /// With neither a terminal nor a checkpoint save, there is nothing to load, so the negative
-    /// sound plays instead.
+    /// With neither a terminal save that names a scene nor a checkpoint save, there is nothing to
+    /// load, so the negative sound plays instead.
     /// </summary>
     public void LoadGame()
     {
-        if (PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData == null && PseudoSingleton<Helpers>.instance.GetPlayerData().lastCheckpoint == null)
+        if ((PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData == null || string.IsNullOrEmpty(PseudoSingleton<Helpers>.instance.GetPlayerData().lastTerminalData.sceneName)) && PseudoSingleton<Helpers>.instance.GetPlayerData().lastCheckpoint == null)
         {
             AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.negativeSound);
             return;
