@@ -113,6 +113,22 @@ public class LevelTests : GameTest
         Assert.False(gameTime.duringTimeStop);
     }
 
+    // A hit's slow motion that the pause interrupts during its freeze leaves time stopped behind the pause, through
+    // the slow-motion phase and after; the unpause restores the speed.
+    [Fact]
+    public void APauseDuringSlowMotionKeepsTimeStopped()
+    {
+        Load("GlobalGameManagerScene");
+        gameTime.instance.SlowDown(0.1f, 0.2f);
+        Frames(2);
+        gameTime.pauseGame();
+        Seconds(0.5f);
+        Assert.Equal(0f, Time.timeScale);
+        gameTime.unpauseGame();
+        Seconds(0.2f);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
     // A door's destination is the room the map lists on that side of the player's room, by the door's number.
     [Fact]
     public void DoorsLeadToTheRoomTheMapListsOnTheirSide()
