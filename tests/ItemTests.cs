@@ -234,6 +234,27 @@ public class ItemTests : GameTest
         Assert.Contains("UpgradedWeaponOnce", Data.dataStrings);
     }
 
+    // The free upgrade (the window a found "Upgrade" opens) raises the level without a check, and takes no money and
+    // no materials for it.
+    [Fact]
+    public void AFreeUpgradeTakesNoMoneyOrMaterials()
+    {
+        var g = new GameObject("UpgradeEquipmentPopup");
+        g.SetActive(false);
+        var popup = g.AddComponent<UpgradeEquipmentPopup>();
+        popup.freeUpgradeType = true;
+        popup.shopPriceMultiplier = 1f;
+        Money = 1000;
+        H.AddPlayerItem("Scrap", 1);
+        popup.ClickedOnItem(new GameObject("Blaster"));
+        Assert.NotNull(Assert.Single(Popups).GetComponent<ConfirmationPopup>());
+        popup.FinishPurchase2();
+        Assert.Equal(1, H.GetEquipmentData("Blaster").currentLevel);
+        Assert.Equal(1000, Money);
+        Assert.Equal(1, H.PlayerHaveItem("Scrap"));
+        Assert.Null(StubEngine.LastException);
+    }
+
     // A pickup in the world, sold or given (the level's trigger and label objects included).
     CollectableItem Pickup(string item, bool shop)
     {
