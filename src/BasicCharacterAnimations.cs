@@ -577,11 +577,11 @@ public class BasicCharacterAnimations : MonoBehaviour
 		// lookup on movementVector is used.
 		if (this.semiDiagonal1 != null && this.semiDiagonal1.Length != 0)
 		{
-			// Converts the heading from radians to degrees, with 57.29578 ≈ 180/π. Negative angles
+			// Converts the heading from radians to degrees. Negative angles
 			// are then moved into 0..360, and the left half is mirrored onto the right half
 			// because left-facing uses flipX. For example, 135° becomes 45° and 225° becomes 315°.
 			// After this, num lies in 0..90 or 270..360.
-			float num = Mathf.Atan2(this.myController.myDirection.y, this.myController.myDirection.x) * 57.29578f;
+			float num = Mathf.Atan2(this.myController.myDirection.y, this.myController.myDirection.x) * Mathf.Rad2Deg;
 			if (num < 0f)
 			{
 				num = 360f + num;
@@ -641,7 +641,7 @@ public class BasicCharacterAnimations : MonoBehaviour
 	{
 		if (this.semiDiagonal1 != null && this.semiDiagonal1.Length != 0)
 		{
-			float num = Mathf.Atan2(this.myController.myDirection.y, this.myController.myDirection.x) * 57.29578f;
+			float num = Mathf.Atan2(this.myController.myDirection.y, this.myController.myDirection.x) * Mathf.Rad2Deg;
 			if (num < 0f)
 			{
 				num = 360f + num;
@@ -859,7 +859,7 @@ public class BasicCharacterAnimations : MonoBehaviour
 				this.currentFootprint.mainSpriteRenderer.sprite = PseudoSingleton<BloodFXPool>.instance.bloodFootprints[UnityEngine.Random.Range(0, PseudoSingleton<BloodFXPool>.instance.bloodFootprints.Length)];
 				// Turns the print to match the movement heading in degrees, and then applies a
 				// fixed -90° offset.
-				this.currentFootprint.objectSprite.eulerAngles = Mathf.Atan2(this.myController.myPhysics.delta.normalized.y, this.myController.myPhysics.delta.normalized.x) * 57.29578f * Vector3.forward;
+				this.currentFootprint.objectSprite.eulerAngles = Mathf.Atan2(this.myController.myPhysics.delta.normalized.y, this.myController.myPhysics.delta.normalized.x) * Mathf.Rad2Deg * Vector3.forward;
 				this.currentFootprint.objectSprite.eulerAngles += Vector3.forward * -90f;
 				this.currentFootprint.mainSpriteRenderer.color = this.footprintColor;
 				this.currentFootprint.myTransform.position += Vector3.forward * 0.1f;
@@ -930,7 +930,7 @@ public class BasicCharacterAnimations : MonoBehaviour
 		}
 		// Builds an angle in which the lower half of the circle runs 0..180: right is 0, straight
 		// down is 90 and left is 180. Upward aims map to 180..360; straight up is 270.
-		float num = Mathf.Abs(Mathf.Atan2(this.myController.fireDirection.y, this.myController.fireDirection.x) * 57.29578f);
+		float num = Mathf.Abs(Mathf.Atan2(this.myController.fireDirection.y, this.myController.fireDirection.x) * Mathf.Rad2Deg);
 		if (this.myController.fireDirection.y > 0f)
 		{
 			num = 360f - num;
@@ -1211,7 +1211,7 @@ public class BasicCharacterAnimations : MonoBehaviour
 		// angle it had when it fired.
 		if (!this.myController.hookshotFiring && !this.myController.hookshotMovement)
 		{
-			float num = Mathf.Atan2(this.myController.fireDirection.y, this.myController.fireDirection.x) * 57.29578f;
+			float num = Mathf.Atan2(this.myController.fireDirection.y, this.myController.fireDirection.x) * Mathf.Rad2Deg;
 			this.armPivot.eulerAngles = Vector3.forward * num;
 		}
 	}

@@ -196,8 +196,8 @@ public class DrillMechaEnemy : EnemyController
 		AudioController.Play(drillPrepareAttack);
 		drillAttackWarning.transform.position = base.transform.position;
 		drillAttackWarning.transform.parent = null;
-		// 57.29578 converts radians to degrees, so the warning points along the dash.
-		drillAttackWarning.transform.eulerAngles = Vector3.forward * Mathf.Atan2(currentAttackDirection.y, currentAttackDirection.x) * 57.29578f;
+		// The angle in degrees, so the warning points along the dash.
+		drillAttackWarning.transform.eulerAngles = Vector3.forward * Mathf.Atan2(currentAttackDirection.y, currentAttackDirection.x) * Mathf.Rad2Deg;
 		drillAttackWarning.gameObject.SetActive(true);
 		if (helperVector.x < 0f)
 		{

@@ -62,11 +62,10 @@ public class DungeonRaidCompass : MonoBehaviour
                     angleDirection.x = DungeonController.instance.myRewards.transform.position.x - transform.position.x;
                     angleDirection.y = DungeonController.instance.myRewards.transform.position.y - transform.position.y;
 
-                    // Only x and y are set, so the angle is measured in the 2D plane; 57.2957…
-                    // converts radians to degrees.
+                    // Only x and y are set, so the angle is measured in the 2D plane.
                     angleDirection = angleDirection.normalized;
 
-                    transform.localEulerAngles = (Vector3.forward * (Mathf.Atan2(angleDirection.y, angleDirection.x) * 57.295780181884766f));
+                    transform.localEulerAngles = (Vector3.forward * (Mathf.Atan2(angleDirection.y, angleDirection.x) * Mathf.Rad2Deg));
                 }
             }
         }

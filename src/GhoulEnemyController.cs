@@ -269,8 +269,7 @@ public class GhoulEnemyController : EnemyController
 		while (circleTime > 0f)
 		{
 			playerDirection = GetPlayerDirection();
-			// 57.29578 converts radians to degrees.
-			armPivot.eulerAngles = Vector3.forward * Mathf.Atan2(playerDirection.y, playerDirection.x) * 57.29578f;
+			armPivot.eulerAngles = Vector3.forward * Mathf.Atan2(playerDirection.y, playerDirection.x) * Mathf.Rad2Deg;
 			myPhysics.delta = PseudoSingleton<Helpers>.instance.PerpendicularVector(myTransform.position, nearestPlayerObject.GetCharacterGroundPosition(), circleDirection);
 			myPhysics.delta = myPhysics.delta.normalized * 10f;
 			previousDelta = myPhysics.delta;

@@ -123,8 +123,8 @@ public class Turret : MonoBehaviour
 			vector = currentBulletPattern.bulletMovement.normalized;
 		}
 		sortingObject.myTransform.position += vector * currentBulletPattern.addedBulletForwardPosition;
-		// Turns the bullet sprite to face its direction; 57.29578 converts radians to degrees.
-		sortingObject.objectSprite.GetChild(0).eulerAngles = Mathf.Atan2(vector.y, vector.x) * 57.29578f * Vector3.forward;
+		// Turns the bullet sprite to face its direction.
+		sortingObject.objectSprite.GetChild(0).eulerAngles = Mathf.Atan2(vector.y, vector.x) * Mathf.Rad2Deg * Vector3.forward;
 		sortingObject.SetSpritesAtHeight();
 		sortingObject.myTransform.parent = null;
 		sortingObject.GetComponent<Move>().enabled = true;
@@ -144,7 +144,7 @@ public class Turret : MonoBehaviour
 		gameObject.transform.GetChild(0).transform.localPosition = Vector3.up * height;
 		// Atan2 takes x before y here, the reverse of the bullet rotation, to turn the smoke about
 		// its x axis.
-		gameObject.transform.GetChild(0).eulerAngles = (Mathf.Atan2(normal.x, normal.y) * 57.29578f - 90f) * Vector3.right;
+		gameObject.transform.GetChild(0).eulerAngles = (Mathf.Atan2(normal.x, normal.y) * Mathf.Rad2Deg - 90f) * Vector3.right;
 		gameObject.transform.GetChild(0).eulerAngles += Vector3.up * 90f;
 		gameObject.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
 		gameObject.transform.GetChild(0).transform.GetChild(1).gameObject.SetActive(true);

@@ -100,8 +100,8 @@ public class WallMachinegun : MonoBehaviour
 		// Removes the pooled projectile from the ricochet lists before it is fired again.
 		PlayerMeleeAttackCollider.RemoveFromRicochetLists(sortingObject);
 		sortingObject.GetComponent<Move>().enabled = true;
-		// 57.29578 turns radians into degrees; straight down gives -90°.
-		sortingObject.objectSprite.GetChild(0).eulerAngles = Mathf.Atan2(dir.y, dir.x) * 57.29578f * Vector3.forward;
+		// Straight down gives -90°.
+		sortingObject.objectSprite.GetChild(0).eulerAngles = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg * Vector3.forward;
 		sortingObject.gameObject.SetActive(true);
 		this.SpawnBulletSmokes(dir, base.transform.position + offset, 1.5f);
 	}
@@ -115,7 +115,7 @@ public class WallMachinegun : MonoBehaviour
 		gameObject.transform.GetChild(0).transform.localPosition = Vector3.up * addedHeight;
 		// For straight down, atan2(0, -1) = 180°, minus 90 gives 90° about x, then turned 90°
 		// about y.
-		gameObject.transform.GetChild(0).eulerAngles = (Mathf.Atan2(fireDir.x, fireDir.y) * 57.29578f - 90f) * Vector3.right;
+		gameObject.transform.GetChild(0).eulerAngles = (Mathf.Atan2(fireDir.x, fireDir.y) * Mathf.Rad2Deg - 90f) * Vector3.right;
 		gameObject.transform.GetChild(0).eulerAngles += Vector3.up * 90f;
 		// Of the four smoke children, only the second and fourth are shown.
 		gameObject.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
