@@ -580,56 +580,56 @@ public class BasicCharacterAnimations : MonoBehaviour
 			// Converts the heading from radians to degrees. Negative angles
 			// are then moved into 0..360, and the left half is mirrored onto the right half
 			// because left-facing uses flipX. For example, 135° becomes 45° and 225° becomes 315°.
-			// After this, num lies in 0..90 or 270..360.
-			float num = Mathf.Atan2(this.myController.myDirection.y, this.myController.myDirection.x) * Mathf.Rad2Deg;
-			if (num < 0f)
+			// After this, angle lies in 0..90 or 270..360.
+			float angle = Mathf.Atan2(this.myController.myDirection.y, this.myController.myDirection.x) * Mathf.Rad2Deg;
+			if (angle < 0f)
 			{
-				num = 360f + num;
+				angle = 360f + angle;
 			}
-			if (num > 90f && num <= 180f)
+			if (angle > 90f && angle <= 180f)
 			{
-				num = 90f - num + 90f;
+				angle = 90f - angle + 90f;
 			}
-			else if (num > 180f && num <= 270f)
+			else if (angle > 180f && angle <= 270f)
 			{
-				num = 270f - num + 270f;
+				angle = 270f - angle + 270f;
 			}
 			// The folded angle is cut into 22.5° sectors centred on multiples of 22.5°. For
 			// example, a heading of (1,1) gives 45°, which lands in 33.75..56.25 and picks
 			// legRun[1]. The legs reuse the nearest main direction for the in-between sectors.
-			if (num > 258.75f && num <= 281.25f)
+			if (angle > 258.75f && angle <= 281.25f)
 			{
 				return this.legRun[4].frames;
 			}
-			if (num > 281.25f && num <= 303.75f)
+			if (angle > 281.25f && angle <= 303.75f)
 			{
 				return this.legRun[3].frames;
 			}
-			if (num > 303.75f && num <= 326.25f)
+			if (angle > 303.75f && angle <= 326.25f)
 			{
 				return this.legRun[3].frames;
 			}
-			if (num > 326.25f && num <= 348.75f)
+			if (angle > 326.25f && angle <= 348.75f)
 			{
 				return this.legRun[2].frames;
 			}
-			if (num > 348.75f || num <= 11.25f)
+			if (angle > 348.75f || angle <= 11.25f)
 			{
 				return this.legRun[2].frames;
 			}
-			if (num > 11.25f && num <= 33.75f)
+			if (angle > 11.25f && angle <= 33.75f)
 			{
 				return this.legRun[2].frames;
 			}
-			if (num > 33.75f && num <= 56.25f)
+			if (angle > 33.75f && angle <= 56.25f)
 			{
 				return this.legRun[1].frames;
 			}
-			if (num > 56.25f && num <= 78.75f)
+			if (angle > 56.25f && angle <= 78.75f)
 			{
 				return this.legRun[1].frames;
 			}
-			if (num > 78.75f && num <= 101.25f)
+			if (angle > 78.75f && angle <= 101.25f)
 			{
 				return this.legRun[0].frames;
 			}
@@ -641,54 +641,54 @@ public class BasicCharacterAnimations : MonoBehaviour
 	{
 		if (this.semiDiagonal1 != null && this.semiDiagonal1.Length != 0)
 		{
-			float num = Mathf.Atan2(this.myController.myDirection.y, this.myController.myDirection.x) * Mathf.Rad2Deg;
-			if (num < 0f)
+			float angle = Mathf.Atan2(this.myController.myDirection.y, this.myController.myDirection.x) * Mathf.Rad2Deg;
+			if (angle < 0f)
 			{
-				num = 360f + num;
+				angle = 360f + angle;
 			}
-			if (num > 90f && num <= 180f)
+			if (angle > 90f && angle <= 180f)
 			{
-				num = 90f - num + 90f;
+				angle = 90f - angle + 90f;
 			}
-			else if (num > 180f && num <= 270f)
+			else if (angle > 180f && angle <= 270f)
 			{
-				num = 270f - num + 270f;
+				angle = 270f - angle + 270f;
 			}
 			// Same 22.5° sectors as GetLegDirection. Here the in-between sectors use the
 			// semiDiagonal sheets, so the upper body has 9 poses where the legs have 5.
-			if (num > 258.75f && num <= 281.25f)
+			if (angle > 258.75f && angle <= 281.25f)
 			{
 				return this.bodyRun[4].frames;
 			}
-			if (num > 281.25f && num <= 303.75f)
+			if (angle > 281.25f && angle <= 303.75f)
 			{
 				return this.semiDiagonal4;
 			}
-			if (num > 303.75f && num <= 326.25f)
+			if (angle > 303.75f && angle <= 326.25f)
 			{
 				return this.bodyRun[3].frames;
 			}
-			if (num > 326.25f && num <= 348.75f)
+			if (angle > 326.25f && angle <= 348.75f)
 			{
 				return this.semiDiagonal3;
 			}
-			if (num > 348.75f || num <= 11.25f)
+			if (angle > 348.75f || angle <= 11.25f)
 			{
 				return this.bodyRun[2].frames;
 			}
-			if (num > 11.25f && num <= 33.75f)
+			if (angle > 11.25f && angle <= 33.75f)
 			{
 				return this.semiDiagonal2;
 			}
-			if (num > 33.75f && num <= 56.25f)
+			if (angle > 33.75f && angle <= 56.25f)
 			{
 				return this.bodyRun[1].frames;
 			}
-			if (num > 56.25f && num <= 78.75f)
+			if (angle > 56.25f && angle <= 78.75f)
 			{
 				return this.semiDiagonal1;
 			}
-			if (num > 78.75f && num <= 101.25f)
+			if (angle > 78.75f && angle <= 101.25f)
 			{
 				return this.bodyRun[0].frames;
 			}
@@ -829,15 +829,15 @@ public class BasicCharacterAnimations : MonoBehaviour
 				}
 			}
 		}
-		// The sound plays when the id is a multiple of num. With the cycle above and num 3, that
-		// is ids 3 and 0 (the reset value). With num 6 it is only id 0, so footsteps sound half as
-		// often when tired, at death risk or pushing.
-		int num = 3;
+		// The sound plays when the id is a multiple of stepsPerSound. With the cycle above and
+		// stepsPerSound 3, that is ids 3 and 0 (the reset value). With stepsPerSound 6 it is only
+		// id 0, so footsteps sound half as often when tired, at death risk or pushing.
+		int stepsPerSound = 3;
 		if (this.myController.staminaDrained || this.myController.deathRisk || slowSound)
 		{
-			num = 6;
+			stepsPerSound = 6;
 		}
-		if (this.footstepId % num == 0)
+		if (this.footstepId % stepsPerSound == 0)
 		{
 			this.footstepSoundEvent.start();
 		}
@@ -911,29 +911,29 @@ public class BasicCharacterAnimations : MonoBehaviour
 
 	public void SetClimbingAttackSprite()
 	{
-		Sprite[] array = this.climbingAimingDown;
+		Sprite[] sheet = this.climbingAimingDown;
 		if (this.myController.hookshotClimbing)
 		{
-			array = this.climbingHookshotAimingDown;
+			sheet = this.climbingHookshotAimingDown;
 			if (this.myController.hookshottedWallNormal == Vector2.right)
 			{
-				array = this.climbingHookshotAimingRight;
+				sheet = this.climbingHookshotAimingRight;
 			}
 			if (this.myController.hookshottedWallNormal == Vector2.left)
 			{
-				array = this.climbingHookshotAimingRight;
+				sheet = this.climbingHookshotAimingRight;
 			}
 			if (this.myController.hookshottedWallNormal == Vector2.up)
 			{
-				array = this.climbingHookshotAimingUp;
+				sheet = this.climbingHookshotAimingUp;
 			}
 		}
 		// Builds an angle in which the lower half of the circle runs 0..180: right is 0, straight
 		// down is 90 and left is 180. Upward aims map to 180..360; straight up is 270.
-		float num = Mathf.Abs(Mathf.Atan2(this.myController.fireDirection.y, this.myController.fireDirection.x) * Mathf.Rad2Deg);
+		float angle = Mathf.Abs(Mathf.Atan2(this.myController.fireDirection.y, this.myController.fireDirection.x) * Mathf.Rad2Deg);
 		if (this.myController.fireDirection.y > 0f)
 		{
-			num = 360f - num;
+			angle = 360f - angle;
 		}
 		if (this.myController.hookshotClimbing)
 		{
@@ -941,65 +941,65 @@ public class BasicCharacterAnimations : MonoBehaviour
 			// side-facing aiming sheet.
 			if (this.myController.hookshottedWallNormal == Vector2.left)
 			{
-				num -= 90f;
-				num = 180f - num;
+				angle -= 90f;
+				angle = 180f - angle;
 			}
 			if (this.myController.hookshottedWallNormal == Vector2.up)
 			{
 				// With the wall normal pointing up, a 0° aim would become -180 through the
 				// subtraction, so it is mapped to 180 instead.
-				if (num == 0f)
+				if (angle == 0f)
 				{
-					num = 180f;
+					angle = 180f;
 				}
 				else
 				{
-					num -= 180f;
+					angle -= 180f;
 				}
 			}
 			if (this.myController.hookshottedWallNormal == Vector2.right)
 			{
 				// For a wall on the right, aims in the lower half shift by +90. Upper-half aims
 				// shift down by 270, so straight up (270) becomes 0.
-				if (num < 180f)
+				if (angle < 180f)
 				{
-					num = 90f + num;
+					angle = 90f + angle;
 				}
 				else
 				{
-					num -= 270f;
+					angle -= 270f;
 				}
 			}
 		}
 		// The 0..180 range is split evenly across the sheet. For example, with 6 frames each slice
 		// is 30°, so aiming straight down (90°) gives index 3. Angles above 180 are clamped to the
 		// last frame.
-		float num2 = 180f / array.Length;
-		int num3 = Mathf.Clamp(Mathf.FloorToInt(num / num2), 0, array.Length - 1);
-		this.myAnimator.mySpriteRenderer.sprite = array[num3];
+		float sliceAngle = 180f / sheet.Length;
+		int frame = Mathf.Clamp(Mathf.FloorToInt(angle / sliceAngle), 0, sheet.Length - 1);
+		this.myAnimator.mySpriteRenderer.sprite = sheet[frame];
 		this.upperBodyTransform.localPosition = Vector3.up * 0.975f;
 		if (!this.myController.hookshotClimbing || this.myController.hookshottedWallNormal == Vector2.down)
 		{
 			// The arm pivot offsets below are set per frame index and assume a sheet of up to 6
 			// frames. A higher index leaves the pivot where it was.
 			this.armRenderer.mySpriteRenderer.sortingOrder = 2;
-			if (num3 == 0)
+			if (frame == 0)
 			{
 				this.armPivot.transform.localPosition = new Vector3(0.095f, 1.263f, 0f);
 			}
-			if (num3 == 1 || num3 == 2)
+			if (frame == 1 || frame == 2)
 			{
 				this.armPivot.transform.localPosition = new Vector3(-0.146f, 1.2f, 0f);
 			}
-			if (num3 == 3)
+			if (frame == 3)
 			{
 				this.armPivot.transform.localPosition = new Vector3(-0.196f, 1.2f, 0f);
 			}
-			if (num3 == 4)
+			if (frame == 4)
 			{
 				this.armPivot.transform.localPosition = new Vector3(-0.25f, 1.252f, 0f);
 			}
-			if (num3 == 5)
+			if (frame == 5)
 			{
 				this.armPivot.transform.localPosition = new Vector3(-0.339f, 1.267f, 0f);
 				return;
@@ -1181,38 +1181,38 @@ public class BasicCharacterAnimations : MonoBehaviour
 			this.armPivot.localPosition = Vector3.forward * 2f;
 			this.armRenderer.myTransform.localPosition = Vector3.zero;
 		}
-		DirectionalSpriteAnimation[] array = null;
+		DirectionalSpriteAnimation[] gunSheets = null;
 		if (this.twoHandedGunEquipped)
 		{
-			array = this.twoHandedGuns;
+			gunSheets = this.twoHandedGuns;
 			if (this.myController.climbing)
 			{
-				array = this.twoHandedGunsClimbing;
+				gunSheets = this.twoHandedGunsClimbing;
 			}
 		}
 		else
 		{
-			array = this.singleHandGuns;
+			gunSheets = this.singleHandGuns;
 			if (this.myController.climbing)
 			{
-				array = this.singleHandGunsClimbing;
+				gunSheets = this.singleHandGunsClimbing;
 			}
 		}
 		// armSpriteIndex is set to 9999 whenever the arm is shown or hidden, so this clamp makes a
 		// freshly shown arm show the last frame of the gun sheet. Because the index is clamped
 		// again on every call, the arm plays through once and then holds its last frame.
-		if (this.armSpriteIndex >= PseudoSingleton<Helpers>.instance.GetDirectionalAnimation(array, this.upperBodyMovementVector).frames.Length)
+		if (this.armSpriteIndex >= PseudoSingleton<Helpers>.instance.GetDirectionalAnimation(gunSheets, this.upperBodyMovementVector).frames.Length)
 		{
-			this.armSpriteIndex = PseudoSingleton<Helpers>.instance.GetDirectionalAnimation(array, this.upperBodyMovementVector).frames.Length - 1;
+			this.armSpriteIndex = PseudoSingleton<Helpers>.instance.GetDirectionalAnimation(gunSheets, this.upperBodyMovementVector).frames.Length - 1;
 		}
-		this.armRenderer.mySpriteRenderer.sprite = PseudoSingleton<Helpers>.instance.GetDirectionalAnimation(array, this.upperBodyMovementVector).frames[this.armSpriteIndex];
+		this.armRenderer.mySpriteRenderer.sprite = PseudoSingleton<Helpers>.instance.GetDirectionalAnimation(gunSheets, this.upperBodyMovementVector).frames[this.armSpriteIndex];
 		this.armSpriteIndex++;
 		// Arm rotation is left alone while the hookshot is firing or pulling, so the arm keeps the
 		// angle it had when it fired.
 		if (!this.myController.hookshotFiring && !this.myController.hookshotMovement)
 		{
-			float num = Mathf.Atan2(this.myController.fireDirection.y, this.myController.fireDirection.x) * Mathf.Rad2Deg;
-			this.armPivot.eulerAngles = Vector3.forward * num;
+			float angle = Mathf.Atan2(this.myController.fireDirection.y, this.myController.fireDirection.x) * Mathf.Rad2Deg;
+			this.armPivot.eulerAngles = Vector3.forward * angle;
 		}
 	}
 
