@@ -38,31 +38,28 @@ public class IcePuzzle : MonoBehaviour
 		else
 		{
 			myBarrierDoor.gameObject.SetActive(false);
-			Transform[] array = labPipesToAppear;
-			foreach (Transform transform in array)
+			foreach (Transform pipe in labPipesToAppear)
 			{
-				transform.gameObject.SetActive(true);
+				pipe.gameObject.SetActive(true);
 			}
 		}
 		// Starting positions are captured before the blocks are hidden, so RestartBlocks can put
 		// them back. The blocks stay hidden until the first restart.
 		pushableBlocksStartingPos = new Vector3[pushableBlocks.Length];
-		int num = 0;
-		Transform[] array2 = pushableBlocks;
-		foreach (Transform transform2 in array2)
+		int i = 0;
+		foreach (Transform block in pushableBlocks)
 		{
-			pushableBlocksStartingPos[num] = transform2.position;
-			transform2.gameObject.SetActive(false);
-			num++;
+			pushableBlocksStartingPos[i] = block.position;
+			block.gameObject.SetActive(false);
+			i++;
 		}
 		// Waits a frame so the eye-spin collider state is settled before it is read.
 		yield return null;
 		if (eyeSpinBoxCollider != null && eyeSpinBoxCollider.enabled)
 		{
-			Transform[] array3 = labPipesToAppear;
-			foreach (Transform transform3 in array3)
+			foreach (Transform pipe in labPipesToAppear)
 			{
-				transform3.gameObject.SetActive(true);
+				pipe.gameObject.SetActive(true);
 			}
 		}
 	}
@@ -72,16 +69,15 @@ public class IcePuzzle : MonoBehaviour
 		while (true)
 		{
 			// Having no buttons counts as solved right away.
-			bool flag = false;
-			BlockButton[] array = myBlockButtons;
-			foreach (BlockButton blockButton in array)
+			bool anyButtonInactive = false;
+			foreach (BlockButton blockButton in myBlockButtons)
 			{
 				if (!blockButton.active)
 				{
-					flag = true;
+					anyButtonInactive = true;
 				}
 			}
-			if (!flag)
+			if (!anyButtonInactive)
 			{
 				PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Add("IcePuzzleSolved" + base.gameObject.name + PseudoSingleton<MapManager>.instance.playerRoom.sceneName);
 				myBarrierDoor.OpenDoorCaller();
@@ -93,43 +89,41 @@ public class IcePuzzle : MonoBehaviour
 
 	public void RestartBlocks()
 	{
-		int num = 0;
-		Transform[] array = pushableBlocks;
-		foreach (Transform transform in array)
+		int i = 0;
+		foreach (Transform block in pushableBlocks)
 		{
 			// Blocks that moved or were hidden get the appear effect at the old spot and at the
 			// new spot.
 			effect = false;
-			if (transform.transform.position != pushableBlocksStartingPos[num] || !transform.gameObject.activeInHierarchy)
+			if (block.transform.position != pushableBlocksStartingPos[i] || !block.gameObject.activeInHierarchy)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(blockAppearEffect, base.transform);
-				gameObject.transform.position = transform.transform.position + Vector3.up * 1.5f;
-				gameObject.gameObject.SetActive(true);
+				GameObject oldSpotEffect = UnityEngine.Object.Instantiate(blockAppearEffect, base.transform);
+				oldSpotEffect.transform.position = block.transform.position + Vector3.up * 1.5f;
+				oldSpotEffect.gameObject.SetActive(true);
 				AudioController.Play(blockAppearSound);
 				effect = true;
 			}
 			// The push delta is cleared so a block caught mid-push does not carry on after the
 			// teleport.
-			transform.GetComponent<PushableObject>().delta = Vector3.zero;
-			transform.transform.position = pushableBlocksStartingPos[num];
-			transform.gameObject.SetActive(true);
+			block.GetComponent<PushableObject>().delta = Vector3.zero;
+			block.transform.position = pushableBlocksStartingPos[i];
+			block.gameObject.SetActive(true);
 			if (effect)
 			{
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(blockAppearEffect, base.transform);
-				gameObject2.transform.position = transform.transform.position + Vector3.up * 1.5f;
-				gameObject2.gameObject.SetActive(true);
+				GameObject newSpotEffect = UnityEngine.Object.Instantiate(blockAppearEffect, base.transform);
+				newSpotEffect.transform.position = block.transform.position + Vector3.up * 1.5f;
+				newSpotEffect.gameObject.SetActive(true);
 			}
-			num++;
+			i++;
 		}
-		Transform[] array2 = labPipesToAppear;
-		foreach (Transform transform2 in array2)
+		foreach (Transform pipe in labPipesToAppear)
 		{
 			// Hidden pipes pop in by scaling from zero over 0.25 seconds.
-			if (!transform2.gameObject.activeInHierarchy)
+			if (!pipe.gameObject.activeInHierarchy)
 			{
-				transform2.transform.localScale = Vector3.zero;
-				transform2.gameObject.SetActive(true);
-				transform2.DOScale(1f, 0.25f);
+				pipe.transform.localScale = Vector3.zero;
+				pipe.gameObject.SetActive(true);
+				pipe.DOScale(1f, 0.25f);
 			}
 		}
 	}
