@@ -61,11 +61,11 @@ public class AcidTube : DestructablePillar
 	/// </summary>
 	public void PositionAcidTop()
 	{
-		float num;
-		int num2 = pillarDamageLevels.Length - 1;
-		num = originalAcidTopPosition.y / (float)num2;
+		float acidStep;
+		int levelSteps = pillarDamageLevels.Length - 1;
+		acidStep = originalAcidTopPosition.y / levelSteps;
 		float value = pillarDamageLevels.Length - 2 - hits;
-		acidTop.transform.localPosition = new Vector3(originalAcidTopPosition.x, Mathf.Clamp(value * num, 0f, originalAcidTopPosition.y), originalAcidTopPosition.z);
+		acidTop.transform.localPosition = new Vector3(originalAcidTopPosition.x, Mathf.Clamp(value * acidStep, 0f, originalAcidTopPosition.y), originalAcidTopPosition.z);
 		// Body height follows the top plus a 0.2 overlap, and the bubbles match the body.
 		acidBody.size = new Vector2(acidBody.size.x, acidTop.transform.localPosition.y + 0.2f);
 		acidBubble.size = new Vector2(acidBubble.size.x, acidBody.size.y);
@@ -164,10 +164,10 @@ public class AcidTube : DestructablePillar
 			// Each counted hit spawns two health pickups bound to the hitting player.
 			for (int i = 0; i < 2; i++)
 			{
-				HealthCollectable component = HealthCollectable.healthCollectablePool.activateObject(enable: false).GetComponent<HealthCollectable>();
-				component.currentPlayer = currentPlayer;
-				component.transform.position = myAtributes.myOwner.objectSprite.transform.position;
-				component.gameObject.SetActive(value: true);
+				HealthCollectable healthPickup = HealthCollectable.healthCollectablePool.activateObject(enable: false).GetComponent<HealthCollectable>();
+				healthPickup.currentPlayer = currentPlayer;
+				healthPickup.transform.position = myAtributes.myOwner.objectSprite.transform.position;
+				healthPickup.gameObject.SetActive(value: true);
 			}
 			// Labels refresh and the state is saved after base.GotHitBy has updated hits.
 			base.GotHitBy(hitObject, currentPlayer);
