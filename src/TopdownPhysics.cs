@@ -88,7 +88,7 @@ public class TopdownPhysics : SortingObject
 		{
 			// The impact speed is kept before zeroing so landing listeners get how hard the body
 			// hit.
-			float num = heightDelta;
+			float impactSpeed = heightDelta;
 			heightDelta = 0f;
 			height = 0f;
 			if (!grounded)
@@ -96,7 +96,7 @@ public class TopdownPhysics : SortingObject
 				grounded = true;
 				if (landedDelegate != null)
 				{
-					landedDelegate(num);
+					landedDelegate(impactSpeed);
 				}
 				if (currentElevatedGround != null && currentElevatedGround.landedOnMeDelegate != null)
 				{
@@ -111,12 +111,12 @@ public class TopdownPhysics : SortingObject
 			{
 				// Leaving the ground turns local height into absolute height, adding the ground's
 				// height, since the body is unparented from that ground below.
-				height += (float)currentGroundHeight;
+				height += currentGroundHeight;
 				if (currentElevatedGround.slope)
 				{
 					// On a slope the body's local y replaces the flat ground height, so the jump
 					// starts from the point actually stood on.
-					height += groundObject.localPosition.y - (float)currentGroundHeight;
+					height += groundObject.localPosition.y - currentGroundHeight;
 					if (height < 0f)
 					{
 						height = 0f;
@@ -191,17 +191,17 @@ public class TopdownPhysics : SortingObject
 		}
 		for (int j = -1; j <= 2; j += 2)
 		{
-			float num = -1f;
+			float spreadX = -1f;
 			// Vertical pass: j is -1 (down) then 1 (up). Rays are cast only toward the sign of
 			// delta.y, unless slow mode (!fast) on a non-pushable body also probes the trailing
 			// side.
-			while (num <= 1f && ((Mathf.Sign(j) == Mathf.Sign(delta.y) && delta.y != 0f) || (!fast && !iAmPushable)))
+			while (spreadX <= 1f && ((Mathf.Sign(j) == Mathf.Sign(delta.y) && delta.y != 0f) || (!fast && !iAmPushable)))
 			{
-				// Rays start at the collider centre and are spread across its width by num in
+				// Rays start at the collider centre and are spread across its width by spreadX in
 				// [-1,1]; 0.49 keeps the outer rays just inside the edges so they do not graze
 				// side walls.
-				ray = new Ray(myPosition + Vector3.right * (myCollider.offset.x + myCollider.size.x * 0.49f * num) + Vector3.up * myCollider.offset.y, Vector3.up * j);
-				if ((float)j == Mathf.Sign(delta.y))
+				ray = new Ray(myPosition + Vector3.right * (myCollider.offset.x + myCollider.size.x * 0.49f * spreadX) + Vector3.up * myCollider.offset.y, Vector3.up * j);
+				if (j == Mathf.Sign(delta.y))
 				{
 					// The leading ray reaches half the collider plus this frame's travel, so a
 					// wall is caught before the body passes through it.
@@ -286,30 +286,30 @@ public class TopdownPhysics : SortingObject
 				// and +1 edge rays.
 				if (playerCollision)
 				{
-					num += 0.25f;
+					spreadX += 0.25f;
 				}
 				else if (!fast && !(myCollider.size.y <= 1.25f))
 				{
 					if (iAmPushable || iAmMecha)
 					{
-						num += 0.25f;
+						spreadX += 0.25f;
 					}
 					else
 					{
-						num += 1f;
+						spreadX += 1f;
 					}
 				}
 				else
 				{
-					num += 2f;
+					spreadX += 2f;
 				}
 			}
 			// Horizontal pass, mirroring the vertical one with x and y swapped.
-			float num2 = -1f;
-			while (num2 <= 1f && ((Mathf.Sign(j) == Mathf.Sign(delta.x) && delta.x != 0f) || (!fast && !iAmPushable)))
+			float spreadY = -1f;
+			while (spreadY <= 1f && ((Mathf.Sign(j) == Mathf.Sign(delta.x) && delta.x != 0f) || (!fast && !iAmPushable)))
 			{
-				ray = new Ray(myPosition + new Vector3(myCollider.offset.x, myCollider.offset.y, 0f) + new Vector3(0f, myCollider.size.y * 0.49f * num2, 0f), new Vector3(j, 0f, 0f));
-				if ((float)j == Mathf.Sign(delta.x))
+				ray = new Ray(myPosition + new Vector3(myCollider.offset.x, myCollider.offset.y, 0f) + new Vector3(0f, myCollider.size.y * 0.49f * spreadY, 0f), new Vector3(j, 0f, 0f));
+				if (j == Mathf.Sign(delta.x))
 				{
 					raySize = myCollider.size.x / 2f + Mathf.Abs(originalDelta.x) * gameTime.deltaTime;
 				}
@@ -377,22 +377,22 @@ public class TopdownPhysics : SortingObject
 				}
 				if (playerCollision)
 				{
-					num2 += 0.25f;
+					spreadY += 0.25f;
 				}
 				else if (!fast && !(myCollider.size.x <= 1.25f))
 				{
 					if (iAmPushable || iAmMecha)
 					{
-						num2 += 0.25f;
+						spreadY += 0.25f;
 					}
 					else
 					{
-						num2 += 1f;
+						spreadY += 1f;
 					}
 				}
 				else
 				{
-					num2 += 2f;
+					spreadY += 2f;
 				}
 			}
 		}
@@ -429,8 +429,8 @@ public class TopdownPhysics : SortingObject
 		{
 			return false;
 		}
-		ElevatedGroundGenerator component = currentHit.transform.GetComponent<ElevatedGroundGenerator>();
-		if (component == null)
+		ElevatedGroundGenerator groundGenerator = currentHit.transform.GetComponent<ElevatedGroundGenerator>();
+		if (groundGenerator == null)
 		{
 			return false;
 		}
@@ -438,7 +438,7 @@ public class TopdownPhysics : SortingObject
 		{
 			return false;
 		}
-		if (component.hole || component.deepWater)
+		if (groundGenerator.hole || groundGenerator.deepWater)
 		{
 			if (height == 0f || collideWithHoleEvenWhenGrounded)
 			{
@@ -491,7 +491,7 @@ public class TopdownPhysics : SortingObject
 			}
 			// Passable when the ground starts above the body's top, or its surface at this point
 			// is no higher than where the body stands.
-			if (currentAnalysedGround.height > (float)currentGroundHeight + height + Zsize || currentAnalysedGround.GetMyHeightAt(myTransform.position) <= currentGroundHeightForChecking + height)
+			if (currentAnalysedGround.height > currentGroundHeight + height + Zsize || currentAnalysedGround.GetMyHeightAt(myTransform.position) <= currentGroundHeightForChecking + height)
 			{
 				return true;
 			}
