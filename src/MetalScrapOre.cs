@@ -92,13 +92,13 @@ public class MetalScrapOre : DestructablePillar
 		{
 			return;
 		}
-		bool flag = false;
+		bool heavyHit = false;
 		// Base screw value per drop; both drops share it.
-		float num = 8f;
-		Transform transform = null;
+		float screwValue = 8f;
+		Transform hitter = null;
 		if (hitObject == null)
 		{
-			flag = true;
+			heavyHit = true;
 		}
 		// Explosions, axes, spinner riding and shurikens count as heavy hits that break the ore at
 		// once.
@@ -107,23 +107,23 @@ public class MetalScrapOre : DestructablePillar
 			if (hitObject.myOwner.GetComponent<ExplosionController>() != null)
 			{
 				Debug.Log("Hit by explosion");
-				flag = true;
+				heavyHit = true;
 			}
 			else if (hitObject.myOwner.GetComponent<PlayerInfo>() != null)
 			{
 				currentPlayer = hitObject.myOwner.GetComponent<PlayerInfo>();
 				if (PseudoSingleton<Helpers>.instance.GetWeaponObject(currentPlayer.GetCurrentEquippedWeapon()).meleeWeaponClass == MeleeWeaponClass.Axe)
 				{
-					flag = true;
+					heavyHit = true;
 				}
 				if (currentPlayer.myCharacter.ridingSpinner)
 				{
-					flag = true;
+					heavyHit = true;
 				}
 			}
 			else if (hitObject.myOwner.GetComponent<ShurikenController>() != null)
 			{
-				flag = true;
+				heavyHit = true;
 				currentPlayer = PseudoSingleton<PlayersManager>.instance.playerObjects[hitObject.myOwner.GetComponent<ShurikenController>().playerNum];
 				if (hitObject.myOwner.GetComponent<ShurikenController>().throwTime > 0f)
 				{
@@ -142,13 +142,13 @@ public class MetalScrapOre : DestructablePillar
 		{
 			return;
 		}
-		if (flag)
+		if (heavyHit)
 		{
 			// Heavy hits pay out the hits the ore had left, e.g. on the first hit (hits 0) each
 			// drop is worth 2 * 8 = 16, after one light hit 8.
-			num = (float)(2 - hits) * num;
+			screwValue = (2 - hits) * screwValue;
 		}
-		if (flag)
+		if (heavyHit)
 		{
 			// Forces the base class to treat the ore as destroyed on this hit.
 			hits = 99;
@@ -159,28 +159,28 @@ public class MetalScrapOre : DestructablePillar
 		}
 		if (currentPlayer != null)
 		{
-			// Two screw drops per hit, each worth num.
+			// Two screw drops per hit, each worth screwValue.
 			for (int i = 0; i < 2; i++)
 			{
-				ParafusoCollectable component = ParafusoCollectable.parafusoPool.activateObject(false).GetComponent<ParafusoCollectable>();
-				component.value = num;
-				component.currentPlayer = currentPlayer;
-				component.transform.position = myAtributes.myOwner.objectSprite.transform.position;
-				component.gameObject.SetActive(true);
+				ParafusoCollectable screw = ParafusoCollectable.parafusoPool.activateObject(false).GetComponent<ParafusoCollectable>();
+				screw.value = screwValue;
+				screw.currentPlayer = currentPlayer;
+				screw.transform.position = myAtributes.myOwner.objectSprite.transform.position;
+				screw.gameObject.SetActive(true);
 			}
 		}
 		if (hitObject != null)
 		{
-			transform = hitObject.transform;
+			hitter = hitObject.transform;
 		}
 		else if (currentPlayer != null)
 		{
-			transform = currentPlayer.transform;
+			hitter = currentPlayer.transform;
 		}
-		Component component2 = ObjectPoolManager.instance.ActivateSortingObjectPool("IceDebris", false, myAtributes.myOwner, false);
+		Component debris = ObjectPoolManager.instance.ActivateSortingObjectPool("IceDebris", false, myAtributes.myOwner, false);
 		// Debris appears midway between the hitter and the ore.
-		component2.transform.position = (transform.transform.position + myAtributes.myOwner.myTransform.position) * 0.5f;
-		component2.gameObject.SetActive(true);
+		debris.transform.position = (hitter.transform.position + myAtributes.myOwner.myTransform.position) * 0.5f;
+		debris.gameObject.SetActive(true);
 		// Runs last so the drops and debris above happen before base handling, which may call
 		// Destroyed.
 		base.GotHitBy(hitObject, currentPlayer);
