@@ -19,12 +19,12 @@ public class EscapeSequenceTimer : PseudoSingleton<EscapeSequenceTimer>
         // Static, so other code can read or change the time left; set to 300 s, i.e. 05:00:00 on
         // the display.
         remainingSeconds = 300f;
-		int num = 0;
-		int num2 = 0;
-		string text = "";
-		string text2 = "";
-		string text3 = "";
-		float num3;
+		int minutes = 0;
+		int seconds = 0;
+		string minutesText = "";
+		string secondsText = "";
+		string hundredthsText = "";
+		float hundredths;
 		for (; ; )
 		{
 			yield return null;
@@ -39,35 +39,35 @@ public class EscapeSequenceTimer : PseudoSingleton<EscapeSequenceTimer>
 			else
 			{
 				remainingSeconds -= Time.deltaTime;
-				num = Mathf.Clamp(Mathf.FloorToInt(remainingSeconds / 60f), 0, 9999);
-				num2 = Mathf.Clamp(Mathf.FloorToInt(remainingSeconds - (float)(num * 60)), 0, 9999);
+				minutes = Mathf.Clamp(Mathf.FloorToInt(remainingSeconds / 60f), 0, 9999);
+				seconds = Mathf.Clamp(Mathf.FloorToInt(remainingSeconds - minutes * 60), 0, 9999);
 				// Hundredths of a second, e.g. 125.37 s left shows as 02:05:37.
-				num3 = Mathf.Clamp(Mathf.FloorToInt((remainingSeconds - (float)(num2 + num * 60)) * 100f), 0, 99999);
-				if (num < 10)
+				hundredths = Mathf.Clamp(Mathf.FloorToInt((remainingSeconds - (seconds + minutes * 60)) * 100f), 0, 99999);
+				if (minutes < 10)
 				{
-					text = "0" + num.ToString();
+					minutesText = "0" + minutes.ToString();
 				}
 				else
 				{
-					text = num.ToString();
+					minutesText = minutes.ToString();
 				}
-				if (num2 < 10)
+				if (seconds < 10)
 				{
-					text2 = "0" + num2.ToString();
+					secondsText = "0" + seconds.ToString();
 				}
 				else
 				{
-					text2 = num2.ToString();
+					secondsText = seconds.ToString();
 				}
-				if (num3 < 10f)
+				if (hundredths < 10f)
 				{
-					text3 = "0" + num3.ToString();
+					hundredthsText = "0" + hundredths.ToString();
 				}
 				else
 				{
-					text3 = num3.ToString();
+					hundredthsText = hundredths.ToString();
 				}
-				this.myText.text = text + ":" + text2 + ":" + text3;
+				this.myText.text = minutesText + ":" + secondsText + ":" + hundredthsText;
 				this.myText.ApplyText(true, true, "", true);
 				// At zero the count keeps running below zero until no cutscene is active, clamped
 				// to show 00:00:00.
