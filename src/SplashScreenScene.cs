@@ -67,48 +67,48 @@ public class SplashScreenScene : MonoBehaviour
 	/// </summary>
 	public void CheckBestResolution()
 	{
-		float num = 0f;
-		num = PlayerPrefs.GetInt("Resolution", 1920);
+		float savedWidth = 0f;
+		savedWidth = PlayerPrefs.GetInt("Resolution", 1920);
 		Resolution[] resolutions = Screen.resolutions;
-		float num2 = 0f;
+		float displayWidth = 0f;
 		// Keeps only the last entry of Screen.resolutions as the display width.
 		foreach (Resolution resolution in resolutions)
 		{
-			num2 = resolution.width;
+			displayWidth = resolution.width;
 		}
 		// Example: a saved 1920 on a 1366 wide display becomes 1280, then stays there because 1366
 		// is not below 1240.
-		if (num2 < 1870f && num == 1920f)
+		if (displayWidth < 1870f && savedWidth == 1920f)
 		{
-			num = 1280f;
+			savedWidth = 1280f;
 		}
-		if (num2 < 1240f && num == 1280f)
+		if (displayWidth < 1240f && savedWidth == 1280f)
 		{
-			num = 800f;
+			savedWidth = 800f;
 		}
-		if (num2 < 780f && num == 800f)
+		if (displayWidth < 780f && savedWidth == 800f)
 		{
-			num = 400f;
+			savedWidth = 400f;
 		}
 		// Every target keeps a 16:9 aspect, such as 800 by 450; saved values outside the listed
 		// set change nothing.
-		if (num == 400f)
+		if (savedWidth == 400f)
 		{
 			Screen.SetResolution(400, 225, fullscreen: true);
 		}
-		if (num == 800f)
+		if (savedWidth == 800f)
 		{
 			Screen.SetResolution(800, 450, fullscreen: true);
 		}
-		if (num == 1280f)
+		if (savedWidth == 1280f)
 		{
 			Screen.SetResolution(1280, 720, fullscreen: true);
 		}
-		if (num == 1920f)
+		if (savedWidth == 1920f)
 		{
 			Screen.SetResolution(1920, 1080, fullscreen: true);
 		}
-		if (num == 2560f)
+		if (savedWidth == 2560f)
 		{
 			Screen.SetResolution(2560, 1440, fullscreen: true);
 		}
