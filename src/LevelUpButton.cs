@@ -27,59 +27,59 @@ public class LevelUpButton : MonoBehaviour
 	/// </summary>
 	public void OnClick()
 	{
-		PlayerStats currentStats = PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].currentStats;
-		string text = "";
+		PlayerStats slotStats = PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].currentStats;
+		string skillName = "";
 		if (mySkill == PlayerSkillType.Life)
 		{
-			text = TranslationSystem.FindTerm("Terms", "Life");
+			skillName = TranslationSystem.FindTerm("Terms", "Life");
 			// Index level + 1 needs a next entry; at the top level this throws IndexOutOfRange.
-			this.currentStats = PseudoSingleton<LevelDatabase>.instance.lifeLevels[currentStats.lifeLevel];
-			nextLevelStats = PseudoSingleton<LevelDatabase>.instance.lifeLevels[currentStats.lifeLevel + 1];
+			this.currentStats = PseudoSingleton<LevelDatabase>.instance.lifeLevels[slotStats.lifeLevel];
+			nextLevelStats = PseudoSingleton<LevelDatabase>.instance.lifeLevels[slotStats.lifeLevel + 1];
 		}
 		if (mySkill == PlayerSkillType.Stamina)
 		{
-			text = TranslationSystem.FindTerm("Terms", "Stamina");
-			this.currentStats = PseudoSingleton<LevelDatabase>.instance.staminaLevels[currentStats.staminaLevel];
-			nextLevelStats = PseudoSingleton<LevelDatabase>.instance.staminaLevels[currentStats.staminaLevel + 1];
+			skillName = TranslationSystem.FindTerm("Terms", "Stamina");
+			this.currentStats = PseudoSingleton<LevelDatabase>.instance.staminaLevels[slotStats.staminaLevel];
+			nextLevelStats = PseudoSingleton<LevelDatabase>.instance.staminaLevels[slotStats.staminaLevel + 1];
 		}
 		if (mySkill == PlayerSkillType.Strength)
 		{
-			text = TranslationSystem.FindTerm("Terms", "Strength");
-			this.currentStats = PseudoSingleton<LevelDatabase>.instance.strengthLevels[currentStats.strengthLevel];
-			nextLevelStats = PseudoSingleton<LevelDatabase>.instance.strengthLevels[currentStats.strengthLevel + 1];
+			skillName = TranslationSystem.FindTerm("Terms", "Strength");
+			this.currentStats = PseudoSingleton<LevelDatabase>.instance.strengthLevels[slotStats.strengthLevel];
+			nextLevelStats = PseudoSingleton<LevelDatabase>.instance.strengthLevels[slotStats.strengthLevel + 1];
 		}
 		if (mySkill == PlayerSkillType.Gun)
 		{
-			text = TranslationSystem.FindTerm("Terms", "Gun");
-			this.currentStats = PseudoSingleton<LevelDatabase>.instance.gunLevels[currentStats.gunLevel];
-			nextLevelStats = PseudoSingleton<LevelDatabase>.instance.gunLevels[currentStats.gunLevel + 1];
+			skillName = TranslationSystem.FindTerm("Terms", "Gun");
+			this.currentStats = PseudoSingleton<LevelDatabase>.instance.gunLevels[slotStats.gunLevel];
+			nextLevelStats = PseudoSingleton<LevelDatabase>.instance.gunLevels[slotStats.gunLevel + 1];
 		}
 		if (mySkill == PlayerSkillType.Acid)
 		{
-			text = TranslationSystem.FindTerm("Terms", "Acid");
-			this.currentStats = PseudoSingleton<LevelDatabase>.instance.acidVesselLevels[currentStats.acidVesselLevel];
-			nextLevelStats = PseudoSingleton<LevelDatabase>.instance.acidVesselLevels[currentStats.acidVesselLevel + 1];
+			skillName = TranslationSystem.FindTerm("Terms", "Acid");
+			this.currentStats = PseudoSingleton<LevelDatabase>.instance.acidVesselLevels[slotStats.acidVesselLevel];
+			nextLevelStats = PseudoSingleton<LevelDatabase>.instance.acidVesselLevels[slotStats.acidVesselLevel + 1];
 		}
 		// This overwrites the skill value read above, so the text shows the overall level-up cost,
 		// not the skill stat.
-		this.currentStats = PseudoSingleton<LevelDatabase>.instance.levelUpCost[currentStats.playerOverallLevel];
-		string text2 = TranslationSystem.FindTerm("Terms", "UpgradeLevelQuestion");
-		text2 += " ";
-		text2 += text;
-		text2 += " ";
-		text2 += TranslationSystem.FindTerm("Terms", "For");
-		text2 += " ";
-		text2 += this.currentStats.ToString();
-		text2 += " ";
-		text2 += "$";
+		this.currentStats = PseudoSingleton<LevelDatabase>.instance.levelUpCost[slotStats.playerOverallLevel];
+		string question = TranslationSystem.FindTerm("Terms", "UpgradeLevelQuestion");
+		question += " ";
+		question += skillName;
+		question += " ";
+		question += TranslationSystem.FindTerm("Terms", "For");
+		question += " ";
+		question += this.currentStats.ToString();
+		question += " ";
+		question += "$";
 		if (mySkill == PlayerSkillType.Life)
 		{
-			text2 += " ";
-			text2 += TranslationSystem.FindTerm("Terms", "And");
-			text2 += " ";
-			text2 += "2 %";
+			question += " ";
+			question += TranslationSystem.FindTerm("Terms", "And");
+			question += " ";
+			question += "2 %";
 		}
-		text2 += "?";
+		question += "?";
 		// Two MetalCog items are required before any money check.
 		if (PseudoSingleton<Helpers>.instance.PlayerHaveItem("MetalCog") < 2)
 		{
@@ -89,7 +89,7 @@ public class LevelUpButton : MonoBehaviour
 		// The cost is read from player 0's live stats, but compared with the money in the loaded
 		// save slot.
 		int levelUpCost = PseudoSingleton<LevelDatabase>.instance.levelUpCost[PseudoSingleton<PlayersManager>.instance.players[0].currentPlayerStats.playerOverallLevel];
-		if (currentStats.playerMoney < levelUpCost)
+		if (slotStats.playerMoney < levelUpCost)
 		{
 			AudioController.Stop(PseudoSingleton<GlobalGameManager>.instance.gameSounds.menuClick);
 			AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.menuNegative);
@@ -99,7 +99,7 @@ public class LevelUpButton : MonoBehaviour
 		{
 			// Remembered so OnEnable can reselect this button when the popup opens again.
 			target.GetComponent<UpgradePopup>().lastUsedButton = base.gameObject;
-			PseudoSingleton<PopupManager>.instance.ConfirmationPopup(target, message, text2, false, false, target.transform.parent, true, parameter);
+			PseudoSingleton<PopupManager>.instance.ConfirmationPopup(target, message, question, false, false, target.transform.parent, true, parameter);
 		}
 	}
 }
