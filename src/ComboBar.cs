@@ -58,7 +58,7 @@ public partial class ComboBar : MonoBehaviour
 		if (Helpers.instance.NumberOfChipsEquipped("ComboChipA", playerNum) > 0 && ammountToAddInCombo > 0f)
 		{
 			// Each ComboChipA adds 50%: two chips turn 0.1 into 0.2.
-			ammountToAddInCombo *= 1f + 0.5f * (float)Helpers.instance.NumberOfChipsEquipped("ComboChipA", playerNum);
+			ammountToAddInCombo *= 1f + 0.5f * Helpers.instance.NumberOfChipsEquipped("ComboChipA", playerNum);
 		}
 		if (Helpers.instance.GetPlayerData().combatAssist)
 		{
@@ -99,39 +99,39 @@ public partial class ComboBar : MonoBehaviour
 		if (PlayersManager.instance.playerObjects[playerNum].myCharacter.ridingSpinner && !PlayersManager.instance.playerObjects[playerNum].myCharacter.spinnerAttacking)
 		{
 			LifeBarsManager.instance.syringeList[playerNum].AddSyringeValue(0.015f, false, true);
-			return Mathf.CeilToInt((float)damage * comboValue);
+			return Mathf.CeilToInt(damage * comboValue);
 		}
-		float num = 0f;
+		float comboGain = 0f;
 		if (projectileDamage)
 		{
-			num = 0.015f;
+			comboGain = 0.015f;
 		}
 		else
 		{
 			if (meleeWeaponClass == MeleeWeaponClass.Sword)
 			{
-				num = 0.04f;
+				comboGain = 0.04f;
 			}
 			if (meleeWeaponClass == MeleeWeaponClass.Axe)
 			{
-				num = 0.1f;
+				comboGain = 0.1f;
 			}
 			if (meleeWeaponClass == MeleeWeaponClass.Shuriken)
 			{
-				num = 0.04f;
+				comboGain = 0.04f;
 			}
 		}
 		if (enemyWasStunned && !projectileDamage)
 		{
 			// Stunned enemies triple melee gain, e.g. an axe hit gives 0.3.
-			num *= 3f;
+			comboGain *= 3f;
 		}
-		LifeBarsManager.instance.syringeList[playerNum].AddSyringeValue(num * 0.25f, false, true);
-		if (Helpers.instance.NumberOfChipsEquipped("ComboChipA", playerNum) > 0 && num > 0f)
+		LifeBarsManager.instance.syringeList[playerNum].AddSyringeValue(comboGain * 0.25f, false, true);
+		if (Helpers.instance.NumberOfChipsEquipped("ComboChipA", playerNum) > 0 && comboGain > 0f)
 		{
-			num *= 1f + 0.5f * (float)Helpers.instance.NumberOfChipsEquipped("ComboChipA", playerNum);
+			comboGain *= 1f + 0.5f * Helpers.instance.NumberOfChipsEquipped("ComboChipA", playerNum);
 		}
-		comboValue += num;
+		comboValue += comboGain;
 		comboValue = Mathf.Clamp(comboValue, 1f, maxComboValue);
 		if ((comboValue > 1.1f && !base.gameObject.activeInHierarchy) || base.gameObject.activeInHierarchy)
 		{
@@ -152,13 +152,13 @@ public partial class ComboBar : MonoBehaviour
 		ShakeComboBar();
 		// Near the cap the damage rounds up and mid-range rounds down, so 10 damage at 2.0x gives
 		// 20, and at 1.55x gives 15.
-		if (comboValue > (float)maxComboValue - 0.1f)
+		if (comboValue > maxComboValue - 0.1f)
 		{
-			return Mathf.CeilToInt((float)damage * comboValue);
+			return Mathf.CeilToInt(damage * comboValue);
 		}
 		if (comboValue > 1.1f)
 		{
-			return Mathf.FloorToInt((float)damage * comboValue);
+			return Mathf.FloorToInt(damage * comboValue);
 		}
 		// At 1.1x or below, damage is not scaled.
 		return damage;
@@ -184,20 +184,20 @@ public partial class ComboBar : MonoBehaviour
 			return;
 		}
 		base.gameObject.SetActive(true);
-		float num = 36f;
+		float barWidth = 36f;
 		if (maxComboValue > 2)
 		{
 			// With a cap of 3 the 36 wide bar covers the range from 1 to 3, so 2.0x fills half.
-			barFill.sizeDelta = Vector2.right * (num * ((comboValue - 1f) * 0.5f)) + Vector2.up * 2f;
+			barFill.sizeDelta = Vector2.right * (barWidth * ((comboValue - 1f) * 0.5f)) + Vector2.up * 2f;
 		}
 		else
 		{
-			barFill.sizeDelta = Vector2.right * num * (comboValue - 1f) + Vector2.up * 2f;
+			barFill.sizeDelta = Vector2.right * barWidth * (comboValue - 1f) + Vector2.up * 2f;
 		}
 		barFill.sizeDelta += Vector2.right;
-		if (barFill.sizeDelta.x > num)
+		if (barFill.sizeDelta.x > barWidth)
 		{
-			barFill.sizeDelta = Vector2.right * num + Vector2.up * 3f;
+			barFill.sizeDelta = Vector2.right * barWidth + Vector2.up * 3f;
 		}
 		SetBarColor();
 		SetComboText();
@@ -233,7 +233,7 @@ public partial class ComboBar : MonoBehaviour
 		string text = comboValue.ToString();
 		// At the cap it shows the whole number; otherwise it shows the first four characters,
 		// padded with zeros, e.g. 1.5 becomes "1.50".
-		if ((float)maxComboValue - 0.02f < comboValue)
+		if (maxComboValue - 0.02f < comboValue)
 		{
 			valueText.text = maxComboValue.ToString();
 		}
