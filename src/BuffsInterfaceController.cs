@@ -98,36 +98,35 @@ public class BuffsInterfaceController : PseudoSingleton<BuffsInterfaceController
 	/// </summary>
 	public void InsertBuffs(List<PlayerBuffs> playerBuffs, BuffIconController[] buffIcons, int playerNum, bool updateTime, bool shake, PlayerBuffTypes typeToShake = PlayerBuffTypes.Attack)
 	{
-		int num;
-		for (num = 0; num < playerBuffs.Count; num++)
+		int i;
+		for (i = 0; i < playerBuffs.Count; i++)
 		{
-			if (playerBuffs[num].active)
+			if (playerBuffs[i].active)
 			{
-				if (!buffIcons[num].ShowBuff(playerBuffs[num], playerNum, updateTime, shake, typeToShake))
+				if (!buffIcons[i].ShowBuff(playerBuffs[i], playerNum, updateTime, shake, typeToShake))
 				{
 					return;
 				}
 			}
-			else if (buffIcons[num].gameObject.activeInHierarchy)
+			else if (buffIcons[i].gameObject.activeInHierarchy)
 			{
-				buffIcons[num].gameObject.SetActive(false);
+				buffIcons[i].gameObject.SetActive(false);
 			}
 		}
-		// num now equals playerBuffs.Count; any icon past the last buff is hidden. With an empty
+		// i now equals playerBuffs.Count; any icon past the last buff is hidden. With an empty
 		// list, this hides every icon.
-		for (; num < buffIcons.Length; num++)
+		for (; i < buffIcons.Length; i++)
 		{
-			if (buffIcons[num].gameObject.activeInHierarchy)
+			if (buffIcons[i].gameObject.activeInHierarchy)
 			{
-				buffIcons[num].gameObject.SetActive(false);
+				buffIcons[i].gameObject.SetActive(false);
 			}
 		}
 	}
 
 	public void DisableAllP1Buffs()
 	{
-		BuffIconController[] array = p1BuffIconList;
-		foreach (BuffIconController buffIconController in array)
+		foreach (BuffIconController buffIconController in p1BuffIconList)
 		{
 			if (buffIconController.gameObject.activeInHierarchy)
 			{
@@ -138,8 +137,7 @@ public class BuffsInterfaceController : PseudoSingleton<BuffsInterfaceController
 
 	public void DisableAllP2Buffs()
 	{
-		BuffIconController[] array = p2BuffIconList;
-		foreach (BuffIconController buffIconController in array)
+		foreach (BuffIconController buffIconController in p2BuffIconList)
 		{
 			if (buffIconController.gameObject.activeInHierarchy)
 			{
