@@ -63,14 +63,14 @@ public class LaserBallProjectile : BulletRaycaster
 		// speed are split so both reach the target together. Example: height difference -6, ground
 		// distance 8, speed 5 gives distance 10 and time 2 s. That yields horizontal 4 and
 		// vertical -3.
-		float num = target.globalHeight - mySortingObjectComponent.globalHeight;
+		float heightDifference = target.globalHeight - mySortingObjectComponent.globalHeight;
 		// Vector2 distance ignores z. The height difference is handled separately through the
 		// sorting height.
-		float num2 = Vector2.Distance(target.myTransform.position, base.transform.position);
+		float groundDistance = Vector2.Distance(target.myTransform.position, base.transform.position);
 		Vector3 normalized = (PseudoSingleton<Helpers>.instance.NullifyZVector3(target.myTransform.position) - PseudoSingleton<Helpers>.instance.NullifyZVector3(base.transform.position)).normalized;
-		float num3 = Mathf.Sqrt(num * num + num2 * num2) / speed;
-		float value = num2 / num3;
-		float verticalSpeed = num / num3;
+		float flightTime = Mathf.Sqrt(heightDifference * heightDifference + groundDistance * groundDistance) / speed;
+		float value = groundDistance / flightTime;
+		float verticalSpeed = heightDifference / flightTime;
 		// Movement stays off until HeightMovement ends its optional 0.2 s hover.
 		myMovement.enabled = false;
 		myMovement.movement = normalized * value;
