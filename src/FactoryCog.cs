@@ -42,12 +42,12 @@ public class FactoryCog : MonoBehaviour
 
 	public void CheckStatus()
 	{
-		float num = 3f;
+		float changeDuration = 3f;
 		// Within 3s of scene load changes take 0.1s so cogs start in their state instead of
 		// visibly spinning up.
 		if (gameTime.timeSinceSceneLoad < 3f)
 		{
-			num = 0.1f;
+			changeDuration = 0.1f;
 		}
 		if (PseudoSingleton<Helpers>.instance.GetPlayerData().lavaOn || PseudoSingleton<MapManager>.instance.playerRoom.lavaAlwaysOn)
 		{
@@ -55,7 +55,7 @@ public class FactoryCog : MonoBehaviour
 			rotateSpeedTween = DOTween.To(() => cogRotate.speed, delegate(float x)
 			{
 				cogRotate.speed = x;
-			}, -58.5f, num * 1f).SetEase(Ease.InSine);
+			}, -58.5f, changeDuration * 1f).SetEase(Ease.InSine);
 			// Starts the frame delay at 0.3 and eases it to 0, so the animation speeds up as the
 			// cog spins up.
 			cogAnimator.extraWait = 0.3f;
@@ -63,7 +63,7 @@ public class FactoryCog : MonoBehaviour
             animationExtraWaitTween = DOTween.To(() => cogAnimator.extraWait, delegate(float x)
             {
                 cogAnimator.extraWait = x;
-            }, 0f, num * 1f).SetEase(Ease.OutSine);
+            }, 0f, changeDuration * 1f).SetEase(Ease.OutSine);
         }
 		else
 		{
@@ -71,13 +71,13 @@ public class FactoryCog : MonoBehaviour
             rotateSpeedTween = DOTween.To(() => cogRotate.speed, delegate (float x)
             {
                 cogRotate.speed = x;
-            }, 0f, num * 0.5f).SetEase(Ease.OutSine);
+            }, 0f, changeDuration * 0.5f).SetEase(Ease.OutSine);
             cogAnimator.extraWait = 0f;
             animationExtraWaitTween?.Kill();
             animationExtraWaitTween = DOTween.To(() => cogAnimator.extraWait, delegate (float x)
             {
                 cogAnimator.extraWait = x;
-            }, 0.3f, num * 1f).SetEase(Ease.OutSine).OnComplete(SetExtraWait);
+            }, 0.3f, changeDuration * 1f).SetEase(Ease.OutSine).OnComplete(SetExtraWait);
         }
 	}
 
