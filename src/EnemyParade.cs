@@ -8,17 +8,17 @@ public class EnemyParade : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		int num = 0;
-		while (num < base.transform.childCount)
+		int i = 0;
+		while (i < base.transform.childCount)
 		{
-			base.transform.GetChild(num).gameObject.SetActive(true);
-			base.transform.GetChild(num).GetComponent<EnemyController>().StopAllStatus();
-			base.transform.GetChild(num).GetComponent<EnemyController>().StopAllCoroutines();
+			base.transform.GetChild(i).gameObject.SetActive(true);
+			base.transform.GetChild(i).GetComponent<EnemyController>().StopAllStatus();
+			base.transform.GetChild(i).GetComponent<EnemyController>().StopAllCoroutines();
 			// Assumes every child has an EnemyController with mySpawner and myAnimator assigned; a
 			// child without one throws and stops the loop for the rest.
-			base.transform.GetChild(num).GetComponent<EnemyController>().mySpawner.enabled = false;
-			base.transform.GetChild(num).GetComponent<EnemyController>().myAnimator.PlayAnimationLoop("Idle");
-			num++;
+			base.transform.GetChild(i).GetComponent<EnemyController>().mySpawner.enabled = false;
+			base.transform.GetChild(i).GetComponent<EnemyController>().myAnimator.PlayAnimationLoop("Idle");
+			i++;
 		}
 	}
 }

@@ -88,28 +88,28 @@ public class FlashbackRoomController : MonoBehaviour {
     private IEnumerator Start() {
         CutsceneController.instance.EnterCutsceneMode();
         PlayersManager.instance.StopAllPlayers();
-        int num = 0;
+        int i = 0;
         Time.timeScale = 1f;
-        for (num = 0; num < PlayersManager.instance.players.Count; num++) {
+        for (i = 0; i < PlayersManager.instance.players.Count; i++) {
             // Sprite, input axis and physics delta are reset so no movement carried over from the
             // previous room moves the player during the wake-up.
-            PlayersManager.instance.players[num].myCharacter.SetDeadPlayerSprite();
-            PlayersManager.instance.players[num].myCharacter.axis = Vector3.zero;
-            PlayersManager.instance.players[num].myCharacter.myPhysics.delta = Vector3.zero;
-            PlayersManager.instance.players[num].StartCoroutine("DelayedOnEnable");
+            PlayersManager.instance.players[i].myCharacter.SetDeadPlayerSprite();
+            PlayersManager.instance.players[i].myCharacter.axis = Vector3.zero;
+            PlayersManager.instance.players[i].myCharacter.myPhysics.delta = Vector3.zero;
+            PlayersManager.instance.players[i].StartCoroutine("DelayedOnEnable");
         }
         // Reads players[0], so this assumes at least one player is present.
         Vector3 myStartingPosition = PlayersManager.instance.players[0].myCharacter.myTransform.position;
         SetBackground();
         yield return gameTime.WaitForSeconds(0.5f);
-        for (num = 0; num < PlayersManager.instance.players.Count; num++) {
+        for (i = 0; i < PlayersManager.instance.players.Count; i++) {
             // Set again after the wait, after the DelayedOnEnable coroutine started above has had
             // time to run.
-            PlayersManager.instance.players[num].myCharacter.SetDeadPlayerSprite();
+            PlayersManager.instance.players[i].myCharacter.SetDeadPlayerSprite();
         }
         yield return new WaitForSeconds(1.5f);
-        for (num = 0; num < PlayersManager.instance.players.Count; num++) {
-            PlayersManager.instance.players[num].myCharacter.myAnimations.PlayAnimation("GettingUpSlow", 1, 0, 1f, false, true);
+        for (i = 0; i < PlayersManager.instance.players.Count; i++) {
+            PlayersManager.instance.players[i].myCharacter.myAnimations.PlayAnimation("GettingUpSlow", 1, 0, 1f, false, true);
         }
         yield return new WaitForSeconds(2.7f);
         LevelController.playerInteractedWithScene = true;
