@@ -11,7 +11,7 @@ public class ActivateIfPlayerHaveWeapon : MonoBehaviour
 
 	private IEnumerator Start()
 	{
-		yield return gameTime.WaitForSeconds(0.10000000149011612);
+		yield return gameTime.WaitForSeconds(0.1f);
 		// With fewer than two rooms seen, meaning a fresh start, the "don't have" object shows
 		// without checking items.
 		if (PseudoSingleton<Helpers>.instance.GetPlayerData().seenRooms.Count < 2)

@@ -176,7 +176,7 @@ public partial class BasicCharacterController : MonoBehaviour
 		this.myAnimations.myAnimator.mySpriteRenderer.transform.DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack);
 		this.deathParticles.gameObject.SetActive(true);
 		// Matches the 0.4 s pop-in tween before the shadow and the material are restored.
-		yield return gameTime.WaitForSeconds(0.4000000059604645);
+		yield return gameTime.WaitForSeconds(0.4f);
 		this.myPhysics.shadowSprite.transform.localScale = Vector3.one;
 		this.myAnimations.myAnimator.mySpriteRenderer.sharedMaterial = originalMaterial;
 		yield return gameTime.WaitForSeconds(1.0);

@@ -238,7 +238,7 @@ public class BuffsInterfaceController : PseudoSingleton<BuffsInterfaceController
 		}
 		// If no matching active buff was found, the Attack guard stays set for 0.2 seconds, so
 		// repeated calls in that window are dropped.
-		yield return gameTime.WaitForSeconds(0.20000000298023224);
+		yield return gameTime.WaitForSeconds(0.2f);
 		if (buffType == PlayerBuffTypes.Attack && playerNum == 0)
 		{
 			p1ReducingBuff = false;

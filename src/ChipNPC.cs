@@ -82,7 +82,7 @@ public class ChipNPC : StoreNPC
         if (!PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("ChipNPCComputerTutorial"))
         {
             PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Add("ChipNPCComputerTutorial");
-            yield return gameTime.IndependentWaitSeconds(0.24999999999999997f);
+            yield return gameTime.IndependentWaitSeconds(0.25f);
             PseudoSingleton<CameraSystem>.instance.scriptedMovement = true;
             var startingPos = PseudoSingleton<CameraSystem>.instance.myTransform.position;
             // Moves the camera 15 units toward -z from the screen so it frames the computer.
@@ -121,7 +121,7 @@ public class ChipNPC : StoreNPC
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         // After the talk about chips, the camera points out the computer, the same way as the
         // one-time tutorial.
-        yield return gameTime.IndependentWaitSeconds(0.24999999999999997f);
+        yield return gameTime.IndependentWaitSeconds(0.25f);
         PseudoSingleton<CameraSystem>.instance.scriptedMovement = true;
         var startingPos = PseudoSingleton<CameraSystem>.instance.myTransform.position;
         PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(chipScreenPos.transform.position + Vector3.forward * -15f, 1.25f).SetEase(Ease.InOutSine);

@@ -240,7 +240,7 @@ public class DrillMechaEnemy : EnemyController
 		myPhysics.shadowSprite.transform.DOScale(myPhysics.shadowOriginalScale * 0.8f, 0.2f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.OutSine);
 		attacking = true;
 		myHitBox.clashable = true;
-		yield return gameTime.WaitForSeconds(0.4000000059604645);
+		yield return gameTime.WaitForSeconds(0.4f);
 		attacking = false;
 		myHitBox.clashable = false;
 		StopCoroutine("DrillAttackAnimation");
@@ -291,7 +291,7 @@ public class DrillMechaEnemy : EnemyController
 			{
 				frameIndex = 0;
 			}
-			yield return gameTime.WaitForSeconds(0.029999999329447746);
+			yield return gameTime.WaitForSeconds(0.03f);
 		}
 	}
 
@@ -338,7 +338,7 @@ public class DrillMechaEnemy : EnemyController
 	{
 		while (Time.time - lastTimeEnteredGround < 1.5f)
 		{
-			yield return gameTime.WaitForSeconds(0.30000001192092896);
+			yield return gameTime.WaitForSeconds(0.3f);
 			FaceNearestPlayer();
 		}
 		lastTimeEnteredGround = Time.time;
@@ -549,9 +549,9 @@ public class DrillMechaEnemy : EnemyController
 		for (int i = 0; i < 9; i++)
 		{
 			myAnimator.mySpriteRenderer.enabled = false;
-			yield return gameTime.WaitForSeconds(0.05000000074505806);
+			yield return gameTime.WaitForSeconds(0.05f);
 			myAnimator.mySpriteRenderer.enabled = true;
-			yield return gameTime.WaitForSeconds(0.05000000074505806);
+			yield return gameTime.WaitForSeconds(0.05f);
 			ObjectPoolManager.instance.ActivatePoolObject("Explosion", Vector3.one).transform.position = Helpers.instance.RandomPointInsideCollider(myHitBox.GetComponent<BoxCollider2D>()) + Vector3.up * myPhysics.globalHeight;
 		}
 		SetCorpse();

@@ -544,10 +544,10 @@ public class Elevator : BasicNPC
 		int i = 0;
 		while (i < 5)
 		{
-			yield return gameTime.IndependentWaitSeconds(0.15000000596046448);
+			yield return gameTime.IndependentWaitSeconds(0.15f);
 			this.arrowSprite.enabled = false;
 			this.energyLightsSprite.enabled = false;
-			yield return gameTime.IndependentWaitSeconds(0.15000000596046448);
+			yield return gameTime.IndependentWaitSeconds(0.15f);
 			this.arrowSprite.enabled = true;
 			this.energyLightsSprite.enabled = true;
 			int num = i;

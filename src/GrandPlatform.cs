@@ -274,7 +274,7 @@ public class GrandPlatform : MonoBehaviour
 		if (tweenCamera)
 		{
 			// Holds the camera on the finished platform briefly before returning.
-			yield return gameTime.IndependentWaitSeconds(0.4000000059604645);
+			yield return gameTime.IndependentWaitSeconds(0.4f);
 			PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(tempCameraPosition, cameraAnimationTime).SetEase(Ease.OutSine)
 				.SetUpdate(isIndependentUpdate: true);
 			yield return gameTime.IndependentWaitSeconds(cameraAnimationTime);

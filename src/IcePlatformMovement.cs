@@ -50,7 +50,7 @@ public class IcePlatformMovement : MonoBehaviour
 			{
 				myCollider.enabled = false;
 			}
-			yield return gameTime.WaitForSeconds(0.05000000074505806);
+			yield return gameTime.WaitForSeconds(0.05f);
 			// It is re-enabled only if not breaking, because DestroyPlatform keeps it off.
 			if (!myIcePlatform.beingDestroyed)
 			{

@@ -138,7 +138,7 @@ public class IrisCutscene1 : MonoBehaviour {
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
 
 		fadeToRed.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(0.30000001192092896);
+		yield return gameTime.WaitForSeconds(0.3f);
         // The skip listener is stopped before the flashback, so presses during it never count
         // toward a skip; it is started again with a fresh count once the flashback and white fade
         // are over.

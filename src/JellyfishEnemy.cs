@@ -243,9 +243,9 @@ public class JellyfishEnemy : EnemyController
 		for (int i = 0; i < 4; i++)
 		{
 			myAnimator.mySpriteRenderer.color = Color.red;
-			yield return gameTime.WaitForSeconds(0.05000000074505806);
+			yield return gameTime.WaitForSeconds(0.05f);
 			myAnimator.mySpriteRenderer.color = Color.white;
-			yield return gameTime.WaitForSeconds(0.05000000074505806);
+			yield return gameTime.WaitForSeconds(0.05f);
 		}
 		// Set only for the 2.5 second shock window, where it blocks knockback and height
 		// following.
@@ -308,16 +308,16 @@ public class JellyfishEnemy : EnemyController
 		{
 			myPhysics.delta = x;
 		}, Vector3.zero, 0.3f).SetEase(Ease.OutSine);
-		yield return gameTime.WaitForSeconds(0.30000001192092896);
+		yield return gameTime.WaitForSeconds(0.3f);
 		myPhysics.delta = Vector3.zero;
 		// 15 blinks of 0.1 seconds each, about 1.5 seconds, with one explosion at a random point
 		// in the fake hitbox per blink.
 		for (int i = 0; i < 15; i++)
 		{
 			myAnimator.mySpriteRenderer.enabled = false;
-			yield return gameTime.WaitForSeconds(0.05000000074505806);
+			yield return gameTime.WaitForSeconds(0.05f);
 			myAnimator.mySpriteRenderer.enabled = true;
-			yield return gameTime.WaitForSeconds(0.05000000074505806);
+			yield return gameTime.WaitForSeconds(0.05f);
 			GameObject gameObject = ObjectPoolManager.instance.ActivatePoolObject("Explosion", Vector3.one);
 			gameObject.transform.position = PseudoSingleton<Helpers>.instance.RandomPointInsideCollider(myFakeHitBox);
 		}

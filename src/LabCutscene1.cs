@@ -92,7 +92,7 @@ public partial class LabCutscene1 : UniqueCollectable
 		PlayerInfo.cutscene = true;
 		PseudoSingleton<GlobalGameManager>.instance.inGameHUD.gameObject.SetActive(true);
 		PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].currentGameplayTime.ResetTime();
-		yield return gameTime.WaitForSeconds(0.05000000074505806);
+		yield return gameTime.WaitForSeconds(0.05f);
 		// Places the camera 15 units back along z and 0.5 up from the spawn point, framing the
 		// characters before they are shown.
 		PseudoSingleton<CameraSystem>.instance.transform.position = playerPosition.position + Vector3.forward * -15f + Vector3.up * 0.5f;
@@ -176,7 +176,7 @@ public partial class LabCutscene1 : UniqueCollectable
 	private IEnumerator SkipCutsceneInput()
 	{
 		// A short delay so input held from before the cutscene does not count.
-		yield return gameTime.WaitForSeconds(0.30000001192092896);
+		yield return gameTime.WaitForSeconds(0.3f);
 		while (true)
 		{
 			yield return null;

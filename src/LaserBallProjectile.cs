@@ -81,7 +81,7 @@ public class LaserBallProjectile : BulletRaycaster
 	{
 		if (initialWait)
 		{
-			yield return gameTime.WaitForSeconds(0.20000000298023224);
+			yield return gameTime.WaitForSeconds(0.2f);
 		}
 		GetComponent<SortingGroup>().sortingLayerName = "Default";
 		GetComponent<SortingGroup>().sortingOrder = 0;
@@ -116,7 +116,7 @@ public class LaserBallProjectile : BulletRaycaster
 				}
 				myMovement.enabled = false;
 				// The short delay before deactivating lets the impact frame render.
-				yield return gameTime.WaitForSeconds(0.05000000074505806);
+				yield return gameTime.WaitForSeconds(0.05f);
 				base.gameObject.SetActive(false);
 			}
 			yield return null;

@@ -92,7 +92,7 @@ public class MeteorShardIcon : MonoBehaviour
 			}
 			// Uses game-time-independent waiting so polling continues while the map pauses the
 			// game.
-			yield return gameTime.IndependentWaitSeconds(0.05000000074505806);
+			yield return gameTime.IndependentWaitSeconds(0.05f);
 		}
 	}
 }

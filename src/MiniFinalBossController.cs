@@ -154,7 +154,7 @@ public class MiniFinalBossController : MonoBehaviour
 			}
 			yield return null;
 			yield return RaquelAppear();
-			yield return gameTime.WaitForSeconds(0.20000000298023224);
+			yield return gameTime.WaitForSeconds(0.2f);
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
 			// Raquel speaks without a portrait in the box, so her portrait is set as the
 			// voice-only image.
@@ -190,7 +190,7 @@ public class MiniFinalBossController : MonoBehaviour
 			}
 			yield return gameTime.WaitForSeconds(0.5);
 			yield return RaquelAppear();
-			yield return gameTime.WaitForSeconds(0.20000000298023224);
+			yield return gameTime.WaitForSeconds(0.2f);
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
 			PseudoSingleton<DialogueSystem>.instance.voiceOnlyPortrait = PseudoSingleton<Lists>.instance.raquelPortrait;
 			yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("TalkWithGhost4", "Raquel", base.gameObject, almaPortraitOrientation, null, "Angry", true, false, false, "", 0));
@@ -242,9 +242,9 @@ public class MiniFinalBossController : MonoBehaviour
 		body.gameObject.SetActive(false);
 		raquelTeleportIn.gameObject.SetActive(true);
 		teleportOut.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(0.15000000596046448);
+		yield return gameTime.WaitForSeconds(0.15f);
 		raquelPivot.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(0.20000000298023224);
+		yield return gameTime.WaitForSeconds(0.2f);
 		pivot.gameObject.SetActive(false);
 	}
 
@@ -262,7 +262,7 @@ public class MiniFinalBossController : MonoBehaviour
 		raquelTeleportOut.gameObject.SetActive(true);
 		teleportOut.gameObject.SetActive(false);
 		teleportIn.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(0.15000000596046448);
+		yield return gameTime.WaitForSeconds(0.15f);
 		pivot.gameObject.SetActive(true);
 	}
 }

@@ -57,21 +57,21 @@ public class MiniFlashbackController : MonoBehaviour
 		// Toggling off then on restarts the fade so it replays for each cut.
 		towerFade.gameObject.SetActive(false);
 		towerFade.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(0.30000001192092896);
+		yield return gameTime.WaitForSeconds(0.3f);
 		gardenScene.gameObject.SetActive(false);
 		cameraTransform.position = meteorCamera1.position;
 		towerScene.gameObject.SetActive(true);
 		yield return gameTime.WaitForSeconds(0.5);
 		towerFade.gameObject.SetActive(false);
 		towerFade.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(0.30000001192092896);
+		yield return gameTime.WaitForSeconds(0.3f);
 		towerScene.gameObject.SetActive(false);
 		cameraTransform.position = highwaysCamera1.position;
 		highwaysScene.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(1.100000023841858);
+		yield return gameTime.WaitForSeconds(1.1f);
 		towerFade.gameObject.SetActive(false);
 		towerFade.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(0.30000001192092896);
+		yield return gameTime.WaitForSeconds(0.3f);
 		highwaysScene.gameObject.SetActive(false);
 		cameraTransform.position = meteorCamera2.position;
 		// Each return to the tower advances one level, showing its growth between cuts.
@@ -81,14 +81,14 @@ public class MiniFlashbackController : MonoBehaviour
 		yield return gameTime.WaitForSeconds(0.5);
 		towerFade.gameObject.SetActive(false);
 		towerFade.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(0.30000001192092896);
+		yield return gameTime.WaitForSeconds(0.3f);
 		towerScene.gameObject.SetActive(false);
 		cameraTransform.position = highwaysCamera2.position;
 		highwaysScene.gameObject.SetActive(true);
 		yield return gameTime.WaitForSeconds(1.0);
 		towerFade.gameObject.SetActive(false);
 		towerFade.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(0.30000001192092896);
+		yield return gameTime.WaitForSeconds(0.3f);
 		highwaysScene.gameObject.SetActive(false);
 		cameraTransform.position = meteorCamera3.position;
 		towerLevel2.gameObject.SetActive(false);
@@ -97,11 +97,11 @@ public class MiniFlashbackController : MonoBehaviour
 		yield return gameTime.WaitForSeconds(0.75);
 		towerFade.gameObject.SetActive(false);
 		towerFade.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(0.30000001192092896);
+		yield return gameTime.WaitForSeconds(0.3f);
 		towerScene.gameObject.SetActive(false);
 		cameraTransform.gameObject.SetActive(false);
 		handHoldingScene.gameObject.SetActive(true);
-		yield return gameTime.WaitForSeconds(1.399999976158142);
+		yield return gameTime.WaitForSeconds(1.4f);
 		fadeOut.gameObject.SetActive(true);
 		yield return gameTime.WaitForSeconds(2.0);
 		// Ambiance restarts after Destroy is called; Destroy takes effect at the end of the frame,

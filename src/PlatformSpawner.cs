@@ -38,7 +38,7 @@ public class PlatformSpawner : MonoBehaviour
 
 	private IEnumerator VisibilityCoroutine()
 	{
-		yield return gameTime.WaitForSeconds(0.15000000596046448);
+		yield return gameTime.WaitForSeconds(0.15f);
 		while (true)
 		{
 			myPos = myTransform.position;

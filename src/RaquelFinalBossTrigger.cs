@@ -119,7 +119,7 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 		// Shake of 25 half-cycles at 0.05s each would run about 1.25s, but it is killed after
 		// 0.6s, so the shake is cut short and Raquel may stop off her start X.
 		raquelInGame.transform.DOMoveX(raquelInGame.transform.position.x + 0.2f, 0.05f).SetLoops(25, LoopType.Yoyo);
-		yield return gameTime.WaitForSeconds(0.6000000238418579);
+		yield return gameTime.WaitForSeconds(0.6f);
 		// Kill stops every tween on the transform, including the shake, so the rise below starts
 		// from wherever the shake left her.
 		DOTween.Kill(raquelInGame.transform);
@@ -131,7 +131,7 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 		// Starts only after the 0.75s rise, so the hover base is the risen height. It then bobs
 		// between that height and 0.32 lower forever (-1 loops) until something kills it.
 		raquelInGame.transform.DOMoveY(raquelInGame.transform.position.y - 0.32f, 1f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
-		yield return gameTime.WaitForSeconds(0.699999988079071);
+		yield return gameTime.WaitForSeconds(0.7f);
 		PseudoSingleton<FmodMusicController>.instance.StopAmbiance(allowfade: true);
 		// The music starts 0.5s later in its own coroutine, so it overlaps the pre-boss cutscene
 		// instead of waiting for it.
@@ -190,7 +190,7 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 	{
 		// Same shake as the full sequence, but killed after 0.05s, so it is barely visible.
 		raquelInGame.transform.DOMoveX(raquelInGame.transform.position.x + 0.2f, 0.05f).SetLoops(25, LoopType.Yoyo);
-		yield return gameTime.WaitForSeconds(0.05000000074505806);
+		yield return gameTime.WaitForSeconds(0.05f);
 		DOTween.Kill(raquelInGame.transform);
 		if (!skippedCutscene)
 		{
@@ -201,7 +201,7 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 		// Faster version of the full rise: 2.25 up in 0.3s instead of 0.75s, then the same endless
 		// 0.32 bob.
 		raquelInGame.transform.DOMoveY(raquelInGame.transform.position.y + 2.25f, 0.3f).SetEase(Ease.OutBack);
-		yield return gameTime.WaitForSeconds(0.30000001192092896);
+		yield return gameTime.WaitForSeconds(0.3f);
 		raquelInGame.transform.DOMoveY(raquelInGame.transform.position.y - 0.32f, 1f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
 	}
 
@@ -215,15 +215,15 @@ public partial class RaquelFinalBossTrigger : SkippableCutsceneBase
 		while (true)
 		{
 			raquelInGame.mySpriteRenderer.sharedMaterial = PseudoSingleton<Lists>.instance.flashMaterial;
-			yield return gameTime.WaitForSeconds(0.05999999865889549);
+			yield return gameTime.WaitForSeconds(0.06f);
 			raquelInGame.mySpriteRenderer.sharedMaterial = PseudoSingleton<Lists>.instance.defaultSpriteMaterial;
-			yield return gameTime.WaitForSeconds(0.05999999865889549);
-			yield return gameTime.WaitForSeconds(0.30000001192092896);
+			yield return gameTime.WaitForSeconds(0.06f);
+			yield return gameTime.WaitForSeconds(0.3f);
 			raquelInGame.mySpriteRenderer.sharedMaterial = PseudoSingleton<Lists>.instance.flashMaterial;
-			yield return gameTime.WaitForSeconds(0.05999999865889549);
+			yield return gameTime.WaitForSeconds(0.06f);
 			raquelInGame.mySpriteRenderer.sharedMaterial = PseudoSingleton<Lists>.instance.defaultSpriteMaterial;
-			yield return gameTime.WaitForSeconds(0.05999999865889549);
-			yield return gameTime.WaitForSeconds(0.30000001192092896);
+			yield return gameTime.WaitForSeconds(0.06f);
+			yield return gameTime.WaitForSeconds(0.3f);
 		}
 	}
 }

@@ -75,7 +75,7 @@ public class TimeTravelCutscene : MonoBehaviour
 		// Turning the fade off and on restarts its tween; the same pair recurs at each cut.
 		towerFade.gameObject.SetActive (false);
 		towerFade.gameObject.SetActive (true);
-		yield return gameTime.WaitForSeconds (0.6000000238418579);
+		yield return gameTime.WaitForSeconds (0.6f);
 		towerScene.gameObject.SetActive (false);
 		cameraTransform.position = meteorCamera2.position;
 		towerLevel1.gameObject.SetActive (false);
@@ -84,14 +84,14 @@ public class TimeTravelCutscene : MonoBehaviour
 		yield return gameTime.WaitForSeconds (1);
 		towerFade.gameObject.SetActive (false);
 		towerFade.gameObject.SetActive (true);
-		yield return gameTime.WaitForSeconds (0.6000000238418579);
+		yield return gameTime.WaitForSeconds (0.6f);
 		towerScene.gameObject.SetActive (false);
 		cameraTransform.position = corpseCamera.position;
 		corpseScene.gameObject.SetActive( true);
 		yield return gameTime.WaitForSeconds (1);
 		towerFade.gameObject.SetActive (false);
 		towerFade.gameObject.SetActive (true);
-		yield return gameTime.WaitForSeconds (0.6000000238418579);
+		yield return gameTime.WaitForSeconds (0.6f);
 		corpseScene.gameObject.SetActive (false);
 		cameraTransform.position = meteorCamera3.position;
 		towerLevel2.gameObject.SetActive (false);
@@ -99,7 +99,7 @@ public class TimeTravelCutscene : MonoBehaviour
 		towerScene.gameObject.SetActive (true);
 		yield return gameTime.WaitForSeconds (1);
 		labFadeOut.gameObject.SetActive (true);
-		yield return gameTime.WaitForSeconds (0.6000000238418579);
+		yield return gameTime.WaitForSeconds (0.6f);
 		towerScene.gameObject.SetActive (false);
 		(cameraTransform.GetChild (0).GetComponent<TweenPosition> ()).enabled = false;
 		yield return gameTime.WaitForSeconds (0.75f);

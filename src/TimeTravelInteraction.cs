@@ -39,7 +39,7 @@ public class TimeTravelInteraction : MonoBehaviour
 		{
 			CameraSystem.instance.scriptedMovement = false;
 			PseudoSingleton<CutsceneController>.instance.ExitCutsceneMode();
-			yield return gameTime.WaitForSeconds(0.10000000149011612);
+			yield return gameTime.WaitForSeconds(0.1f);
 			interactionTrigger.transform.position -= Vector3.up * 355f;
 		}
 	}
@@ -96,7 +96,7 @@ public class TimeTravelInteraction : MonoBehaviour
 		MapManager.instance.playerRoom = PseudoSingleton<Helpers>.instance.GetRoomDescription("GardenVillage");
 		PseudoSingleton<Helpers>.instance.CreateVisitedRoomDescriptionData(MapManager.instance.playerRoom);
 		PlayerInfo.cutscene = true;
-		yield return gameTime.IndependentWaitSeconds(0.10000000149011612);
+		yield return gameTime.IndependentWaitSeconds(0.1f);
 		EnemyLifeBarPool.instance.ClearBossName();
 		yield return gameTime.IndependentWaitSeconds(0.5f);
 		// Pause and timeScale are reset before the load so the new scene doesn't start frozen.

@@ -72,7 +72,7 @@ public class TimedPlatform : MonoBehaviour
 				degradeRenderer.enabled = true;
 			}
 			shadow.enabled = true;
-			yield return gameTime.WaitForSeconds(0.02500000037252903);
+			yield return gameTime.WaitForSeconds(0.025f);
 			groundRenderer.enabled = false;
 			if (contourRenderer != null)
 			{
@@ -84,7 +84,7 @@ public class TimedPlatform : MonoBehaviour
 			}
 			wallRenderer.enabled = false;
 			shadow.enabled = false;
-			yield return gameTime.WaitForSeconds(0.02500000037252903);
+			yield return gameTime.WaitForSeconds(0.025f);
 		}
 		// Colliders drop only after the flicker, so the player can still stand on it while it
 		// blinks.

@@ -92,24 +92,24 @@ public class TimedPlatformsParent : MonoBehaviour
 		}
 		if (playCutscene)
 		{
-			yield return gameTime.IndependentWaitSeconds(0.10000000149011612);
+			yield return gameTime.IndependentWaitSeconds(0.1f);
 			playingCutscene = true;
 			PlayersManager.instance.StopAllPlayers();
 			PlayerInfo.cutscene = true;
 			// With timeScale at 0, every wait and camera tween here must use unscaled time.
 			Time.timeScale = 0;
-			yield return gameTime.IndependentWaitSeconds(0.10000000149011612);
+			yield return gameTime.IndependentWaitSeconds(0.1f);
 			CameraSystem.instance.scriptedMovement = true;
 			newCameraPosition.z = -15;
 			newCameraPosition = CameraSystem.instance.ClampPosition(newCameraPosition);
 			CameraSystem.instance.myTransform.DOMove(newCameraPosition, 0.4f).SetEase(Ease.OutSine).SetUpdate(true);
-			yield return gameTime.IndependentWaitSeconds(0.4000000059604645);
+			yield return gameTime.IndependentWaitSeconds(0.4f);
 		}
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			// Every child must hold a TimedPlatform; they switch on 0.1s apart in child order.
 			transform.GetChild(i).GetComponent<TimedPlatform>().ActivatePlatform(permanentPlatforms);
-			yield return gameTime.IndependentWaitSeconds(0.10000000149011612);
+			yield return gameTime.IndependentWaitSeconds(0.1f);
 		}
 		if (playCutscene)
 		{
@@ -119,7 +119,7 @@ public class TimedPlatformsParent : MonoBehaviour
 			newCameraPosition.z = -15;
 			newCameraPosition = CameraSystem.instance.ClampPosition(newCameraPosition);
 			CameraSystem.instance.myTransform.DOMove(newCameraPosition, 0.4f).SetEase(Ease.OutSine).SetUpdate(true);
-			yield return gameTime.IndependentWaitSeconds(0.4000000059604645);
+			yield return gameTime.IndependentWaitSeconds(0.4f);
 			CameraSystem.instance.scriptedMovement = false;
 			PlayerInfo.cutscene = false;
 			playingCutscene = false;

@@ -194,10 +194,10 @@ public class VanaJumpBootsPin : SkippableCutsceneBase
 		PseudoSingleton<PopupManager>.instance.currentPopups[PseudoSingleton<PopupManager>.instance.currentPopups.Count - 1].GetComponent<MapPopupController>().EnterCutsceneMode(pinString);
 		// Uses unscaled waits because the map popup may change time scale. The loop holds until
 		// every popup has closed, not only the map.
-		yield return gameTime.IndependentWaitSeconds(0.20000000298023224);
+		yield return gameTime.IndependentWaitSeconds(0.2f);
 		while (PseudoSingleton<PopupManager>.instance.currentPopups.Count > 0)
 		{
-			yield return gameTime.IndependentWaitSeconds(0.10000000149011612);
+			yield return gameTime.IndependentWaitSeconds(0.1f);
 		}
 	}
 }

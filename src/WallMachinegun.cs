@@ -30,7 +30,7 @@ public class WallMachinegun : MonoBehaviour
 			{
 				AudioController.Play(this.preFireSound, 1f, 1f);
 			}
-			yield return gameTime.WaitForSeconds(0.07500000298023224);
+			yield return gameTime.WaitForSeconds(0.075f);
 			i++;
 		}
 		yield break;
