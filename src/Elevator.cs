@@ -372,11 +372,10 @@ public class Elevator : BasicNPC
 			}, new Vector2(2.75f, this.computerShadow.size.y), this.myGrandPlatform.animationDuration).SetEase(Ease.OutSine);
 			PseudoSingleton<Helpers>.instance.EnableOrDisableColliders(this.collidersToDeactivateOnceItsDown, false);
 			PseudoSingleton<Helpers>.instance.EnableOrDisableObjects(this.objectsToDeactivateOnceItsDown, false);
-			SortingGroup[] array = this.sortingGroupsToChangeOnceItsDown;
 			int i = 0;
-			while (i < array.Length)
+			while (i < this.sortingGroupsToChangeOnceItsDown.Length)
 			{
-				SortingGroup sortingGroup = array[i];
+				SortingGroup sortingGroup = this.sortingGroupsToChangeOnceItsDown[i];
 				sortingGroup.sortingLayerName = "Ground";
 				sortingGroup.sortingOrder = -6;
 				i++;
@@ -550,8 +549,7 @@ public class Elevator : BasicNPC
 			yield return gameTime.IndependentWaitSeconds(0.15f);
 			this.arrowSprite.enabled = true;
 			this.energyLightsSprite.enabled = true;
-			int num = i;
-			i = num + 1;
+			i++;
 		}
 		yield break;
 	}
