@@ -48,12 +48,11 @@ public class CameraTutorialCutscene : MonoBehaviour
 		yield return gameTime.WaitForSeconds(0.5);
 		PseudoSingleton<CameraSystem>.instance.scriptedMovement = true;
 		Vector3 originalPos = PseudoSingleton<CameraSystem>.instance.myTransform.position;
-		Transform[] array = cameraTargetPos;
-		foreach (Transform transform in array)
+		foreach (Transform target in cameraTargetPos)
 		{
 			// The camera is held at z -15 relative to each target, keeping its depth offset while
 			// it pans.
-			PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(transform.position + Vector3.forward * -15f, movementDuration).SetEase(Ease.InOutSine);
+			PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(target.position + Vector3.forward * -15f, movementDuration).SetEase(Ease.InOutSine);
 			// Each point gets the move time plus one second of hold before the next move starts.
 			yield return gameTime.WaitForSeconds(movementDuration);
 			yield return gameTime.WaitForSeconds(1.0);

@@ -46,8 +46,7 @@ public class Turret : MonoBehaviour
 
 	public IEnumerator BulletArray()
 	{
-		BulletPattern[] array = bulletPatterns;
-		foreach (BulletPattern currentBulletPattern in array)
+		foreach (BulletPattern currentBulletPattern in bulletPatterns)
 		{
 			// Each pattern waits its own before and after times, so the sum over all patterns sets
 			// the cycle length.
@@ -83,13 +82,13 @@ public class Turret : MonoBehaviour
 		{
 			currentBulletPattern.customOriginPosition = base.transform;
 		}
-		Vector3 vector = Vector3.zero;
+		Vector3 bulletDirection = Vector3.zero;
 		// Aim priority: overallTarget, then the first player, then the pattern's target, otherwise
 		// the fixed bulletMovement.
 		if (overallTarget != null)
 		{
-			vector = (overallTarget.position - myTransform.position).normalized;
-			sortingObject.GetComponent<Move>().movement = vector * currentBulletPattern.speed;
+			bulletDirection = (overallTarget.position - myTransform.position).normalized;
+			sortingObject.GetComponent<Move>().movement = bulletDirection * currentBulletPattern.speed;
 			if (nullifyZAxis)
 			{
 				sortingObject.GetComponent<Move>().movement.z = 0f;
@@ -97,8 +96,8 @@ public class Turret : MonoBehaviour
 		}
 		else if (currentBulletPattern.followPlayer)
 		{
-			vector = (PseudoSingleton<PlayersManager>.instance.players[0].myCharacter.myPosition - myTransform.position).normalized;
-			sortingObject.GetComponent<Move>().movement = vector * currentBulletPattern.speed;
+			bulletDirection = (PseudoSingleton<PlayersManager>.instance.players[0].myCharacter.myPosition - myTransform.position).normalized;
+			sortingObject.GetComponent<Move>().movement = bulletDirection * currentBulletPattern.speed;
 			if (nullifyZAxis)
 			{
 				sortingObject.GetComponent<Move>().movement.z = 0f;
@@ -108,30 +107,30 @@ public class Turret : MonoBehaviour
 		{
 			if (nullifyZAxis)
 			{
-				vector = (PseudoSingleton<Helpers>.instance.NullifyZVector3(currentBulletPattern.target.position) - PseudoSingleton<Helpers>.instance.NullifyZVector3(myTransform.position)).normalized;
+				bulletDirection = (PseudoSingleton<Helpers>.instance.NullifyZVector3(currentBulletPattern.target.position) - PseudoSingleton<Helpers>.instance.NullifyZVector3(myTransform.position)).normalized;
 			}
 			else
 			{
-				vector = (currentBulletPattern.target.position - myTransform.position).normalized;
+				bulletDirection = (currentBulletPattern.target.position - myTransform.position).normalized;
 			}
-			sortingObject.GetComponent<Move>().movement = vector * currentBulletPattern.speed;
+			sortingObject.GetComponent<Move>().movement = bulletDirection * currentBulletPattern.speed;
 			sortingObject.GetComponent<Move>().movement.z = 0f;
 		}
 		else
 		{
 			sortingObject.GetComponent<Move>().movement = currentBulletPattern.bulletMovement;
-			vector = currentBulletPattern.bulletMovement.normalized;
+			bulletDirection = currentBulletPattern.bulletMovement.normalized;
 		}
-		sortingObject.myTransform.position += vector * currentBulletPattern.addedBulletForwardPosition;
+		sortingObject.myTransform.position += bulletDirection * currentBulletPattern.addedBulletForwardPosition;
 		// Turns the bullet sprite to face its direction.
-		sortingObject.objectSprite.GetChild(0).eulerAngles = Mathf.Atan2(vector.y, vector.x) * Mathf.Rad2Deg * Vector3.forward;
+		sortingObject.objectSprite.GetChild(0).eulerAngles = Mathf.Atan2(bulletDirection.y, bulletDirection.x) * Mathf.Rad2Deg * Vector3.forward;
 		sortingObject.SetSpritesAtHeight();
 		sortingObject.myTransform.parent = null;
 		sortingObject.GetComponent<Move>().enabled = true;
 		// LaserShot bullets are the only ones spawned without muzzle smoke.
 		if (currentBulletPattern.bulletName != "LaserShot")
 		{
-			SpawnSmokes(vector, sortingObject.transform.position, sortingObject.GetComponent<SortingObject>().globalHeight);
+			SpawnSmokes(bulletDirection, sortingObject.transform.position, sortingObject.GetComponent<SortingObject>().globalHeight);
 		}
 		PlayerMeleeAttackCollider.RemoveFromRicochetLists(sortingObject);
 	}
