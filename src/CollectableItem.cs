@@ -32,11 +32,11 @@ public class CollectableItem : MonoBehaviour {
 	/// Sum of current levels over all equipped weapons; this drives the upgrade price.
 	/// </summary>
 	public int GetPlayerUpgradeLevels () {
-		int num = 0;
+		int totalLevels = 0;
 		foreach (EquipmentData equipmentData in PseudoSingleton<Helpers>.instance.GetPlayerData().currentWeapons) {
-			num += equipmentData.currentLevel;
+			totalLevels += equipmentData.currentLevel;
 		}
-		return num;
+		return totalLevels;
 	}
 
 	public IEnumerator Start () {

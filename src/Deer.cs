@@ -71,10 +71,10 @@ public class Deer : MonoBehaviour
 		}
 		// Tween time is distance over speed, so 30 units at speed 15 takes 2 seconds at constant
 		// speed.
-		float num = Vector3.Distance(deerTransformObject.position, deerWaypoint.position) / speed;
+		float escapeDuration = Vector3.Distance(deerTransformObject.position, deerWaypoint.position) / speed;
 		// Kills earlier tweens first so they cannot fight the escape move.
 		deerTransformObject.DOKill();
-		deerTransformObject.DOMove(deerWaypoint.position, num).SetEase(Ease.Linear).OnComplete(DestroyObject);
+		deerTransformObject.DOMove(deerWaypoint.position, escapeDuration).SetEase(Ease.Linear).OnComplete(DestroyObject);
 		// Removes the visibility trigger so it no longer acts on the running deer.
 		Object.Destroy(myVisiblityTrigger);
 	}

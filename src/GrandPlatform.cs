@@ -88,11 +88,11 @@ public class GrandPlatform : MonoBehaviour
 		// Start snaps to the initial height with a 0.1s tween, then restores the configured
 		// duration; the coroutine reads animationDuration synchronously on its first step, before
 		// the restore.
-		float num = animationDuration;
+		float configuredDuration = animationDuration;
 		animationDuration = 0.1f;
 		StopAllCoroutines();
 		StartCoroutine("ChangeSize");
-		animationDuration = num;
+		animationDuration = configuredDuration;
 		if (interval > 0f && startInvervalAnimation)
 		{
 			StartCoroutine("PlatformCycle");
@@ -213,11 +213,11 @@ public class GrandPlatform : MonoBehaviour
 			}
 			// Camera sits 15 units back on Z; travel time is distance/26, e.g. 13 units takes
 			// 0.5s, and the return uses the same time.
-			Vector3 vector = customCameraPosition.position + Vector3.forward * -15f;
-			vector = PseudoSingleton<CameraSystem>.instance.ClampPosition(vector);
-			float distance = Vector3.Distance(tempCameraPosition, vector);
+			Vector3 cameraTarget = customCameraPosition.position + Vector3.forward * -15f;
+			cameraTarget = PseudoSingleton<CameraSystem>.instance.ClampPosition(cameraTarget);
+			float distance = Vector3.Distance(tempCameraPosition, cameraTarget);
 			cameraAnimationTime = distance / cameraSpeed;
-			PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(vector, cameraAnimationTime).SetEase(Ease.OutSine)
+			PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(cameraTarget, cameraAnimationTime).SetEase(Ease.OutSine)
 				.SetUpdate(isIndependentUpdate: true);
 			yield return gameTime.IndependentWaitSeconds(cameraAnimationTime);
 		}
