@@ -63,7 +63,7 @@ public class Atributes : MonoBehaviour
 			{
 				// Example on Hard with assist and a boss bar: 100 becomes 140, then 105, then 126;
 				// each step rounds up.
-				this.totalLife = Mathf.CeilToInt((float)this.totalLife * 1.4f);
+				this.totalLife = Mathf.CeilToInt(this.totalLife * 1.4f);
 			}
 			if (PseudoSingleton<Helpers>.instance.GetPlayerData().combatAssist) {
 				totalLife = Mathf.CeilToInt(totalLife * 0.75f);
@@ -71,7 +71,7 @@ public class Atributes : MonoBehaviour
 			// Boss bars on Hard get a further 1.2x on top of the 1.4x.
 			if (PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty == Difficulty.Hard && base.GetComponent<EnemyHitBox>() != null && base.GetComponent<EnemyHitBox>().bossBar)
 			{
-				this.totalLife = Mathf.CeilToInt((float)this.totalLife * 1.2f);
+				this.totalLife = Mathf.CeilToInt(this.totalLife * 1.2f);
 			}
 			this.appliedLifeDifficulty = true;
 		}

@@ -23,7 +23,7 @@ public class CameraShakeInterval : MonoBehaviour
 			PseudoSingleton<CameraSystem>.instance.startShake(strenght, times, true);
 			// Random.Range with ints excludes its upper bound, so 0 to 2 whole seconds are added
 			// after waitAfter.
-			yield return gameTime.WaitForSeconds((double)(waitAfter + (float)UnityEngine.Random.Range(0, 3)));
+			yield return gameTime.WaitForSeconds(waitAfter + UnityEngine.Random.Range(0, 3));
 		}
 	}
 }

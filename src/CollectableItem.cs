@@ -66,14 +66,14 @@ public class CollectableItem : MonoBehaviour {
 			iconRenderer.enabled = false;
 		}
 		// Every price is raised by 50%, rounded up; teleports start at 0 and stay 0.
-		itemValue = Mathf.CeilToInt((float)itemValue * 1.5f);
+		itemValue = Mathf.CeilToInt(itemValue * 1.5f);
 		if (itemName == "DisposableSyringe") {
 			// Fixed price that replaces the markup result.
 			itemValue = 1500;
 		}
 		// A merchant chip equipped on either player halves the price, truncated: 1500 becomes 750.
 		if (PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("MerchantChip", 0) > 0 || PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("MerchantChip", 1) > 0) {
-			itemValue = (int)((float)itemValue * 0.5f);
+			itemValue = (int)(itemValue * 0.5f);
 		}
 		// Checks player proximity every frame, for as long as this coroutine runs.
 		while (true) {

@@ -462,7 +462,7 @@ public class DrillMechaEnemy : EnemyController
 	{
 		// Turns currentAngle into a unit step, which works out to (sin a, -cos a). For example, 0°
 		// gives (0, -1) and 90° gives (1, 0).
-		return -(Vector3.right * Mathf.Cos((currentAngle + 90f) * ((float)System.Math.PI / 180f)) + Vector3.up * Mathf.Sin((currentAngle + 90f) * ((float)System.Math.PI / 180f)));
+		return -(Vector3.right * Mathf.Cos((currentAngle + 90f) * Mathf.Deg2Rad) + Vector3.up * Mathf.Sin((currentAngle + 90f) * Mathf.Deg2Rad));
 	}
 
 	public override void GotHit(Atributes hitObject)

@@ -89,9 +89,9 @@ public class IngameInputPopup:MonoBehaviour
 		if (!buttonIcon.gameObject.activeSelf)
 		{
 			// Width is 4 per character, kept between 35 and 200; 10 characters gives 40.
-			backgroundRect.sizeDelta = Vector2.right * (float)Mathf.Clamp(buttonName.text.Length * 4, 35, 200) + Vector2.up * backgroundRect.sizeDelta.y;
+			backgroundRect.sizeDelta = Vector2.right * Mathf.Clamp(buttonName.text.Length * 4, 35, 200) + Vector2.up * backgroundRect.sizeDelta.y;
 			if (HideHUDCheat.buttonPromptsHidden)
-				backgroundRect.sizeDelta = Vector2.right * (float)Mathf.Clamp(buttonName.text.Length * 4, 45, 200) + Vector2.up * backgroundRect.sizeDelta.y;
+				backgroundRect.sizeDelta = Vector2.right * Mathf.Clamp(buttonName.text.Length * 4, 45, 200) + Vector2.up * backgroundRect.sizeDelta.y;
 		}else
 		{
 			backgroundRect.sizeDelta = Vector2.right * 35f + Vector2.up * backgroundRect.sizeDelta.y;

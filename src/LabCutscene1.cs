@@ -104,7 +104,7 @@ public partial class LabCutscene1 : UniqueCollectable
 		{
 			// Spaces characters 3 units apart to the right: player 0 at the spawn point, player 1
 			// at +3.
-			PseudoSingleton<PlayersManager>.instance.players[j].myCharacter.transform.position = playerPosition.position + Vector3.right * (float)j * 3f;
+			PseudoSingleton<PlayersManager>.instance.players[j].myCharacter.transform.position = playerPosition.position + Vector3.right * j * 3f;
 			PseudoSingleton<PlayersManager>.instance.players[j].myCharacter.SetDeadPlayerSprite();
 			PseudoSingleton<PlayersManager>.instance.players[j].myCharacter.axis = Vector3.zero;
 			PseudoSingleton<PlayersManager>.instance.players[j].myCharacter.myPhysics.delta = Vector3.zero;

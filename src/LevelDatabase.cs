@@ -55,10 +55,10 @@ public class LevelDatabase : PseudoSingleton<LevelDatabase>
 			// Rounding up makes every stat rise by at least 1 per level until its cap. Example:
 			// stamina 24 × 1.05 = 25.2, which becomes 26. Strength 3 × 1.033 = 3.099, which
 			// becomes 4. Gun 1 becomes 2.
-			staminaLevels[i] = Mathf.Clamp(Mathf.CeilToInt((float)staminaLevels[i - 1] * 1.05f), 0, 99);
-			strengthLevels[i] = Mathf.Clamp(Mathf.CeilToInt((float)strengthLevels[i - 1] * 1.033f), 0, 99);
-			gunLevels[i] = Mathf.Clamp(Mathf.CeilToInt((float)gunLevels[i - 1] * 1.033f), 0, 99);
-			acidVesselLevels[i] = Mathf.Clamp(Mathf.CeilToInt((float)acidVesselLevels[i - 1] * 1.05f), 0, 99);
+			staminaLevels[i] = Mathf.Clamp(Mathf.CeilToInt(staminaLevels[i - 1] * 1.05f), 0, 99);
+			strengthLevels[i] = Mathf.Clamp(Mathf.CeilToInt(strengthLevels[i - 1] * 1.033f), 0, 99);
+			gunLevels[i] = Mathf.Clamp(Mathf.CeilToInt(gunLevels[i - 1] * 1.033f), 0, 99);
+			acidVesselLevels[i] = Mathf.Clamp(Mathf.CeilToInt(acidVesselLevels[i - 1] * 1.05f), 0, 99);
 		}
 	}
 }

@@ -108,7 +108,7 @@ public class ParafusoCollectable : SmallCollectableItem
 		distance = Vector3.Distance(target, myTransform.position);
 		// For example, at 12 units away and speed 16, duration is 0.75 seconds: the side offset
 		// goes out for 0.375 seconds and back for 0.375.
-		duration = distance / (float)speed;
+		duration = distance / speed;
 		curveDirection = Helpers.instance.PerpendicularVector(base.transform.position, target);
 		float acc = 80f;
 		float lastDirectionTime = Time.time;
@@ -123,7 +123,7 @@ public class ParafusoCollectable : SmallCollectableItem
 			target = currentPlayer.myCharacter.myAnimations.myAnimator.transform.position + Vector3.up;
 			// Speed starts positive and falls by 80 per second to a floor near -25, so the bolt
 			// first moves away from the target and then speeds toward it.
-			if ((float)speed > -25f)
+			if (speed > -25f)
 			{
 				speed -= acc * gameTime.deltaTime;
 			}

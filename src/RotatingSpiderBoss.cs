@@ -929,7 +929,7 @@ public class RotatingSpiderBoss : EnemyController
     {
         // rotationTime is the time for one full turn, not the whole spin: 3 rotations with
         // rotationTime 2 take about 6 seconds at 180 degrees per second.
-        float angularVelocity = 360 / (float)rotationTime;
+        float angularVelocity = 360 / rotationTime;
         Debug.Log(angularVelocity);
         float totalAngle = 0;
 

@@ -34,7 +34,7 @@ public class VolumeLevelPopup : MonoBehaviour
 		this.isMusic = false;
 		this.ShowVolumeText();
 		// The icon moves 10 units per volume step, so volume 7 puts it at x = 70.
-		this.icon.anchoredPosition = Vector2.right * (float)PseudoSingleton<GlobalGameData>.instance.currentData.sfxVolume * 10f;
+		this.icon.anchoredPosition = Vector2.right * PseudoSingleton<GlobalGameData>.instance.currentData.sfxVolume * 10f;
 		this.windowGenerated = true;
 	}
 	
@@ -45,7 +45,7 @@ public class VolumeLevelPopup : MonoBehaviour
 		this.title.ApplyText(true, true, "", true);
 		this.isMusic = true;
 		this.ShowVolumeText();
-		this.icon.anchoredPosition = Vector2.right * (float)PseudoSingleton<GlobalGameData>.instance.currentData.musicVolume * 10f;
+		this.icon.anchoredPosition = Vector2.right * PseudoSingleton<GlobalGameData>.instance.currentData.musicVolume * 10f;
 		this.windowGenerated = true;
 	}
 	
@@ -67,7 +67,7 @@ public class VolumeLevelPopup : MonoBehaviour
 	public void SetVolumeTo(int volume)
 	{
 		// Keeps the icon's y and only moves it along x.
-		this.icon.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)(volume * 10), this.icon.anchoredPosition.y);
+		this.icon.GetComponent<RectTransform>().anchoredPosition = new Vector2(volume * 10, this.icon.anchoredPosition.y);
 		if (this.isMusic)
 		{
 			// The volume is read back from the icon position: x = 70 gives 70 × 0.1 = 7.
