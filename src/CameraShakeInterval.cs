@@ -19,7 +19,7 @@ public class CameraShakeInterval : MonoBehaviour
 		{
 			// Waits a random time between half of wait and all of it, e.g. wait 4 gives 2 to 4
 			// seconds.
-			yield return gameTime.WaitForSeconds((double)(wait * 0.5f + wait * 0.5f * UnityEngine.Random.value));
+			yield return gameTime.WaitForSeconds(wait * 0.5f + wait * 0.5f * UnityEngine.Random.value);
 			PseudoSingleton<CameraSystem>.instance.startShake(strenght, times, true);
 			// Random.Range with ints excludes its upper bound, so 0 to 2 whole seconds are added
 			// after waitAfter.

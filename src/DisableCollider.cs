@@ -9,7 +9,7 @@ public class DisableCollider : MonoBehaviour
 {
 	private IEnumerator Start()
 	{
-		yield return gameTime.WaitForSeconds((double)this.time);
+		yield return gameTime.WaitForSeconds(this.time);
 		base.GetComponent<BoxCollider2D>().enabled = false;
 		yield break;
 	}

@@ -454,7 +454,7 @@ public class Elevator : BasicNPC
 			goingDownElevator = false;
 		}
 		PseudoSingleton<TutorialController>.instance.HideTutorial(true);
-		yield return gameTime.IndependentWaitSeconds((double)delay);
+		yield return gameTime.IndependentWaitSeconds(delay);
 		ScreenTransition.playerTransitioningScreens = false;
 		// One-time lab escape cutscene. The flag is added here, so it runs only on the first ride
 		// out while the emergency controller exists.
@@ -523,13 +523,13 @@ public class Elevator : BasicNPC
 		targetPos = PseudoSingleton<CameraSystem>.instance.ClampPosition(targetPos);
 		// SetUpdate(true) makes the tween ignore the timeScale 0 set just above.
 		PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(targetPos, duration, false).SetEase(Ease.OutSine).SetUpdate(true);
-		yield return gameTime.IndependentWaitSeconds((double)duration);
+		yield return gameTime.IndependentWaitSeconds(duration);
 		AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.terminalActivated, 1f, 1f);
 		this.VerifyEnergy();
 		yield return this.ElevatorFlashLights();
 		yield return gameTime.IndependentWaitSeconds(1.0);
 		PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(originalPos, duration, false).SetEase(Ease.OutSine).SetUpdate(true);
-		yield return gameTime.IndependentWaitSeconds((double)duration);
+		yield return gameTime.IndependentWaitSeconds(duration);
 		PlayerInfo.cutscene = false;
 		PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;
 		Time.timeScale = 1f;

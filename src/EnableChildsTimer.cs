@@ -39,11 +39,11 @@ public class EnableChildsTimer : MonoBehaviour
 			base.transform.GetChild(i).gameObject.SetActive(true);
 			if (this.timeIndependnet)
 			{
-				yield return gameTime.IndependentWaitSeconds((double)this.interval);
+				yield return gameTime.IndependentWaitSeconds(this.interval);
 			}
 			else
 			{
-				yield return gameTime.WaitForSeconds((double)this.interval);
+				yield return gameTime.WaitForSeconds(this.interval);
 			}
 			if (this.reverseChild)
 			{

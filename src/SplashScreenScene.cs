@@ -124,7 +124,7 @@ public class SplashScreenScene : MonoBehaviour
 	/// </summary>
 	public IEnumerator WaitForSeconds(double time)
 	{
-		for (double counter = 0.0; counter < time; counter += (double)Time.unscaledDeltaTime)
+		for (double counter = 0.0; counter < time; counter += Time.unscaledDeltaTime)
 		{
 			yield return null;
 		}

@@ -46,13 +46,13 @@ public class WallMachinegun : MonoBehaviour
 			this.myAnimator.mySpriteRenderer.color = Color.gray;
 			yield break;
 		}
-		yield return gameTime.WaitForSeconds((double)this.delay);
+		yield return gameTime.WaitForSeconds(this.delay);
 		// Each cycle: idle for interval, pre-fire for preFireDuration, open, fire numberOfBullets
 		// volleys, wait once more, close.
 		for (;;)
 		{
 			this.myAnimator.PlayAnimationOnce("Idle");
-			yield return gameTime.WaitForSeconds((double)this.interval);
+			yield return gameTime.WaitForSeconds(this.interval);
 			base.StartCoroutine("PreFireSound");
 			this.myAnimator.PlayAnimationLoop("PreFire");
 			float startingTime = Time.time;
@@ -75,10 +75,10 @@ public class WallMachinegun : MonoBehaviour
 					this.FireProjectiles(Vector3.right * -0.5f);
 					this.FireProjectiles(Vector3.right * 0.5f);
 				}
-				yield return gameTime.WaitForSeconds((double)this.intervalBetweenFire);
+				yield return gameTime.WaitForSeconds(this.intervalBetweenFire);
 				i++;
 			}
-			yield return gameTime.WaitForSeconds((double)this.intervalBetweenFire);
+			yield return gameTime.WaitForSeconds(this.intervalBetweenFire);
 			this.myAnimator.StopAllAnimations();
 			yield return this.myAnimator.PlayAnimation("Close", 1, 0, 1f, false, false);
 		}
