@@ -53,10 +53,10 @@ public class ApplyOutlineText : MonoBehaviour
 			myChildText = new Text[myTransform.childCount];
 			for (int i = 0; i < myTransform.childCount; i++)
 			{
-				Text component = myTransform.GetChild(i).GetComponent<Text>();
-				if (component != null)
+				Text childText = myTransform.GetChild(i).GetComponent<Text>();
+				if (childText != null)
 				{
-					myChildText[i] = component;
+					myChildText[i] = childText;
 				}
 			}
 		}
@@ -85,10 +85,10 @@ public class ApplyOutlineText : MonoBehaviour
 			GetComponent<TextMesh>().text = text;
 			for (int j = 0; j < myTransform.childCount; j++)
 			{
-				TextMesh component = myTransform.GetChild(j).GetComponent<TextMesh>();
-				if (component != null)
+				TextMesh childMesh = myTransform.GetChild(j).GetComponent<TextMesh>();
+				if (childMesh != null)
 				{
-					component.text = text;
+					childMesh.text = text;
 				}
 			}
 		}

@@ -8,11 +8,11 @@ public class BasicTransitionObject : MonoBehaviour
 	{
 		// Uses unscaled waits and tweens so transitions still run while the game is paused.
 		yield return StartCoroutine(gameTime.IndependentWaitSeconds(0.05f));
-		RectTransform component = base.transform.GetChild(0).GetComponent<RectTransform>();
+		RectTransform firstChild = base.transform.GetChild(0).GetComponent<RectTransform>();
 		// The right-edge pivot makes the bar grow in horizontally from the right.
-		component.pivot = new Vector2(1f, 0.5f);
-		component.localScale = new Vector3(0f, 1f, 1f);
-		component.DOScale(Vector3.one, 0.25f).SetUpdate(true);
+		firstChild.pivot = new Vector2(1f, 0.5f);
+		firstChild.localScale = new Vector3(0f, 1f, 1f);
+		firstChild.DOScale(Vector3.one, 0.25f).SetUpdate(true);
 		yield return StartCoroutine(gameTime.IndependentWaitSeconds(0.25));
 	}
 
@@ -23,11 +23,11 @@ public class BasicTransitionObject : MonoBehaviour
 		gameTime.SceneChanged();
 		yield return StartCoroutine(gameTime.IndependentWaitSeconds(0.05f));
 		gameTime.SceneChanged();
-		RectTransform component = base.transform.GetChild(0).GetComponent<RectTransform>();
+		RectTransform firstChild = base.transform.GetChild(0).GetComponent<RectTransform>();
 		// The left-edge pivot makes the bar shrink toward its left edge.
-		component.pivot = new Vector2(0f, 0.5f);
-		component.localScale = new Vector3(1f, 1f, 1f);
-		component.DOScale(new Vector3(0f, 1f, 1f), 0.25f).SetUpdate(true);
+		firstChild.pivot = new Vector2(0f, 0.5f);
+		firstChild.localScale = new Vector3(1f, 1f, 1f);
+		firstChild.DOScale(new Vector3(0f, 1f, 1f), 0.25f).SetUpdate(true);
 		yield return StartCoroutine(gameTime.IndependentWaitSeconds(0.25));
 	}
 }

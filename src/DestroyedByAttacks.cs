@@ -23,12 +23,12 @@ public class DestroyedByAttacks : MonoBehaviour
 		{
 			this.myBoxCollider.enabled = false;
 			this.mySpriteRenderer.enabled = false;
-			Component component = ObjectPoolManager.instance.ActivateSortingObjectPool("CrateDestroyEffect", false, this.transform.parent.GetComponent<SortingObject>(), false);
+			Component effect = ObjectPoolManager.instance.ActivateSortingObjectPool("CrateDestroyEffect", false, this.transform.parent.GetComponent<SortingObject>(), false);
 			// Random.Range with ints excludes the upper bound, so each axis is nudged by a whole
 			// unit from -2 to 2.
-			component.transform.position += Vector3.up * UnityEngine.Random.Range(-2, 3);
-			component.transform.position += Vector3.right * UnityEngine.Random.Range(-2, 3);
-			component.gameObject.SetActive(true);
+			effect.transform.position += Vector3.up * UnityEngine.Random.Range(-2, 3);
+			effect.transform.position += Vector3.right * UnityEngine.Random.Range(-2, 3);
+			effect.gameObject.SetActive(true);
 			AudioController.Play(this.hitSound, 1f, 1f);
 			// The hit particle is raised by the sorting object's global height, so it appears at
 			// the crate's drawn height rather than at its ground position.

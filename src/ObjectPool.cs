@@ -122,11 +122,11 @@ public class ObjectPool : MonoBehaviour
 
 	public void NeutralizeSortingObject(GameObject target)
 	{
-		SortingObject component = target.GetComponent<SortingObject>();
-		if (component != null)
+		SortingObject sortingObject = target.GetComponent<SortingObject>();
+		if (sortingObject != null)
 		{
-			component.CheckCurrentGround(true, true, false, false, false);
-			component.SetSpritesAtHeight();
+			sortingObject.CheckCurrentGround(true, true, false, false, false);
+			sortingObject.SetSpritesAtHeight();
 		}
 	}
 
@@ -252,14 +252,14 @@ public class ObjectPool : MonoBehaviour
 			GetDependencies();
 		}
 		// Requires a template child holding a SortingObject component.
-		SortingObject component = Object.Instantiate(myTransform.GetChild(0).gameObject, myTransform).GetComponent<SortingObject>();
-		sortingObjectList.Add(component);
-		component.SetDependencies();
+		SortingObject newObject = Object.Instantiate(myTransform.GetChild(0).gameObject, myTransform).GetComponent<SortingObject>();
+		sortingObjectList.Add(newObject);
+		newObject.SetDependencies();
 		if (copyObject != null)
 		{
-			component.CopyOtherObject(copyObject, stickToGround);
+			newObject.CopyOtherObject(copyObject, stickToGround);
 		}
-		component.myGameObject.SetActive(enabled);
-		return component;
+		newObject.myGameObject.SetActive(enabled);
+		return newObject;
 	}
 }
