@@ -25,9 +25,9 @@ public class ActivateAccordingToPlayerPosition : MonoBehaviour
 		// layout. The swap lasts only for this run.
 		if (PseudoSingleton<MapManager>.instance.playerRoom.flip)
 		{
-			GameObject gameObject = playerLeft;
+			GameObject swapped = playerLeft;
 			playerLeft = playerRight;
-			playerRight = gameObject;
+			playerRight = swapped;
 		}
 		// Vertical and horizontal targets are chosen independently, so two can turn on together.
 		// An exactly equal coordinate turns neither on.

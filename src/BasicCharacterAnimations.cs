@@ -721,10 +721,10 @@ public class BasicCharacterAnimations : MonoBehaviour
 			this.runVibrationDetection++;
 			if (this.myController.running || this.myController.dashing || this.myController.jumping || this.myController.hookshotMovement)
 			{
-				GameObject gameObject = PseudoSingleton<LevelController>.instance.playerSpriteTrail.activateObject(false);
-				gameObject.GetComponent<SortingObject>().CopyOtherObject(this.myController.myPhysics, false);
-				gameObject.GetComponent<PlayerSpriteTrail>().ApplySprite(this.myController);
-				gameObject.gameObject.SetActive(true);
+				GameObject trail = PseudoSingleton<LevelController>.instance.playerSpriteTrail.activateObject(false);
+				trail.GetComponent<SortingObject>().CopyOtherObject(this.myController.myPhysics, false);
+				trail.GetComponent<PlayerSpriteTrail>().ApplySprite(this.myController);
+				trail.gameObject.SetActive(true);
 			}
 			if (this.myController.hookshotMovement)
 			{

@@ -25,13 +25,13 @@ public class DebrisSpawningArea : MonoBehaviour
         {
             // Waits between half and the full interval, e.g. interval 2 gives 1 to 2 seconds.
             yield return gameTime.WaitForSeconds(intervalBetweenFalls * 0.5f + intervalBetweenFalls * 0.5f * Random.value);
-            GameObject gameObject = debrisPool.activateObject(false);
-            gameObject.transform.position = PseudoSingleton<Helpers>.instance.RandomPointInsideCollider(GetComponent<BoxCollider2D>());
+            GameObject debris = debrisPool.activateObject(false);
+            debris.transform.position = PseudoSingleton<Helpers>.instance.RandomPointInsideCollider(GetComponent<BoxCollider2D>());
             // Debris off screen is placed but left inactive; with no camera system every piece is
             // shown.
-            if (PseudoSingleton<CameraSystem>.instance == null || PseudoSingleton<CameraSystem>.instance.PositionInsideCamera(gameObject.transform.position, 0f))
+            if (PseudoSingleton<CameraSystem>.instance == null || PseudoSingleton<CameraSystem>.instance.PositionInsideCamera(debris.transform.position, 0f))
             {
-                gameObject.gameObject.SetActive(value: true);
+                debris.gameObject.SetActive(value: true);
             }
         }
     }

@@ -52,15 +52,15 @@ public class EnterNamePopup : PopupObject
 		keys = new KeyboardKey[charList.Length];
 		for (int i = 0; i < charList.Length; i++)
 		{
-			GameObject gameObject = Object.Instantiate(keyPrefab.gameObject);
-			gameObject.transform.SetParent(keyPrefab.transform.parent);
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.gameObject.SetActive(value: true);
-			keys[i] = gameObject.GetComponent<KeyboardKey>();
+			GameObject key = Object.Instantiate(keyPrefab.gameObject);
+			key.transform.SetParent(keyPrefab.transform.parent);
+			key.transform.localScale = Vector3.one;
+			key.gameObject.SetActive(value: true);
+			keys[i] = key.GetComponent<KeyboardKey>();
 			keys[i].ApplyChar(charList[i]);
 			if (i == 0)
 			{
-				PseudoSingleton<TEventSystem>.instance.SelectObject(gameObject);
+				PseudoSingleton<TEventSystem>.instance.SelectObject(key);
 			}
 		}
 		GenerateNameLabel();

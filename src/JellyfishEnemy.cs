@@ -318,8 +318,8 @@ public class JellyfishEnemy : EnemyController
 			yield return gameTime.WaitForSeconds(0.05f);
 			myAnimator.mySpriteRenderer.enabled = true;
 			yield return gameTime.WaitForSeconds(0.05f);
-			GameObject gameObject = ObjectPoolManager.instance.ActivatePoolObject("Explosion", Vector3.one);
-			gameObject.transform.position = PseudoSingleton<Helpers>.instance.RandomPointInsideCollider(myFakeHitBox);
+			GameObject explosion = ObjectPoolManager.instance.ActivatePoolObject("Explosion", Vector3.one);
+			explosion.transform.position = PseudoSingleton<Helpers>.instance.RandomPointInsideCollider(myFakeHitBox);
 		}
 		if (currentTrail != null)
 		{

@@ -27,19 +27,19 @@ public class MetalScrapOre : DestructablePillar
 		base.Destroyed();
 		ActivateDestroyedOreSprite();
 		destroyedOreSprite.GetComponent<SpriteAnimator>().PlayAnimationOnce("OreDestroy");
-		GameObject gameObject = Object.Instantiate(materialPrefab);
-		gameObject.GetComponent<TopdownPhysics>().CopyOtherObject(GetComponent<SortingObject>(), false);
-		List<string> list = new List<string>();
-		list.Add("MetalCog");
-		list.Add("IronBar");
+		GameObject materialDrop = Object.Instantiate(materialPrefab);
+		materialDrop.GetComponent<TopdownPhysics>().CopyOtherObject(GetComponent<SortingObject>(), false);
+		List<string> candidates = new List<string>();
+		candidates.Add("MetalCog");
+		candidates.Add("IronBar");
 		// Candidates are the two fixed materials followed by the current area's items; the helper
 		// picks one the player lacks.
-		list.AddRange(PseudoSingleton<MapManager>.instance.currentAreaDescription.areaItems);
-		string itemPlayerLacks = PseudoSingleton<Helpers>.instance.GetItemPlayerLacks(list);
-		gameObject.GetComponent<MaterialCollectable>().itemName = itemPlayerLacks;
+		candidates.AddRange(PseudoSingleton<MapManager>.instance.currentAreaDescription.areaItems);
+		string itemPlayerLacks = PseudoSingleton<Helpers>.instance.GetItemPlayerLacks(candidates);
+		materialDrop.GetComponent<MaterialCollectable>().itemName = itemPlayerLacks;
 		// Drops the material half a unit below the ore so it does not spawn inside the rock
 		// sprite.
-		gameObject.transform.position -= Vector3.up * 0.5f;
+		materialDrop.transform.position -= Vector3.up * 0.5f;
 		PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Add(oreCode);
 		Debug.Log("Adding = " + oreCode);
 	}

@@ -12,12 +12,12 @@ public partial class OpponentCardHandController : PseudoSingleton<OpponentCardHa
     /// </summary>
     public void DrawCard()
     {
-        GameObject gameObject = Instantiate<GameObject>(PseudoSingleton<CardGamePopup>.instance.cardPrefab, base.transform);
-        gameObject.transform.SetParent(base.transform);
-        gameObject.transform.position = this.p2DrawCardOrigin.position;
-        gameObject.transform.localScale = Vector3.one;
-        gameObject.GetComponent<CardController>().opponentCard = true;
-        gameObject.GetComponent<CardController>().ShowBackFace();
+        GameObject card = Instantiate<GameObject>(PseudoSingleton<CardGamePopup>.instance.cardPrefab, base.transform);
+        card.transform.SetParent(base.transform);
+        card.transform.position = this.p2DrawCardOrigin.position;
+        card.transform.localScale = Vector3.one;
+        card.GetComponent<CardController>().opponentCard = true;
+        card.GetComponent<CardController>().ShowBackFace();
         this.CalculateTargetPositions();
         this.MoveCardsToPositions();
     }

@@ -137,18 +137,18 @@ public class Turret : MonoBehaviour
 
 	public void SpawnSmokes(Vector3 normal, Vector3 originPos, float height)
 	{
-		GameObject gameObject = ObjectPoolManager.instance.ActivatePoolObject("GunFireSmokes", Vector3.zero, false);
-		gameObject.transform.parent = base.transform.parent;
-		gameObject.transform.position = originPos;
-		gameObject.transform.GetChild(0).transform.localPosition = Vector3.up * height;
+		GameObject smokes = ObjectPoolManager.instance.ActivatePoolObject("GunFireSmokes", Vector3.zero, false);
+		smokes.transform.parent = base.transform.parent;
+		smokes.transform.position = originPos;
+		smokes.transform.GetChild(0).transform.localPosition = Vector3.up * height;
 		// Atan2 takes x before y here, the reverse of the bullet rotation, to turn the smoke about
 		// its x axis.
-		gameObject.transform.GetChild(0).eulerAngles = (Mathf.Atan2(normal.x, normal.y) * Mathf.Rad2Deg - 90f) * Vector3.right;
-		gameObject.transform.GetChild(0).eulerAngles += Vector3.up * 90f;
-		gameObject.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
-		gameObject.transform.GetChild(0).transform.GetChild(1).gameObject.SetActive(true);
-		gameObject.transform.GetChild(0).transform.GetChild(2).gameObject.SetActive(false);
-		gameObject.transform.GetChild(0).transform.GetChild(3).gameObject.SetActive(true);
-		gameObject.gameObject.SetActive(true);
+		smokes.transform.GetChild(0).eulerAngles = (Mathf.Atan2(normal.x, normal.y) * Mathf.Rad2Deg - 90f) * Vector3.right;
+		smokes.transform.GetChild(0).eulerAngles += Vector3.up * 90f;
+		smokes.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
+		smokes.transform.GetChild(0).transform.GetChild(1).gameObject.SetActive(true);
+		smokes.transform.GetChild(0).transform.GetChild(2).gameObject.SetActive(false);
+		smokes.transform.GetChild(0).transform.GetChild(3).gameObject.SetActive(true);
+		smokes.gameObject.SetActive(true);
 	}
 }

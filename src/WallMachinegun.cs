@@ -109,19 +109,19 @@ public class WallMachinegun : MonoBehaviour
 	public void SpawnBulletSmokes(Vector3 fireDir, Vector3 originPos, float addedHeight)
 	{
 		fireDir = fireDir.normalized;
-		GameObject gameObject = ObjectPoolManager.instance.ActivatePoolObject("GunFireSmokes", Vector3.zero, false);
-		gameObject.transform.parent = base.transform.parent;
-		gameObject.transform.position = originPos;
-		gameObject.transform.GetChild(0).transform.localPosition = Vector3.up * addedHeight;
+		GameObject smokes = ObjectPoolManager.instance.ActivatePoolObject("GunFireSmokes", Vector3.zero, false);
+		smokes.transform.parent = base.transform.parent;
+		smokes.transform.position = originPos;
+		smokes.transform.GetChild(0).transform.localPosition = Vector3.up * addedHeight;
 		// For straight down, atan2(0, -1) = 180°, minus 90 gives 90° about x, then turned 90°
 		// about y.
-		gameObject.transform.GetChild(0).eulerAngles = (Mathf.Atan2(fireDir.x, fireDir.y) * Mathf.Rad2Deg - 90f) * Vector3.right;
-		gameObject.transform.GetChild(0).eulerAngles += Vector3.up * 90f;
+		smokes.transform.GetChild(0).eulerAngles = (Mathf.Atan2(fireDir.x, fireDir.y) * Mathf.Rad2Deg - 90f) * Vector3.right;
+		smokes.transform.GetChild(0).eulerAngles += Vector3.up * 90f;
 		// Of the four smoke children, only the second and fourth are shown.
-		gameObject.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
-		gameObject.transform.GetChild(0).transform.GetChild(1).gameObject.SetActive(true);
-		gameObject.transform.GetChild(0).transform.GetChild(2).gameObject.SetActive(false);
-		gameObject.transform.GetChild(0).transform.GetChild(3).gameObject.SetActive(true);
-		gameObject.gameObject.SetActive(true);
+		smokes.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
+		smokes.transform.GetChild(0).transform.GetChild(1).gameObject.SetActive(true);
+		smokes.transform.GetChild(0).transform.GetChild(2).gameObject.SetActive(false);
+		smokes.transform.GetChild(0).transform.GetChild(3).gameObject.SetActive(true);
+		smokes.gameObject.SetActive(true);
 	}
 }
