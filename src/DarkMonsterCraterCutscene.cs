@@ -101,10 +101,10 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 		// The -15 on z keeps the camera behind the 2D scene plane. The tween runs on independent
 		// update, so it still moves if the time scale is changed.
 		PseudoSingleton<CameraSystem>.instance.transform.DOMove(cameraTargetPos.position + Vector3.forward * -15f, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.InOutSine);
-		bool flag = false;
+		bool secondMonsterFellFirst = false;
 		GameObject darkmonsterToStomp = darkMonster1;
 		// Monster 1 is used when it is alive. Otherwise monster 2 becomes the first to fall, and
-		// flag records this so monster 2 is not dropped again later.
+		// secondMonsterFellFirst records this so monster 2 is not dropped again later.
 		if ((bool)darkMonster1 && !darkMonster1.GetComponent<DarkMonster>().DarkMonsterDead())
 		{
 			darkMonster1.name = "DarkMonster";
@@ -126,7 +126,7 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 		else if ((bool)darkMonster2)
 		{
 			darkmonsterToStomp = darkMonster2;
-			flag = true;
+			secondMonsterFellFirst = true;
 			darkMonster2.name = "DarkMonster2";
 			darkMonster2.gameObject.SetActive(value: true);
 			darkMonster2.transform.parent = base.transform.parent;
@@ -179,10 +179,10 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 		{
 			yield return gameTime.WaitForSeconds(10.0);
 		}
-		// Drops the second monster in only if it was not already used as the first one (flag), is
-		// not active yet, and is not dead. It falls immediately, with no cutscene, about 10 s
-		// after the first one if that one was still alive.
-		if ((bool)darkMonster2 && !darkMonster2.activeInHierarchy && !flag && !darkMonster2.GetComponent<DarkMonster>().DarkMonsterDead())
+		// Drops the second monster in only if it was not already used as the first one
+		// (secondMonsterFellFirst), is not active yet, and is not dead. It falls immediately, with
+		// no cutscene, about 10 s after the first one if that one was still alive.
+		if ((bool)darkMonster2 && !darkMonster2.activeInHierarchy && !secondMonsterFellFirst && !darkMonster2.GetComponent<DarkMonster>().DarkMonsterDead())
 		{
 			darkMonster2.name = "DarkMonster2";
 			darkMonster2.gameObject.SetActive(value: true);

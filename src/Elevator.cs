@@ -207,10 +207,10 @@ public class Elevator : BasicNPC
 		PseudoSingleton<CameraSystem>.instance.myTransform.position = PseudoSingleton<CameraSystem>.instance.ClampPosition(this.singlePlayerPosition.position - Vector3.forward * 15f);
 		if (PseudoSingleton<LevelController>.instance.currentDogs != null)
 		{
-			foreach (GameObject gameObject in PseudoSingleton<LevelController>.instance.currentDogs)
+			foreach (GameObject dog in PseudoSingleton<LevelController>.instance.currentDogs)
 			{
-				gameObject.GetComponent<TopdownPhysics>().CopyOtherObject(PseudoSingleton<PlayersManager>.instance.GetFirstAlivePlayer().GetComponent<TopdownPhysics>(), false);
-				gameObject.transform.position += Vector3.right;
+				dog.GetComponent<TopdownPhysics>().CopyOtherObject(PseudoSingleton<PlayersManager>.instance.GetFirstAlivePlayer().GetComponent<TopdownPhysics>(), false);
+				dog.transform.position += Vector3.right;
 			}
 		}
 	}
@@ -239,9 +239,9 @@ public class Elevator : BasicNPC
 			{
 				if (PseudoSingleton<LevelController>.instance.currentDogs != null)
 				{
-					foreach (GameObject gameObject in PseudoSingleton<LevelController>.instance.currentDogs)
+					foreach (GameObject dog in PseudoSingleton<LevelController>.instance.currentDogs)
 					{
-						gameObject.GetComponent<TopdownPhysics>().largeCreature = false;
+						dog.GetComponent<TopdownPhysics>().largeCreature = false;
 					}
 				}
 				this.myBalloon.gameObject.SetActive(false);

@@ -58,11 +58,11 @@ public class EyeSpinButton : MonoBehaviour
 			this.lastShurikenHitTime = Time.time;
 		}
 		AudioController.Play(this.mySoundEffect, 1f, 1f);
-		foreach (GameObject gameObject in this.messageRecievers)
+		foreach (GameObject receiver in this.messageRecievers)
 		{
-			if (gameObject != null)
+			if (receiver != null)
 			{
-				gameObject.SendMessage("EyeButtonHit", SendMessageOptions.DontRequireReceiver);
+				receiver.SendMessage("EyeButtonHit", SendMessageOptions.DontRequireReceiver);
 			}
 		}
 		if (this.tutorialArrow != null)

@@ -22,15 +22,15 @@ public class ItemCollectUI : PseudoSingleton<ItemCollectUI>
 			// Polls every half second on an independent wait, so the panel position follows the
 			// player-two buff icons even when other timers are paused.
 			yield return gameTime.IndependentWaitSeconds(0.5);
-			bool flag = false;
-			foreach (GameObject gameObject in p2Buffs)
+			bool anyBuffShown = false;
+			foreach (GameObject buffIcon in p2Buffs)
 			{
-				if (gameObject.activeInHierarchy)
+				if (buffIcon.activeInHierarchy)
 				{
-					flag = true;
+					anyBuffShown = true;
 				}
 			}
-			if (flag)
+			if (anyBuffShown)
 			{
 				// Any one active buff icon is enough to lift the panel to 103; with none it sits
 				// at 24.
