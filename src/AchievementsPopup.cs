@@ -50,7 +50,7 @@ public class AchievementsPopup : MonoBehaviour
 			button.transform.GetChild(1).gameObject.SetActive(value: false);
 			// This Easy lock applies only when a LevelController exists, that is while a run is
 			// loaded. On the title menu the entry falls through to the normal branches.
-			if ((bool)PseudoSingleton<LevelController>.instance && PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty == Difficulty.Easy && achievementObject.notAvailableOnEasy && !PseudoSingleton<Helpers>.instance.PlayerHaveAchievement(achievementObject.achievementName))
+			if (PseudoSingleton<LevelController>.instance && PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty == Difficulty.Easy && achievementObject.notAvailableOnEasy && !PseudoSingleton<Helpers>.instance.PlayerHaveAchievement(achievementObject.achievementName))
 			{
 				button.transform.GetChild(2).GetComponent<UnityEngine.UI.Image>().color = Color.gray;
 				button.transform.GetChild(3).GetComponent<UnityEngine.UI.Image>().color = Color.gray;

@@ -138,11 +138,11 @@ public class AcidTube : DestructablePillar
 		// passed in.
 		if (hitObject != null && hitObject.myOwner != null)
 		{
-			if ((bool)hitObject.myOwner.GetComponent<ExplosionController>())
+			if (hitObject.myOwner.GetComponent<ExplosionController>())
 			{
 				return;
 			}
-			if ((bool)hitObject.myOwner.GetComponent<PlayerInfo>())
+			if (hitObject.myOwner.GetComponent<PlayerInfo>())
 			{
 				currentPlayer = hitObject.myOwner.GetComponent<PlayerInfo>();
 			}

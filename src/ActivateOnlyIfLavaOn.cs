@@ -20,7 +20,7 @@ public class ActivateOnlyIfLavaOn : MonoBehaviour
 	{
 		yield return null;
 		CheckStatus();
-		if ((bool)PseudoSingleton<LavaButton>.instance)
+		if (PseudoSingleton<LavaButton>.instance)
 		{
 			// Rooms without a LavaButton are checked only once.
 			PseudoSingleton<LavaButton>.instance.lavaChanged += CheckStatus;
@@ -29,7 +29,7 @@ public class ActivateOnlyIfLavaOn : MonoBehaviour
 
 	public void OnDisable()
 	{
-		if ((bool)PseudoSingleton<LavaButton>.instance && PseudoSingleton<LavaButton>.instance.lavaChanged != null)
+		if (PseudoSingleton<LavaButton>.instance && PseudoSingleton<LavaButton>.instance.lavaChanged != null)
 		{
 			PseudoSingleton<LavaButton>.instance.lavaChanged -= CheckStatus;
 		}

@@ -366,7 +366,7 @@ public partial class BasicCharacterController : MonoBehaviour
         // interrupts the current status.
         StopAllStatus(true, true, true, true);
 
-        bool objectNear = (bool)NearAHoldableObject();
+        bool objectNear = NearAHoldableObject();
         if (!objectNear)
             return;
         if (ridingMecha)

@@ -105,7 +105,7 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 		GameObject darkmonsterToStomp = darkMonster1;
 		// Monster 1 is used when it is alive. Otherwise monster 2 becomes the first to fall, and
 		// secondMonsterFellFirst records this so monster 2 is not dropped again later.
-		if ((bool)darkMonster1 && !darkMonster1.GetComponent<DarkMonster>().DarkMonsterDead())
+		if (darkMonster1 && !darkMonster1.GetComponent<DarkMonster>().DarkMonsterDead())
 		{
 			darkMonster1.name = "DarkMonster";
 			darkMonster1.gameObject.SetActive(value: true);
@@ -123,7 +123,7 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 			darkMonster1.GetComponent<DarkMonster>().CutsceneFall();
 			darkMonster1.GetComponent<DarkMonster>().myHitBox.dropValue = 1000f;
 		}
-		else if ((bool)darkMonster2)
+		else if (darkMonster2)
 		{
 			darkmonsterToStomp = darkMonster2;
 			secondMonsterFellFirst = true;
@@ -154,17 +154,17 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 		PseudoSingleton<CutsceneController>.instance.ExitCutsceneMode();
 		PseudoSingleton<FmodMusicController>.instance.PlayMusic(musicEventName);
 		PseudoSingleton<FmodMusicController>.instance.currentMusicEvent.setParameterValue("monster", 1f);
-		if ((bool)darkMonster1 && darkMonster1.activeInHierarchy)
+		if (darkMonster1 && darkMonster1.activeInHierarchy)
 		{
 			darkMonster1.GetComponent<DarkMonster>().ResumeBehaviour();
 		}
-		if ((bool)darkMonster2 && darkMonster2.activeInHierarchy)
+		if (darkMonster2 && darkMonster2.activeInHierarchy)
 		{
 			darkMonster2.GetComponent<DarkMonster>().ResumeBehaviour();
 		}
 		// Only the monster that fell first gets a boss life bar. The late second monster never has
 		// ApplyLifeBar called here.
-		if ((bool)darkmonsterToStomp && darkmonsterToStomp.gameObject.activeInHierarchy)
+		if (darkmonsterToStomp && darkmonsterToStomp.gameObject.activeInHierarchy)
 		{
 			EnemyLifeBarPool.instance.ApplyLifeBar(darkmonsterToStomp.GetComponent<EnemyController>().myHitBox.myAtributes);
 		}
@@ -175,14 +175,14 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 		barrierDoor2.CloseDoorCaller();
 		barrierDoor3.CloseDoorCaller();
 		barrierDoor4.CloseDoorCaller();
-		if ((bool)darkmonsterToStomp && darkmonsterToStomp.gameObject.activeInHierarchy)
+		if (darkmonsterToStomp && darkmonsterToStomp.gameObject.activeInHierarchy)
 		{
 			yield return gameTime.WaitForSeconds(10.0);
 		}
 		// Drops the second monster in only if it was not already used as the first one
 		// (secondMonsterFellFirst), is not active yet, and is not dead. It falls immediately, with
 		// no cutscene, about 10 s after the first one if that one was still alive.
-		if ((bool)darkMonster2 && !darkMonster2.activeInHierarchy && !secondMonsterFellFirst && !darkMonster2.GetComponent<DarkMonster>().DarkMonsterDead())
+		if (darkMonster2 && !darkMonster2.activeInHierarchy && !secondMonsterFellFirst && !darkMonster2.GetComponent<DarkMonster>().DarkMonsterDead())
 		{
 			darkMonster2.name = "DarkMonster2";
 			darkMonster2.gameObject.SetActive(value: true);
@@ -201,7 +201,7 @@ public class DarkMonsterCraterCutscene : PseudoSingleton<DarkMonsterCraterCutsce
 		yield return gameTime.WaitForSeconds(1.0);
 		// Waits until every assigned monster is dead, checking once per second. A missing monster
 		// reference counts as finished, so one null field does not stall the scene.
-		while (((bool)darkMonster1 && !darkMonster1.GetComponent<EnemyController>().dead) || ((bool)darkMonster2 && !darkMonster2.GetComponent<EnemyController>().dead))
+		while ((darkMonster1 && !darkMonster1.GetComponent<EnemyController>().dead) || (darkMonster2 && !darkMonster2.GetComponent<EnemyController>().dead))
 		{
 			yield return gameTime.WaitForSeconds(1.0);
 		}

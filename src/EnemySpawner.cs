@@ -136,7 +136,7 @@ public class enemySpawner : MonoBehaviour
 			return;
 		}
 		// A dead enemy is left to MorteCoroutine, which handles re-parenting and respawn.
-		if ((bool)myObject.GetComponent<EnemyController>() && myObject.GetComponent<EnemyController>().dead)
+		if (myObject.GetComponent<EnemyController>() && myObject.GetComponent<EnemyController>().dead)
 		{
 			return;
 		}
@@ -168,7 +168,7 @@ public class enemySpawner : MonoBehaviour
 	{
 		// The this check guards against a destroyed spawner when the child's callback fires during
 		// teardown.
-		if ((bool)this && !GetComponent<SpriteRenderer>().isVisible && (bool)myObject)
+		if (this && !GetComponent<SpriteRenderer>().isVisible && myObject)
 		{
 			base.transform.position = originPos;
 			myObject.transform.position = originPos;

@@ -22,11 +22,11 @@ public class FactoryBridgeTrigger : MonoBehaviour
 	/// </summary>
 	public bool ButtonPressed()
 	{
-		if ((bool)targetButton && targetButton.pressedByMecha)
+		if (targetButton && targetButton.pressedByMecha)
 		{
 			return true;
 		}
-		if ((bool)targetBulb && targetBulb.active)
+		if (targetBulb && targetBulb.active)
 		{
 			return true;
 		}

@@ -196,7 +196,7 @@ public class GhoulEnemyController : EnemyController
 			return;
 		}
 		base.GotHitBounceBack(hitObject);
-		if ((bool)currentTrail)
+		if (currentTrail)
 		{
 			currentTrail.Stop(myPhysics);
 		}
@@ -257,7 +257,7 @@ public class GhoulEnemyController : EnemyController
 		{
 			armAnimator.mySpriteRenderer.sortingOrder = 1;
 		}
-		if ((bool)currentTrail)
+		if (currentTrail)
 		{
 			currentTrail.Stop(myPhysics);
 		}
@@ -284,7 +284,7 @@ public class GhoulEnemyController : EnemyController
 			}
 		}
 		armPivot.gameObject.SetActive(false);
-		if ((bool)currentTrail)
+		if (currentTrail)
 		{
 			currentTrail.Stop(myPhysics);
 		}
@@ -316,7 +316,7 @@ public class GhoulEnemyController : EnemyController
 		{
 			myPhysics.delta = (myPhysics.transform.position - hitObject.myOwner.transform.position).normalized * 10f;
 		}
-		else if ((bool)hitObject.myOwner.GetComponent<BasicCharacterController>())
+		else if (hitObject.myOwner.GetComponent<BasicCharacterController>())
 		{
 			myPhysics.delta = hitObject.myOwner.GetComponent<BasicCharacterController>().myDirection.normalized * 10f;
 		}
@@ -324,7 +324,7 @@ public class GhoulEnemyController : EnemyController
 		{
 			myPhysics.delta = (myPhysics.transform.position - hitObject.myOwner.transform.position).normalized * 10f;
 		}
-		if ((bool)currentTrail)
+		if (currentTrail)
 		{
 			currentTrail.Stop(myPhysics);
 		}
@@ -336,7 +336,7 @@ public class GhoulEnemyController : EnemyController
 		{
 			yield return null;
 		}
-		if ((bool)currentTrail)
+		if (currentTrail)
 		{
 			currentTrail.Stop(myPhysics);
 		}
