@@ -273,7 +273,7 @@ public class CollectableItem : MonoBehaviour {
 		transform.DOKill(false);
 		// Shrinks the pickup horizontally, then deactivates it; the earlier DOKill stops any
 		// running tween from fighting this one.
-		transform.DOScaleX(0f, 0.3f).OnComplete(new TweenCallback(DisableMe)).SetEase(Ease.InBack);
+		transform.DOScaleX(0f, 0.3f).OnComplete(DisableMe).SetEase(Ease.InBack);
 		yield break;
 	}
 

@@ -29,7 +29,7 @@ public class ExplosionController : MonoBehaviour
 		{
 			return;
 		}
-		this.myLight.transform.DOScale(new Vector3(0f, 0f, 0f), 0.2f).OnComplete(new TweenCallback(this.DeactivateLight));
+		this.myLight.transform.DOScale(new Vector3(0f, 0f, 0f), 0.2f).OnComplete(this.DeactivateLight);
 	}
 
 	public void DeactivateLight()

@@ -105,7 +105,7 @@ public class IngameInputPopup:MonoBehaviour
 		buttonBeingShown = false;
 		// Kills the show tweens, including the endless bob, so they cannot fight the close.
 		graphicsContainer.DOKill();
-		graphicsContainer.DOScaleX(0f, 0.30f).SetEase(Ease.OutSine).SetUpdate(true).OnComplete(new TweenCallback(DeactivateObject));
+		graphicsContainer.DOScaleX(0f, 0.30f).SetEase(Ease.OutSine).SetUpdate(true).OnComplete(DeactivateObject);
 	}
 
 	public void DeactivateObject()
