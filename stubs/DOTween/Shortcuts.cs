@@ -18,16 +18,16 @@ namespace DG.Tweening
         static float Wrap(float a) { a %= 360f; return a > 180f ? a - 360f : a < -180f ? a + 360f : a; }
         static Vector3 Near(Vector3 s, Vector3 e) { return new Vector3(e.x - Wrap(e.x - s.x), e.y - Wrap(e.y - s.y), e.z - Wrap(e.z - s.z)); }
 
-        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) { return DOTween.V3(() => t.position, v => t.position = Snap(v, snapping), endValue, duration).On(t); }
-        public static Tweener DOMoveX(this Transform t, float endValue, float duration, bool snapping = false) { return DOTween.F(() => t.position.x, x => { Vector3 p = t.position; p.x = Snap(x, snapping); t.position = p; }, endValue, duration).On(t); }
-        public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false) { return DOTween.F(() => t.position.y, y => { Vector3 p = t.position; p.y = Snap(y, snapping); t.position = p; }, endValue, duration).On(t); }
-        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) { return DOTween.V3(() => t.localPosition, v => t.localPosition = Snap(v, snapping), endValue, duration).On(t); }
-        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) { return DOTween.F(() => t.localPosition.x, x => { Vector3 p = t.localPosition; p.x = Snap(x, snapping); t.localPosition = p; }, endValue, duration).On(t); }
-        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false) { return DOTween.F(() => t.localPosition.y, y => { Vector3 p = t.localPosition; p.y = Snap(y, snapping); t.localPosition = p; }, endValue, duration).On(t); }
-        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) { return DOTween.V3(() => t.localScale, v => t.localScale = v, endValue, duration).On(t); }
+        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) { return DOTween.Vector3Tween(() => t.position, v => t.position = Snap(v, snapping), endValue, duration).On(t); }
+        public static Tweener DOMoveX(this Transform t, float endValue, float duration, bool snapping = false) { return DOTween.FloatTween(() => t.position.x, x => { Vector3 p = t.position; p.x = Snap(x, snapping); t.position = p; }, endValue, duration).On(t); }
+        public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false) { return DOTween.FloatTween(() => t.position.y, y => { Vector3 p = t.position; p.y = Snap(y, snapping); t.position = p; }, endValue, duration).On(t); }
+        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) { return DOTween.Vector3Tween(() => t.localPosition, v => t.localPosition = Snap(v, snapping), endValue, duration).On(t); }
+        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) { return DOTween.FloatTween(() => t.localPosition.x, x => { Vector3 p = t.localPosition; p.x = Snap(x, snapping); t.localPosition = p; }, endValue, duration).On(t); }
+        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false) { return DOTween.FloatTween(() => t.localPosition.y, y => { Vector3 p = t.localPosition; p.y = Snap(y, snapping); t.localPosition = p; }, endValue, duration).On(t); }
+        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) { return DOTween.Vector3Tween(() => t.localScale, v => t.localScale = v, endValue, duration).On(t); }
         public static Tweener DOScale(this Transform t, float endValue, float duration) { return t.DOScale(new Vector3(endValue, endValue, endValue), duration); }
-        public static Tweener DOScaleX(this Transform t, float endValue, float duration) { return DOTween.F(() => t.localScale.x, x => { Vector3 s = t.localScale; s.x = x; t.localScale = s; }, endValue, duration).On(t); }
-        public static Tweener DOScaleY(this Transform t, float endValue, float duration) { return DOTween.F(() => t.localScale.y, y => { Vector3 s = t.localScale; s.y = y; t.localScale = s; }, endValue, duration).On(t); }
+        public static Tweener DOScaleX(this Transform t, float endValue, float duration) { return DOTween.FloatTween(() => t.localScale.x, x => { Vector3 s = t.localScale; s.x = x; t.localScale = s; }, endValue, duration).On(t); }
+        public static Tweener DOScaleY(this Transform t, float endValue, float duration) { return DOTween.FloatTween(() => t.localScale.y, y => { Vector3 s = t.localScale; s.y = y; t.localScale = s; }, endValue, duration).On(t); }
 
         public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) { return Rotate(t, endValue, duration, mode, false); }
         public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) { return Rotate(t, endValue, duration, mode, true); }
@@ -35,10 +35,10 @@ namespace DG.Tweening
         static Tweener Rotate(Transform t, Vector3 end, float duration, RotateMode mode, bool local)
         {
             if (mode == RotateMode.Fast || mode == RotateMode.FastBeyond360)
-                return DOTween.V3(() => { Vector3 s = local ? t.localEulerAngles : t.eulerAngles; return mode == RotateMode.Fast ? Near(s, end) : s; },
+                return DOTween.Vector3Tween(() => { Vector3 s = local ? t.localEulerAngles : t.eulerAngles; return mode == RotateMode.Fast ? Near(s, end) : s; },
                     v => { if (local) t.localEulerAngles = v; else t.eulerAngles = v; }, end, duration).On(t);
             Quaternion q0 = Quaternion.identity;
-            return DOTween.V3(() => { q0 = local ? t.localRotation : t.rotation; return Vector3.zero; }, v =>
+            return DOTween.Vector3Tween(() => { q0 = local ? t.localRotation : t.rotation; return Vector3.zero; }, v =>
             {
                 Quaternion q = mode == RotateMode.LocalAxisAdd ? q0 * Quaternion.Euler(v) : Quaternion.Euler(v) * q0;
                 if (local) t.localRotation = q; else t.rotation = q;
@@ -62,26 +62,26 @@ namespace DG.Tweening
         public static Tweener DOPunchScale(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
         {
             Vector3 s0 = Vector3.one;
-            return DOTween.F(() => { s0 = t.localScale; return 0f; }, u => t.localScale = s0 + punch * Punch(u, vibrato, elasticity), 1f, duration).SetEase(Ease.Linear).On(t);
+            return DOTween.FloatTween(() => { s0 = t.localScale; return 0f; }, u => t.localScale = s0 + punch * Punch(u, vibrato, elasticity), 1f, duration).SetEase(Ease.Linear).On(t);
         }
 
         public static Tweener DOShakePosition(this Transform t, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false)
         {
             Vector3 p0 = Vector3.zero;
-            return DOTween.F(() => { p0 = t.localPosition; return 0f; }, u => t.localPosition = Snap(p0 + Shake(u, strength, vibrato), snapping), 1f, duration).SetEase(Ease.Linear).On(t);
+            return DOTween.FloatTween(() => { p0 = t.localPosition; return 0f; }, u => t.localPosition = Snap(p0 + Shake(u, strength, vibrato), snapping), 1f, duration).SetEase(Ease.Linear).On(t);
         }
 
         public static int DOKill(this Component c, bool complete = false) { return DOTween.Kill(c, complete); }
         public static int DOPause(this Component c) { return DOTween.ForTarget(c, t => t.SetPlaying(false)); }
         public static int DOPlay(this Component c) { return DOTween.ForTarget(c, t => t.SetPlaying(true)); }
 
-        public static Tweener DOColor(this SpriteRenderer r, Color endValue, float duration) { return DOTween.C(() => r.color, c => r.color = c, endValue, duration).On(r); }
-        public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration) { return DOTween.F(() => r.color.a, a => { Color c = r.color; c.a = a; r.color = c; }, endValue, duration).On(r); }
+        public static Tweener DOColor(this SpriteRenderer r, Color endValue, float duration) { return DOTween.ColorTween(() => r.color, c => r.color = c, endValue, duration).On(r); }
+        public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration) { return DOTween.FloatTween(() => r.color.a, a => { Color c = r.color; c.a = a; r.color = c; }, endValue, duration).On(r); }
         public static Tweener DOColor(this LineRenderer l, Color2 startValue, Color2 endValue, float duration)
         {
-            return DOTween.F(() => 0f, u => { l.startColor = DOTween.LC(startValue.ca, endValue.ca, u); l.endColor = DOTween.LC(startValue.cb, endValue.cb, u); }, 1f, duration).On(l);
+            return DOTween.FloatTween(() => 0f, u => { l.startColor = DOTween.LerpColor(startValue.ca, endValue.ca, u); l.endColor = DOTween.LerpColor(startValue.cb, endValue.cb, u); }, 1f, duration).On(l);
         }
-        public static Tweener DOColor(this Material m, Color endValue, float duration) { return DOTween.C(() => m.color, c => m.color = c, endValue, duration).On(m); }
-        public static Tweener DOColor(this Material m, Color endValue, string property, float duration) { return DOTween.C(() => m.GetColor(property), c => m.SetColor(property, c), endValue, duration).On(m); }
+        public static Tweener DOColor(this Material m, Color endValue, float duration) { return DOTween.ColorTween(() => m.color, c => m.color = c, endValue, duration).On(m); }
+        public static Tweener DOColor(this Material m, Color endValue, string property, float duration) { return DOTween.ColorTween(() => m.GetColor(property), c => m.SetColor(property, c), endValue, duration).On(m); }
     }
 }

@@ -26,7 +26,7 @@ namespace DG.Tweening
 {
     public static partial class DOTween
     {
-        public static Tweener To(DOGetter<Vector2Wrapper> getter, DOSetter<Vector2Wrapper> setter, Vector2 endValue, float duration) { return V2(() => getter(), x => setter(x), endValue, duration); }
-        public static Tweener To(DOGetter<Vector3Wrapper> getter, DOSetter<Vector3Wrapper> setter, Vector3 endValue, float duration) { return V3(() => getter(), x => setter(x), endValue, duration); }
+        public static Tweener To(DOGetter<Vector2Wrapper> getter, DOSetter<Vector2Wrapper> setter, Vector2 endValue, float duration) { return Vector2Tween(() => getter(), x => setter(x), endValue, duration); }
+        public static Tweener To(DOGetter<Vector3Wrapper> getter, DOSetter<Vector3Wrapper> setter, Vector3 endValue, float duration) { return Vector3Tween(() => getter(), x => setter(x), endValue, duration); }
     }
 }

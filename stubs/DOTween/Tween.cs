@@ -105,13 +105,13 @@ namespace DG.Tweening
 
     public abstract class Tweener : Tween { }
 
-    internal sealed class Tw<T> : Tweener
+    internal sealed class ValueTweener<T> : Tweener
     {
         readonly DOGetter<T> get; readonly DOSetter<T> set;
         readonly Func<T, T, float, T> lerp; readonly Func<T, T, float> dist;
         T start, end;
 
-        internal Tw(DOGetter<T> get, DOSetter<T> set, T end, float duration, Func<T, T, float, T> lerp, Func<T, T, float> dist)
+        internal ValueTweener(DOGetter<T> get, DOSetter<T> set, T end, float duration, Func<T, T, float, T> lerp, Func<T, T, float> dist)
         {
             this.get = get; this.set = set; this.end = end; this.duration = duration; this.lerp = lerp; this.dist = dist;
         }
@@ -223,15 +223,15 @@ namespace DG.Tweening
 
         public static Sequence Sequence() { return new Sequence(); }
 
-        static float Lf(float a, float b, float t) { return a + (b - a) * t; }
-        internal static Tweener F(DOGetter<float> g, DOSetter<float> s, float end, float d) { return new Tw<float>(g, s, end, d, Lf, (a, b) => Math.Abs(b - a)); }
-        internal static Tweener V2(DOGetter<Vector2> g, DOSetter<Vector2> s, Vector2 end, float d) { return new Tw<Vector2>(g, s, end, d, (a, b, t) => new Vector2(Lf(a.x, b.x, t), Lf(a.y, b.y, t)), (a, b) => (b - a).magnitude); }
-        internal static Tweener V3(DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float d) { return new Tw<Vector3>(g, s, end, d, Vector3.LerpUnclamped, (a, b) => (b - a).magnitude); }
-        internal static Color LC(Color a, Color b, float t) { return new Color(Lf(a.r, b.r, t), Lf(a.g, b.g, t), Lf(a.b, b.b, t), Lf(a.a, b.a, t)); }
-        internal static Tweener C(DOGetter<Color> g, DOSetter<Color> s, Color end, float d) { return new Tw<Color>(g, s, end, d, LC, (a, b) => 0f); }
+        static float LerpFloat(float a, float b, float t) { return a + (b - a) * t; }
+        internal static Tweener FloatTween(DOGetter<float> g, DOSetter<float> s, float end, float d) { return new ValueTweener<float>(g, s, end, d, LerpFloat, (a, b) => Math.Abs(b - a)); }
+        internal static Tweener Vector2Tween(DOGetter<Vector2> g, DOSetter<Vector2> s, Vector2 end, float d) { return new ValueTweener<Vector2>(g, s, end, d, (a, b, t) => new Vector2(LerpFloat(a.x, b.x, t), LerpFloat(a.y, b.y, t)), (a, b) => (b - a).magnitude); }
+        internal static Tweener Vector3Tween(DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float d) { return new ValueTweener<Vector3>(g, s, end, d, Vector3.LerpUnclamped, (a, b) => (b - a).magnitude); }
+        internal static Color LerpColor(Color a, Color b, float t) { return new Color(LerpFloat(a.r, b.r, t), LerpFloat(a.g, b.g, t), LerpFloat(a.b, b.b, t), LerpFloat(a.a, b.a, t)); }
+        internal static Tweener ColorTween(DOGetter<Color> g, DOSetter<Color> s, Color end, float d) { return new ValueTweener<Color>(g, s, end, d, LerpColor, (a, b) => 0f); }
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) { return F(getter, setter, endValue, duration); }
-        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) { return V3(getter, setter, endValue, duration); }
-        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) { return C(getter, setter, endValue, duration); }
+        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) { return FloatTween(getter, setter, endValue, duration); }
+        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) { return Vector3Tween(getter, setter, endValue, duration); }
+        public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) { return ColorTween(getter, setter, endValue, duration); }
     }
 }
