@@ -81,15 +81,9 @@ public class MuseumBossDoorTrigger : MonoBehaviour
 		AudioController.Play(rumbleSound, 1.5f, 1f);
 		yield return gameTime.IndependentWaitSeconds(1);
 		float doorTime = 4;
-		int flipMul = 1;
-		if (MapManager.instance.playerRoom.flip)
-        {
-			// The door references were already swapped in Start, so the slide direction needs no
-			// further mirroring.
-			flipMul *= 1;
-		}
-		leftDoor.DOMoveX(leftDoor.position.x - flipMul * 5, doorTime).SetEase(Ease.Linear).SetUpdate<Tweener>(true);
-		rightDoor.DOMoveX(rightDoor.position.x + flipMul * 5, doorTime).SetEase(Ease.Linear).SetUpdate<Tweener>(true);
+		// In a flipped room Start already swapped the door references, so the slide needs no mirroring.
+		leftDoor.DOMoveX(leftDoor.position.x - 5, doorTime).SetEase(Ease.Linear).SetUpdate<Tweener>(true);
+		rightDoor.DOMoveX(rightDoor.position.x + 5, doorTime).SetEase(Ease.Linear).SetUpdate<Tweener>(true);
 		yield return gameTime.IndependentWaitSeconds(doorTime);
 		AudioController.Stop(rumbleSound);
 		AudioController.Play(rumbleSoundFinish, 0.8f, 0.4f);
