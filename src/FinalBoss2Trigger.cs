@@ -188,7 +188,7 @@ public class FinalBoss2Trigger : MonoBehaviour
         yield return gameTime.WaitForSeconds(1);
 
         PseudoSingleton<CutsceneController>.instance.ExitCutsceneMode();
-        // Cleared here, unlike the full path, which leaves scriptedMovement set to true.
+        // ExitCutsceneMode has already cleared scriptedMovement, as on the full path.
         PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;
         seenThisCutscene = true;
         PseudoSingleton<FmodMusicController>.instance.SetMusicParameter("intro", 1f);
