@@ -203,7 +203,8 @@ public class IrisAfterJumpBootsTutorial : SkippableCutsceneBase
 	}
 
 	/// <summary>
-	/// Runs when the scene ends, and the Contains checks keep each pin flag from being added twice.
+	/// Runs only when the cutscene is skipped (SkippableCutsceneBase.EndCutscene); the Contains checks keep each
+	/// pin flag from being added twice.
 	/// </summary>
 	public override void ActivateBools()
 	{
