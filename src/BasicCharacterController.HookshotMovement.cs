@@ -368,10 +368,10 @@ public partial class BasicCharacterController : MonoBehaviour
             zipSound.setParameterValue("hooktime", currentWallHit.distance);
 
             // The enemy pulls the player only when it is marked pullPlayer and is not stunned.
-            bool enemyPullstead = false;
+            bool enemyPullsPlayer = false;
             if (currentEnemyHitBox.pullPlayer && !currentEnemyHitBox.stunned)
             {
-                enemyPullstead = true;
+                enemyPullsPlayer = true;
             }
 
             bool hittingButton = false;
@@ -381,7 +381,7 @@ public partial class BasicCharacterController : MonoBehaviour
                 // Layer 14 is a button. It never pulls the player, and it is hit at double speed
                 // further down.
                 hittingButton = true;
-                enemyPullstead = false;
+                enemyPullsPlayer = false;
             }
 
             if (!PlayerInfo.cutscene)
@@ -389,7 +389,7 @@ public partial class BasicCharacterController : MonoBehaviour
                 hookshotMovement = true;
             }
 
-            if (!enemyPullstead)
+            if (!enemyPullsPlayer)
             {
                 // The pull-enemy flag stays set for buttons too. It is cleared with the other
                 // flags at the end.
@@ -397,7 +397,7 @@ public partial class BasicCharacterController : MonoBehaviour
             }
 
             myPhysics.delta = Vector3.zero;
-            if (!enemyPullstead && !hittingButton)
+            if (!enemyPullsPlayer && !hittingButton)
             {
                 //If the enemy shouldnth pull the player, stop all other enemy preoccupations
                 currentEnemyHitBox.myController.myPhysics.delta = Vector3.zero;
@@ -430,7 +430,7 @@ public partial class BasicCharacterController : MonoBehaviour
             fireDirection = direction;
             myAnimations.armPivot.eulerAngles = Vector3.forward * angle;
 
-            if (!enemyPullstead)
+            if (!enemyPullsPlayer)
             {
                 //Aim the gun a bit more towards the wall
                 Vector3 wallDelta = new Vector3(currentWallHit.transform.position.x, currentWallHit.transform.position.y, transform.position.z) - transform.position;
@@ -460,7 +460,7 @@ public partial class BasicCharacterController : MonoBehaviour
 
             // The pulled animation only plays for a free, unstunned, unfrozen enemy, which is the
             // same condition used for AfterPulledByHookshot at the end.
-            if (currentEnemyHitBox != null && !currentEnemyHitBox.stunned && !enemyPullstead && !hittingButton && !currentEnemyHitBox.myController.frozen)
+            if (currentEnemyHitBox != null && !currentEnemyHitBox.stunned && !enemyPullsPlayer && !hittingButton && !currentEnemyHitBox.myController.frozen)
             {
                 currentEnemyHitBox.myController.GotPulledByHookshotAnimation();
             }
@@ -484,7 +484,7 @@ public partial class BasicCharacterController : MonoBehaviour
                 float angle3 = Mathf.Atan2(direction2.y, direction2.x) * Mathf.Rad2Deg;
                 myAnimations.armPivot.eulerAngles = Vector3.forward * angle3;
 
-                if (!enemyPullstead)
+                if (!enemyPullsPlayer)
                 {
                     //Aim the gun a bit more towards the wall
                     Vector3 wallDelta = new Vector3(currentWallHit.transform.position.x, currentWallHit.transform.position.y, transform.position.z) - transform.position;
@@ -527,7 +527,7 @@ public partial class BasicCharacterController : MonoBehaviour
                 myAnimations.myAnimator.SetFlipX(false);
             }
 
-            if (enemyPullstead && !hittingButton)
+            if (enemyPullsPlayer && !hittingButton)
             {
                 myAnimations.PlayAnimation("Rolling" + PseudoSingleton<Helpers>.instance.Get4AxisDirection(dir), 1, 1, 1.2f);
             }
@@ -535,7 +535,7 @@ public partial class BasicCharacterController : MonoBehaviour
             myAnimations.armRenderer.mySpriteRenderer.enabled = true;
             myAnimations.hookshotTipAnimator.gameObject.SetActive(true);
 
-            if (enemyPullstead)
+            if (enemyPullsPlayer)
             {
                 //Make character Jump
                 var animationTransform = myAnimations.myAnimator.transform;
@@ -544,7 +544,7 @@ public partial class BasicCharacterController : MonoBehaviour
 
             if (!hittingButton)
             {
-                if (enemyPullstead)
+                if (enemyPullsPlayer)
                 {
                     //Make character look as if he launched himself with something
                     if (currentWallHit.distance > 5)
@@ -571,7 +571,7 @@ public partial class BasicCharacterController : MonoBehaviour
                     trail.transform.eulerAngles = myAnimations.armPivot.eulerAngles + Vector3.forward * 180f;
                 }
 
-                if (enemyPullstead)
+                if (enemyPullsPlayer)
                 {
                     myPhysics.delta = fireDirection;
 
@@ -626,7 +626,7 @@ public partial class BasicCharacterController : MonoBehaviour
                     yield return null;
                 }
             }
-            else if (enemyPullstead)
+            else if (enemyPullsPlayer)
             {
                 //Move to the position of the wall hit
                 Tween hookMovementTween =
@@ -668,7 +668,7 @@ public partial class BasicCharacterController : MonoBehaviour
 
             // The enemy is handed back to its AI through ReactivateEnemy. enemyToBeReactivated has
             // to be set before that coroutine is started by name.
-            if (currentEnemyHitBox != null && !currentEnemyHitBox.stunned && !enemyPullstead && !hittingButton && !currentEnemyHitBox.myController.frozen && currentEnemyHitBox.myController != null)
+            if (currentEnemyHitBox != null && !currentEnemyHitBox.stunned && !enemyPullsPlayer && !hittingButton && !currentEnemyHitBox.myController.frozen && currentEnemyHitBox.myController != null)
             {
                 currentEnemyHitBox.myController.AfterPulledByHookshot();
                 enemyToBeReactivated = currentEnemyHitBox.myController;
