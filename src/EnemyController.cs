@@ -1924,7 +1924,7 @@ public class EnemyController : MonoBehaviour
 		temp.transform.parent = transform.parent;
 		temp.transform.position = originPos;
 		temp.transform.GetChild(0).transform.localPosition = Vector3.up * addedHeight;
-		temp.transform.GetChild(0).eulerAngles = (Mathf.Atan2(fireDir.x, fireDir.y) * 57.29578f - 90f) * Vector3.right;
+		temp.transform.GetChild(0).eulerAngles = (Mathf.Atan2(fireDir.x, fireDir.y) * Mathf.Rad2Deg - 90f) * Vector3.right;
 		temp.transform.GetChild(0).eulerAngles += Vector3.up * 90f;
 		temp.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
 		temp.transform.GetChild(0).transform.GetChild(1).gameObject.SetActive(true);
