@@ -80,7 +80,7 @@ public class AchievementUnlockedPopup : PseudoSingleton<AchievementUnlockedPopup
 			.SetUpdate(isIndependentUpdate: true);
 		// Waits 0.4 s, slightly longer than the 0.35 s exit tween, so the window is hidden only
 		// after it is off screen.
-		yield return gameTime.IndependentWaitSeconds(0.4000000059604645);
+		yield return gameTime.IndependentWaitSeconds(0.4f);
 		achievementWindow.gameObject.SetActive(value: false);
 	}
 

@@ -375,14 +375,14 @@ public class BuddhaMinion : EnemyController
 
         AudioController.Play(budhaCutsceneController.swordSeathClip);
 
-        yield return gameTime.WaitForSeconds(0.15000000596046448);
+        yield return gameTime.WaitForSeconds(0.15f);
         laserSpawnPoint.gameObject.SetActive(true);
         TopdownPhysics currentPlayer = GetNearestPlayer().myCharacter.myPhysics;
         laserAimLineCoroutine = StartCoroutine(LaserAimLine(currentPlayer));
         for (int i = 0; i < 2; i++)
         {
             FacePoint(currentPlayer.transform.position);
-            yield return gameTime.WaitForSeconds(0.15000000596046448);
+            yield return gameTime.WaitForSeconds(0.15f);
         }
        
         // The pre-fire and post-fire waits mirror each other per id: 0, 0.2, 0.4, 0.6 before and
@@ -394,15 +394,15 @@ public class BuddhaMinion : EnemyController
         }
         if (this.myLaserId == 1)
         {
-            yield return gameTime.WaitForSeconds(0.20000000298023224);
+            yield return gameTime.WaitForSeconds(0.2f);
         }
         if (this.myLaserId == 2)
         {
-            yield return gameTime.WaitForSeconds(0.4000000059604645);
+            yield return gameTime.WaitForSeconds(0.4f);
         }
         if (this.myLaserId == 3)
         {
-            yield return gameTime.WaitForSeconds(0.6000000238418579);
+            yield return gameTime.WaitForSeconds(0.6f);
         }
 
 
@@ -455,15 +455,15 @@ public class BuddhaMinion : EnemyController
 
         if (this.myLaserId == 0)
         {
-            yield return gameTime.WaitForSeconds(0.6000000238418579);
+            yield return gameTime.WaitForSeconds(0.6f);
         }
         if (this.myLaserId == 1)
         {
-            yield return gameTime.WaitForSeconds(0.4000000059604645);
+            yield return gameTime.WaitForSeconds(0.4f);
         }
         if (this.myLaserId == 2)
         {
-            yield return gameTime.WaitForSeconds(0.20000000298023224);
+            yield return gameTime.WaitForSeconds(0.2f);
         }
         if (this.myLaserId == 3)
         {
@@ -559,9 +559,9 @@ public class BuddhaMinion : EnemyController
         for(int i = 0; i < 15; i++)
         {
             myAnimator.mySpriteRenderer.enabled = false;
-            yield return gameTime.WaitForSeconds(0.02500000037252903);
+            yield return gameTime.WaitForSeconds(0.025f);
             myAnimator.mySpriteRenderer.enabled = true;
-            yield return gameTime.WaitForSeconds(0.07500000298023224);
+            yield return gameTime.WaitForSeconds(0.075f);
 
             ObjectPoolManager.instance.ActivatePoolObject("Explosion", Vector3.one, true).transform.position = PseudoSingleton<Helpers>.instance.RandomPointInsideCollider(this.fakeHitBox);
         }

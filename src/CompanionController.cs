@@ -683,9 +683,9 @@ public class CompanionController : MonoBehaviour
 		for (int i = 0; i < 30; i++)
 		{
 			myAnimator.mySpriteRenderer.enabled = false;
-			yield return gameTime.WaitForSeconds(0.02500000037252903);
+			yield return gameTime.WaitForSeconds(0.025f);
 			myAnimator.mySpriteRenderer.enabled = true;
-			yield return gameTime.WaitForSeconds(0.02500000037252903);
+			yield return gameTime.WaitForSeconds(0.025f);
 		}
 	}
 
@@ -712,7 +712,7 @@ public class CompanionController : MonoBehaviour
 	public IEnumerator AttackCycle()
 	{
 		// Waits 0.4 s before reading the region, giving MapManager time to set playerRoom.
-		yield return gameTime.WaitForSeconds(0.4000000059604645);
+		yield return gameTime.WaitForSeconds(0.4f);
 		CheckRegion();
 		while (true)
 		{
@@ -879,7 +879,7 @@ public class CompanionController : MonoBehaviour
 		PlayJumpSound();
 		myAttackCollider.enabled = true;
 		DogAttackSound();
-		yield return gameTime.WaitForSeconds(0.10000000149011612);
+		yield return gameTime.WaitForSeconds(0.1f);
 		// The lunge ends only when physics brings the height back to exactly 0; the 0.1 s wait
 		// before it lets the jump leave the ground first.
 		while (myPhysics.height != 0f)
@@ -892,7 +892,7 @@ public class CompanionController : MonoBehaviour
 		}
 		myPhysics.delta = Vector3.zero;
 		attacking = false;
-		yield return gameTime.WaitForSeconds(0.10000000149011612);
+		yield return gameTime.WaitForSeconds(0.1f);
 		// The hitbox stays on 0.1 s after landing, so enemies that are touched late are still hit.
 		myAttackCollider.enabled = false;
 	}
@@ -974,7 +974,7 @@ public class CompanionController : MonoBehaviour
 				lastAnimation = currentAnimation;
 				myAnimator.PlayAnimationLoop(currentAnimation);
 			}
-			yield return gameTime.WaitForSeconds(0.07500000298023224);
+			yield return gameTime.WaitForSeconds(0.075f);
 		}
 	}
 }

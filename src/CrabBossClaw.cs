@@ -520,7 +520,7 @@ public class CrabBossClaw : MonoBehaviour
         {
             this.myLimb.limbs[i].gameObject.SetActive(false);
             ObjectPoolManager.instance.ActivatePoolObject("Explosion", Vector3.one, true).transform.position = this.myLimb.limbs[i].transform.position;
-            yield return gameTime.WaitForSeconds(0.20000000298023224);
+            yield return gameTime.WaitForSeconds(0.2f);
             num = i;
         }
         // The random explosions run for 2.5s and end only when the object is deactivated below,
@@ -540,7 +540,7 @@ public class CrabBossClaw : MonoBehaviour
     {
         for (;;)
         {
-            yield return gameTime.WaitForSeconds(0.20000000298023224);
+            yield return gameTime.WaitForSeconds(0.2f);
             ObjectPoolManager.instance.ActivatePoolObject("Explosion", Vector3.one, true).transform.position = PseudoSingleton<Helpers>.instance.RandomPointInsideCollider(this.myCollider);
         }
     }
@@ -553,9 +553,9 @@ public class CrabBossClaw : MonoBehaviour
             // Blinks the sprite off and on every 0.05s, a 0.1s cycle, until the object is
             // deactivated.
             this.clawAnimator.mySpriteRenderer.enabled = false;
-            yield return gameTime.WaitForSeconds(0.05000000074505806);
+            yield return gameTime.WaitForSeconds(0.05f);
             this.clawAnimator.mySpriteRenderer.enabled = true;
-            yield return gameTime.WaitForSeconds(0.05000000074505806);
+            yield return gameTime.WaitForSeconds(0.05f);
         }
     }
 }

@@ -40,7 +40,7 @@ public class EnemySpawnCutscene : MonoBehaviour
 	public IEnumerator Start()
 	{
 		// Short wait so the room, map and save data exist before checking the registration.
-		yield return gameTime.WaitForSeconds(0.10000000149011612);
+		yield return gameTime.WaitForSeconds(0.1f);
 		// A beaten, saved room enables its alternate enemies, disables itself and removes the
 		// doors listed for that case.
 		if (ObjectRegistred())
@@ -71,14 +71,14 @@ public class EnemySpawnCutscene : MonoBehaviour
 					deadEnemyList.Add(component);
 				}
 				// Enemies are checked one every 0.1 seconds to spread the work over frames.
-				yield return gameTime.WaitForSeconds(0.10000000149011612);
+				yield return gameTime.WaitForSeconds(0.1f);
 			}
 		}
 		foreach (EnemyController item in deadEnemyList)
 		{
 			// Dead enemies are moved out of their wave parent into the room geometry.
 			item.transform.parent = PseudoSingleton<DungeonRoomController>.instance.roomGeometryParent;
-			yield return gameTime.WaitForSeconds(0.10000000149011612);
+			yield return gameTime.WaitForSeconds(0.1f);
 		}
 	}
 

@@ -260,14 +260,14 @@ public class Harpie : EnemyController
         yield return StartCoroutine(myAnimator.PlayAnimation("LaserCharge", 1));
         myAnimator.PlayAnimationLoop("LaserIdle");
         FaceNearestPlayer();
-        yield return gameTime.WaitForSeconds(0.30000001192092896);
+        yield return gameTime.WaitForSeconds(0.3f);
         // The target is chosen after the charge, so the shot aims at whoever is nearest when it
         // fires, and FacePoint uses the position from just after the red flash.
         SortingObject currentPlayer = GetNearestPlayer().myCharacter.myPhysics;
         FaceNearestPlayer();
         AudioController.Play(harpieLaserWindup);
         myAnimator.mySpriteRenderer.color = Color.red;
-        yield return gameTime.WaitForSeconds(0.20000000298023224);
+        yield return gameTime.WaitForSeconds(0.2f);
         myAnimator.mySpriteRenderer.color = Color.white;
         FacePoint(currentPlayer.transform.position);
         Transform transform = ObjectPoolManager.instance.ActivateSortingObjectPool("EnemyLaser", false, null, false).transform;
@@ -328,14 +328,14 @@ public class Harpie : EnemyController
                 yield break;
             }
             spriteRotationAxis.transform.DOLocalMoveY(num + 0.25f, 0.4f, false).SetEase(Ease.InOutSine);
-            yield return gameTime.WaitForSeconds(0.4000000059604645);
+            yield return gameTime.WaitForSeconds(0.4f);
             spriteRotationAxis.transform.GetChild(0).transform.localPosition = Vector3.up * -1.17f;
             if (attacking)
             {
                 yield break;
             }
             spriteRotationAxis.transform.DOLocalMoveY(num - 0.25f, 0.4f, false).SetEase(Ease.InOutSine);
-            yield return gameTime.WaitForSeconds(0.4000000059604645);
+            yield return gameTime.WaitForSeconds(0.4f);
         }
     }
 
@@ -344,9 +344,9 @@ public class Harpie : EnemyController
     {
         DOTween.Kill(spriteRotationAxis.transform);
         spriteRotationAxis.transform.DOLocalMoveY(2f, 0.2f, false).SetEase(Ease.OutSine);
-        yield return gameTime.WaitForSeconds(0.6000000238418579);
+        yield return gameTime.WaitForSeconds(0.6f);
         spriteRotationAxis.transform.DOLocalMoveY(1f, 0.6f, false).SetEase(Ease.OutSine);
-        yield return gameTime.WaitForSeconds(0.6000000238418579);
+        yield return gameTime.WaitForSeconds(0.6f);
         yield break;
     }
 
@@ -454,7 +454,7 @@ public class Harpie : EnemyController
         }
         myPhysics.delta = Vector3.zero;
         PlayIdleAnimation();
-        yield return gameTime.WaitForSeconds(0.20000000298023224);
+        yield return gameTime.WaitForSeconds(0.2f);
         followPlayer = true;
         yield break;
     }

@@ -218,14 +218,14 @@ public class HarpieNPC : StoreNPC
 		float startingTime = Time.time;
 		while (Time.time < startingTime + duration)
 		{
-			yield return gameTime.WaitForSeconds(0.30000001192092896);
+			yield return gameTime.WaitForSeconds(0.3f);
 			if (duringInteraction)
 			{
 				// A conversation freezes the linger timer. Afterwards her facing is restored,
 				// because FacePlayer may have turned her.
 				while (duringInteraction)
 				{
-					yield return gameTime.WaitForSeconds(0.30000001192092896);
+					yield return gameTime.WaitForSeconds(0.3f);
 				}
 				if (lookRight)
 				{
@@ -501,7 +501,7 @@ public class HarpieNPC : StoreNPC
 		{
 			randomNPCObject.HarpieNPCFriendsSurprised();
 		}
-		yield return gameTime.WaitForSeconds(0.4000000059604645);
+		yield return gameTime.WaitForSeconds(0.4f);
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
 		// The final argument shows the spiders' line with her remaining hours plus 24.
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "spiders", base.gameObject, PortraitType.RightPortrait, spidersPortrait, "Idle", animationLoop: true, flipPortrait, terminalDialogue: false, "SpiderNPC", PseudoSingleton<Helpers>.instance.GetNPCData("HarpieNPC").remainingHours + 24));
@@ -587,7 +587,7 @@ public class HarpieNPC : StoreNPC
 			randomNPCObject5.myAnimator.GetComponent<SpriteRenderer>().enabled = true;
 			randomNPCObject5.myShadow.enabled = true;
 		}
-		yield return gameTime.WaitForSeconds(0.10000000149011612);
+		yield return gameTime.WaitForSeconds(0.1f);
 		RandomNPCObject[] array6 = spiders;
 		foreach (RandomNPCObject randomNPCObject6 in array6)
 		{

@@ -504,11 +504,11 @@ public class IcePlatform : MonoBehaviour
 		}
 		if (lava)
 		{
-			yield return gameTime.WaitForSeconds(0.69999998807907104);
+			yield return gameTime.WaitForSeconds(0.7f);
 		}
 		else
 		{
-			yield return gameTime.WaitForSeconds(0.60000002384185791);
+			yield return gameTime.WaitForSeconds(0.6f);
 		}
 		myAnimator.PlayAnimationLoop("Idle2");
 		if (lava || aquariumBossRoom)
@@ -534,7 +534,7 @@ public class IcePlatform : MonoBehaviour
 			// In the boss room the final crack stage skips the 1.4 second wait.
 			if (!aquariumBossRoom)
 			{
-				yield return gameTime.WaitForSeconds(1.399999976158142);
+				yield return gameTime.WaitForSeconds(1.4f);
 			}
 			myAnimator.transform.parent.GetComponent<TweenPosition>().enabled = true;
 			yield return gameTime.WaitForSeconds(0.75);
@@ -574,7 +574,7 @@ public class IcePlatform : MonoBehaviour
 
 	private IEnumerator PlatformDisappear()
 	{
-		yield return gameTime.WaitForSeconds(0.15000000596046448);
+		yield return gameTime.WaitForSeconds(0.15f);
 		GetComponent<ElevatedGround>().ClearChildObjects();
 		yield return gameTime.WaitForSeconds(0.5);
 		if (lava)

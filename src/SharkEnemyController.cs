@@ -450,9 +450,9 @@ public class SharkEnemyController : EnemyController
 		while (i < 9)
 		{
 			this.myAnimator.mySpriteRenderer.enabled = false;
-			yield return gameTime.WaitForSeconds(0.05000000074505806);
+			yield return gameTime.WaitForSeconds(0.05f);
 			this.myAnimator.mySpriteRenderer.enabled = true;
-			yield return gameTime.WaitForSeconds(0.05000000074505806);
+			yield return gameTime.WaitForSeconds(0.05f);
 			i++;
 			ObjectPoolManager.instance.ActivatePoolObject("Explosion", Vector3.one, true).transform.position = Helpers.instance.RandomPointInsideCollider(this.myHitBox.GetComponent<BoxCollider2D>()) + Vector3.up * myPhysics.globalHeight;
 		}

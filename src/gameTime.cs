@@ -233,7 +233,7 @@ public class gameTime : PseudoSingleton<gameTime>
 	{
 		// Waits about 0.075 real seconds before restoring the speed, so the input that closed the
 		// pause does not reach gameplay.
-		yield return IndependentWaitSeconds(0.07500000298023224);
+		yield return IndependentWaitSeconds(0.075f);
 		paused = false;
 		Time.timeScale = instance.defaultTimeScale;
 	}
