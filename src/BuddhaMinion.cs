@@ -131,7 +131,7 @@ public class BuddhaMinion : EnemyController
         myPhysics.delta *= speed;
         // Within 0.15 units of the target the minion hops in place rather than overshooting and
         // jittering around the point.
-        if ((double)Vector3.Distance(targetTransform.position, transform.position) < 0.15f)
+        if (Vector3.Distance(targetTransform.position, transform.position) < 0.15f)
         {
             myPhysics.delta = Vector3.zero;
         }
@@ -152,7 +152,7 @@ public class BuddhaMinion : EnemyController
         while (myPhysics.height != 0f || myPhysics.heightDelta != 0f)
         {
             yield return null;
-            if ((double)Vector3.Distance(targetTransform.position, transform.position) < 0.15f)
+            if (Vector3.Distance(targetTransform.position, transform.position) < 0.15f)
             {
                 myPhysics.delta = Vector3.zero;
             }

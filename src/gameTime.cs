@@ -202,7 +202,7 @@ public class gameTime : PseudoSingleton<gameTime>
 	/// </summary>
 	public static IEnumerator WaitForSeconds(double time)
 	{
-		for (double timePassed = 0.0; timePassed < time; timePassed += (double)deltaTime)
+		for (double timePassed = 0.0; timePassed < time; timePassed += deltaTime)
 		{
 			yield return null;
 		}
@@ -210,7 +210,7 @@ public class gameTime : PseudoSingleton<gameTime>
 
 	public static IEnumerator IndependentWaitSeconds(double time)
 	{
-		for (double timePassed = 0.0; timePassed < time; timePassed += (double)Time.unscaledDeltaTime)
+		for (double timePassed = 0.0; timePassed < time; timePassed += Time.unscaledDeltaTime)
 		{
 			yield return null;
 		}
