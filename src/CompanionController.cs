@@ -854,7 +854,7 @@ public class CompanionController : MonoBehaviour
 			// Damage becomes originalAttack × 1.25 × the total DogChips on both players, e.g. 10
 			// base damage with 2 chips gives (int)25 = 25. Without the chip the original damage
 			// is used.
-			myAttackCollider.GetComponent<Atributes>().damage = (int)((float)originalAttack * 1.25f * (float)(PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("DogChip", 0) + PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("DogChip", 1)));
+			myAttackCollider.GetComponent<Atributes>().damage = (int)(originalAttack * 1.25f * (PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("DogChip", 0) + PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("DogChip", 1)));
 		}
 		else
 		{

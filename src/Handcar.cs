@@ -293,7 +293,7 @@ public class Handcar : MonoBehaviour
         Debug.Log(lastMovementDirection);
         SetSprite();
         StartCoroutine("SpriteShake");
-        float movementDuration = (float)(Vector3.Distance(transform.position, nextPosition) / speed);
+        float movementDuration = Vector3.Distance(transform.position, nextPosition) / speed;
         transform.DOMove(nextPosition, movementDuration).SetEase(Ease.Linear).OnComplete(FinalBounce);
         traveledWithoutPlayer = true;
         // A player parented to the cart by OnCollisionEnter2D is a child here, which clears

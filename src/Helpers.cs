@@ -3087,7 +3087,7 @@ public class Helpers : PseudoSingleton<Helpers>
 	/// </summary>
 	public static bool isWidescreen()
 	{
-		if((float)Screen.width/(float)Screen.height <1.4)
+		if((float)Screen.width/Screen.height <1.4)
 			return false;
 		else
 			return true;

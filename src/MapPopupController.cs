@@ -603,7 +603,7 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         // The numerator counts only seen rooms that are also counted in the total above.
         float actualRoomCompleted = abovegroundRooms.Concat(surfaceRooms).Concat(undergroundRooms).Count(r => r.GetComponent<MapPopupRoom>() != null && !r.GetComponent<MapPopupRoom>().dontCountToCompletion && PseudoSingleton<Helpers>.instance.GetPlayerData().seenRooms.Any(v => v.roomDescriptionName == r.name));
         // With no counted rooms this divides by zero and gives infinity or NaN for the float.
-        float actualPercentage = (float)(((float)actualRoomCompleted * 100.0f) / (float)totalRoomAboveground);
+        float actualPercentage = actualRoomCompleted * 100.0f / totalRoomAboveground;
 
     
         Debug.Log(totalRoomAboveground);
@@ -823,20 +823,20 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
                 if (actualRoomWidth > 50)
                 {
                     // A room width of zero divides by zero here.
-                    positionInMapX = Mathf.Clamp((float)((float)xValueOnRoom * 100f) / (float)actualRoomWidth, 5, 95);
+                    positionInMapX = Mathf.Clamp(xValueOnRoom * 100f / actualRoomWidth, 5, 95);
                 }
                 else
                 {
-                    positionInMapX = Mathf.Clamp((float)((float)xValueOnRoom * 100f) / (float)actualRoomWidth, 20, 85);
+                    positionInMapX = Mathf.Clamp(xValueOnRoom * 100f / actualRoomWidth, 20, 85);
                 }
 
                 if (actualRoomHeight > 50)
                 {
-                    positionInMapY = Mathf.Clamp((float)((float)yValueOnRoom * 100f) / (float)actualRoomHeight, 5, 95);
+                    positionInMapY = Mathf.Clamp(yValueOnRoom * 100f / actualRoomHeight, 5, 95);
                 }
                 else
                 {
-                    positionInMapY = Mathf.Clamp((float)((float)yValueOnRoom * 100f) / (float)actualRoomHeight, 20, 85);
+                    positionInMapY = Mathf.Clamp(yValueOnRoom * 100f / actualRoomHeight, 20, 85);
                 }
 
 

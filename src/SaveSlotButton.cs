@@ -98,7 +98,7 @@ public class SaveSlotButton : MonoBehaviour
         }
         // The life bar is 14 px for the first life unit plus 8 px for each further unit. For
         // example, 5 total life gives 14 + 4 * 8 = 46 px wide and 8 px high.
-        this.lifeBar.sizeDelta = new Vector2((float)(14 + (PseudoSingleton<Helpers>.instance.CalculateTotalLife(this.saveSlot, 0) - 1) * 8), 8f);
+        this.lifeBar.sizeDelta = new Vector2(14 + (PseudoSingleton<Helpers>.instance.CalculateTotalLife(this.saveSlot, 0) - 1) * 8, 8f);
         this.UpdatePlayerPalette();
         GameplayTime currentGameplayTime = PseudoSingleton<GlobalGameData>.instance.currentData.playerDataSlots[PseudoSingleton<GlobalGameData>.instance.loadedSlot].currentGameplayTime;
         // originalText is cleared before text is set on every FText here. ApplyText runs

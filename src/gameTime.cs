@@ -180,7 +180,7 @@ public class gameTime : PseudoSingleton<gameTime>
 			passedFrames++;
 			lows = 1f / deltaTime;
 			acumulatedFPS += lows;
-			averageFPS = acumulatedFPS / (float)passedFrames;
+			averageFPS = acumulatedFPS / passedFrames;
 			PseudoSingleton<GlobalGameManager>.instance.debugLabel.text = "";
 			Text debugLabel = PseudoSingleton<GlobalGameManager>.instance.debugLabel;
 			debugLabel.text = debugLabel.text + lows + " FPS \n";
