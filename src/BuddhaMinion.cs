@@ -532,7 +532,7 @@ public class BuddhaMinion : EnemyController
             yield return gameTime.WaitForSeconds(1);
             budhaCutsceneController.DeactivateEnemies();
             StopCoroutine("HeadFlash");
-            budhaCutsceneController.whiteFlash.DOColor(tempColor, 2f).OnComplete(new TweenCallback(budhaCutsceneController.OpenFinalDoor));
+            budhaCutsceneController.whiteFlash.DOColor(tempColor, 2f).OnComplete(budhaCutsceneController.OpenFinalDoor);
             budhaCutsceneController.ResetCameraBounds();
         }
         myAnimator.StopAllAnimations();

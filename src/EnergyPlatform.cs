@@ -92,7 +92,7 @@ public class EnergyPlatform : MonoBehaviour
 			this.currentBall.myTrigger.gameObject.SetActive(false);
 			this.currentBall.playingTween = true;
 			// The on-message is sent only when this tween finishes, in FinishBallTween.
-			this.currentBall.myPhysics.myTransform.DOMove(base.transform.position, 0.3f, false).SetEase(Ease.OutSine).OnComplete(new TweenCallback(this.FinishBallTween));
+			this.currentBall.myPhysics.myTransform.DOMove(base.transform.position, 0.3f, false).SetEase(Ease.OutSine).OnComplete(this.FinishBallTween);
 			AudioController.Play(this.energizedSound, 1f, 1f);
 			while (this.currentBall.playingTween && !this.currentBall.lifted)
 			{
