@@ -50,10 +50,9 @@ public class EnemySpawnCutscene : MonoBehaviour
 				alternateEnemies.gameObject.SetActive(true);
 			}
 			base.gameObject.SetActive(false);
-			GameObject[] array = doorsToDeactivateIfSaved;
-			foreach (GameObject gameObject in array)
+			foreach (GameObject door in doorsToDeactivateIfSaved)
 			{
-				gameObject.gameObject.SetActive(false);
+				door.gameObject.SetActive(false);
 			}
 			yield break;
 		}
@@ -95,8 +94,7 @@ public class EnemySpawnCutscene : MonoBehaviour
 			// cutscene.
 			alreadySpawnedEnemies = true;
 			BasicCharacterController basicCharacterController = null;
-			CollisionTrigger[] array = myTriggerColliders;
-			foreach (CollisionTrigger collisionTrigger in array)
+			foreach (CollisionTrigger collisionTrigger in myTriggerColliders)
 			{
 				if (collisionTrigger.lastCollision != null && collisionTrigger.lastCollision.transform.GetComponent<BasicCharacterCollider>() != null)
 				{
@@ -131,10 +129,9 @@ public class EnemySpawnCutscene : MonoBehaviour
 				}
 			}
 			bool anyEnemyAlive = false;
-			EnemyController[] array = enemies;
-			for (int k = 0; k < array.Length; k++)
+			for (int k = 0; k < enemies.Length; k++)
 			{
-				EnemyController enemyController = array[k];
+				EnemyController enemyController = enemies[k];
 				enemyController.GetDependencies();
 				enemyController.CheckIfEnemyIsDead();
 				if (!enemyController.dead)
@@ -156,15 +153,14 @@ public class EnemySpawnCutscene : MonoBehaviour
 				targetCameraPosition = PseudoSingleton<CameraSystem>.instance.ClampPosition(targetCameraPosition);
 				PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(targetCameraPosition, cameraDuration).SetEase(Ease.OutSine).SetUpdate(isIndependentUpdate: true);
 				yield return gameTime.IndependentWaitSeconds(cameraDuration);
-				EnemyController[] array2 = enemies;
-				foreach (EnemyController enemyController2 in array2)
+				foreach (EnemyController enemyController in enemies)
 				{
-					if (!(enemyController2 == null) && !enemyController2.dead)
+					if (!(enemyController == null) && !enemyController.dead)
 					{
-						enemyController2.playSpawnAnimation = true;
+						enemyController.playSpawnAnimation = true;
 						AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.enemyAppearSound);
-						Object.Instantiate(enemySpawnParticlesPrefab, enemyController2.transform.parent).transform.position = enemyController2.transform.position - Vector3.forward * 0.1f;
-						enemyController2.gameObject.SetActive(true);
+						Object.Instantiate(enemySpawnParticlesPrefab, enemyController.transform.parent).transform.position = enemyController.transform.position - Vector3.forward * 0.1f;
+						enemyController.gameObject.SetActive(true);
 					}
 				}
 				yield return gameTime.IndependentWaitSeconds(1.0);
@@ -186,10 +182,9 @@ public class EnemySpawnCutscene : MonoBehaviour
 				while (!enemiesDead)
 				{
 					enemiesDead = true;
-					EnemyController[] array3 = enemies;
-					foreach (EnemyController enemyController3 in array3)
+					foreach (EnemyController enemyController in enemies)
 					{
-						if (!enemyController3.dead)
+						if (!enemyController.dead)
 						{
 							enemiesDead = false;
 						}

@@ -46,8 +46,7 @@ public class EventAnimation : MonoBehaviour
 		// still finishes once before the check, so 3 events run.
 		while (maxLoops < 0 || i < maxLoops)
 		{
-			EventAnimationObject[] array = myEvents;
-			foreach (EventAnimationObject eventAnimationObject in array)
+			foreach (EventAnimationObject eventAnimationObject in myEvents)
 			{
 				eventAnimationObject.myEvent.Invoke();
 				if (timeIndependent)

@@ -81,8 +81,7 @@ public class GenericAnalogStick : MonoBehaviour, IPointerEnterHandler, IEventSys
 		if (!pressed)
 		{
 			pressed = true;
-			Image[] array = hideButtons;
-			foreach (Image image in array)
+			foreach (Image image in hideButtons)
 			{
 				// While the stick is held, the listed buttons stop taking raycasts so a dragging
 				// finger does not press them.
@@ -159,8 +158,7 @@ public class GenericAnalogStick : MonoBehaviour, IPointerEnterHandler, IEventSys
 		if (pressed)
 		{
 			pressed = false;
-			Image[] array = hideButtons;
-			foreach (Image image in array)
+			foreach (Image image in hideButtons)
 			{
 				image.raycastTarget = true;
 			}

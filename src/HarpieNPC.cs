@@ -66,10 +66,9 @@ public class HarpieNPC : StoreNPC
 		{
 			// Once time has run out, the spiders are hidden and she stays at the near-death spot
 			// until WaitForTransformation takes over. NPCBehaviour is not started on this path.
-			RandomNPCObject[] array = spiders;
-			foreach (RandomNPCObject randomNPCObject in array)
+			foreach (RandomNPCObject spider in spiders)
 			{
-				randomNPCObject.gameObject.SetActive(false);
+				spider.gameObject.SetActive(false);
 			}
 			if (PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains(npcName + "unsighted"))
 			{
@@ -186,10 +185,9 @@ public class HarpieNPC : StoreNPC
 		}
 		// This point is reached only through the timesUp() break. The spiders leave before the
 		// transformation cutscene.
-		RandomNPCObject[] array = spiders;
-		foreach (RandomNPCObject randomNPCObject in array)
+		foreach (RandomNPCObject spider in spiders)
 		{
-			randomNPCObject.EscapeScene();
+			spider.EscapeScene();
 		}
 		yield return TransformationCutscene();
 	}
@@ -496,20 +494,18 @@ public class HarpieNPC : StoreNPC
 		// used for the computer shot.
 		PseudoSingleton<CameraSystem>.instance.myTransform.DOMove(spidersCameraPos.transform.position + Vector3.forward * -15f, 0.75f).SetEase(Ease.InOutSine);
 		yield return gameTime.WaitForSeconds(0.5);
-		RandomNPCObject[] array = spiders;
-		foreach (RandomNPCObject randomNPCObject in array)
+		foreach (RandomNPCObject spider in spiders)
 		{
-			randomNPCObject.HarpieNPCFriendsSurprised();
+			spider.HarpieNPCFriendsSurprised();
 		}
 		yield return gameTime.WaitForSeconds(0.4f);
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.OpenDialogueBox(base.transform.position));
 		// The final argument shows the spiders' line with her remaining hours plus 24.
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue(npcName, "spiders", base.gameObject, PortraitType.RightPortrait, spidersPortrait, "Idle", animationLoop: true, flipPortrait, terminalDialogue: false, "SpiderNPC", PseudoSingleton<Helpers>.instance.GetNPCData("HarpieNPC").remainingHours + 24));
 		yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
-		RandomNPCObject[] array2 = spiders;
-		foreach (RandomNPCObject randomNPCObject2 in array2)
+		foreach (RandomNPCObject spider in spiders)
 		{
-			randomNPCObject2.HarpieNPCFriendsMoveToCenter();
+			spider.HarpieNPCFriendsMoveToCenter();
 		}
 		yield return gameTime.WaitForSeconds(1.0);
 		// Only children with a TweenPosition get the chip's icon and colour, so other children of
@@ -532,11 +528,10 @@ public class HarpieNPC : StoreNPC
 		yield return gameTime.WaitForSeconds(1.5);
 		chipThrow.transform.gameObject.SetActive(value: false);
 		// The spiders are hidden while the smoke plays, so they seem to vanish into the craft.
-		RandomNPCObject[] array3 = spiders;
-		foreach (RandomNPCObject randomNPCObject3 in array3)
+		foreach (RandomNPCObject spider in spiders)
 		{
-			randomNPCObject3.myAnimator.GetComponent<SpriteRenderer>().enabled = false;
-			randomNPCObject3.myShadow.enabled = false;
+			spider.myAnimator.GetComponent<SpriteRenderer>().enabled = false;
+			spider.myShadow.enabled = false;
 		}
 		AudioController.Play(goodCraftStart);
 		smokeAnimation.gameObject.SetActive(value: true);
@@ -576,29 +571,25 @@ public class HarpieNPC : StoreNPC
 		}
 		// The spiders cannot be interacted with while their coroutines and animations are reset to
 		// Idle. The flag is lifted again right after.
-		RandomNPCObject[] array4 = spiders;
-		foreach (RandomNPCObject randomNPCObject4 in array4)
+		foreach (RandomNPCObject spider in spiders)
 		{
-			randomNPCObject4.cantInteract = true;
+			spider.cantInteract = true;
 		}
-		RandomNPCObject[] array5 = spiders;
-		foreach (RandomNPCObject randomNPCObject5 in array5)
+		foreach (RandomNPCObject spider in spiders)
 		{
-			randomNPCObject5.myAnimator.GetComponent<SpriteRenderer>().enabled = true;
-			randomNPCObject5.myShadow.enabled = true;
+			spider.myAnimator.GetComponent<SpriteRenderer>().enabled = true;
+			spider.myShadow.enabled = true;
 		}
 		yield return gameTime.WaitForSeconds(0.1f);
-		RandomNPCObject[] array6 = spiders;
-		foreach (RandomNPCObject randomNPCObject6 in array6)
+		foreach (RandomNPCObject spider in spiders)
 		{
-			randomNPCObject6.StopAllCoroutines();
-			randomNPCObject6.myAnimator.StopAllAnimations();
-			randomNPCObject6.myAnimator.PlayAnimationLoop("Idle");
+			spider.StopAllCoroutines();
+			spider.myAnimator.StopAllAnimations();
+			spider.myAnimator.PlayAnimationLoop("Idle");
 		}
-		RandomNPCObject[] array7 = spiders;
-		foreach (RandomNPCObject randomNPCObject7 in array7)
+		foreach (RandomNPCObject spider in spiders)
 		{
-			randomNPCObject7.cantInteract = false;
+			spider.cantInteract = false;
 		}
 		yield return gameTime.WaitForSeconds(2.0);
 		// The message text is built without adding the item. The item is only granted after the
@@ -641,10 +632,9 @@ public class HarpieNPC : StoreNPC
 		// in the same state.
 		Time.timeScale = 1f;
 		PseudoSingleton<CameraSystem>.instance.scriptedMovement = false;
-		RandomNPCObject[] array8 = spiders;
-		foreach (RandomNPCObject randomNPCObject8 in array8)
+		foreach (RandomNPCObject spider in spiders)
 		{
-			randomNPCObject8.MoveBackToPosition();
+			spider.MoveBackToPosition();
 		}
 		UnpauseGame();
 	}
