@@ -89,11 +89,11 @@ public class IcePlatform : MonoBehaviour
 		{
 			if (mySmallVersion != null)
 			{
-				GameObject gameObject = (Object.Instantiate(mySmallVersion) as GameObject);
-				gameObject.transform.position = originalPosition;
+				GameObject smallPlatform = (Object.Instantiate(mySmallVersion) as GameObject);
+				smallPlatform.transform.position = originalPosition;
 				if (destroyOtherPlatforms)
 				{
-					gameObject.GetComponent<IcePlatform>().AppearSound();
+					smallPlatform.GetComponent<IcePlatform>().AppearSound();
 				}
 			}
 			else
@@ -139,25 +139,24 @@ public class IcePlatform : MonoBehaviour
 	{
 		myAnimator.myReflex.gameObject.SetActive(false);
 		// Mask 256 is layer 8 only; every overlap query in this class uses the same mask.
-		Collider2D[] array2 = Physics2D.OverlapPointAll(base.transform.position, 256);
-		foreach (Collider2D collider2D in array2)
+		foreach (Collider2D collider2D in Physics2D.OverlapPointAll(base.transform.position, 256))
 		{
 			if (collider2D.gameObject == base.gameObject)
 			{
 				continue;
 			}
-			ElevatedGround component = collider2D.transform.GetComponent<ElevatedGround>();
+			ElevatedGround ground = collider2D.transform.GetComponent<ElevatedGround>();
 			// The first tide under the platform sets the drift bounds and speed, and the platform
 			// joins that tide's parent so it moves in the same local space.
-			if (component != null && component.GetComponent<TideEffect>() != null && GetComponent<IcePlatformMovement>() != null)
+			if (ground != null && ground.GetComponent<TideEffect>() != null && GetComponent<IcePlatformMovement>() != null)
 			{
 				GetComponent<IcePlatformMovement>().enabled = true;
-				GetComponent<IcePlatformMovement>().maxXPosition = component.GetComponent<TideEffect>().maxXPosition;
-				GetComponent<IcePlatformMovement>().minYPosition = component.GetComponent<TideEffect>().minYPosition;
-				GetComponent<IcePlatformMovement>().minXPosition = component.GetComponent<TideEffect>().minXPosition;
-				GetComponent<IcePlatformMovement>().maxYPosition = component.GetComponent<TideEffect>().maxYPosition;
-				GetComponent<IcePlatformMovement>().speed = component.GetComponent<TideEffect>().speed;
-				originalTide = component.GetComponent<TideEffect>();
+				GetComponent<IcePlatformMovement>().maxXPosition = ground.GetComponent<TideEffect>().maxXPosition;
+				GetComponent<IcePlatformMovement>().minYPosition = ground.GetComponent<TideEffect>().minYPosition;
+				GetComponent<IcePlatformMovement>().minXPosition = ground.GetComponent<TideEffect>().minXPosition;
+				GetComponent<IcePlatformMovement>().maxYPosition = ground.GetComponent<TideEffect>().maxYPosition;
+				GetComponent<IcePlatformMovement>().speed = ground.GetComponent<TideEffect>().speed;
+				originalTide = ground.GetComponent<TideEffect>();
 				if (originalTide.icePlatforms.Count > 0 && originalTide.icePlatforms[0] != null)
 				{
 					base.transform.parent = originalTide.icePlatforms[0].transform.parent;
@@ -166,48 +165,48 @@ public class IcePlatform : MonoBehaviour
 			}
 			// Half-extents used to test the lake edges: 1.85 horizontal and 2 vertical, halved for
 			// small platforms.
-			float num = 1.85f;
-			float num2 = 2f;
+			float halfWidth = 1.85f;
+			float halfHeight = 2f;
 			if (small)
 			{
-				num *= 0.5f;
-				num2 *= 0.5f;
+				halfWidth *= 0.5f;
+				halfHeight *= 0.5f;
 			}
 			// Only shallow deep-water ground (height under 2) counts as a lake to fit inside.
-			if (!(component != null) || !(component.height < 2f) || !component.deepWater)
+			if (!(ground != null) || !(ground.height < 2f) || !ground.deepWater)
 			{
 				continue;
 			}
 			// Lake extents come from the second child sprite of the ground, not from its collider.
-			SpriteRenderer component2 = component.spritesParent.transform.GetChild(1).GetComponent<SpriteRenderer>();
-			if (!PointInsideLake(base.transform.position - Vector3.right * num))
+			SpriteRenderer lakeSprite = ground.spritesParent.transform.GetChild(1).GetComponent<SpriteRenderer>();
+			if (!PointInsideLake(base.transform.position - Vector3.right * halfWidth))
 			{
-				if (base.transform.position.x - num < component2.bounds.min.x)
+				if (base.transform.position.x - halfWidth < lakeSprite.bounds.min.x)
 				{
 					UnityEngine.Debug.Log("colocando dentro do lago pela esquerda");
-					base.transform.position = new Vector3(component2.bounds.min.x + num, base.transform.position.y, 0f);
+					base.transform.position = new Vector3(lakeSprite.bounds.min.x + halfWidth, base.transform.position.y, 0f);
 				}
 			}
-			if (!PointInsideLake(base.transform.position + Vector3.right * num) && base.transform.position.x + num > component2.bounds.max.x)
+			if (!PointInsideLake(base.transform.position + Vector3.right * halfWidth) && base.transform.position.x + halfWidth > lakeSprite.bounds.max.x)
 			{
 				UnityEngine.Debug.Log("colocando dentro do lago pela direita");
-				base.transform.position = new Vector3(component2.bounds.max.x - num, base.transform.position.y, 0f);
+				base.transform.position = new Vector3(lakeSprite.bounds.max.x - halfWidth, base.transform.position.y, 0f);
 			}
-			if (!PointInsideLake(base.transform.position + Vector3.up * num2) && base.transform.position.y + num2 > component2.bounds.max.y)
+			if (!PointInsideLake(base.transform.position + Vector3.up * halfHeight) && base.transform.position.y + halfHeight > lakeSprite.bounds.max.y)
 			{
 				UnityEngine.Debug.Log("colocando dentro do lago por cima");
 				// At the top edge it is pulled in by only 0.75 of the half-height, so the top may
 				// sit slightly past the lake edge.
-				base.transform.position = new Vector3(base.transform.position.x, component2.bounds.max.y - num2 * 0.75f, 0f);
+				base.transform.position = new Vector3(base.transform.position.x, lakeSprite.bounds.max.y - halfHeight * 0.75f, 0f);
 			}
 			// Platforms clamped to the bottom edge become down platforms: the reflection is shown
 			// and the large sprite is resized to fit the shore.
-			if (base.transform.position.y - num2 < component2.bounds.min.y)
+			if (base.transform.position.y - halfHeight < lakeSprite.bounds.min.y)
 			{
 				UnityEngine.Debug.Log("colocando dentro do lago por baixo");
 				downPlatform = true;
 				myAnimator.myReflex.gameObject.SetActive(true);
-				base.transform.position = new Vector3(base.transform.position.x, component2.bounds.min.y + 1f, 0f);
+				base.transform.position = new Vector3(base.transform.position.x, lakeSprite.bounds.min.y + 1f, 0f);
 				if (!small)
 				{
 					myAnimator.GetComponent<SpriteRenderer>().drawMode = SpriteDrawMode.Sliced;
@@ -234,9 +233,9 @@ public class IcePlatform : MonoBehaviour
 				}
 			}
 			// Hard cap: never more than 0.75 of the half-height above maxSpawnY.
-			if (base.transform.position.y > originalTide.maxSpawnY + num2 * 0.75f)
+			if (base.transform.position.y > originalTide.maxSpawnY + halfHeight * 0.75f)
 			{
-				base.transform.position = new Vector3(base.transform.position.x, originalTide.maxSpawnY + num2 * 0.75f, base.transform.position.z);
+				base.transform.position = new Vector3(base.transform.position.x, originalTide.maxSpawnY + halfHeight * 0.75f, base.transform.position.z);
 			}
 		}
 		// Large down platforms skip the shore nudging because their position was already set
@@ -283,17 +282,17 @@ public class IcePlatform : MonoBehaviour
 	/// </summary>
 	public bool AnyPointOverlapPlatform()
 	{
-		float num = 1.5f;
+		float sideReach = 1.5f;
 		if (small)
 		{
-			num = 0.4f;
+			sideReach = 0.4f;
 		}
-		float num2 = 2f;
+		float topReach = 2f;
 		if (small)
 		{
-			num2 = 1.25f;
+			topReach = 1.25f;
 		}
-		if (OverlappingPlatform(base.transform.position + Vector3.up * num2 + Vector3.right * num) || OverlappingPlatform(base.transform.position - Vector3.up * num + Vector3.right * num) || OverlappingPlatform(base.transform.position + Vector3.up * num2 - Vector3.right * num) || OverlappingPlatform(base.transform.position - Vector3.up * num - Vector3.right * num) || OverlappingPlatform(base.transform.position + Vector3.right * num - Vector3.up * num) || OverlappingPlatform(base.transform.position - Vector3.right * num - Vector3.up * num) || OverlappingPlatform(base.transform.position + Vector3.right * num + Vector3.up * num2) || OverlappingPlatform(base.transform.position - Vector3.right * num + Vector3.up * num2))
+		if (OverlappingPlatform(base.transform.position + Vector3.up * topReach + Vector3.right * sideReach) || OverlappingPlatform(base.transform.position - Vector3.up * sideReach + Vector3.right * sideReach) || OverlappingPlatform(base.transform.position + Vector3.up * topReach - Vector3.right * sideReach) || OverlappingPlatform(base.transform.position - Vector3.up * sideReach - Vector3.right * sideReach) || OverlappingPlatform(base.transform.position + Vector3.right * sideReach - Vector3.up * sideReach) || OverlappingPlatform(base.transform.position - Vector3.right * sideReach - Vector3.up * sideReach) || OverlappingPlatform(base.transform.position + Vector3.right * sideReach + Vector3.up * topReach) || OverlappingPlatform(base.transform.position - Vector3.right * sideReach + Vector3.up * topReach))
 		{
 			return true;
 		}
@@ -306,20 +305,19 @@ public class IcePlatform : MonoBehaviour
 	/// </summary>
 	public bool OverlappingPlatform(Vector3 position)
 	{
-		Collider2D[] array = null;
-		array = Physics2D.OverlapPointAll(position, 256);
-		if (array.Length == 0)
+		Collider2D[] overlaps = Physics2D.OverlapPointAll(position, 256);
+		if (overlaps.Length == 0)
 		{
 			return true;
 		}
-		foreach (Collider2D collider2D in array)
+		foreach (Collider2D collider2D in overlaps)
 		{
 			if (collider2D.gameObject != base.gameObject)
 			{
-				ElevatedGround component = collider2D.transform.GetComponent<ElevatedGround>();
+				ElevatedGround ground = collider2D.transform.GetComponent<ElevatedGround>();
 				// These are ignored: deep water, ground of height 2 or more, an infinity wall when
 				// the platform is above it, and points below a down platform.
-				if (!(component != null) || component.deepWater || !(component.height < 2f) || (component.infinityWall && base.transform.position.y > component.transform.position.y) || (downPlatform && position.y < base.transform.position.y))
+				if (!(ground != null) || ground.deepWater || !(ground.height < 2f) || (ground.infinityWall && base.transform.position.y > ground.transform.position.y) || (downPlatform && position.y < base.transform.position.y))
 				{
 					continue;
 				}
@@ -327,15 +325,15 @@ public class IcePlatform : MonoBehaviour
 				// removes those anyway.
 				if (destroyOtherPlatforms)
 				{
-					if (component.GetComponent<IcePlatform>() == null)
+					if (ground.GetComponent<IcePlatform>() == null)
 					{
-						lastAnalyzedPlatform = component;
+						lastAnalyzedPlatform = ground;
 						return true;
 					}
 				}
 				else
 				{
-					lastAnalyzedPlatform = component;
+					lastAnalyzedPlatform = ground;
 					return true;
 				}
 			}
@@ -345,13 +343,13 @@ public class IcePlatform : MonoBehaviour
 
 	public bool AllPointsCollideWithPlatforms()
 	{
-		float num = 1.5f;
+		float reach = 1.5f;
 		if (small)
 		{
-			num *= 0.5f;
+			reach *= 0.5f;
 		}
 		// The bottom points sit 1.175 times lower, as in AlignToPlatforms.
-		if (OverlappingPlatform(base.transform.position + Vector3.up * num + Vector3.right * num) && OverlappingPlatform(base.transform.position - Vector3.up * num + Vector3.right * num) && OverlappingPlatform(base.transform.position + Vector3.up * num - Vector3.right * num) && OverlappingPlatform(base.transform.position - Vector3.up * num - Vector3.right * num) && OverlappingPlatform(base.transform.position + Vector3.right * num - Vector3.up * num * 1.175f) && OverlappingPlatform(base.transform.position - Vector3.right * num - Vector3.up * num * 1.175f) && OverlappingPlatform(base.transform.position + Vector3.right * num + Vector3.up * num) && OverlappingPlatform(base.transform.position - Vector3.right * num + Vector3.up * num))
+		if (OverlappingPlatform(base.transform.position + Vector3.up * reach + Vector3.right * reach) && OverlappingPlatform(base.transform.position - Vector3.up * reach + Vector3.right * reach) && OverlappingPlatform(base.transform.position + Vector3.up * reach - Vector3.right * reach) && OverlappingPlatform(base.transform.position - Vector3.up * reach - Vector3.right * reach) && OverlappingPlatform(base.transform.position + Vector3.right * reach - Vector3.up * reach * 1.175f) && OverlappingPlatform(base.transform.position - Vector3.right * reach - Vector3.up * reach * 1.175f) && OverlappingPlatform(base.transform.position + Vector3.right * reach + Vector3.up * reach) && OverlappingPlatform(base.transform.position - Vector3.right * reach + Vector3.up * reach))
 		{
 			SplashEffect();
 			return true;
@@ -368,19 +366,19 @@ public class IcePlatform : MonoBehaviour
 			return;
 		}
 		UnityEngine.Debug.Log("Splosh");
-		GameObject gameObject = null;
+		GameObject splash = null;
 		if (lava)
 		{
-			gameObject = (Object.Instantiate(PseudoSingleton<Lists>.instance.lavaSplosh) as GameObject);
+			splash = (Object.Instantiate(PseudoSingleton<Lists>.instance.lavaSplosh) as GameObject);
 		}
 		else
 		{
-			gameObject = (Object.Instantiate(PseudoSingleton<Lists>.instance.deepWaterSplosh) as GameObject);
+			splash = (Object.Instantiate(PseudoSingleton<Lists>.instance.deepWaterSplosh) as GameObject);
 		}
-		if (gameObject != null)
+		if (splash != null)
 		{
-			gameObject.transform.position = base.transform.position - Vector3.up;
-			gameObject.transform.localScale = Vector3.one * 0.75f;
+			splash.transform.position = base.transform.position - Vector3.up;
+			splash.transform.localScale = Vector3.one * 0.75f;
 		}
 	}
 
@@ -390,39 +388,38 @@ public class IcePlatform : MonoBehaviour
 	/// </summary>
 	public void AlignToPlatforms()
 	{
-		float num = 1.5f;
+		float reach = 1.5f;
 		if (small)
 		{
-			num *= 0.5f;
+			reach *= 0.5f;
 		}
-		if (OverlappingPlatform(base.transform.position + Vector3.up * num + Vector3.right * num) && OverlappingPlatform(base.transform.position - Vector3.up * num + Vector3.right * num))
+		if (OverlappingPlatform(base.transform.position + Vector3.up * reach + Vector3.right * reach) && OverlappingPlatform(base.transform.position - Vector3.up * reach + Vector3.right * reach))
 		{
-			base.transform.position = new Vector3(lastAnalyzedPlatform.myCollider.bounds.min.x - num * 1.025f, base.transform.position.y, 0f);
+			base.transform.position = new Vector3(lastAnalyzedPlatform.myCollider.bounds.min.x - reach * 1.025f, base.transform.position.y, 0f);
 		}
-		if (OverlappingPlatform(base.transform.position + Vector3.up * num - Vector3.right * num) && OverlappingPlatform(base.transform.position - Vector3.up * num - Vector3.right * num))
+		if (OverlappingPlatform(base.transform.position + Vector3.up * reach - Vector3.right * reach) && OverlappingPlatform(base.transform.position - Vector3.up * reach - Vector3.right * reach))
 		{
-			base.transform.position = new Vector3(lastAnalyzedPlatform.myCollider.bounds.max.x + num * 1.025f, base.transform.position.y, 0f);
+			base.transform.position = new Vector3(lastAnalyzedPlatform.myCollider.bounds.max.x + reach * 1.025f, base.transform.position.y, 0f);
 		}
 		// Down platforms are never pushed up off the shore they were clamped to.
-		if (OverlappingPlatform(base.transform.position + Vector3.right * num - Vector3.up * num * 1.175f) && OverlappingPlatform(base.transform.position - Vector3.right * num - Vector3.up * num * 1.175f) && !downPlatform)
+		if (OverlappingPlatform(base.transform.position + Vector3.right * reach - Vector3.up * reach * 1.175f) && OverlappingPlatform(base.transform.position - Vector3.right * reach - Vector3.up * reach * 1.175f) && !downPlatform)
 		{
-			base.transform.position = new Vector3(base.transform.position.x, lastAnalyzedPlatform.myCollider.bounds.max.y + num * 1.2f, 0f);
+			base.transform.position = new Vector3(base.transform.position.x, lastAnalyzedPlatform.myCollider.bounds.max.y + reach * 1.2f, 0f);
 		}
-		if (OverlappingPlatform(base.transform.position + Vector3.right * num + Vector3.up * num * 1.5f) && OverlappingPlatform(base.transform.position - Vector3.right * num + Vector3.up * num * 1.5f))
+		if (OverlappingPlatform(base.transform.position + Vector3.right * reach + Vector3.up * reach * 1.5f) && OverlappingPlatform(base.transform.position - Vector3.right * reach + Vector3.up * reach * 1.5f))
 		{
-			base.transform.position = new Vector3(base.transform.position.x, lastAnalyzedPlatform.myCollider.bounds.min.y - num * 1.5f, 0f);
+			base.transform.position = new Vector3(base.transform.position.x, lastAnalyzedPlatform.myCollider.bounds.min.y - reach * 1.5f, 0f);
 		}
 	}
 
 	public bool PointInsideLake(Vector3 point)
 	{
-		Collider2D[] array2 = Physics2D.OverlapPointAll(point, 256);
-		foreach (Collider2D collider2D in array2)
+		foreach (Collider2D collider2D in Physics2D.OverlapPointAll(point, 256))
 		{
 			if (collider2D.gameObject != base.gameObject)
 			{
-				ElevatedGround component = collider2D.transform.GetComponent<ElevatedGround>();
-				if (component != null && component.deepWater)
+				ElevatedGround ground = collider2D.transform.GetComponent<ElevatedGround>();
+				if (ground != null && ground.deepWater)
 				{
 					return true;
 				}
@@ -456,27 +453,26 @@ public class IcePlatform : MonoBehaviour
 			{
 				point = base.transform.position + Vector3.up * -1f + Vector3.right * -1.1f;
 			}
-			Collider2D[] array2 = Physics2D.OverlapPointAll(point, 256);
-			foreach (Collider2D collider2D in array2)
+			foreach (Collider2D collider2D in Physics2D.OverlapPointAll(point, 256))
 			{
 				if (collider2D.gameObject != base.gameObject)
 				{
-					IcePlatform component = collider2D.transform.GetComponent<IcePlatform>();
-					if (!(component != null))
+					IcePlatform platform = collider2D.transform.GetComponent<IcePlatform>();
+					if (!(platform != null))
 					{
 						continue;
 					}
 					if (!scenario)
 					{
-						component.playerPlatformThatDestroyedMe = this;
+						platform.playerPlatformThatDestroyedMe = this;
 					}
-					if (component.small)
+					if (platform.small)
 					{
-						component.DestroyPlatform(true);
+						platform.DestroyPlatform(true);
 					}
 					else
 					{
-						component.DestroyPlatform();
+						platform.DestroyPlatform();
 					}
 				}
 			}
