@@ -193,24 +193,24 @@ public class SaveSlotButton : MonoBehaviour
         this.hoursRemain.ApplyText(true, true, "", true);
         // The sprite set falls back to noneSprite when no melee class matches. Every set must hold
         // at least one frame, because frame 0 is read straight away.
-        Sprite[] array = this.noneSprite;
-        string value = this.CurrentEquipmentClass();
-        if (value == "Axe")
+        Sprite[] idleSprites = this.noneSprite;
+        string equipmentClass = this.CurrentEquipmentClass();
+        if (equipmentClass == "Axe")
         {
-            array = this.axeSprite;
+            idleSprites = this.axeSprite;
         }
-        else if (value == "Sword")
+        else if (equipmentClass == "Sword")
         {
-            array = this.swordSprite;
+            idleSprites = this.swordSprite;
         }
-        else if (value == "Shuriken")
+        else if (equipmentClass == "Shuriken")
         {
-            array = this.shurikenSprite;
+            idleSprites = this.shurikenSprite;
         }
         // The idle animation's frames are swapped in place, so OnSelect and OnDeselect use the
         // weapon-specific frames.
-        this.myAnimations.GetAnimation("Idle").sprites = array;
-        this.targetImage.sprite = array[0];
+        this.myAnimations.GetAnimation("Idle").sprites = idleSprites;
+        this.targetImage.sprite = idleSprites[0];
         this.targetImage.SetNativeSize();
         // The pivot must be recomputed after SetNativeSize, because it depends on the new size.
         this.AdjustSpritePivot();
