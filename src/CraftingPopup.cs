@@ -111,13 +111,13 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 	{
 		// The 0.1 margin means a later button has to be clearly nearer to replace the current
 		// pick, so on a tie the earlier button in the list wins.
-		float num = 99999f;
+		float nearestDistance = 99999f;
 		GameObject result = null;
 		foreach (TButtonNavigation lastGridButton in lastGridButtons)
 		{
-			if (Vector3.Distance(lastGridButton.GetComponent<RectTransform>().position, position) < num - 0.1f)
+			if (Vector3.Distance(lastGridButton.GetComponent<RectTransform>().position, position) < nearestDistance - 0.1f)
 			{
-				num = Vector3.Distance(lastGridButton.GetComponent<RectTransform>().position, position);
+				nearestDistance = Vector3.Distance(lastGridButton.GetComponent<RectTransform>().position, position);
 				result = lastGridButton.gameObject;
 			}
 		}
@@ -126,16 +126,16 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 
 	public GameObject GetNearestMaterialButton(Vector3 position)
 	{
-		float num = 99999f;
+		float nearestDistance = 99999f;
 		GameObject result = null;
 		for (int i = 0; i < craftingMaterialButtonGrid.childCount; i++)
 		{
 			if (craftingMaterialButtonGrid.GetChild(i).gameObject.activeInHierarchy)
 			{
 				Debug.Log("Distance to " + craftingMaterialButtonGrid.GetChild(i).gameObject.name + " = " + Vector3.Distance(craftingMaterialButtonGrid.GetChild(i).GetComponent<RectTransform>().position, position) + " | object position = " + craftingMaterialButtonGrid.GetChild(i).gameObject.GetComponent<RectTransform>().position);
-				if (Vector3.Distance(craftingMaterialButtonGrid.GetChild(i).GetComponent<RectTransform>().position, position) < num - 0.1f)
+				if (Vector3.Distance(craftingMaterialButtonGrid.GetChild(i).GetComponent<RectTransform>().position, position) < nearestDistance - 0.1f)
 				{
-					num = Vector3.Distance(craftingMaterialButtonGrid.GetChild(i).GetComponent<RectTransform>().position, position);
+					nearestDistance = Vector3.Distance(craftingMaterialButtonGrid.GetChild(i).GetComponent<RectTransform>().position, position);
 					result = craftingMaterialButtonGrid.GetChild(i).gameObject;
 				}
 			}
@@ -386,80 +386,80 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 		// In these cap branches no materials are consumed and no item is given.
 		if (craftedItemName == "DisposableSyringe" && PseudoSingleton<Helpers>.instance.PlayerHaveItem("DisposableSyringe") >= 3)
 		{
-			string text = TranslationSystem.FindTerm("Terms", "CraftedDisposableSyringeMax");
-			text += "\n";
-			text += TranslationSystem.FindTerm("Terms", "MaterialsReturned");
-			PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, text);
+			string message = TranslationSystem.FindTerm("Terms", "CraftedDisposableSyringeMax");
+			message += "\n";
+			message += TranslationSystem.FindTerm("Terms", "MaterialsReturned");
+			PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, message);
 			PseudoSingleton<PopupManager>.instance.popupClosedDelegate += EndCraft;
 		}
 		else if (craftedItemName == "Syringe" && PseudoSingleton<Helpers>.instance.PlayerHaveItem("Syringe") >= 3)
 		{
-			string text2 = TranslationSystem.FindTerm("Terms", "CraftedSyringeMax");
-			text2 += "\n";
-			text2 += TranslationSystem.FindTerm("Terms", "MaterialsReturned");
-			PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, text2);
+			string message = TranslationSystem.FindTerm("Terms", "CraftedSyringeMax");
+			message += "\n";
+			message += TranslationSystem.FindTerm("Terms", "MaterialsReturned");
+			PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, message);
 			PseudoSingleton<PopupManager>.instance.popupClosedDelegate += EndCraft;
 		}
 		else if (PseudoSingleton<Helpers>.instance.GetCogObject(craftedItemName) != null && ((TButtonNavigation.myPlayer == 0 && PseudoSingleton<Helpers>.instance.GetPlayerData().p1Buffs.Count >= PseudoSingleton<Helpers>.instance.GetMaxCogs()) || (TButtonNavigation.myPlayer == 1 && PseudoSingleton<Helpers>.instance.GetPlayerData().p2Buffs.Count >= PseudoSingleton<Helpers>.instance.GetMaxCogs())))
 		{
-			string text3 = TranslationSystem.FindTerm("Terms", "CogsMax");
-			text3 += "\n";
-			text3 += TranslationSystem.FindTerm("Terms", "MaterialsReturned");
-			PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, text3);
+			string message = TranslationSystem.FindTerm("Terms", "CogsMax");
+			message += "\n";
+			message += TranslationSystem.FindTerm("Terms", "MaterialsReturned");
+			PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, message);
 			PseudoSingleton<PopupManager>.instance.popupClosedDelegate += EndCraft;
 		}
 		else if (craftedItemName != "")
 		{
 			ItemObject itemObject = PseudoSingleton<Helpers>.instance.GetItemObject(craftedItemName);
-			bool flag = false;
-			string text4 = TranslationSystem.FindTerm("Terms", "CraftComplete") + " " + PseudoSingleton<Helpers>.instance.GetCorrectItemName(craftedItemName);
-			// flag means the player cannot take another one: equipment or a blueprint already
-			// owned, or more than four of this chip. In that case materials are kept unless flag2
-			// marks the double hookshot upgrade.
+			bool cantTakeAnother = false;
+			string message = TranslationSystem.FindTerm("Terms", "CraftComplete") + " " + PseudoSingleton<Helpers>.instance.GetCorrectItemName(craftedItemName);
+			// cantTakeAnother means the player cannot take another one: equipment or a blueprint
+			// already owned, or more than four of this chip. In that case materials are kept unless
+			// gotDoubleHookshot marks the double hookshot upgrade.
 			if (itemObject.itemType == ItemType.armor || itemObject.itemType == ItemType.gun || itemObject.itemType == ItemType.weapon || itemObject.itemType == ItemType.blueprint)
 			{
 				if (PseudoSingleton<Helpers>.instance.PlayerHaveItem(itemObject.itemName) > 0)
 				{
-					flag = true;
+					cantTakeAnother = true;
 				}
 				if (craftedItemName == "Hookshot1" && PseudoSingleton<Helpers>.instance.PlayerHaveItem("Hookshot2") >= 1)
 				{
-					flag = true;
+					cantTakeAnother = true;
 				}
 			}
-			bool flag2 = false;
+			bool gotDoubleHookshot = false;
 			if (itemObject.itemType == ItemType.chip && PseudoSingleton<Helpers>.instance.PlayerHaveItem(itemObject.itemName) > 4)
 			{
-				flag = true;
+				cantTakeAnother = true;
 			}
-			if (flag)
+			if (cantTakeAnother)
 			{
 				if (craftedItemName == "Hookshot1")
 				{
 					// A second Hookshot1 with no Hookshot2 yet becomes the double hookshot. This
-					// branch consumes materials even though flag is set.
+					// branch consumes materials even though cantTakeAnother is set.
 					if (PseudoSingleton<Helpers>.instance.PlayerHaveItem("Hookshot2") == 0)
 					{
-						text4 += "\n";
-						text4 += TranslationSystem.FindTerm("Terms", "HaveTwo");
-						flag2 = true;
+						message += "\n";
+						message += TranslationSystem.FindTerm("Terms", "HaveTwo");
+						gotDoubleHookshot = true;
 						ConsumeMaterials();
 						PseudoSingleton<Helpers>.instance.GotDoubleHookshot();
 						AudioController.Play(PseudoSingleton<GlobalGameManager>.instance.gameSounds.itemCollectedJingle);
 					}
 					else
 					{
-						text4 += "\n";
-						text4 += TranslationSystem.FindTerm("Terms", "HaveEnough");
+						message += "\n";
+						message += TranslationSystem.FindTerm("Terms", "HaveEnough");
 					}
 				}
 				else
 				{
-					text4 += "\n";
-					text4 += TranslationSystem.FindTerm("Terms", "AlreadyHave");
+					message += "\n";
+					message += TranslationSystem.FindTerm("Terms", "AlreadyHave");
 					if (itemObject.itemType == ItemType.chip)
 					{
-						text4 = TranslationSystem.FindTerm("Terms", "CarryingTooMuch");
+						message = TranslationSystem.FindTerm("Terms", "CarryingTooMuch");
 					}
 				}
 			}
@@ -483,13 +483,13 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 				PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Add("AlreadyCrafted");
 			}
 			PseudoSingleton<AchievementUnlockedPopup>.instance.AddAchievement("Craft");
-			if (flag && !flag2)
+			if (cantTakeAnother && !gotDoubleHookshot)
 			{
-				text4 += "\n";
-				text4 += TranslationSystem.FindTerm("Terms", "MaterialsReturned");
+				message += "\n";
+				message += TranslationSystem.FindTerm("Terms", "MaterialsReturned");
 			}
-			PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, text4);
-			if (!flag)
+			PseudoSingleton<PopupManager>.instance.MessagePopup(base.gameObject, message);
+			if (!cantTakeAnother)
 			{
 				successfullyCraftedItem = true;
 			}
@@ -619,17 +619,17 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 	/// </summary>
 	public int MaterialsUsed()
 	{
-		int num = 0;
+		int used = 0;
 		for (int i = 0; i < craftingTableParent.childCount; i++)
 		{
 			if (craftingTableParent.GetChild(i).GetComponent<CraftingTableButton>().materialIndex != 0)
 			{
-				num++;
+				used++;
 			}
 		}
 		PseudoSingleton<LifeBarsManager>.instance.syringeList[0].UpdateBar();
 		PseudoSingleton<LifeBarsManager>.instance.syringeList[1].UpdateBar();
-		return num;
+		return used;
 	}
 
 	public int ConsumeMaterials()
@@ -639,12 +639,12 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 		{
 			if (craftingTableParent.GetChild(i).GetComponent<CraftingTableButton>().materialIndex != 0)
 			{
-				string text = craftingTableParent.GetChild(i).GetComponent<CraftingTableButton>().materialName;
+				string materialName = craftingTableParent.GetChild(i).GetComponent<CraftingTableButton>().materialName;
 				// AncientClock materials are only used up when the item crafted is AncientClock
 				// itself. They still count toward the returned total.
-				if (craftedItemName == "AncientClock" || !text.Contains("AncientClock"))
+				if (craftedItemName == "AncientClock" || !materialName.Contains("AncientClock"))
 				{
-					PseudoSingleton<Helpers>.instance.ConsumeItem(text);
+					PseudoSingleton<Helpers>.instance.ConsumeItem(materialName);
 				}
 				result++;
 			}
@@ -661,191 +661,192 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 	/// </summary>
 	public string GetGeneratedItem()
 	{
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		while (num < craftingTableParent.childCount)
+		int child = 0;
+		int column = 0;
+		int row = 0;
+		while (child < craftingTableParent.childCount)
 		{
-			if (num3 == 0)
+			if (row == 0)
 			{
-				generatedRecipe.line1[num2] = craftingTableParent.GetChild(num).GetComponent<CraftingTableButton>().materialIndex;
+				generatedRecipe.line1[column] = craftingTableParent.GetChild(child).GetComponent<CraftingTableButton>().materialIndex;
 			}
-			if (num3 == 1)
+			if (row == 1)
 			{
-				generatedRecipe.line2[num2] = craftingTableParent.GetChild(num).GetComponent<CraftingTableButton>().materialIndex;
+				generatedRecipe.line2[column] = craftingTableParent.GetChild(child).GetComponent<CraftingTableButton>().materialIndex;
 			}
-			if (num3 == 2)
+			if (row == 2)
 			{
-				generatedRecipe.line3[num2] = craftingTableParent.GetChild(num).GetComponent<CraftingTableButton>().materialIndex;
+				generatedRecipe.line3[column] = craftingTableParent.GetChild(child).GetComponent<CraftingTableButton>().materialIndex;
 			}
-			if (num3 == 3)
+			if (row == 3)
 			{
-				generatedRecipe.line4[num2] = craftingTableParent.GetChild(num).GetComponent<CraftingTableButton>().materialIndex;
+				generatedRecipe.line4[column] = craftingTableParent.GetChild(child).GetComponent<CraftingTableButton>().materialIndex;
 			}
-			num++;
-			num2++;
-			// Every fourth child moves to the next row. For child 5 (num becomes 5 after the
-			// increment), num3 is 1 and num2 is 1, so it lands in line2[1].
-			if (num == 4 || num == 8 || num == 12 || num == 16)
+			child++;
+			column++;
+			// Every fourth child moves to the next row. For child 5 (the count becomes 5 after the
+			// increment), row is 1 and column is 1, so it lands in line2[1].
+			if (child == 4 || child == 8 || child == 12 || child == 16)
 			{
-				num2 = 0;
-				num3++;
+				column = 0;
+				row++;
 			}
 		}
-		// num4 and num5 are the leftmost and rightmost used columns, and num6 and num7 are the top
-		// and bottom used rows. With one material at row 1, column 2, the trimmed recipe is a
-		// single row holding a single cell.
-		int num4 = 99;
-		int num5 = -99;
-		int num6 = -1;
-		int num7 = 0;
-		num2 = 0;
-		foreach (int item in generatedRecipe.line1)
+		// firstColumn and lastColumn are the leftmost and rightmost used columns, and firstRow and
+		// lastRow are the top and bottom used rows. With one material at row 1, column 2, the
+		// trimmed recipe is a single row holding a single cell.
+		int firstColumn = 99;
+		int lastColumn = -99;
+		int firstRow = -1;
+		int lastRow = 0;
+		column = 0;
+		foreach (int cell in generatedRecipe.line1)
 		{
-			if (item != 0 && num2 < num4)
+			if (cell != 0 && column < firstColumn)
 			{
-				num4 = num2;
+				firstColumn = column;
 			}
-			num2++;
+			column++;
 		}
-		num2 = 0;
-		foreach (int item2 in generatedRecipe.line2)
+		column = 0;
+		foreach (int cell in generatedRecipe.line2)
 		{
-			if (item2 != 0 && num2 < num4)
+			if (cell != 0 && column < firstColumn)
 			{
-				num4 = num2;
+				firstColumn = column;
 			}
-			num2++;
+			column++;
 		}
-		num2 = 0;
-		foreach (int item3 in generatedRecipe.line3)
+		column = 0;
+		foreach (int cell in generatedRecipe.line3)
 		{
-			if (item3 != 0 && num2 < num4)
+			if (cell != 0 && column < firstColumn)
 			{
-				num4 = num2;
+				firstColumn = column;
 			}
-			num2++;
+			column++;
 		}
-		num2 = 0;
-		foreach (int item4 in generatedRecipe.line4)
+		column = 0;
+		foreach (int cell in generatedRecipe.line4)
 		{
-			if (item4 != 0 && num2 < num4)
+			if (cell != 0 && column < firstColumn)
 			{
-				num4 = num2;
+				firstColumn = column;
 			}
-			num2++;
+			column++;
 		}
-		for (num2 = 3; num2 >= 0; num2--)
+		for (column = 3; column >= 0; column--)
 		{
-			if (generatedRecipe.line1[num2] != 0 && num2 > num5)
+			if (generatedRecipe.line1[column] != 0 && column > lastColumn)
 			{
-				num5 = num2;
-			}
-		}
-		for (num2 = 3; num2 >= 0; num2--)
-		{
-			if (generatedRecipe.line2[num2] != 0 && num2 > num5)
-			{
-				num5 = num2;
+				lastColumn = column;
 			}
 		}
-		for (num2 = 3; num2 >= 0; num2--)
+		for (column = 3; column >= 0; column--)
 		{
-			if (generatedRecipe.line3[num2] != 0 && num2 > num5)
+			if (generatedRecipe.line2[column] != 0 && column > lastColumn)
 			{
-				num5 = num2;
+				lastColumn = column;
 			}
 		}
-		for (num2 = 3; num2 >= 0; num2--)
+		for (column = 3; column >= 0; column--)
 		{
-			if (generatedRecipe.line4[num2] != 0 && num2 > num5)
+			if (generatedRecipe.line3[column] != 0 && column > lastColumn)
 			{
-				num5 = num2;
+				lastColumn = column;
 			}
 		}
-		// num6 keeps the first used row and num7 is overwritten by each later one, so together
-		// they span from the top used row to the bottom used row. Empty rows in between stay
-		// inside the span as zero-filled rows.
-		foreach (int item5 in generatedRecipe.line1)
+		for (column = 3; column >= 0; column--)
 		{
-			if (item5 != 0)
+			if (generatedRecipe.line4[column] != 0 && column > lastColumn)
 			{
-				if (num6 == -1)
+				lastColumn = column;
+			}
+		}
+		// firstRow keeps the first used row and lastRow is overwritten by each later one, so
+		// together they span from the top used row to the bottom used row. Empty rows in between
+		// stay inside the span as zero-filled rows.
+		foreach (int cell in generatedRecipe.line1)
+		{
+			if (cell != 0)
+			{
+				if (firstRow == -1)
 				{
-					num6 = 0;
+					firstRow = 0;
 				}
-				num7 = 0;
+				lastRow = 0;
 			}
 		}
-		foreach (int item6 in generatedRecipe.line2)
+		foreach (int cell in generatedRecipe.line2)
 		{
-			if (item6 != 0)
+			if (cell != 0)
 			{
-				if (num6 == -1)
+				if (firstRow == -1)
 				{
-					num6 = 1;
+					firstRow = 1;
 				}
-				num7 = 1;
+				lastRow = 1;
 			}
 		}
-		foreach (int item7 in generatedRecipe.line3)
+		foreach (int cell in generatedRecipe.line3)
 		{
-			if (item7 != 0)
+			if (cell != 0)
 			{
-				if (num6 == -1)
+				if (firstRow == -1)
 				{
-					num6 = 2;
+					firstRow = 2;
 				}
-				num7 = 2;
+				lastRow = 2;
 			}
 		}
-		foreach (int item8 in generatedRecipe.line4)
+		foreach (int cell in generatedRecipe.line4)
 		{
-			if (item8 != 0)
+			if (cell != 0)
 			{
-				if (num6 == -1)
+				if (firstRow == -1)
 				{
-					num6 = 3;
+					firstRow = 3;
 				}
-				num7 = 3;
+				lastRow = 3;
 			}
 		}
 		CraftingRecipe craftingRecipe = new CraftingRecipe();
-		// On an empty grid num6 stays -1 and num7 stays 0, which gives a difference of 1. num5 -
-		// num4 + 1 is then -99 - 99 + 1, and a negative array size throws. ConfirmCraft refuses to
-		// craft when no materials are used, which is why this path is not reached from the screen.
-		if (num7 - num6 >= 0)
+		// On an empty grid firstRow stays -1 and lastRow stays 0, which gives a difference of 1.
+		// lastColumn - firstColumn + 1 is then -99 - 99 + 1, and a negative array size throws.
+		// ConfirmCraft refuses to craft when no materials are used, which is why this path is not
+		// reached from the screen.
+		if (lastRow - firstRow >= 0)
 		{
-			craftingRecipe.line1 = new int[num5 - num4 + 1];
+			craftingRecipe.line1 = new int[lastColumn - firstColumn + 1];
 		}
-		if (num7 - num6 >= 1)
+		if (lastRow - firstRow >= 1)
 		{
-			craftingRecipe.line2 = new int[num5 - num4 + 1];
+			craftingRecipe.line2 = new int[lastColumn - firstColumn + 1];
 		}
-		if (num7 - num6 >= 2)
+		if (lastRow - firstRow >= 2)
 		{
-			craftingRecipe.line3 = new int[num5 - num4 + 1];
+			craftingRecipe.line3 = new int[lastColumn - firstColumn + 1];
 		}
-		if (num7 - num6 >= 3)
+		if (lastRow - firstRow >= 3)
 		{
-			craftingRecipe.line4 = new int[num5 - num4 + 1];
+			craftingRecipe.line4 = new int[lastColumn - firstColumn + 1];
 		}
-		int num8 = 0;
-		int num9 = 0;
-		int num10 = num4;
+		int toColumn = 0;
+		int toRow = 0;
+		int fromColumn = firstColumn;
 		// Copies the used sub-rectangle into craftingRecipe rows starting at 0. So a pattern gives
 		// the same trimmed recipe wherever it sits on the grid.
-		for (int num11 = num6; num11 <= num7; num11++)
+		for (int fromRow = firstRow; fromRow <= lastRow; fromRow++)
 		{
-			num10 = num4;
-			num8 = 0;
-			while (num10 <= num5)
+			fromColumn = firstColumn;
+			toColumn = 0;
+			while (fromColumn <= lastColumn)
 			{
-				GetLineFromRecipe(num9, craftingRecipe)[num8] = GetLineFromRecipe(num11, generatedRecipe)[num10];
-				num10++;
-				num8++;
+				GetLineFromRecipe(toRow, craftingRecipe)[toColumn] = GetLineFromRecipe(fromRow, generatedRecipe)[fromColumn];
+				fromColumn++;
+				toColumn++;
 			}
-			num9++;
+			toRow++;
 		}
 		// Overwrites the field with the trimmed recipe. The next call then writes into arrays
 		// sized to this recipe, not to the full four by four.
@@ -857,11 +858,11 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 				return weapon.itemName;
 			}
 		}
-		foreach (ItemObject item9 in PseudoSingleton<Lists>.instance.itemDatabase.itemList)
+		foreach (ItemObject item in PseudoSingleton<Lists>.instance.itemDatabase.itemList)
 		{
-			if (!item9.cantBeCrafted && RecipesMatch(item9, generatedRecipe))
+			if (!item.cantBeCrafted && RecipesMatch(item, generatedRecipe))
 			{
-				return item9.itemName;
+				return item.itemName;
 			}
 		}
 		foreach (ChipObject chip in PseudoSingleton<Lists>.instance.chipDatabase.chipList)
