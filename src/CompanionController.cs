@@ -474,11 +474,11 @@ public class CompanionController : MonoBehaviour
 		axis = facingDirection * speed;
 		// Probes forward from 3.5 units in 1-unit steps up to maxJumpDistance and jumps to the
 		// first point that is not a hole or water; if none is found the companion does not jump.
-		for (float num = 3.5f; num < maxJumpDistance; num += 1f)
+		for (float jumpDistance = 3.5f; jumpDistance < maxJumpDistance; jumpDistance += 1f)
 		{
-			if (!PseudoSingleton<Helpers>.instance.OverlapHoleOrWater(base.transform.position + axis.normalized * num, 0.1f, true, largeCreature) && !duringHoleJump)
+			if (!PseudoSingleton<Helpers>.instance.OverlapHoleOrWater(base.transform.position + axis.normalized * jumpDistance, 0.1f, true, largeCreature) && !duringHoleJump)
 			{
-				StartCoroutine(JumpingHoleAnimation(PseudoSingleton<Helpers>.instance.HighestGroundHeight(base.transform.position + axis.normalized * num, 0.1f, largeCreature), base.transform.position + axis.normalized * num, num, PseudoSingleton<Helpers>.instance.HighestGround(base.transform.position + axis.normalized * num, 0.1f, largeCreature)));
+				StartCoroutine(JumpingHoleAnimation(PseudoSingleton<Helpers>.instance.HighestGroundHeight(base.transform.position + axis.normalized * jumpDistance, 0.1f, largeCreature), base.transform.position + axis.normalized * jumpDistance, jumpDistance, PseudoSingleton<Helpers>.instance.HighestGround(base.transform.position + axis.normalized * jumpDistance, 0.1f, largeCreature)));
 				break;
 			}
 		}
@@ -501,29 +501,29 @@ public class CompanionController : MonoBehaviour
 		// Jump time scales with distance: a 6.3-unit gap takes 6.3 / 12.6 = 0.5 s, so horizontal
 		// speed stays about 12.6 units per second; past 10 units the time is cut by a fifth, e.g.
 		// 12 units takes about 0.76 s.
-		float num = distance / 12.599999f;
+		float jumpDuration = distance / 12.599999f;
 		// Extra arc height above the landing ground; the chain below picks 0.5, 1, 2 or 3 units by
 		// distance, so this starting value is always overwritten.
-		float num2 = 2f;
+		float arcHeight = 2f;
 		if (distance > 10f)
 		{
-			num *= 0.8f;
+			jumpDuration *= 0.8f;
 		}
 		if (distance < 4.5f)
 		{
-			num2 = 0.5f;
+			arcHeight = 0.5f;
 		}
 		else if (distance < 7f)
 		{
-			num2 = 1f;
+			arcHeight = 1f;
 		}
 		else if (distance < 10f)
 		{
-			num2 = 2f;
+			arcHeight = 2f;
 		}
 		else
 		{
-			num2 = 3f;
+			arcHeight = 3f;
 		}
 		// The landing ground becomes the parent before the target position is converted, so the
 		// tween below runs in that ground's local space and follows it if it moves.
@@ -540,34 +540,34 @@ public class CompanionController : MonoBehaviour
 		// restores the current local position so the jump starts where the companion stands.
 		Vector3 localPosition = base.transform.localPosition;
 		base.transform.position = targetPosition;
-		Vector3 vector = base.transform.localPosition;
+		Vector3 localTarget = base.transform.localPosition;
 		base.transform.localPosition = localPosition;
 		PlayJumpSound();
 		// When jumping down, the arc rises from the current sprite height; when jumping up, it
 		// rises from the landing height so the sprite clears the higher ledge.
 		if (myPhysics.globalHeight >= groundHeight)
 		{
-			myPhysics.objectSprite.transform.DOLocalMoveY(myPhysics.objectSprite.transform.localPosition.y + num2, num * 0.5f).SetEase(Ease.OutSine);
+			myPhysics.objectSprite.transform.DOLocalMoveY(myPhysics.objectSprite.transform.localPosition.y + arcHeight, jumpDuration * 0.5f).SetEase(Ease.OutSine);
 		}
 		else
 		{
-			myPhysics.objectSprite.transform.DOLocalMoveY(groundHeight + num2, num * 0.5f).SetEase(Ease.OutSine);
+			myPhysics.objectSprite.transform.DOLocalMoveY(groundHeight + arcHeight, jumpDuration * 0.5f).SetEase(Ease.OutSine);
 		}
-		myPhysics.groundObject.transform.DOLocalMoveY(groundHeight, num).SetEase(Ease.Linear);
-		myPhysics.transform.DOLocalMove(vector, num).SetEase(Ease.Linear);
+		myPhysics.groundObject.transform.DOLocalMoveY(groundHeight, jumpDuration).SetEase(Ease.Linear);
+		myPhysics.transform.DOLocalMove(localTarget, jumpDuration).SetEase(Ease.Linear);
 		// Only the sign of heightDelta matters here: BasicAnimationCoroutine shows "Jump" while it
 		// is positive and "Fall" while it is negative.
 		myPhysics.heightDelta = Time.deltaTime;
-		yield return gameTime.WaitForSeconds(num * 0.5f);
-		myPhysics.objectSprite.transform.DOLocalMoveY(groundHeight, num * 0.5f).SetEase(Ease.InSine);
+		yield return gameTime.WaitForSeconds(jumpDuration * 0.5f);
+		myPhysics.objectSprite.transform.DOLocalMoveY(groundHeight, jumpDuration * 0.5f).SetEase(Ease.InSine);
 		myPhysics.heightDelta = 0f - Time.deltaTime;
-		yield return gameTime.WaitForSeconds(num * 0.5f);
+		yield return gameTime.WaitForSeconds(jumpDuration * 0.5f);
 		// An extra frame lets the tweens finish before height, position and ground are forced to
 		// their final values.
 		yield return null;
 		myPhysics.heightDelta = 0f;
 		myPhysics.height = 0f;
-		myTransform.localPosition = vector;
+		myTransform.localPosition = localTarget;
 		myPhysics.currentElevatedGround = targetGround;
 		myPhysics.delta = Vector3.zero;
 		duringHoleJump = false;
