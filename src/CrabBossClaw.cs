@@ -280,7 +280,7 @@ public class CrabBossClaw : MonoBehaviour
         this.duringAttack = true;
         // This is a unit vector from the claw to the player. Subtracting twice it from
         // originalPosition pulls the claw 2 units away from the target as a wind-up.
-        Vector3 vector = -(this.myTransform.position - playerTarget.myCharacter.myTransform.position).normalized;
+        Vector3 toPlayer = -(this.myTransform.position - playerTarget.myCharacter.myTransform.position).normalized;
         AudioController.Play(this.myController.idleSounds, 1f, 1f);
         this.clawAnimator.PlayAnimationOnce("PreFire");
 		
@@ -288,13 +288,13 @@ public class CrabBossClaw : MonoBehaviour
 		// 0.3s wait, against 0.3s and 0.4s.
 		if(myController.churchVersion == true || PseudoSingleton<Helpers>.instance.GetPlayerData().difficulty == Difficulty.Hard)
 		{
-			this.myTransform.DOLocalMove(this.originalPosition - vector * 2f, 0.15f, false);
+			this.myTransform.DOLocalMove(this.originalPosition - toPlayer * 2f, 0.15f, false);
 			this.myLimb.curvedLimb = false;
             yield return new WaitForSeconds(0.3f);
 		}
 		else
 		{
-			this.myTransform.DOLocalMove(this.originalPosition - vector * 2f, 0.3f, false);
+			this.myTransform.DOLocalMove(this.originalPosition - toPlayer * 2f, 0.3f, false);
 			this.myLimb.curvedLimb = false;
             yield return new WaitForSeconds(0.4f);
 		}
@@ -313,17 +313,17 @@ public class CrabBossClaw : MonoBehaviour
         AudioController.Play(this.myController.clawAttack, 1f, 1f);
         // The direction is measured again after the wind-up, so the lunge and warning line aim at
         // where the player is now, not where they stood at the start.
-        vector = -(this.myTransform.position - playerTarget.myCharacter.myTransform.position).normalized;
+        toPlayer = -(this.myTransform.position - playerTarget.myCharacter.myTransform.position).normalized;
         this.warningLine.transform.position = this.myTransform.position;
         if(myController.churchVersion == true)
 		{
 			// The warning line runs a little past the lunge: 15 against a 14 reach here, and 14
 			// against 12.5 in the other branch.
-			this.warningLine.SetPosition(1, vector * 15f);
+			this.warningLine.SetPosition(1, toPlayer * 15f);
 		}
 		else
 		{
-			this.warningLine.SetPosition(1, vector * 14f);
+			this.warningLine.SetPosition(1, toPlayer * 14f);
 		}
         this.warningLine.gameObject.SetActive(true);
         Color col1 = new Color(1f, 0f, 0f, 0f);
@@ -343,17 +343,17 @@ public class CrabBossClaw : MonoBehaviour
             yield break;
         }
         this.clawAnimator.PlayAnimationOnce("CloseClaw");
-        this.lastAttackDirection = vector;
+        this.lastAttackDirection = toPlayer;
         // The claw can only be clashed during the 0.3s lunge window; it is turned off again below.
         this.myHitBox.clashable = true;
 		
 		if(myController.churchVersion == true)
 		{
-			this.myTransform.DOLocalMove(this.originalPosition + vector * 14f, 0.3f, false);
+			this.myTransform.DOLocalMove(this.originalPosition + toPlayer * 14f, 0.3f, false);
 		}
 		else
 		{
-			this.myTransform.DOLocalMove(this.originalPosition + vector * 12.5f, 0.25f, false);
+			this.myTransform.DOLocalMove(this.originalPosition + toPlayer * 12.5f, 0.25f, false);
 		}
         yield return new WaitForSeconds(0.3f);
         // AttackPlayer is public and returned to the caller, so it may run on another component,
@@ -514,14 +514,12 @@ public class CrabBossClaw : MonoBehaviour
     // Token: 0x06001007 RID: 4103 RVA: 0x0004FFBD File Offset: 0x0004E3BD
     private IEnumerator DeathAnimation()
     {
-        int num;
         // One segment is hidden and exploded every 0.2s, so n segments take 0.2 times n seconds.
-        for (int i = 0; i < this.myLimb.limbs.Length; i = num + 1)
+        for (int i = 0; i < this.myLimb.limbs.Length; i++)
         {
             this.myLimb.limbs[i].gameObject.SetActive(false);
             ObjectPoolManager.instance.ActivatePoolObject("Explosion", Vector3.one, true).transform.position = this.myLimb.limbs[i].transform.position;
             yield return gameTime.WaitForSeconds(0.2f);
-            num = i;
         }
         // The random explosions run for 2.5s and end only when the object is deactivated below,
         // which stops all of its coroutines.
