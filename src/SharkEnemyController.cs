@@ -185,15 +185,15 @@ public class SharkEnemyController : EnemyController
 						yield return JumpTowards(GetPlayerDirection(), 15f, 18f, true, false, true, false);
 					}
 					FaceNearestPlayer();
-					Vector3 vector = -GetPlayerDirection();
+					Vector3 retreatDirection = -GetPlayerDirection();
 					// Shrinking y to a fifth before normalizing keeps the retreat close to
 					// horizontal.
-					vector.y *= 0.2f;
-					vector = vector.normalized;
-					this.targetJumpPoint = this.myTransform.position + vector * 9.75f;
+					retreatDirection.y *= 0.2f;
+					retreatDirection = retreatDirection.normalized;
+					this.targetJumpPoint = this.myTransform.position + retreatDirection * 9.75f;
 					if (ValidJumpPoint(this.targetJumpPoint))
 					{
-						yield return JumpTowards(vector, 15f, 18f, true, false, true, false);
+						yield return JumpTowards(retreatDirection, 15f, 18f, true, false, true, false);
 					}
 				}
 			}
