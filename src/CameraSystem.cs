@@ -443,7 +443,7 @@ public class CameraSystem : PseudoSingleton<CameraSystem>
     /// </summary>
     public Vector3 CursorPositions()
     {
-        int num = 0;
+        int playerIndex = 0;
         addedPositions = Vector3.zero;
         foreach (PlayerAimInterface playerAimInterface in MouseController.instance.playerAimInterface)
         {
@@ -469,17 +469,17 @@ public class CameraSystem : PseudoSingleton<CameraSystem>
                 {
                     // Stick aim leads 1.3 times the cursor offset, capped at 5 units; other aim is
                     // capped at 3 units.
-                    playerAimSmoothPosition[num] = Vector2.ClampMagnitude(Vector2.Lerp(playerAimSmoothPosition[num], (playerAimInterface.mouseCursor.position - PlayersManager.instance.players[num].myCharacter.GetCharacterFootPosition()) * 1.3f, 2f * Time.deltaTime), 5f);
+                    playerAimSmoothPosition[playerIndex] = Vector2.ClampMagnitude(Vector2.Lerp(playerAimSmoothPosition[playerIndex], (playerAimInterface.mouseCursor.position - PlayersManager.instance.players[playerIndex].myCharacter.GetCharacterFootPosition()) * 1.3f, 2f * Time.deltaTime), 5f);
                 }
                 else
                 {
-                    playerAimSmoothPosition[num] = Vector2.ClampMagnitude(Vector2.Lerp(playerAimSmoothPosition[num], playerAimInterface.directionCursor.position - PlayersManager.instance.players[num].myCharacter.GetCharacterFootPosition(), aimSpeed * Time.deltaTime), 3f);
+                    playerAimSmoothPosition[playerIndex] = Vector2.ClampMagnitude(Vector2.Lerp(playerAimSmoothPosition[playerIndex], playerAimInterface.directionCursor.position - PlayersManager.instance.players[playerIndex].myCharacter.GetCharacterFootPosition(), aimSpeed * Time.deltaTime), 3f);
                 }
-                addedPositions += playerAimSmoothPosition[num];
+                addedPositions += playerAimSmoothPosition[playerIndex];
             }
-            // num advances for every interface, active or not, so it stays aligned with player
-            // indexes and the two-slot smoothing array.
-            num++;
+            // playerIndex advances for every interface, active or not, so it stays aligned with
+            // player indexes and the two-slot smoothing array.
+            playerIndex++;
         }
         return addedPositions;
     }
