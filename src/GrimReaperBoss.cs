@@ -214,11 +214,11 @@ public class GrimReaperBoss : EnemyController
 
 	public void DestroyAllEnemies()
 	{
-		foreach (GameObject gameObject in myEnemies)
+		foreach (GameObject enemy in myEnemies)
 		{
-			if (gameObject != null)
+			if (enemy != null)
 			{
-				Object.Destroy(gameObject.gameObject);
+				Object.Destroy(enemy.gameObject);
 			}
 		}
 	}
@@ -349,11 +349,11 @@ public class GrimReaperBoss : EnemyController
 			yield break;
 		}
 		GameObject chosenWave = null;
-		foreach (GameObject gameObject in spawnWaves)
+		foreach (GameObject wave in spawnWaves)
 		{
-			if (!gameObject.gameObject.activeInHierarchy)
+			if (!wave.gameObject.activeInHierarchy)
 			{
-				chosenWave = gameObject;
+				chosenWave = wave;
 			}
 		}
 		if (!(chosenWave != null))
@@ -617,15 +617,15 @@ public class GrimReaperBoss : EnemyController
 		pointsParent.transform.GetChild(Random.Range(0, pointsParent.transform.childCount)).transform.SetAsFirstSibling();
 		pointsParent.transform.GetChild(Random.Range(0, pointsParent.transform.childCount)).transform.SetAsFirstSibling();
 		pointsParent.transform.GetChild(Random.Range(0, pointsParent.transform.childCount)).transform.SetAsFirstSibling();
-		for (int num = 0; num < pointsParent.transform.childCount; num++)
+		for (int i = 0; i < pointsParent.transform.childCount; i++)
 		{
 			// A point is accepted when it is more than 5 units from the player, more than 5 units
 			// away on x, and not the previous point. If none qualifies, any random child is used,
 			// including the previous one.
-			if (Vector3.Distance(pointsParent.transform.GetChild(num).transform.position, position) > 5f && Mathf.Abs(pointsParent.transform.GetChild(num).transform.position.x - position.x) > 5f && (lastChosenPoint == null || lastChosenPoint != pointsParent.transform.GetChild(num).transform))
+			if (Vector3.Distance(pointsParent.transform.GetChild(i).transform.position, position) > 5f && Mathf.Abs(pointsParent.transform.GetChild(i).transform.position.x - position.x) > 5f && (lastChosenPoint == null || lastChosenPoint != pointsParent.transform.GetChild(i).transform))
 			{
-				lastChosenPoint = pointsParent.transform.GetChild(num).transform;
-				return pointsParent.transform.GetChild(num).transform.position;
+				lastChosenPoint = pointsParent.transform.GetChild(i).transform;
+				return pointsParent.transform.GetChild(i).transform.position;
 			}
 		}
 		Debug.Log("Random pos!");
