@@ -106,20 +106,20 @@ public class EnemyLifeBars : MonoBehaviour
 		lastBarWasBossBar = bossBar;
 		// Red width is the life fraction of the full width, e.g. 30 of 60 life on a 32-wide bar
 		// gives 16; negative life clamps to 0.
-		float num = fullFill.sizeDelta.x * (target.life * 1f / target.totalLife);
-		if (num < 0f)
+		float redWidth = fullFill.sizeDelta.x * (target.life * 1f / target.totalLife);
+		if (redWidth < 0f)
 		{
-			num = 0f;
+			redWidth = 0f;
 		}
 		// Purple shows damage just taken; it is reset to life plus last damage when it would not
 		// trail the red, or overflows the bar.
-		if (purpleFill.sizeDelta.x <= num || purpleFill.sizeDelta.x > fullFill.sizeDelta.x)
+		if (purpleFill.sizeDelta.x <= redWidth || purpleFill.sizeDelta.x > fullFill.sizeDelta.x)
 		{
 			float x = fullFill.sizeDelta.x * ((target.life + target.lastRecievedDamage) * 1f / target.totalLife);
 			// Fills are 2 units shorter than the 6/3 frame height.
 			purpleFill.sizeDelta = Vector2.right * x - Vector2.up * 2f;
 		}
-		redFill.sizeDelta = Vector2.right * num - Vector2.up * 2f;
+		redFill.sizeDelta = Vector2.right * redWidth - Vector2.up * 2f;
 		if (purpleFillTween != null)
 		{
 			purpleFillTween.Kill();
