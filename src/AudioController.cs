@@ -21,15 +21,15 @@ public class AudioController : PseudoSingleton<AudioController>
 	private void OnEnable()
 	{
 		pausableSoundsBus = RuntimeManager.GetBus("bus:/Pausable");
-		int num = 10;
-		channels = new AudioSource[num];
+		int channelCount = 10;
+		channels = new AudioSource[channelCount];
 		// One channel already exists as the template, so nine clones make ten.
-		for (i = 0; i < num - 1; i++)
+		for (i = 0; i < channelCount - 1; i++)
 		{
 			instantiatedChannel = Object.Instantiate(base.transform.GetChild(0).gameObject, base.transform.position, Quaternion.Euler(Vector3.zero));
 			instantiatedChannel.transform.parent = base.transform;
 		}
-		for (i = 0; i < num; i++)
+		for (i = 0; i < channelCount; i++)
 		{
 			base.transform.GetChild(i).name = "CHANNEL_" + i;
 			channels[i] = base.transform.GetChild(i).GetComponent<AudioSource>();
