@@ -270,15 +270,15 @@ public class Harpie : EnemyController
         yield return gameTime.WaitForSeconds(0.2f);
         myAnimator.mySpriteRenderer.color = Color.white;
         FacePoint(currentPlayer.transform.position);
-        Transform transform = ObjectPoolManager.instance.ActivateSortingObjectPool("EnemyLaser", false, null, false).transform;
-        transform.position = this.transform.position + Vector3.up * 0.1f;
-        transform.GetComponent<LaserBallProjectile>().initialWait = false;
+        Transform laser = ObjectPoolManager.instance.ActivateSortingObjectPool("EnemyLaser", false, null, false).transform;
+        laser.position = this.transform.position + Vector3.up * 0.1f;
+        laser.GetComponent<LaserBallProjectile>().initialWait = false;
         // The projectile starts 3.5 above the current hover height, which matches the lifted
         // sprite.
-        transform.GetComponent<LaserBallProjectile>().startingHeight = myPhysics.height + 3.5f;
-        transform.GetComponent<LaserBallProjectile>().target = currentPlayer;
-        transform.GetComponent<LaserBallProjectile>().speed = 35f;
-        transform.gameObject.SetActive(true);
+        laser.GetComponent<LaserBallProjectile>().startingHeight = myPhysics.height + 3.5f;
+        laser.GetComponent<LaserBallProjectile>().target = currentPlayer;
+        laser.GetComponent<LaserBallProjectile>().speed = 35f;
+        laser.gameObject.SetActive(true);
         myAnimator.StopAllAnimations();
         yield return StartCoroutine(myAnimator.PlayAnimation("LaserThrow", 1));
         myAnimator.PlayAnimationLoop("Idle");
@@ -313,10 +313,10 @@ public class Harpie : EnemyController
     {
         // Any running bob or attack tween on the axis is killed first so the two never stack.
         DOTween.Kill(spriteRotationAxis.transform);
-        float num = 2f;
+        float hoverHeight = 2f;
         if (myHitBox.stunned)
         {
-            num = 1.5f;
+            hoverHeight = 1.5f;
         }
         spriteRotationAxis.transform.GetChild(0).transform.localPosition = Vector3.up * -1.17f;
         for (;;)
@@ -327,14 +327,14 @@ public class Harpie : EnemyController
             {
                 yield break;
             }
-            spriteRotationAxis.transform.DOLocalMoveY(num + 0.25f, 0.4f, false).SetEase(Ease.InOutSine);
+            spriteRotationAxis.transform.DOLocalMoveY(hoverHeight + 0.25f, 0.4f, false).SetEase(Ease.InOutSine);
             yield return gameTime.WaitForSeconds(0.4f);
             spriteRotationAxis.transform.GetChild(0).transform.localPosition = Vector3.up * -1.17f;
             if (attacking)
             {
                 yield break;
             }
-            spriteRotationAxis.transform.DOLocalMoveY(num - 0.25f, 0.4f, false).SetEase(Ease.InOutSine);
+            spriteRotationAxis.transform.DOLocalMoveY(hoverHeight - 0.25f, 0.4f, false).SetEase(Ease.InOutSine);
             yield return gameTime.WaitForSeconds(0.4f);
         }
     }
