@@ -191,9 +191,9 @@ public class BuddhaMinion : EnemyController
         // Each puff is offset one unit opposite to the direction it blows, so the two puffs start
         // on either side of the body.
         smoke.transform.position += Vector3.left;
-        DynamicSmokeObject component = (DynamicSmokeObject)DynamicSmokeSpritesHolder.instance.dynamicSmokePoolShortcut.activateSortingObject(true, myPhysics, false).GetComponent(typeof(DynamicSmokeObject));
-        component.PlaySmoke(Helpers.Get8AxisDirection(Vector3.left), 0);
-        component.transform.position += Vector3.right;
+        DynamicSmokeObject secondSmoke = (DynamicSmokeObject)DynamicSmokeSpritesHolder.instance.dynamicSmokePoolShortcut.activateSortingObject(true, myPhysics, false).GetComponent(typeof(DynamicSmokeObject));
+        secondSmoke.PlaySmoke(Helpers.Get8AxisDirection(Vector3.left), 0);
+        secondSmoke.transform.position += Vector3.right;
         CameraSystem.instance.startShake(2, 2);
     }
 
@@ -435,13 +435,13 @@ public class BuddhaMinion : EnemyController
                 yield return new WaitForSeconds(0.033f);
             }
 
-            Transform transform = ObjectPoolManager.instance.ActivateSortingObjectPool("EnemyLaser", false, laserSpawnPoint, false).transform;
+            Transform laser = ObjectPoolManager.instance.ActivateSortingObjectPool("EnemyLaser", false, laserSpawnPoint, false).transform;
             // Unparented so the projectile keeps flying independently of the minion's transform.
-            transform.parent = null;
-            transform.GetComponent<LaserBallProjectile>().startingHeight = laserSpawnPoint.height;
-            transform.GetComponent<LaserBallProjectile>().target = currentPlayer;
-            transform.GetComponent<LaserBallProjectile>().speed = 35f;
-            transform.gameObject.SetActive(true);
+            laser.parent = null;
+            laser.GetComponent<LaserBallProjectile>().startingHeight = laserSpawnPoint.height;
+            laser.GetComponent<LaserBallProjectile>().target = currentPlayer;
+            laser.GetComponent<LaserBallProjectile>().speed = 35f;
+            laser.gameObject.SetActive(true);
            
        
             yield return new WaitForSeconds(0.2f);
