@@ -10,11 +10,9 @@ public class EquipmentPopup : MonoBehaviour
 	{
 		this.helpText.text = "[attack]  - " + TranslationSystem.FindTerm("Terms", "Strength", false);
 		this.helpText.text += "\n";
-		FText text = this.helpText;
-		text.text = text.text + "[stamina]  - " + TranslationSystem.FindTerm("Terms", "Stamina", false);
+		this.helpText.text += "[stamina]  - " + TranslationSystem.FindTerm("Terms", "Stamina", false);
 		this.helpText.text += "\n";
-		FText text2 = this.helpText;
-		text2.text = text2.text + "[bullet]  - " + TranslationSystem.FindTerm("Terms", "Ammo", false);
+		this.helpText.text += "[bullet]  - " + TranslationSystem.FindTerm("Terms", "Ammo", false);
 		// With two players the popup belongs to whichever player opened it through
 		// TButtonNavigation.myPlayer; otherwise it is always player 0.
 		GlobalInputManager instance = PseudoSingleton<GlobalInputManager>.instance;
