@@ -279,22 +279,22 @@ public class MaterialsPopup : MonoBehaviour
     {
         if (PseudoSingleton<Helpers>.instance.GetPlayerData().timeOfDayPasses == false)
         {
-            string text1 = TranslationSystem.FindTerm("Terms", "CantDoThisNow");
-            PseudoSingleton<PopupManager>.instance.MessagePopup(this.gameObject, text1, false);
+            string message = TranslationSystem.FindTerm("Terms", "CantDoThisNow");
+            PseudoSingleton<PopupManager>.instance.MessagePopup(this.gameObject, message, false);
             return;
         }
         if (PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains("CollectedMeteorDustOnce") && PseudoSingleton<Helpers>.instance.PlayerHaveItem("MeteorDust") > 0)
         {
-            string text1 = TranslationSystem.FindTerm("Terms", "MeteorDustConfirm");
+            string message = TranslationSystem.FindTerm("Terms", "MeteorDustConfirm");
             // With an AnimaChip equipped in slot 0 or 1, the player is shown the chip version of
             // the confirm text.
             if (PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("AnimaChip", 0) > 0 || PseudoSingleton<Helpers>.instance.NumberOfChipsEquipped("AnimaChip", 1) > 0)
             {
-                text1 = TranslationSystem.FindTerm("Terms", "MeteorDustConfirmChip");
+                message = TranslationSystem.FindTerm("Terms", "MeteorDustConfirmChip");
             }
-            text1 += "\n" + TranslationSystem.FindTerm("Terms", "MeteorDustConfirm2");
+            message += "\n" + TranslationSystem.FindTerm("Terms", "MeteorDustConfirm2");
             // Confirming with the "MeteorDustConfirm" key leads to MeteorDustConfirm.
-            PseudoSingleton<PopupManager>.instance.ConfirmationPopup(this.gameObject, "MeteorDustConfirm", text1, false, false);
+            PseudoSingleton<PopupManager>.instance.ConfirmationPopup(this.gameObject, "MeteorDustConfirm", message, false, false);
         }
         else
         {
