@@ -120,15 +120,15 @@ public class EnergyPlatform : MonoBehaviour
 		}
 		// The room puzzle is told only when every enabled platform has active set; with the
 		// tweened path this platform only counts once its tween has finished.
-		bool flag = true;
+		bool allEnergized = true;
 		foreach (EnergyPlatform energyPlatform in EnergyPlatform.energyPlatformList)
 		{
 			if (!energyPlatform.active)
 			{
-				flag = false;
+				allEnergized = false;
 			}
 		}
-		if (flag && PseudoSingleton<RoomPuzzleController>.instance != null)
+		if (allEnergized && PseudoSingleton<RoomPuzzleController>.instance != null)
 		{
 			PseudoSingleton<RoomPuzzleController>.instance.EveryPlatformEnergized();
 		}
@@ -158,11 +158,11 @@ public class EnergyPlatform : MonoBehaviour
 			return;
 		}
 		this.active = true;
-		foreach (GameObject gameObject in this.messageRecievers)
+		foreach (GameObject receiver in this.messageRecievers)
 		{
-			if (gameObject != null)
+			if (receiver != null)
 			{
-				gameObject.SendMessage("PlatformEnergized", SendMessageOptions.DontRequireReceiver);
+				receiver.SendMessage("PlatformEnergized", SendMessageOptions.DontRequireReceiver);
 				// The save entry is written inside the loop, so it is added only when at least one
 				// receiver is not null.
 				if (this.saveStatus && !PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains(this.GetDataString()))
@@ -189,11 +189,11 @@ public class EnergyPlatform : MonoBehaviour
 		this.active = false;
 		this.currentBall = null;
 		this.mySpriteAnimator.PlayAnimationLoop("Off");
-		foreach (GameObject gameObject in this.messageRecievers)
+		foreach (GameObject receiver in this.messageRecievers)
 		{
-			if (gameObject != null)
+			if (receiver != null)
 			{
-				gameObject.SendMessage("PlatformDenergized", SendMessageOptions.DontRequireReceiver);
+				receiver.SendMessage("PlatformDenergized", SendMessageOptions.DontRequireReceiver);
 				if (this.unsaveStatus && PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Contains(this.GetDataString()))
 				{
 					PseudoSingleton<Helpers>.instance.GetPlayerData().dataStrings.Remove(this.GetDataString());
