@@ -26,10 +26,10 @@ public class FilteredByDoorLayout : MonoBehaviour
 			yield return new WaitForSeconds(3f);
 		}
 		yield return new WaitForSeconds(this.checkDelay);
-		bool flag = this.PossibleToSpawn();
-		this.targetObject.SetActive(flag);
+		bool canSpawn = this.PossibleToSpawn();
+		this.targetObject.SetActive(canSpawn);
 		// exception is turned on only when the target has been hidden.
-		if (!flag && this.exception != null)
+		if (!canSpawn && this.exception != null)
 		{
 			this.exception.gameObject.SetActive(true);
 		}
