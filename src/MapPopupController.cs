@@ -257,9 +257,9 @@ public partial class MapPopupController : PseudoSingleton<MapPopupController>
         consoleCursor.gameObject.SetActive(false);
         foreach (GameObject icon in cutsceneIcons)
         {                         
-            foreach(string ictivate in iconsToActivate)
+            foreach(string iconName in iconsToActivate)
             {                
-                if (ictivate == icon.gameObject.name)
+                if (iconName == icon.gameObject.name)
                 {
                     // An icon on another floor makes the map switch floors first; the icon text is
                     // hidden here because SetMapLevel keeps it while mapCutscene is true.
