@@ -260,12 +260,12 @@ public class CraftingPopup : PseudoSingleton<CraftingPopup>
 			// With no table in the scene, a temporary one is spawned in front of the camera on UI
 			// layer 5 in the HUD sorting layer. It is destroyed at the end.
 			base.transform.position += Vector3.up * 1000f;
-			GameObject gameObject = Object.Instantiate(craftingTablePrefab);
-			gameObject.transform.position = PseudoSingleton<CameraSystem>.instance.transform.position + Vector3.forward * 1f;
-			myCraftingTable = gameObject.GetComponent<CraftingTable>();
-			gameObject.gameObject.layer = 5;
-			gameObject.GetComponent<SortingGroup>().sortingLayerName = "HUD";
-			gameObject.GetComponent<SortingGroup>().sortingOrder = 255;
+			GameObject portableTable = Object.Instantiate(craftingTablePrefab);
+			portableTable.transform.position = PseudoSingleton<CameraSystem>.instance.transform.position + Vector3.forward * 1f;
+			myCraftingTable = portableTable.GetComponent<CraftingTable>();
+			portableTable.gameObject.layer = 5;
+			portableTable.GetComponent<SortingGroup>().sortingLayerName = "HUD";
+			portableTable.GetComponent<SortingGroup>().sortingOrder = 255;
 			myCraftingTable.craftingExplosion.transform.parent.gameObject.layer = 5;
 		}
 		else
