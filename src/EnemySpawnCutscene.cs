@@ -62,12 +62,12 @@ public class EnemySpawnCutscene : MonoBehaviour
 		{
 			for (int j = 0; j < enemyWavesTransform[i].childCount; j++)
 			{
-				EnemyController component = enemyWavesTransform[i].GetChild(j).GetComponent<EnemyController>();
-				component.GetDependencies();
-				component.CheckIfEnemyIsDead();
-				if (component.dead)
+				EnemyController enemy = enemyWavesTransform[i].GetChild(j).GetComponent<EnemyController>();
+				enemy.GetDependencies();
+				enemy.CheckIfEnemyIsDead();
+				if (enemy.dead)
 				{
-					deadEnemyList.Add(component);
+					deadEnemyList.Add(enemy);
 				}
 				// Enemies are checked one every 0.1 seconds to spread the work over frames.
 				yield return gameTime.WaitForSeconds(0.1f);
@@ -124,8 +124,7 @@ public class EnemySpawnCutscene : MonoBehaviour
 				enemies = new EnemyController[enemyWavesTransform[i].childCount];
 				for (int j = 0; j < enemyWavesTransform[i].childCount; j++)
 				{
-					EnemyController component = enemyWavesTransform[i].GetChild(j).GetComponent<EnemyController>();
-					enemies[j] = component;
+					enemies[j] = enemyWavesTransform[i].GetChild(j).GetComponent<EnemyController>();
 				}
 			}
 			bool anyEnemyAlive = false;
