@@ -119,18 +119,14 @@ public class AreaTransition : MonoBehaviour
         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
         // Each live player is re-linked after the load;
         // each is unparented and has its scale reset before its ground is checked.
-        int aliveCount = PlayerInfo.NumberOfAlivePlayers();
-        int relinked = 0;
         foreach (var player in PseudoSingleton<PlayersManager>.instance.players)
         {
-            if (relinked >= aliveCount) break;
-            if (player.myCharacter.dead) continue;
+            if (!player.gameObject.activeInHierarchy || player.myCharacter.dead) continue;
             player.GetDependencies();
             player.myCharacter.GetDependencies();
             player.transform.parent = null;
             player.transform.localScale = Vector3.one;
             player.myCharacter.myPhysics.CheckCurrentGround(forceOnBiggestGround);
-            relinked++;
         }
         // The camera is raised by player one's height to keep elevated players framed.
         PseudoSingleton<CameraSystem>.instance.myTransform.position += Vector3.up * PseudoSingleton<PlayersManager>.instance.players[0].myCharacter.myPhysics.globalHeight;
