@@ -449,10 +449,7 @@ public class ExportLanguageDataToCSV : MonoBehaviour
                     textAreaActive = false;
 
                     // A quoted field is kept even when empty, so later columns stay aligned.
-                    if (line != null)
-                    { 
-                        result.Add(line);                       
-                    }
+                    result.Add(line);
                     
                     
                     line = "";
