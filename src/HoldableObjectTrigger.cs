@@ -25,6 +25,14 @@ public class HoldableObjectTrigger : MonoBehaviour
         // Layer 10 is where the player character colliders sit.
         if (myCollider.gameObject.layer == 10)
         {
+            // The landing poll starts only when the first player arrives, so a single coroutine
+            // runs per trigger. Every arrival counts, as every exit does, even one that returns
+            // below without being offered the object.
+            if (numberOfPlayersNearby == 0 && myHoldableObject.breakable && !myHoldableObject.destroyed)
+                StartCoroutine("CheckForPlayerLanding");
+
+            numberOfPlayersNearby++;
+
             if (!myCollider.gameObject.GetComponent<BasicCharacterCollider>().myController.nearHoldingObjects
                 .Contains(myHoldableObject))
             {
@@ -51,13 +59,6 @@ public class HoldableObjectTrigger : MonoBehaviour
                         .Add(myHoldableObject);
                 
             }
-
-            // The landing poll starts only when the first player arrives, so a single coroutine
-            // runs per trigger.
-            if (numberOfPlayersNearby == 0 && myHoldableObject.breakable && !myHoldableObject.destroyed)
-                StartCoroutine("CheckForPlayerLanding");
-
-            numberOfPlayersNearby++;
         }
     }
 

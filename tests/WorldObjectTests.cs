@@ -670,4 +670,40 @@ public class WorldObjectTests : GameTest
         Assert.True(GameObject.Find("Item").GetComponent<BoxCollider2D>().enabled);
         Assert.Null(StubEngine.LastException);
     }
+
+    // A player who touches a holdable while guarding isn't offered it, but still counts among the players nearby until
+    // leaving; then the count is back at none, and the next player to arrive is the only one nearby.
+    [Fact]
+    public void AGuardingPlayerPassingAHoldableLeavesNoOneCountedNearby()
+    {
+        Load("GlobalGameManagerScene");
+        PlayerKit.World();
+        var player = PlayerKit.Players().myCharacter;
+        var feet = Obj("Feet");
+        feet.layer = 10;
+        feet.AddComponent<BoxCollider2D>();
+        feet.AddComponent<BasicCharacterCollider>().myController = player;
+        feet.transform.position = Vector3.right * 10;
+        var g = Obj("CrateTrigger", null, false);
+        g.AddComponent<BoxCollider2D>();
+        var trigger = g.AddComponent<HoldableObjectTrigger>();
+        trigger.myHoldableObject = Obj("Crate", null, false).AddComponent<HoldableObject>();
+        trigger.myHoldableObject.breakable = true;
+        g.SetActive(true);
+
+        player.guarding = true;
+        feet.transform.position = Vector3.zero;
+        Frames(2);
+        Assert.DoesNotContain(trigger.myHoldableObject, player.nearHoldingObjects);
+        feet.transform.position = Vector3.right * 10;
+        Frames(2);
+        Assert.Equal(0, trigger.numberOfPlayersNearby);
+
+        player.guarding = false;
+        feet.transform.position = Vector3.zero;
+        Frames(2);
+        Assert.Contains(trigger.myHoldableObject, player.nearHoldingObjects);
+        Assert.Equal(1, trigger.numberOfPlayersNearby);
+        Assert.Null(StubEngine.LastException);
+    }
 }
