@@ -22,8 +22,8 @@ public class TimedPlatform : MonoBehaviour
 
 	private void OnEnable ()
 	{
-		// The collider starts off; only a permanent platform turns it back on here, otherwise the
-		// disappear cycle owns it.
+		// The collider starts off; a permanent platform turns it back on here, and ActivatePlatform
+		// turns it on after enabling the platform.
 		GetComponent<BoxCollider2D>().enabled = false;
 		if (permanentPlatform == false)
 		{
@@ -106,7 +106,8 @@ public class TimedPlatform : MonoBehaviour
 	
 	/// <summary>
 	/// An active platform is only refreshed: it shakes, regains its colliders and restarts its
-	/// timer. An inactive one is enabled and OnEnable starts the timer.
+	/// timer. An inactive one is enabled, OnEnable starts the timer, and its collider is then
+	/// turned on.
 	/// </summary>
 	public void ActivatePlatform (bool permanentPlatforms)
 	{
@@ -152,8 +153,8 @@ public class TimedPlatform : MonoBehaviour
 					transform.GetChild(i).GetComponent<BoxCollider2D>().enabled = true;
 				}
 			}
-			GetComponent<BoxCollider2D>().enabled = true;
 			gameObject.SetActive(true);
+			GetComponent<BoxCollider2D>().enabled = true;
 		}
 	}
 }

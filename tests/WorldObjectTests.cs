@@ -706,4 +706,24 @@ public class WorldObjectTests : GameTest
         Assert.Equal(1, trigger.numberOfPlayersNearby);
         Assert.Null(StubEngine.LastException);
     }
+
+    // A timed platform switched on by its activator shows and can be stood on (its collider is on) while its time runs.
+    [Fact]
+    public void ATimedPlatformSwitchedOnCanBeStoodOn()
+    {
+        Load("GlobalGameManagerScene");
+        var g = Obj("TimedPlatform", null, false);
+        var collider = g.AddComponent<BoxCollider2D>();
+        var platform = g.AddComponent<TimedPlatform>();
+        platform.duration = 3f;
+        platform.groundRenderer = Obj("Ground", Obj("GroundParent", g.transform).transform).AddComponent<SpriteRenderer>();
+        platform.wallRenderer = Obj("Wall", g.transform).AddComponent<SpriteRenderer>();
+        platform.shadow = Obj("Shadow", g.transform).AddComponent<SpriteRenderer>();
+
+        platform.ActivatePlatform(false);
+        Seconds(1);
+        Assert.True(platform.groundRenderer.enabled);
+        Assert.True(collider.enabled);
+        Assert.Null(StubEngine.LastException);
+    }
 }
