@@ -189,14 +189,6 @@ public class DungeonController : PseudoSingleton<DungeonController>
             yield return gameTime.WaitForSeconds(0.1f);
         }
 
-        // The rewards are activated a second time, so a second round of picks must be finished
-        // before the code moves on.
-        myRewards.gameObject.SetActive(true);
-        while (myRewards.gameObject.activeInHierarchy)
-        {
-            yield return gameTime.WaitForSeconds(0.1f);
-        }
-
         if (myRewards2 != null)
         {
             myRewards2.gameObject.SetActive(true);

@@ -96,6 +96,43 @@ public class DungeonTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
+    // A cleared room offers its rewards once: after the one pick the rewards stay hidden, the teleports show, and no
+    // second set of rewards was spawned.
+    [Fact]
+    public void AClearedRoomOffersItsRewardsOnceThenTheTeleports()
+    {
+        DungeonController room = null;
+        WorldObjectTests.Room("DungeonRoom", () =>
+        {
+            WorldObjectTests.Level();
+            var item = StubEngine.NewPrefab("Item").AddComponent<CollectableItem>();
+            item.iconRenderer = item.gameObject.AddComponent<SpriteRenderer>();
+            item.myTrigger = item.gameObject.AddComponent<InteractionTrigger>();
+            item.myTrigger.balloonPosition = item.transform;
+            var rewards = Obj("Rewards", null, false).AddComponent<DungeonRewardController>();
+            rewards.itemNames = new List<string> { "Syringe" };
+            rewards.numYouHaveToPick = 1;
+            rewards.collectableItemPrefab = item.gameObject;
+            rewards.inGameText = Obj("Text", rewards.transform).AddComponent<ShowInGameText>();
+            var teleports = Obj("Teleports", null, false).AddComponent<DungeonTeleportController>();
+            teleports.inGameText = Obj("Text", teleports.transform).AddComponent<ShowInGameText>();
+            room = Obj("Room").AddComponent<DungeonController>();
+            room.myRewards = rewards;
+            room.myTeleports = teleports;
+            room.objectToDeactivate = Obj("Enemy");
+        });
+        room.objectToDeactivate.SetActive(false);
+        Seconds(1);
+        var offered = room.myRewards;
+        Assert.True(offered.gameObject.activeSelf);
+        offered.ItemCollected();
+        Seconds(1);
+        Assert.True(room.myTeleports.gameObject.activeSelf);
+        Assert.False(offered.gameObject.activeSelf);
+        Assert.Single(offered.spawnedItems);
+        Assert.Null(StubEngine.LastException);
+    }
+
     // The player's death stops what plays through the pausable bus.
     [Fact]
     public void StopPausableSoundsStopsAPlayingSound()
