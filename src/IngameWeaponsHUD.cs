@@ -16,7 +16,7 @@ public class IngameWeaponsHUD : PseudoSingleton<IngameWeaponsHUD>
 
 	public void UpdateHUD()
 	{
-		WeaponObject weapon = PseudoSingleton<Helpers>.instance.GetWeaponObject (PseudoSingleton<PlayersManager> .instance.players[0].GetHoldWeapon ());
+		WeaponObject weapon = PseudoSingleton<PlayersManager> .instance.players[0].GetWeaponAtIndex (0);
 
 		if (weapon.itemMenuIcon == null) {
 			weapon1Image.enabled = false;
@@ -32,7 +32,7 @@ public class IngameWeaponsHUD : PseudoSingleton<IngameWeaponsHUD>
 			weapon1Cost.ApplyText (weapon.cost.ToString ());
 		}
 
-		weapon = PseudoSingleton<Helpers>.instance.GetWeaponObject (PseudoSingleton<PlayersManager> .instance.players[0].GetHoldWeapon ());
+		weapon = PseudoSingleton<PlayersManager> .instance.players[0].GetWeaponAtIndex (1);
 
 		if (weapon.itemMenuIcon == null) {
 			weapon2Image.enabled = false;

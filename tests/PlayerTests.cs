@@ -1,7 +1,9 @@
 // The player: PlayerInfo's stats, life, syringes, money and damage, on a player object made as a level holds it.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using static Build;
 
 // Shared set-up: a few database entries (the game's data assets are not here; material 0 is the empty crafting cell) and
 // the players under a PlayersManager, with what BasicCharacterController.Awake reads. Its Start/Update, the physics'
@@ -260,6 +262,27 @@ public class PlayerTests : GameTest
         Seconds(3);
         Assert.False(bar.reloadBar.gameObject.activeSelf);
         Assert.Equal(28, Helpers.instance.GetEquipmentData("Blaster").currentBullets[0]);
+        Assert.Null(StubEngine.LastException);
+    }
+
+    // The weapons HUD shows both weapon slots with their own icons and costs, whichever slot is in hand.
+    [Fact]
+    public void TheWeaponsHudShowsBothSlots()
+    {
+        var hud = Ui("WeaponsHUD").AddComponent<IngameWeaponsHUD>();
+        hud.weapon1Image = Ui("Weapon1", hud.transform).AddComponent<Image>();
+        hud.weapon1Cost = Ui("Cost1", hud.transform).AddComponent<ApplyOutlineText>();
+        hud.weapon2Image = Ui("Weapon2", hud.transform).AddComponent<Image>();
+        hud.weapon2Cost = Ui("Cost2", hud.transform).AddComponent<ApplyOutlineText>();
+        var cost2 = hud.weapon2Cost.gameObject.AddComponent<Text>();
+        Helpers.instance.GetWeaponObject("IronEdge").itemMenuIcon = Blank();
+        Helpers.instance.GetWeaponObject("Blaster").itemMenuIcon = Blank();
+        Helpers.instance.GetWeaponObject("Blaster").cost = 5;
+
+        p.HoldWeaponAt(1);
+        Assert.Same(Helpers.instance.GetWeaponObject("IronEdge").itemMenuIcon, hud.weapon1Image.sprite);
+        Assert.Same(Helpers.instance.GetWeaponObject("Blaster").itemMenuIcon, hud.weapon2Image.sprite);
+        Assert.Equal("5", cost2.text);
         Assert.Null(StubEngine.LastException);
     }
 }
