@@ -339,7 +339,7 @@ public class EndingCutscene : MonoBehaviour
                 irisSprite.gameObject.SetActive(true);
             }
 
-            if (CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.Nobody)
+            if (CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.SavedRaquel)
             {
                 raquelSprite.gameObject.SetActive(true);
                 // Raquel path. If Olga or Vana is alive, the survivors appear and thank-you

@@ -150,6 +150,33 @@ public class BossCutsceneTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
+    // The ending's cliff in the SavedRaquel ending (a player carried Raquel out; Olga and Vana gone): Alma is there
+    // and Raquel stands with her once the cliff fades in.
+    [Fact]
+    public void TheCliffShowsRaquelWhenSheWasSaved()
+    {
+        Load("GlobalGameManagerScene");
+        Lists.instance.npcDatabase.npcList = new[] { new NPCObject { npcName = "OlgaNPC" }, new NPCObject { npcName = "VanaNPC" } };
+        var ending = Obj("Ending").AddComponent<EndingCutscene>();
+        ending.enabled = false; // its Start would play the whole ending; only the cliff is started
+        ending.fadeSprite = Obj("Fade", ending.transform).AddComponent<SpriteRenderer>();
+        ending.fadeSprite.color = Color.black;
+        foreach (var name in new[] { "cliffScene", "bikeSprite", "irisSprite", "raquelSprite", "cat" })
+            typeof(EndingCutscene).GetField(name).SetValue(ending, Obj(name, ending.transform, false));
+        ending.almaSprite = Obj("Alma", ending.transform, false);
+        ending.almaSprite.AddComponent<SpriteAnimator>().mySpriteRenderer = ending.almaSprite.AddComponent<SpriteRenderer>();
+        CraterTowerExplosionCutscene.myLevel = FinalCutsceneLevel.SavedRaquel;
+        try
+        {
+            ending.StartCoroutine("CliffScene");
+            Seconds(1.5f);
+            Assert.True(ending.cliffScene.activeSelf && ending.almaSprite.activeSelf);
+            Assert.True(ending.raquelSprite.activeSelf);
+            Assert.Null(StubEngine.LastException);
+        }
+        finally { CraterTowerExplosionCutscene.myLevel = FinalCutsceneLevel.Nobody; }
+    }
+
     // The moon goddess as her room holds her: body, sprite, shadow, rotation axis, and a hit box (no blood) with the boss
     // bar and her name.
     static MoongodessController Goddess(Vector3 at)
