@@ -14,10 +14,6 @@ public class UIMap : PseudoSingleton<UIMap>
 {
     public void Start()
     {
-        // Forced on here, so every generated area, region and room is listed and drawn whether
-        // visited or not; the visited checks below only apply when this is false.
-        revealAllMap = true;
-
         // Must run before SpawnRegionButtons, which builds one button per entry in seenRegions.
         GetSeenRegionsAndAreas();
         SpawnRegionButtons();

@@ -1,4 +1,5 @@
 // The map popup the map button opens in a level.
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Build;
@@ -26,6 +27,38 @@ public class MapTests : GameTest
         Seconds(0.5f);
         Assert.Empty(PopupManager.instance.currentPopups);
         Assert.Equal(1f, Time.timeScale);
+        Assert.Null(StubEngine.LastException);
+    }
+
+    // The pause menu's map screen over a save whose region has two generated floors, only the first visited (the
+    // screen's revealAllMap left off): its Start lists only the visited floor's area and hides the unvisited floor.
+    [Fact]
+    public void TheMapScreenHidesTheUnvisitedFloor()
+    {
+        Load("GlobalGameManagerScene");
+        var areas = Helpers.instance.GetPlayerData().generatedAreas;
+        areas.Add(new GeneratedArea("Lab") { visitedRooms = { 0 }, dungeonMap = new List<AlreadyPlacedRoom>() });
+        areas.Add(new GeneratedArea("Basement") { dungeonMap = new List<AlreadyPlacedRoom>() });
+        Lists.instance.regionDatabase.regionList = new[] { new RegionDescription { regionName = "Labs", firstSpawnArea = "Lab",
+            floorAreas = new[] { "Lab", "Basement" }, floorNames = new[] { "1F", "B1" } } };
+        DungeonMapLoader.instance.areaName = "Lab";
+        DungeonMapLoader.instance.playerRoom = new AlreadyPlacedRoom { areaName = "Lab" };
+        var screen = Ui("MapScreen", null, false);
+        var map = screen.AddComponent<UIMap>();
+        map.worldMapButton = Button(Ui("WorldMap", screen.transform), null).gameObject;
+        map.regionButtonPrefab = Button(Prefab("Region", screen.transform), "Labs").gameObject;
+        map.floorButtonsParent = Ui("Floors", screen.transform).transform;
+        for (int i = 0; i < 2; i++) Obj("Here", Button(Ui("Floor", map.floorButtonsParent), null).transform);
+        map.fullAreaName = FLabel(Ui("AreaName", screen.transform));
+        map.materialsButton = Button(Ui("Materials", screen.transform), null);
+        map.mapSpritesParent = Ui("Rooms", screen.transform).GetComponent<RectTransform>();
+        map.worldMapScreen = Ui("WorldMapScreen", screen.transform);
+        map.worldMapPrefab = Prefab("World");
+        screen.SetActive(true);
+        Frames(1);
+        Assert.Equal(new[] { "Lab" }, map.seenAreas);
+        Assert.True(map.floorButtonsParent.GetChild(0).gameObject.activeSelf);
+        Assert.False(map.floorButtonsParent.GetChild(1).gameObject.activeSelf);
         Assert.Null(StubEngine.LastException);
     }
 }
