@@ -73,9 +73,9 @@ public class EndingCutscene : MonoBehaviour
         yield return gameTime.WaitForSeconds(1f);
         // Forced collection runs while the screen is black. Any hitch stays hidden between scenes.
         PseudoSingleton<GlobalGameManager>.instance.ForceGarbageCollect();
-        // The Raquel-and-Alma return scene plays only for levels Nobody and OnlyAlma. For every
-        // other level the opening monologue follows straight after the first second of black.
-        if (CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.Nobody || CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.OnlyAlma)
+        // The Raquel-and-Alma return scene plays only for levels SavedRaquel and OnlyAlma. For
+        // every other level the opening monologue follows straight after the first second of black.
+        if (CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.SavedRaquel || CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.OnlyAlma)
         {
             yield return RaquelAlmaReturning();
         }
@@ -628,14 +628,14 @@ public class EndingCutscene : MonoBehaviour
 
     /// <summary>
     /// The tombstone is skipped only when Olga and Vana are both gone and the level is neither
-    /// OnlyAlma nor Nobody.
+    /// OnlyAlma nor SavedRaquel.
     /// </summary>
     IEnumerator TombstoneScene()
     {
         if (PseudoSingleton<Helpers>.instance.GetNPCData("VanaNPC").remainingHours > 0 ||
             PseudoSingleton<Helpers>.instance.GetNPCData("OlgaNPC").remainingHours > 0 ||
             CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.OnlyAlma ||
-            CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.Nobody)
+            CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.SavedRaquel)
         {
             tombstoneScene.gameObject.SetActive(true);
             yield return FadeIn();
@@ -699,15 +699,15 @@ public class EndingCutscene : MonoBehaviour
                     yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("EndingDialogue","OlgaDead", null, PortraitType.RightPortrait, almaPortrait, "SilenceCry"));
                 }
                 yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("EndingDialogue","EveryoneDead", null, PortraitType.RightPortrait, almaPortrait, "SilenceCry"));
-                // IWishTheyWereHere needs someone to answer MeToo. Raquel answers at level Nobody,
-                // otherwise Vana, then Olga. With no one to answer, Alma says
+                // IWishTheyWereHere needs someone to answer MeToo. Raquel answers at level
+                // SavedRaquel, otherwise Vana, then Olga. With no one to answer, Alma says
                 // ImGoingToMakeYouProud instead.
-                if (CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.Nobody ||
+                if (CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.SavedRaquel ||
                     PseudoSingleton<Helpers>.instance.GetNPCData("VanaNPC").remainingHours > 0 ||
                     PseudoSingleton<Helpers>.instance.GetNPCData("OlgaNPC").remainingHours > 0)
                 {
                     yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.ShowDialogue("EndingDialogue","IWishTheyWereHere", null, PortraitType.RightPortrait, almaPortrait, "CryEyesSide"));
-                    if (CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.Nobody)
+                    if (CraterTowerExplosionCutscene.myLevel == FinalCutsceneLevel.SavedRaquel)
                     {
                         yield return StartCoroutine(PseudoSingleton<DialogueSystem>.instance.CloseDialogueBox());
                         yield return gameTime.WaitForSeconds(0.5f);

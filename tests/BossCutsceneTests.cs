@@ -150,10 +150,10 @@ public class BossCutsceneTests : GameTest
         Assert.Null(StubEngine.LastException);
     }
 
-    // The ending's cliff in the SavedRaquel ending (a player carried Raquel out; Olga and Vana gone): Alma is there
-    // and Raquel stands with her once the cliff fades in.
+    // The ending in the SavedRaquel ending (a player carried Raquel out; Olga and Vana gone): the tombstone scene plays
+    // (Alma reads the names, Raquel answers), and at the cliff Alma is there with Raquel once it fades in.
     [Fact]
-    public void TheCliffShowsRaquelWhenSheWasSaved()
+    public void TheEndingKeepsRaquelWhenSheWasSaved()
     {
         Load("GlobalGameManagerScene");
         Lists.instance.npcDatabase.npcList = new[] { new NPCObject { npcName = "OlgaNPC" }, new NPCObject { npcName = "VanaNPC" } };
@@ -161,13 +161,17 @@ public class BossCutsceneTests : GameTest
         ending.enabled = false; // its Start would play the whole ending; only the cliff is started
         ending.fadeSprite = Obj("Fade", ending.transform).AddComponent<SpriteRenderer>();
         ending.fadeSprite.color = Color.black;
-        foreach (var name in new[] { "cliffScene", "bikeSprite", "irisSprite", "raquelSprite", "cat" })
+        foreach (var name in new[] { "tombstoneScene", "cliffScene", "bikeSprite", "irisSprite", "raquelSprite", "cat" })
             typeof(EndingCutscene).GetField(name).SetValue(ending, Obj(name, ending.transform, false));
         ending.almaSprite = Obj("Alma", ending.transform, false);
         ending.almaSprite.AddComponent<SpriteAnimator>().mySpriteRenderer = ending.almaSprite.AddComponent<SpriteRenderer>();
         CraterTowerExplosionCutscene.myLevel = FinalCutsceneLevel.SavedRaquel;
         try
         {
+            ending.StartCoroutine("TombstoneScene");
+            Seconds(0.5f);
+            Assert.True(ending.tombstoneScene.activeSelf);
+            ending.StopAllCoroutines();
             ending.StartCoroutine("CliffScene");
             Seconds(1.5f);
             Assert.True(ending.cliffScene.activeSelf && ending.almaSprite.activeSelf);
