@@ -267,8 +267,8 @@ public class CrabBossController : MonoBehaviour
 
     public void ApplySleepColor()
     {
-        // While asleep, the colliders stay on the Enemies layer with their hit boxes off. The
-        // extra platform lets the player stand on the body.
+        // While asleep, the colliders stay on the Enemies layer with their hit boxes, where they
+        // have one, off. The extra platform lets the player stand on the body.
         GetComponent<AddCameraAnchor>().enabled = false;
 
         mySprite.sharedMaterial.SetTexture("_SwapTex", palette1.texture);
@@ -280,7 +280,10 @@ public class CrabBossController : MonoBehaviour
         foreach (var myCollider in colliders)
         {
             myCollider.gameObject.layer = (int)Layers.Enemies;
-            myCollider.GetComponent<EnemyHitBox>().enabled = false;
+            if (myCollider.GetComponent<EnemyHitBox>() != null)
+            {
+                myCollider.GetComponent<EnemyHitBox>().enabled = false;
+            }
         }
         
         // Limb positions are set once before the limbs are disabled, so the sleeping claws hold a
