@@ -84,6 +84,7 @@ public class ExportLanguageDataToCSV : MonoBehaviour
         string csvPath = dataPath + "/Resources/Languages/languagesTable.csv";
 
         GetTranslatedTableData();
+        keyList = new List<string>();
 
         var sr = new StreamWriter(csvPath);
 
@@ -183,7 +184,8 @@ public class ExportLanguageDataToCSV : MonoBehaviour
 
                                     // Question options share one key prefix and differ only in
                                     // their event/p parts, so two options with equal event and p
-                                    // get the same key.
+                                    // get the same key; each takes its translation from the row in
+                                    // its own place among that key's rows.
                                     WriteLine(subLine + eventText + pText, keyText, sr, false);
                                 }
                             }
@@ -246,15 +248,17 @@ public class ExportLanguageDataToCSV : MonoBehaviour
                 lineToWrite += ",-function-";
         }
 
+        keyList.Add(keyText);
         writer.WriteLine(lineToWrite);
     }
 
     string lastCharacter = "";
 
     /// <summary>
-    /// Linear search over all keys per lookup, so export is quadratic in the entry count. The first
-    /// matching key with a real translation wins; otherwise the English reference is used when
-    /// allowed.
+    /// Linear search over all keys per lookup, so export is quadratic in the entry count. Of the rows
+    /// with this key, the one in the same place as this line among the lines already written with
+    /// it gives the translation, if it has a real one; otherwise the first row's English reference
+    /// is used when allowed.
     /// </summary>
     public string GetTextFromTranslatedData(string keyText, Languages targetLanguage, bool replaceEmptyTextWithReferenceEnglish = true)
     {
@@ -263,9 +267,10 @@ public class ExportLanguageDataToCSV : MonoBehaviour
             return "-no text-";
         }
 
+        int earlierRows = keyList.FindAll(writtenKey => writtenKey == keyText).Count;
         for (int i = 0; i < translatedTableData[0].Length; i++)
         {
-            if (translatedTableData[0][i] == keyText)
+            if (translatedTableData[0][i] == keyText && earlierRows-- == 0)
             {
                 string textToReturn = translatedTableData[2 + GetLanguageId(targetLanguage)][i];
                 if (textToReturn != "-no text-")

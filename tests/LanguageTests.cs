@@ -43,4 +43,33 @@ public class LanguageTests : GameTest
         }
         finally { TranslationSystem.UpdateLanguage(Languages.English); }
     }
+
+    // The translators' table exported again from the English file keeps each row's translation, also for two options
+    // of one question that share a key (no event or p to tell them apart).
+    [Fact]
+    public void AnExportedTableKeepsEachOptionsTranslation()
+    {
+        string folder = System.IO.Path.Combine(Application.dataPath, "Resources", "Languages");
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "testTable.csv"),
+            "Key,English Reference,Portuguese\n\"Dialogue|Npc|1|question|\",\"Yes\",\"Sim\"\n\"Dialogue|Npc|1|question|\",\"No\",\"Não\"\n");
+        System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "testEnglish.xml"),
+            "<LanguageData><Dialogue><Npc><dialogue1><question><option>Yes</option><option>No</option></question></dialogue1></Npc></Dialogue></LanguageData>");
+        var export = new GameObject("Export").AddComponent<ExportLanguageDataToCSV>();
+        export.translatedTable = Resources.Load<TextAsset>("Languages/testTable");
+        export.referenceEnglishXml = Resources.Load<TextAsset>("Languages/testEnglish");
+        export.languageList = new[] { Languages.Portuguese };
+
+        try
+        {
+            export.ExportLanguagesCsvButton();
+            var lines = System.IO.File.ReadAllLines(System.IO.Path.Combine(folder, "languagesTable.csv"));
+            Assert.Equal("\"Dialogue|Npc|1|question|\",\"Yes\",\"Sim\"", lines[1]);
+            Assert.Equal("\"Dialogue|Npc|1|question|\",\"No\",\"Não\"", lines[2]);
+        }
+        finally
+        {
+            foreach (var file in new[] { "testTable.csv", "testEnglish.xml", "languagesTable.csv" })
+                System.IO.File.Delete(System.IO.Path.Combine(folder, file));
+        }
+    }
 }
