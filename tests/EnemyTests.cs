@@ -143,4 +143,43 @@ public class EnemyTests : GameTest
         Assert.True(again.dead);
         Assert.False(again.gameObject.activeSelf);
     }
+
+    // The crab asleep in its room (outside the aquarium): its Start greys it and turns off the hit box of each of its
+    // colliders that has one, then poses and turns off both claws' limbs and shows the platform on its body.
+    [Fact]
+    public void TheSleepingCrabIsSetUpThoughAColliderHasNoHitBox()
+    {
+        CrabBossController crab = null;
+        WorldObjectTests.Room("CrabRoom", () =>
+        {
+            WorldObjectTests.Level();
+            crab = Obj("Crab", Obj("Boss", Obj("Arena").transform).transform, false).AddComponent<CrabBossController>();
+            crab.gameObject.AddComponent<AddCameraAnchor>();
+            EnemyHitBox Box(Transform parent) { return Obj("HitBox", parent).AddComponent<EnemyHitBox>(); }
+            crab.myHitBox = Box(crab.transform);
+            crab.heart1 = Box(crab.transform);
+            crab.heart2 = Box(crab.transform);
+            crab.defaultCameraBoundaries = crab.bossCameraBoundaries = new GameObject[0];
+            crab.coloredSprites = new[] { crab.mySprite = crab.gameObject.AddComponent<SpriteRenderer>() };
+            crab.mySprite.sharedMaterial = new Material((Shader)null);
+            crab.palette1 = Blank();
+            crab.colliders = new[] { crab.myHitBox.gameObject.AddComponent<BoxCollider2D>(), Obj("Shell", crab.transform).AddComponent<BoxCollider2D>() };
+            crab.addedPlatform = Obj("Platform", crab.transform, false);
+            CrabBossClaw Claw()
+            {
+                var claw = Obj("Claw", crab.transform).AddComponent<CrabBossClaw>();
+                claw.myHitBox = Box(claw.transform);
+                claw.myLimb = Obj("Limb", claw.transform).AddComponent<SegmentedLimb>();
+                claw.myLimb.beginningPos = claw.myLimb.endingPos = claw.transform;
+                return claw;
+            }
+            crab.claw1 = Claw();
+            crab.claw2 = Claw();
+            crab.gameObject.SetActive(true);
+        });
+        Assert.True(crab.addedPlatform.activeSelf);
+        Assert.False(crab.myHitBox.enabled);
+        Assert.False(crab.claw1.myLimb.enabled || crab.claw2.myLimb.enabled);
+        Assert.Null(StubEngine.LastException);
+    }
 }
