@@ -158,7 +158,7 @@ public class BossCutsceneTests : GameTest
         Load("GlobalGameManagerScene");
         Lists.instance.npcDatabase.npcList = new[] { new NPCObject { npcName = "OlgaNPC" }, new NPCObject { npcName = "VanaNPC" } };
         var ending = Obj("Ending").AddComponent<EndingCutscene>();
-        ending.enabled = false; // its Start would play the whole ending; only the cliff is started
+        ending.enabled = false; // its Start would play the whole ending; only the tombstone and the cliff are started
         ending.fadeSprite = Obj("Fade", ending.transform).AddComponent<SpriteRenderer>();
         ending.fadeSprite.color = Color.black;
         foreach (var name in new[] { "tombstoneScene", "cliffScene", "bikeSprite", "irisSprite", "raquelSprite", "cat" })
